@@ -1,5 +1,5 @@
 using UnityEngine;
-using bririlin.unity.analytics;
+using kairo.unity.analytics;
 
 namespace analytics
 {
@@ -25,7 +25,7 @@ namespace analytics
 				}
 				page += p [i];
 			}
-			bririlin.unity.analytics.AnalyticsTracker.TrackPageView (packageName, id, new string[] { page });
+			kairo.unity.analytics.AnalyticsTracker.TrackPageView (packageName, id, new string[] { page });
 		}
 
 		public static void DispatchPageView ()

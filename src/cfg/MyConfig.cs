@@ -1,4 +1,4 @@
-using bririlin.common.cfg;
+using kairo.common.cfg;
 
 namespace cfg {
 	public class MyConfig : Config

@@ -1,8 +1,8 @@
 using java.io;
 using java.lang;
-using bririlin.unity.android;
-using bririlin.unity.graph;
-using bririlin.unity.util;
+using kairo.unity.android;
+using kairo.unity.graph;
+using kairo.unity.util;
 using main;
 
 namespace data {
@@ -78,7 +78,7 @@ namespace data {
 			}
 
 			int n = 0;
-			string[] items = bririlin.unity.util.StringUtil.Split (src, "\t");
+			string[] items = kairo.unity.util.StringUtil.Split (src, "\t");
 			id_ = JInteger.ParseInt (items [n ++]);
 			name_ = items [n ++];
 			icon_ = JInteger.ParseInt (items [n ++]);

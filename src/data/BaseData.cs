@@ -1,5 +1,5 @@
 using java.io;
-using bririlin.unity.types;
+using kairo.unity.types;
 
 namespace data
 {

@@ -1,6 +1,6 @@
 using java.io;
-using bririlin.unity.android;
-using bririlin.unity.util;
+using kairo.unity.android;
+using kairo.unity.util;
 using main;
 
 namespace data {
@@ -40,7 +40,7 @@ namespace data {
 			}
 
 			int n = 0;
-			string[] items = bririlin.unity.util.StringUtil.Split (src, "\t");
+			string[] items = kairo.unity.util.StringUtil.Split (src, "\t");
 			name_ = items [n ++];
 			omit_ = items [n ++];
 			icon_ = java.lang.JInteger.ParseInt (items [n ++]);

@@ -1,15 +1,15 @@
 using System.Collections.Generic;
 using java.lang;
 using java.io;
-using bririlin.unity.util;
-using bririlin.unity.graph;
+using kairo.unity.util;
+using kairo.unity.graph;
 using main;
 using game;
 using Vector = java.util.Vector;
-using Graph = bririlin.unity.graph.Graph;
-using StreamUtil = bririlin.unity.util.StreamUtil;
-using BitUtil = bririlin.unity.util.BitUtil;
-using FastMath = bririlin.unity.m3d4.util3d.FastMath;
+using Graph = kairo.unity.graph.Graph;
+using StreamUtil = kairo.unity.util.StreamUtil;
+using BitUtil = kairo.unity.util.BitUtil;
+using FastMath = kairo.unity.m3d4.util3d.FastMath;
 namespace data
 {
     public  class Character : BaseData

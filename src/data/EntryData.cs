@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using java.io;
-using bririlin.unity.graph;
-using bririlin.unity.util;
+using kairo.unity.graph;
+using kairo.unity.util;
 using main;
 using @record;
 

@@ -2,10 +2,10 @@ namespace data {
 
 using game;
 using game.factory;
-using bririlin;
-using bririlin.unity;
-using bririlin.unity.graph;
-using bririlin.unity.util;
+using kairo;
+using kairo.unity;
+using kairo.unity.graph;
+using kairo.unity.util;
 using java.lang;
 using java.io;
 using main;

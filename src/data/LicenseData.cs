@@ -4,14 +4,14 @@ namespace data
 
 	using EntryData    = data.EntryData;
 	using EventData    = data.EventData;
-	using ArrayUtil    = bririlin.unity.util.ArrayUtil;
+	using ArrayUtil    = kairo.unity.util.ArrayUtil;
 	using JInteger     = java.lang.JInteger;
 	using InputStream  = java.io.InputStream;
 	using OutputStream = java.io.OutputStream;
 	using AppData      = main.AppData;
 	using Util         = main.Util;
-	using StreamUtil   = bririlin.unity.util.StreamUtil;
-	using StringUtil   = bririlin.unity.util.StringUtil;
+	using StreamUtil   = kairo.unity.util.StreamUtil;
+	using StringUtil   = kairo.unity.util.StringUtil;
 
 	public class LicenseData : BaseData
 	{

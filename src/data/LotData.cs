@@ -5,8 +5,8 @@ namespace data
 	using OutputStream = java.io.OutputStream;
 	using AppData      = main.AppData;
 	using Util         = main.Util;
-	using StreamUtil   = bririlin.unity.util.StreamUtil;
-	using StringUtil   = bririlin.unity.util.StringUtil;
+	using StreamUtil   = kairo.unity.util.StreamUtil;
+	using StringUtil   = kairo.unity.util.StringUtil;
 
 	public class LotData : BaseData
 	{

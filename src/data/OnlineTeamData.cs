@@ -4,8 +4,8 @@ namespace data
 	using JInteger     = java.lang.JInteger;
 	using InputStream  = java.io.InputStream;
 	using OutputStream = java.io.OutputStream;
-	using StreamUtil   = bririlin.unity.util.StreamUtil;
-	using StringUtil   = bririlin.unity.util.StringUtil;
+	using StreamUtil   = kairo.unity.util.StreamUtil;
+	using StringUtil   = kairo.unity.util.StringUtil;
 
 	public class OnlineTeamData : BaseData
 	{

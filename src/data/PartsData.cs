@@ -4,8 +4,8 @@ namespace data
 	using System.Collections.Generic;
 	using System.Linq;
 
-	using ArrayUtil    = bririlin.unity.util.ArrayUtil;
-	using Graph        = bririlin.unity.graph.Graph;
+	using ArrayUtil    = kairo.unity.util.ArrayUtil;
+	using Graph        = kairo.unity.graph.Graph;
 	using JInteger     = java.lang.JInteger;
 	using JString      = java.lang.JString;
 	using StringEx     = java.lang.StringEx;
@@ -13,10 +13,10 @@ namespace data
 	using OutputStream = java.io.OutputStream;
 	using AppData      = main.AppData;
 	using Util         = main.Util;
-	using Language     = bririlin.unity.util.Language;
-	using StreamUtil   = bririlin.unity.util.StreamUtil;
-	using StringUtil   = bririlin.unity.util.StringUtil;
-	using Log          = bririlin.unity.util.Log;
+	using Language     = kairo.unity.util.Language;
+	using StreamUtil   = kairo.unity.util.StreamUtil;
+	using StringUtil   = kairo.unity.util.StringUtil;
+	using Log          = kairo.unity.util.Log;
 
 	public class PartsData : BaseData
 	{

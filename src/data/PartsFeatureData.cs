@@ -4,10 +4,10 @@ namespace data
 	using OutputStream = java.io.OutputStream;
 	using AppData      = main.AppData;
 	using AppConst     = main.AppConst;
-	using ArrayUtil    = bririlin.unity.util.ArrayUtil;
-	using Language     = bririlin.unity.util.Language;
-	using StreamUtil   = bririlin.unity.util.StreamUtil;
-	using StringUtil   = bririlin.unity.util.StringUtil;
+	using ArrayUtil    = kairo.unity.util.ArrayUtil;
+	using Language     = kairo.unity.util.Language;
+	using StreamUtil   = kairo.unity.util.StreamUtil;
+	using StringUtil   = kairo.unity.util.StringUtil;
 	
 	public class PartsFeatureData : BaseData
 	{

@@ -7,13 +7,13 @@ using game.map;
 using game.sound;
 using java.lang;
 using java.util;
-using bririlin.common.cfg;
-using bririlin.unity.component;
-using bririlin.unity.form;
-using bririlin.unity.graph;
-using bririlin.unity.system;
-using bririlin.unity.ui;
-using bririlin.unity.util;
+using kairo.common.cfg;
+using kairo.unity.component;
+using kairo.unity.form;
+using kairo.unity.graph;
+using kairo.unity.system;
+using kairo.unity.ui;
+using kairo.unity.util;
 using main;
 using mapchip;
 using @record;
@@ -737,7 +737,7 @@ namespace form
 			{
 				if (thMode_ != 0)
 				{
-					BririlinBase.ExecuteAsyncConnects();
+					KairoBase.ExecuteAsyncConnects();
 				}
 				if(thMode_ == 0){
 				}else if (thMode_ == 1)

@@ -1,7 +1,7 @@
 using System.IO;
-using bririlin.unity.ui;
-using bririlin.unity.surface;
-using bririlin.common.cfg;
+using kairo.unity.ui;
+using kairo.unity.surface;
+using kairo.common.cfg;
 using form;
 using data;
 using game;

@@ -1,9 +1,9 @@
-using bririlin;
-using bririlin.unity;
-using bririlin.unity.sound;
-using bririlin.unity.graph;
-using bririlin.unity.ui;
-using bririlin.unity.surface;
+using kairo;
+using kairo.unity;
+using kairo.unity.sound;
+using kairo.unity.graph;
+using kairo.unity.ui;
+using kairo.unity.surface;
 using surface;
 using java.lang;
 using java.io;

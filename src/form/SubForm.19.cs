@@ -3,11 +3,11 @@ namespace form
 	using data;
 	using game;
 	using game.paint;
-	using bririlin.unity.form;
-	using bririlin.unity.graph;
-	using bririlin.unity.surface;
-	using bririlin.unity.ui;
-	using bririlin.unity.util;
+	using kairo.unity.form;
+	using kairo.unity.graph;
+	using kairo.unity.surface;
+	using kairo.unity.ui;
+	using kairo.unity.util;
 	using main;
 	using surface;
 	using system;
@@ -182,7 +182,7 @@ namespace form
 		private void TYPE_MARKET_RIREKI_Draw(Graphics g)
 		{
 			string caption = (this.page_ == 0) ? MyFormBase.LT("徽章的购买记录") : MyFormBase.LT("徽章的增减状况");
-			int[] rect = this.DrawWindow(g, 218, 197, BririlinText.LT(caption), 9, 24, 21, 4, this.page_, 2, 0, 0);
+			int[] rect = this.DrawWindow(g, 218, 197, KairoText.LT(caption), 9, 24, 21, 4, this.page_, 2, 0, 0);
 			int left = rect[9] + 10;
 			int y = base.GetBoxHeaderY(rect[6]);
 			g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
@@ -202,7 +202,7 @@ namespace form
 					g.DrawString((long)this.value1_, (float)(rect[9] + 40), (float)y);
 				}
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString(BririlinText.LT("购买日"), (float)(rect[7] - 10), (float)y, 4);
+				g.DrawString(KairoText.LT("购买日"), (float)(rect[7] - 10), (float)y, 4);
 				count = this.ary1_.Size();
 			}
 			else
@@ -234,7 +234,7 @@ namespace form
 					int color = (!coinSet.Expiration && (int)coinSet.Num > 0) ? Graphics.GetColorOfRGB(30, 30, 30) : Graphics.GetColorOfRGB(128, 128, 128);
 					color = ((this.select_ != i) ? color : AppData.COLOR_SELECT_TEXT);
 					g.SetColor(color);
-					g.PushMatrix(bririlin.unity.ui.Matrix.Scale(0.8f, 0.8f, 0f, 0f));
+					g.PushMatrix(kairo.unity.ui.Matrix.Scale(0.8f, 0.8f, 0f, 0f));
 					this.apdat_.resCom_.DrawSeb(g, (float)(rect[3] + 20), (float)(y - 1), 91);
 					g.PopMatrix();
 					string[] nameParts = StringUtil.Split(item.GetName(), "|");
@@ -264,7 +264,7 @@ namespace form
 					g.DrawString(MyFormBase.Format(logDate[4], 2) + ":" + MyFormBase.Format(logDate[5], 2, '0'), (float)left, (float)y);
 					g.DrawString(MyCoin.LOGTYPENAMES[(int)record.Type], (float)(left + 40), (float)y);
 					int coinX = rect[7] - 80;
-					g.PushMatrix(bririlin.unity.ui.Matrix.Scale(0.5f, 0.5f, 0f, 0f));
+					g.PushMatrix(kairo.unity.ui.Matrix.Scale(0.5f, 0.5f, 0f, 0f));
 					this.apdat_.resCom_.DrawSeb(g, (float)(coinX - 4), (float)(y - 2), 91, 1);
 					g.PopMatrix();
 					g.DrawString(MyFormBase.LT("<0>⇒<1>", record.Before + "\t" + record.After), (float)(coinX + 14), (float)y);
@@ -344,7 +344,7 @@ namespace form
 		}
 		private void TYPE_RECEIVED_MARKET_Draw(Graphics g)
 		{
-			string caption = BririlinText.LT("报告");
+			string caption = KairoText.LT("报告");
 			int style = 4;
 			int[] rect = this.DrawWindow(g, 214, 118, caption, 6, 4, 7, style);
 			this.apdat_.resBilling_.DrawSeb(g, (float)(rect[9] + 4), (float)(rect[6] + 6), 5, 0);
@@ -388,19 +388,19 @@ namespace form
 			g.SetClip(117f, (float)y, 100f, 16f);
 			if (this.type_ == 163)
 			{
-				string[] nameParts = StringUtil.Split(bririlin.unity.util.SecureString.ToString(this.applyTask_.name_), "|");
+				string[] nameParts = StringUtil.Split(kairo.unity.util.SecureString.ToString(this.applyTask_.name_), "|");
 				if (nameParts.Length == 1)
 				{
 					g.DrawString(nameParts[0], (float)(167 + slide), (float)y, 2);
 				}
 				else
 				{
-					g.DrawString(BririlinText.LT(nameParts[0]) + this.applyTask_.provisionValueI_ + BririlinText.LT(nameParts[1]), (float)(167 + slide), (float)y, 2);
+					g.DrawString(KairoText.LT(nameParts[0]) + this.applyTask_.provisionValueI_ + KairoText.LT(nameParts[1]), (float)(167 + slide), (float)y, 2);
 				}
 			}
 			else
 			{
-				g.DrawString(string.Concat(this.apdat_.itemData_[2].name_, this.value1_, BririlinText.LT("枚")), (float)(167 + slide), (float)y, 2);
+				g.DrawString(string.Concat(this.apdat_.itemData_[2].name_, this.value1_, KairoText.LT("枚")), (float)(167 + slide), (float)y, 2);
 			}
 			g.ClearClip();
 			if (this.frame_ >= 25)
@@ -412,7 +412,7 @@ namespace form
 					clipHeight = this.view_.GetGameHeight() - y;
 				}
 				g.SetClip(0f, (float)y, (float)this.view_.GetGameWidth(), (float)clipHeight);
-				string text = BririlinText.LT("道具已经\n平安送到了");
+				string text = KairoText.LT("道具已经\n平安送到了");
 				TextLayout.Draw(g, text, (float)(rect[9] + 102 - 4), (float)y, 100f, 30f, Graphics.GetColorOfRGB(55, 55, 55), 4, 1);
 				g.ClearClip();
 			}
@@ -424,10 +424,10 @@ namespace form
 		}
 		private void TYPE_BUY_BILLING_ITEM_Draw(Graphics g)
 		{
-			int[] rect = this.DrawWindow(g, 222, 191, BririlinText.LT("购买道具"), 9, 21, 25, 4);
+			int[] rect = this.DrawWindow(g, 222, 191, KairoText.LT("购买道具"), 9, 21, 25, 4);
 			g.SetColor(Graphics.GetColorOfRGB(55, 55, 55));
 			int y = rect[0] + 5;
-			int[] command = this.DrawCommand(g, BririlinText.LT("阅读用户守则(必读)"), 120, y, 2, this.select_ == 0, 10, this.select_ == 0);
+			int[] command = this.DrawCommand(g, KairoText.LT("阅读用户守则(必读)"), 120, y, 2, this.select_ == 0, 10, this.select_ == 0);
 			GameView.AddTouch(g, 3, command[0], command[1], command[2], command[3], 131072, TouchOption.Create(256).Arg(new int[]
 			{
 				command[0],
@@ -481,13 +481,13 @@ namespace form
 			x = 23;
 			int barHeight = 46;
 			this.FillRect3(g, x, y, width, barHeight, Graphics.GetColorOfRGB(7, 57, 159), Graphics.GetColorOfRGB(206, 217, 152), Graphics.GetColorOfRGB(114, 140, 174));
-			string text = BririlinText.LT("同意用户守则并移动到市场");
+			string text = KairoText.LT("同意用户守则并移动到市场");
 			g.SetColor(Graphics.GetColorOfRGB(255, 251, 240));
 			y += 8;
 			g.DrawString(MyFormBase.LF("10,,+1"), text, 120f, (float)(y + 14), 2);
 			g.SetColor(Graphics.GetColorOfRGB(55, 55, 55));
 			y = base.GetBoxFooterY(rect[8]);
-			command = this.DrawCommand(g, this.skipUpdateBillingSales_ ? BririlinText.LT("前去购买") : BririlinText.LT("同意用户守则并去购买"), 120, y + 2, 2, this.select_ == 1, 10, this.select_ == 1);
+			command = this.DrawCommand(g, this.skipUpdateBillingSales_ ? KairoText.LT("前去购买") : KairoText.LT("同意用户守则并去购买"), 120, y + 2, 2, this.select_ == 1, 10, this.select_ == 1);
 			GameView.AddTouch(g, 3, command[0], command[1], command[2], command[3], 131073, TouchOption.Create(256).Arg(new int[]
 			{
 				command[0],
@@ -500,16 +500,16 @@ namespace form
 		{
 			int width = 190;
 			int height = 180;
-			this.apdat_.DrawWindow(g, width, height, 0, BririlinText.LT("信息"), 0, 0);
+			this.apdat_.DrawWindow(g, width, height, 0, KairoText.LT("信息"), 0, 0);
 			this.apdat_.DrawBox(g, 34, 54, 206, 181);
 			this.textLay_.Draw(g, 40f, 68f);
-			base.DrawCommand(g, BririlinText.LT("明白。"), 120, 189, 2, true, true);
+			base.DrawCommand(g, KairoText.LT("明白。"), 120, 189, 2, true, true);
 			GameView.AddTouch(4);
 		}
 		private void TYPE_MARKET_NOTES_Draw(Graphics g)
 		{
 			int style = 3;
-			base.DrawWindow(g, 180, 180, BririlinText.LT("购买须知") + " " + (this.page_ + 1) + "/" + this.marketNotes_.Length, 7, 25, 9, style);
+			base.DrawWindow(g, 180, 180, KairoText.LT("购买须知") + " " + (this.page_ + 1) + "/" + this.marketNotes_.Length, 7, 25, 9, style);
 			this.apdat_.DrawBox(g, 37, 55, 203, 202);
 			this.textLay_.Draw(g, 48f, 70f);
 		}

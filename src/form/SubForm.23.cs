@@ -1,8 +1,8 @@
 namespace form
 {
-    using bririlin.unity.ui;
-    using bririlin.unity.graph;
-    using bririlin.unity.surface;
+    using kairo.unity.ui;
+    using kairo.unity.graph;
+    using kairo.unity.surface;
 
     using game;
     using data;
@@ -13,7 +13,7 @@ namespace form
     using java.util;
     public partial class SubForm : MyFormBase, java.lang.JRunnable
     {
-        private void TYPE_LOGIN_NEWS_Draw(bririlin.unity.ui.Graphics g)
+        private void TYPE_LOGIN_NEWS_Draw(kairo.unity.ui.Graphics g)
         {
             int[] box;
             if (this.value1_ == 0)
@@ -27,7 +27,7 @@ namespace form
                     fitHeight -= 14;
                 }
                 textHeight = fitHeight;
-                this.textLay_ = new bririlin.unity.ui.TextLayout(false, false);
+                this.textLay_ = new kairo.unity.ui.TextLayout(false, false);
                 this.textLay_.SetSize(((float)textWidth), ((float)textHeight));
                 this.textLay_.SetFontSize(10);
                 this.textLay_.SetLineSpace(4);
@@ -41,8 +41,8 @@ namespace form
                 }
                 this.textLay_ = null;
             }
-            int width = bririlin.unity.graph.Graph.Easing(0x12, 188, 8, this.frame_, TYPE_COMPOSE_EXECUTE);
-            int height = bririlin.unity.graph.Graph.Easing((this.value1_ / 10), this.value1_, 8, this.frame_, TYPE_COMPOSE_EXECUTE);
+            int width = kairo.unity.graph.Graph.Easing(0x12, 188, 8, this.frame_, TYPE_COMPOSE_EXECUTE);
+            int height = kairo.unity.graph.Graph.Easing((this.value1_ / 10), this.value1_, 8, this.frame_, TYPE_COMPOSE_EXECUTE);
             box = this.DrawWindow(g, width, height, MyFormBase.LT("通知"), 8, 8, 0x15, 4);
             int y = this.GetBoxHeaderY(box[6]);
             if (this.mode_ == 1)
@@ -57,9 +57,9 @@ namespace form
                 textHeight = fitHeight;
                 if (this.textLay_ == null)
                 {
-                    this.textLay_ = new bririlin.unity.ui.TextLayout(false, false);
+                    this.textLay_ = new kairo.unity.ui.TextLayout(false, false);
                     this.textLay_.SetSize(((float)textWidth), ((float)textHeight));
-                    this.textLay_.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(TYPE_TUNE_MACHINE, 35, TYPE_SCRAP));
+                    this.textLay_.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(TYPE_TUNE_MACHINE, 35, TYPE_SCRAP));
                     this.textLay_.SetFontSize(10);
                     this.textLay_.SetLineSpace(4);
                     this.textLay_.SetAnchor(2);
@@ -78,7 +78,7 @@ namespace form
             }
         }
 
-        private void TYPE_LOGIN_BONUS_Draw(bririlin.unity.ui.Graphics g)
+        private void TYPE_LOGIN_BONUS_Draw(kairo.unity.ui.Graphics g)
         {
             int rowHeight = 0x13;
             int baseWidth = 0xb8;
@@ -157,7 +157,7 @@ namespace form
             surface.GameView.AddTouch(2);
         }
 
-        private void TYPE_LICENSE_Draw(bririlin.unity.ui.Graphics g)
+        private void TYPE_LICENSE_Draw(kairo.unity.ui.Graphics g)
         {
             int[] box = this.DrawWindow(g, 0xda, 170, "新资格证", 8, 0x18, 0x15, 4, this.page_, this.list1_.Length, 0, 0);
             int chartWidth = TYPE_OFFER;
@@ -183,7 +183,7 @@ namespace form
                 y = this.GetBoxHeaderY(box[6]);
                 this.apdat_.resCom_.DrawSeb(g, ((float)box[9]), ((float)y), TYPE_BUILD_UPGRADE, license.icon_);
                 g.SetColor(0xff, 0xff, 0xff);
-                g.DrawStringBold(("『 " + license.name_ + " 』"), 120f, ((float)y), bririlin.unity.ui.Graphics.GetColorOfRGB(TYPE_OFFER, 100, 200), 2);
+                g.DrawStringBold(("『 " + license.name_ + " 』"), 120f, ((float)y), kairo.unity.ui.Graphics.GetColorOfRGB(TYPE_OFFER, 100, 200), 2);
                 g.PushFont(10);
                 y = (box[6] + 10);
                 g.SetColor(TYPE_OFFER, 100, 200);
@@ -210,7 +210,7 @@ namespace form
                 y += 16;
                 if (entry != null)
                 {
-                    bririlin.unity.ui.Image chart = circuit.GetChart(false);
+                    kairo.unity.ui.Image chart = circuit.GetChart(false);
                     int[] mapInfo = this.apdat_.mapInfo_[circuit.course_][circuit.stage_];
                     if ((mapInfo != null) && (chart != null))
                     {
@@ -270,7 +270,7 @@ namespace form
             }
         }
 
-        private void TYPE_ENTRY_LIST_Draw(bririlin.unity.ui.Graphics g)
+        private void TYPE_ENTRY_LIST_Draw(kairo.unity.ui.Graphics g)
         {
             int height = 0xba;
             int maxRows = 0;
@@ -406,7 +406,7 @@ namespace form
                     }
                     if (((this.tabs_.Length > 1) && (!this.view_.CheckTouch(11)) && (!this.view_.CheckTouch(13))))
                     {
-                        surface.GameView.AddTouch(g, TYPE_TALENT_MENU, tabX, tabY, tabW, tabH, ((1835008 | t)), bririlin.unity.surface.TouchOption.Create(4));
+                        surface.GameView.AddTouch(g, TYPE_TALENT_MENU, tabX, tabY, tabW, tabH, ((1835008 | t)), kairo.unity.surface.TouchOption.Create(4));
                     }
                     if (((kind == 2) && this.apdat_.IsTouchGuide(0x15)))
                     {
@@ -516,7 +516,7 @@ namespace form
                     int index = list[row];
                     if ((index >= 0) && ((index % 2) == 0))
                     {
-                        g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(230, 230, 0xff));
+                        g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(230, 230, 0xff));
                         g.FillRect(((float)(box[9] + 2)), ((float)(y - 3)), ((float)((box[7] - box[9]) - 4)), 18f);
                     }
                     if (index == -1)
@@ -528,10 +528,10 @@ namespace form
                     if (index >= 0)
                     {
                         int[] team = entryRecord.temas_[index];
-                        g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(0x1e, 0x1e, 0x1e));
+                        g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0x1e, 0x1e, 0x1e));
                         if (team[0] == 0)
                         {
-                            g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(0, 0, 0xff));
+                            g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0, 0, 0xff));
                         }
                         g.DrawString(java.lang.JString.ValueOf((index + 1)), ((float)(box[9] + 10)), ((float)(y + 2)));
                         g.DrawString(this.apdat_.teamData_[team[0]].GetName(), ((float)(box[9] + 25)), ((float)(y + 2)));
@@ -609,7 +609,7 @@ namespace form
                         int gaugeWidth = 29;
                         int gaugeX = (((box[7] - 10) - gaugeWidth));
                         int gaugeY = y;
-                        g.PushMatrix(bririlin.unity.ui.Matrix.ScaleTemporary(0.67f, 0.67f, 0f, 0f));
+                        g.PushMatrix(kairo.unity.ui.Matrix.ScaleTemporary(0.67f, 0.67f, 0f, 0f));
                         this.apdat_.resCom_.DrawSeb(g, ((float)gaugeX), ((float)gaugeY), TYPE_RECEIVED_MARKET, 0);
                         g.PopMatrix();
                         this.apdat_.DrawRankGauge(g, gaugeX, (gaugeY + 7), gaugeWidth, this.apdat_.save_.ints[TYPE_LAYOFF], this.apdat_.GetNextRankPoint(-1), entry.GetRankPoint(0));

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
-using bririlin.unity.form;
-using bririlin.unity.surface;
+using kairo.unity.form;
+using kairo.unity.surface;
 using game;
 using data;
-using bririlin.common.cfg;
-using bririlin.unity.io;
-using bririlin.unity.ui;
+using kairo.common.cfg;
+using kairo.unity.io;
+using kairo.unity.ui;
 using system.billing.ui;
 using system;
 using game.multiplay;
@@ -56,7 +56,7 @@ namespace form
                         int num4 = sprite[5] * 2;
                         if (num3 > 0 && num4 > 0)
                         {
-                            bririlin.unity.ui.Image image = apdat_.resGame_.img[sprite[1]];
+                            kairo.unity.ui.Image image = apdat_.resGame_.img[sprite[1]];
                             int num5 = sprite[6];
                             int num6 = GameForm.VIEW_Y + sprite[7];
                             int num7 = num3;
@@ -863,7 +863,7 @@ namespace form
                     }
                     return true;
                 }
-                BririlinService instance2 = BririlinService.GetInstance();
+                KairoService instance2 = KairoService.GetInstance();
                 try
                 {
                     if (this.thState_ == 2)
@@ -949,10 +949,10 @@ namespace form
                     {
                         if (this.thMode_ == 7 && this.type_ == TYPE_TREASURE_SHOP && !instance2.Check(65536))
                         {
-                            base.Push(this.MakeTalkForm(this.chara_.id_, BririlinText.LT("哎呀，<br>与本部的<co=60,100,200>通信</co>失败了。"), string.Empty));
-                            base.Push(this.MakeTalkForm(this.chara_.id_, BririlinText.LT("请确认电波与通信的状态后，<br>再到店里来吧……"), string.Empty));
-                            base.Push(this.MakeTalkForm(this.chara_.id_, BririlinText.LT("届时这里会摆满各种有用的商品。"), string.Empty));
-                            base.Push(this.MakeTalkForm(this.chara_.id_, BririlinText.LT("所以……<br>我会恭候您的再次光临。"), string.Empty));
+                            base.Push(this.MakeTalkForm(this.chara_.id_, KairoText.LT("哎呀，<br>与本部的<co=60,100,200>通信</co>失败了。"), string.Empty));
+                            base.Push(this.MakeTalkForm(this.chara_.id_, KairoText.LT("请确认电波与通信的状态后，<br>再到店里来吧……"), string.Empty));
+                            base.Push(this.MakeTalkForm(this.chara_.id_, KairoText.LT("届时这里会摆满各种有用的商品。"), string.Empty));
+                            base.Push(this.MakeTalkForm(this.chara_.id_, KairoText.LT("所以……<br>我会恭候您的再次光临。"), string.Empty));
                             instance2.On(65536);
                             if (this.type_ == TYPE_TREASURE_SHOP)
                             {

@@ -1,10 +1,10 @@
 using system;
-using bririlin.unity.ui;
-using bririlin.unity.util;
-using bririlin.unity.io;
-using bririlin.unity.surface;
-using bririlin.unity.form;
-using bririlin.common.cfg;
+using kairo.unity.ui;
+using kairo.unity.util;
+using kairo.unity.io;
+using kairo.unity.surface;
+using kairo.unity.form;
+using kairo.common.cfg;
 using main;
 using system.coin;
 using system.coin.ui;
@@ -24,10 +24,10 @@ namespace form
 {
 	public partial class SubForm : MyFormBase, java.lang.JRunnable
 	{
-		private void TYPE_CONFIG_Draw(bririlin.unity.ui.Graphics g)
+		private void TYPE_CONFIG_Draw(kairo.unity.ui.Graphics g)
 		{
 			int offset = -35;
-			if (bririlin.unity.util.Language.English())
+			if (kairo.unity.util.Language.English())
 			{
 				offset = 10;
 			}
@@ -75,11 +75,11 @@ namespace form
 				}
 				if (i == CONFIG_BGM || i == CONFIG_SE)
 				{
-					g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
+					g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
 					g.DrawString((long)value, (float)(valueLeft - 12), (float)y, 4);
-					surface.GameView.AddTouch(g, 21, touchLeft, y - 6, valueLeft + 20 - touchLeft, 24, 131072 | i, bririlin.unity.surface.TouchOption.Create().ExtendValues(65552));
-					surface.GameView.AddTouch(g, 20, valueRight - 20, y - 6, 240, 24, 131072 | i, bririlin.unity.surface.TouchOption.Create().ExtendValues(65554));
-					surface.GameView.AddTouch(g, 19, valueLeft + 25, y - 6, valueRight - valueLeft - 50, 24, CONFIG_VALUES[i], bririlin.unity.surface.TouchOption.Drag(g.GetOriginX() + valueLeft + 25, g.GetOriginY(), valueRight - valueLeft - 50, 0, 6, 0).Flag(4).ExtendValues(131072 | i));
+					surface.GameView.AddTouch(g, 21, touchLeft, y - 6, valueLeft + 20 - touchLeft, 24, 131072 | i, kairo.unity.surface.TouchOption.Create().ExtendValues(65552));
+					surface.GameView.AddTouch(g, 20, valueRight - 20, y - 6, 240, 24, 131072 | i, kairo.unity.surface.TouchOption.Create().ExtendValues(65554));
+					surface.GameView.AddTouch(g, 19, valueLeft + 25, y - 6, valueRight - valueLeft - 50, 24, CONFIG_VALUES[i], kairo.unity.surface.TouchOption.Drag(g.GetOriginX() + valueLeft + 25, g.GetOriginY(), valueRight - valueLeft - 50, 0, 6, 0).Flag(4).ExtendValues(131072 | i));
 				}
 				else
 				{
@@ -141,11 +141,11 @@ namespace form
 							}
 							if (j == 0)
 							{
-								surface.GameView.AddTouch(g, 6, touchLeft, y - 6, division[1] + 2 - touchLeft, 24, Tv(CONFIG_VALUES[i], touchValue), bririlin.unity.surface.TouchOption.Create().ExtendValues(131072 | i));
+								surface.GameView.AddTouch(g, 6, touchLeft, y - 6, division[1] + 2 - touchLeft, 24, Tv(CONFIG_VALUES[i], touchValue), kairo.unity.surface.TouchOption.Create().ExtendValues(131072 | i));
 							}
 							else
 							{
-								surface.GameView.AddTouch(g, 6, division[0] - 2, y - 6, 240, 24, Tv(CONFIG_VALUES[i], touchValue), bririlin.unity.surface.TouchOption.Create().ExtendValues(131072 | i));
+								surface.GameView.AddTouch(g, 6, division[0] - 2, y - 6, 240, 24, Tv(CONFIG_VALUES[i], touchValue), kairo.unity.surface.TouchOption.Create().ExtendValues(131072 | i));
 							}
 						}
 					}
@@ -157,26 +157,26 @@ namespace form
 			y = base.GetBoxFooterY(area[8]);
 			if (select_ == CONFIG_QUALITY)
 			{
-				g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
+				g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
 				g.DrawString("如果设定为速度优先的话，", (float)(area[9] + 15), (float)y, 17);
 				g.DrawString("一部分的画面效果与显示将被删除。", (float)(area[9] + 15), (float)(y + 18), 17);
 			}
 			else if (select_ == CONFIG_SPEED)
 			{
-				g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
+				g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
 				g.DrawString("更改游戏的动作速度。", (float)(area[9] + 15), (float)y, 17);
-				g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(200, 0, 0));
+				g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(200, 0, 0));
 				g.DrawString("在通关之后可以进行更改。", (float)(area[9] + 15), (float)(y + 18));
 			}
 			else if (select_ == CONFIG_BGM || select_ == CONFIG_SE)
 			{
-				g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
+				g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
 				g.DrawString("设定游戏中的", (float)(area[9] + 15), (float)y, 17);
 				g.DrawString("音量。", (float)(area[9] + 15), (float)(y + 18), 17);
 			}
 			else if (select_ == CONFIG_CURRENCY)
 			{
-				g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
+				g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
 				g.DrawString("可以更改金钱的单位。", (float)(area[9] + 15), (float)y, 17);
 				g.DrawString("转换汇率是\\100 = $1。", (float)(area[9] + 15), (float)(y + 18), 17);
 			}
@@ -184,20 +184,20 @@ namespace form
 			{
 				if (Config.ADMOB_ENABLE && Config.TRIAL_VERSION)
 				{
-					g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(200, 0, 0));
+					g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(200, 0, 0));
 					g.DrawString(MyFormBase.En() ? "Landscape mode available" : "横向画面模式", (float)(area[9] + 15), (float)y, 17);
 					g.DrawString(MyFormBase.En() ? "in the Full Version!" : "可以在正式版中进行使用!!", (float)(area[9] + 15), (float)(y + 18), 17);
 				}
 				else
 				{
-					g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
+					g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
 					g.DrawString("设定是否要让画面", (float)(area[9] + 15), (float)y, 17);
 					g.DrawString("随着设备旋转而旋转。", (float)(area[9] + 15), (float)(y + 18), 17);
 				}
 			}
 			else if (select_ == CONFIG_CHANGE_SPEED)
 			{
-				g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
+				g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
 				g.DrawString("将游戏中的速度单位", (float)(area[9] + 15), (float)y, 17);
 				g.DrawString("变更为mph、km/h。", (float)(area[9] + 15), (float)(y + 18), 17);
 			}
@@ -230,7 +230,7 @@ namespace form
 
 		private static void TYPE_BUY_BILLING_ITEM_Init()
 		{
-			_ = system.BririlinService.GetInstance();
+			_ = system.KairoService.GetInstance();
 			_ = MyBilling.GetInstance();
 		}
 
@@ -243,9 +243,9 @@ namespace form
 			}
 			else
 			{
-				text = system.BririlinText.LT("请开启通信功能，确认信号再重新进行启动。\n在关闭通信功能时，将无法使用一部分功能。");
+				text = system.KairoText.LT("请开启通信功能，确认信号再重新进行启动。\n在关闭通信功能时，将无法使用一部分功能。");
 			}
-			textLay_ = new bririlin.unity.ui.TextLayout();
+			textLay_ = new kairo.unity.ui.TextLayout();
 			textLay_.SetSize(166f, 124f);
 			textLay_.SetLineSpace(6);
 			textLay_.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
@@ -258,7 +258,7 @@ namespace form
 			string url = (Config.DEBUG ? "http://test.racing-portal.example/" : "http://racing-portal.example/");
 			if (main.AppData.GetPlatform() == 3)
 			{
-				if (bririlin.unity.util.Language.Japanese())
+				if (kairo.unity.util.Language.Japanese())
 				{
 					url = url + "iphone/policy/app_gm" + Config.PID + "_kiyaku.html";
 				}
@@ -267,7 +267,7 @@ namespace form
 					url = url + "iphone/en/policy/app_gm" + Config.PID + "_kiyaku.html";
 				}
 			}
-			else if (bririlin.unity.util.Language.Japanese())
+			else if (kairo.unity.util.Language.Japanese())
 			{
 				url = url + "android/policy/app_gm" + Config.PID + "_kiyaku.html";
 			}
@@ -275,9 +275,9 @@ namespace form
 			{
 				url = url + "android/en/policy/app_gm" + Config.PID + "_kiyaku.html";
 			}
-			if (!bririlin.unity.ui.Canvas.OpenBrowser(url))
+			if (!kairo.unity.ui.Canvas.OpenBrowser(url))
 			{
-				base.Push(MakeDialog(system.BririlinText.LT("通信失败了。")));
+				base.Push(MakeDialog(system.KairoText.LT("通信失败了。")));
 			}
 			return Pop();
 		}
@@ -290,8 +290,8 @@ namespace form
 		private void TYPE_NEW_ENTRY_Init()
 		{
 			circuit_ = entry_.GetCircuit(-1);
-			imgCircuits_ = new bririlin.unity.ui.Image[1][] { new[] { circuit_.GetChart(false) } };
-			resEvents_ = new bririlin.unity.ui.ResourceManager[5];
+			imgCircuits_ = new kairo.unity.ui.Image[1][] { new[] { circuit_.GetChart(false) } };
+			resEvents_ = new kairo.unity.ui.ResourceManager[5];
 			eventIds_ = new[] { 2 };
 			SetEvent(0);
 			jingle_ = 5;
@@ -335,7 +335,7 @@ namespace form
 
 		private void TYPE_FRIENDAUB_GET_Init()
 		{
-			resEvents_ = new bririlin.unity.ui.ResourceManager[5];
+			resEvents_ = new kairo.unity.ui.ResourceManager[5];
 			eventIds_ = new[] { 2 };
 			SetEvent(0);
 			jingle_ = 5;
@@ -345,12 +345,12 @@ namespace form
 		{
 			if (license_.Check(2))
 			{
-				apdat_.resSociety_ = new bririlin.unity.ui.ResourceManager("img0.inf").SetRecordNameBits(0);
+				apdat_.resSociety_ = new kairo.unity.ui.ResourceManager("img0.inf").SetRecordNameBits(0);
 				apdat_.resSociety_.Load(RecordStore.ReadRecord(1, 28), 3);
 			}
 			else
 			{
-				apdat_.resSociety_ = new bririlin.unity.ui.ResourceManager("img1.inf").SetRecordNameBits(0);
+				apdat_.resSociety_ = new kairo.unity.ui.ResourceManager("img1.inf").SetRecordNameBits(0);
 				apdat_.resSociety_.Load(RecordStore.ReadRecord(1, 28), 3);
 			}
 			apdat_.PlayJingle(5, 20);
@@ -460,7 +460,7 @@ namespace form
 
 		private void TYPE_OWNER_SKILL_Init()
 		{
-			resEvents_ = new bririlin.unity.ui.ResourceManager[5];
+			resEvents_ = new kairo.unity.ui.ResourceManager[5];
 			eventIds_ = new[] { 2 };
 			SetEvent(0);
 			System.Collections.Generic.List<int> skilled = new System.Collections.Generic.List<int>();
@@ -552,7 +552,7 @@ namespace form
 				}
 				row++;
 			}
-			bririlin.unity.util.ArrayUtil.Sort<int[]>(positions, delegate(int[] e1, int[] e2)
+			kairo.unity.util.ArrayUtil.Sort<int[]>(positions, delegate(int[] e1, int[] e2)
 			{
 				int result = main.Util.Compare(e1[2], e2[2]);
 				return (result != 0) ? result : main.Util.Compare(new int[2]
@@ -564,7 +564,7 @@ namespace form
 					e2[0],
 					e2[1]
 				});
-			}, (bririlin.unity.util.ArrayUtil.ChangeMethod)null);
+			}, (kairo.unity.util.ArrayUtil.ChangeMethod)null);
 			System.Collections.Generic.List<object[]> entries = new System.Collections.Generic.List<object[]>();
 			for (int k = 0; k < owners.Count && k < positions.Count; k++)
 			{
@@ -576,7 +576,7 @@ namespace form
 					main.Util.Random(100)
 				});
 			}
-			bririlin.unity.util.ArrayUtil.Sort<object[]>(entries, delegate(object[] e1, object[] e2)
+			kairo.unity.util.ArrayUtil.Sort<object[]>(entries, delegate(object[] e1, object[] e2)
 			{
 				int[] pos1 = new int[2]
 				{
@@ -589,7 +589,7 @@ namespace form
 					(int)e2[2]
 				};
 				return main.Util.Compare(pos1, pos2);
-			}, (bririlin.unity.util.ArrayUtil.ChangeMethod)null);
+			}, (kairo.unity.util.ArrayUtil.ChangeMethod)null);
 			ary1_ = new java.util.Vector();
 			for (int l = 0; l < entries.Count; l++)
 			{
@@ -671,7 +671,7 @@ namespace form
 
 		private void TYPE_EVOLUTION_Init()
 		{
-			resEvents_ = new bririlin.unity.ui.ResourceManager[5];
+			resEvents_ = new kairo.unity.ui.ResourceManager[5];
 			eventIds_ = new[] { 2 };
 			SetEvent(0);
 			int groupId = -1;
@@ -737,7 +737,7 @@ namespace form
 
 		private void TYPE_EVOLUTION_WINDOW_Init()
 		{
-			resEvents_ = new bririlin.unity.ui.ResourceManager[5];
+			resEvents_ = new kairo.unity.ui.ResourceManager[5];
 			eventIds_ = new[] { 2 };
 			SetEvent(0);
 			if (ary1_ == null)
@@ -751,7 +751,7 @@ namespace form
 
 		private void TYPE_USE_TOOL_Init()
 		{
-			resEvents_ = new bririlin.unity.ui.ResourceManager[5];
+			resEvents_ = new kairo.unity.ui.ResourceManager[5];
 			eventIds_ = new[] { 2 };
 			SetEvent(0);
 		}
@@ -802,7 +802,7 @@ namespace form
 		private void TYPE_TUNEUPD_MACHINE_Init()
 		{
 			CarData carData = apdat_.carData_[arg2_];
-			resEvents_ = new bririlin.unity.ui.ResourceManager[5];
+			resEvents_ = new kairo.unity.ui.ResourceManager[5];
 			eventIds_ = new[] { 2 };
 			SetEvent(0);
 			int[][] specks = java.util.JTool.MakeArray<int[][]>(new int[] { 28, 3 });
@@ -897,7 +897,7 @@ namespace form
 
 		private void TYPE_MATCHRACE_RESULT_Init()
 		{
-			resEvents_ = new bririlin.unity.ui.ResourceManager[5];
+			resEvents_ = new kairo.unity.ui.ResourceManager[5];
 			if (entry_ != null && entry_.GetTimeZone(-1) == 3)
 			{
 				eventIds_ = new[] { 4 };

@@ -23,7 +23,6 @@ using system.billing;
 using game;
 using game.multiplay;
 using data;
-using java = kairo.unity.java;
 
 namespace form
 {

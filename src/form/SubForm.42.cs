@@ -2,12 +2,12 @@ namespace form {
 	using System;
 	using System.Collections.Generic;
 	using java.lang;
-	using bririlin.common.cfg;
-	using bririlin.dx;
-	using bririlin.system;
-	using bririlin.unity;
-	using bririlin.unity.ui;
-	using bririlin.unity.form;
+	using kairo.common.cfg;
+	using kairo.dx;
+	using kairo.system;
+	using kairo.unity;
+	using kairo.unity.ui;
+	using kairo.unity.form;
 	using main;
 	using data;
 	using game;
@@ -16,7 +16,7 @@ namespace form {
 	using system.form;
 	using system.friend.ui;
 
-    using Random = bririlin.dx.Random;
+    using Random = kairo.dx.Random;
     using Object = System.Object;
     using Exception = System.Exception;
     using ArgumentException = System.ArgumentException;

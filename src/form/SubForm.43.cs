@@ -2,10 +2,10 @@ using game;
 using java;
 using java.lang;
 using java.util;
-using bririlin.common.factor;
-using bririlin.unity;
-using bririlin.unity.form;
-using bririlin.unity.ui;
+using kairo.common.factor;
+using kairo.unity;
+using kairo.unity.form;
+using kairo.unity.ui;
 using main;
 using panel;
 using System;
@@ -933,7 +933,7 @@ namespace form
             {
                 this.page_ = (this.page_ + 1 + this.pagesNum_) % this.pagesNum_;
             }
-            if (this.canvas_.CheckKeyPulse(1048576) || (bririlin.common.cfg.Config.DEBUG_CMD && this.canvas_.CheckKeyState(64)))
+            if (this.canvas_.CheckKeyPulse(1048576) || (kairo.common.cfg.Config.DEBUG_CMD && this.canvas_.CheckKeyState(64)))
             {
                 this.page_++;
                 if (this.page_ >= this.pagesNum_)

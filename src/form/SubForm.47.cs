@@ -10,14 +10,14 @@
 using System;
 using System.Collections.Generic;
 using form;
-using bririlin;
-using bririlin.common;
-using bririlin.common.cfg;
-using bririlin.unity;
-using bririlin.unity.form;
-using bririlin.unity.graph;
-using bririlin.unity.io;
-using bririlin.unity.res;
+using kairo;
+using kairo.common;
+using kairo.common.cfg;
+using kairo.unity;
+using kairo.unity.form;
+using kairo.unity.graph;
+using kairo.unity.io;
+using kairo.unity.res;
 using main;
 
 namespace form{

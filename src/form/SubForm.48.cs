@@ -1,12 +1,12 @@
-using bririlin.common.cfg;
-using bririlin.doukagame;
-using bririlin.json;
-using bririlin.panel;
-using bririlin.sound;
-using bririlin.ui;
-using bririlin.unity.form;
-using bririlin.unity.system;
-using bririlin.unity.ui;
+using kairo.common.cfg;
+using kairo.doukagame;
+using kairo.json;
+using kairo.panel;
+using kairo.sound;
+using kairo.ui;
+using kairo.unity.form;
+using kairo.unity.system;
+using kairo.unity.ui;
 using dalviren.panel;
 using main;
 using native;
@@ -372,7 +372,7 @@ namespace form
 			{
 				value1_ = 0;
 
-				string url = "https://play.google.com/store/apps/details?id=" + IApplication.GetCurrentApp().GetPackageName() + "&referrer=friend_invitation%3D" + BririlinBase.GetInstance().GetFriendId();
+				string url = "https://play.google.com/store/apps/details?id=" + IApplication.GetCurrentApp().GetPackageName() + "&referrer=friend_invitation%3D" + KairoBase.GetInstance().GetFriendId();
 				string subject = LT("好友介绍 开幕方程式赛车2");
 				string body = LT("", url);
 				AppPlugin.LaunchMailer(subject, body);
@@ -620,14 +620,14 @@ namespace form
 										//在庫切れ
 										if(item.GetState() == (int)BillingItem.STATE.SOLD_OUT)
                                         {
-											return base.Push(MakeTalkForm(system.billing.MyBilling.SHOP_OWNER, BririlinText.LT("啊，残念，<br>这已经<co=60,100,200>卖光了</co>。<br>请看看其它商品吧。"), java.lang.JString.ValueOf(-1)));
+											return base.Push(MakeTalkForm(system.billing.MyBilling.SHOP_OWNER, KairoText.LT("啊，残念，<br>这已经<co=60,100,200>卖光了</co>。<br>请看看其它商品吧。"), java.lang.JString.ValueOf(-1)));
 										}
-										system.BririlinService service = system.BririlinService.GetInstance();
+										system.KairoService service = system.KairoService.GetInstance();
 										if (service.Check(0x80000)==false)
                                         {
-											base.Push(MakeTalkForm(system.billing.MyBilling.SHOP_OWNER, BririlinText.LT("哎呀，眼光挺高的嘛。"), string.Empty));
-											base.Push(MakeTalkForm(system.billing.MyBilling.SHOP_OWNER, BririlinText.LT("这是<co=60,100,200>用真实货币购买</co>的牛逼商品。"), string.Empty));
-											base.Push(MakeTalkForm(system.billing.MyBilling.SHOP_OWNER, BririlinText.LT("儿童请在<co=60,100,200>监护人</co>的确认下购买商品。呵呵呵。"), string.Empty));
+											base.Push(MakeTalkForm(system.billing.MyBilling.SHOP_OWNER, KairoText.LT("哎呀，眼光挺高的嘛。"), string.Empty));
+											base.Push(MakeTalkForm(system.billing.MyBilling.SHOP_OWNER, KairoText.LT("这是<co=60,100,200>用真实货币购买</co>的牛逼商品。"), string.Empty));
+											base.Push(MakeTalkForm(system.billing.MyBilling.SHOP_OWNER, KairoText.LT("儿童请在<co=60,100,200>监护人</co>的确认下购买商品。呵呵呵。"), string.Empty));
 											service.On(0x80000);
 											try
 											{
@@ -693,7 +693,7 @@ namespace form
 					if (Jp() == false) url += "/en";
 					url += "/faq";
 					url += "/faq_gm" + Config.PID + ".html#billing";
-					bririlin.unity.ui.Canvas.OpenBrowser(url);
+					kairo.unity.ui.Canvas.OpenBrowser(url);
 				}
 				else if(apdat_.IsPushSoftLabel(TYPE_ENTRY_RACE))
 				{
@@ -704,7 +704,7 @@ namespace form
 					base.SetSoftLabel(string.Empty, string.Empty, null, null);
 					canvas_.UpdateSoftLabel();
 					password_ = null;
-					system.panel.InputPanel inputPanel = new system.panel.InputPanel(BririlinText.LT("请输入\n支援专用的商店密码"), string.Empty, 12, 0, BririlinText.LT("商店密码"));
+					system.panel.InputPanel inputPanel = new system.panel.InputPanel(KairoText.LT("请输入\n支援专用的商店密码"), string.Empty, 12, 0, KairoText.LT("商店密码"));
 					inputPanel.Show(canvas_, delegate (string password)
 					{
 						password_ = password;

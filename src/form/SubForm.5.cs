@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using data;
 using game;
 using game.ui;
-using bririlin.unity;
-using bririlin.unity.surface;
-using bririlin.unity.ui;
-using bririlin.unity.util;
+using kairo.unity;
+using kairo.unity.surface;
+using kairo.unity.ui;
+using kairo.unity.util;
 using main;
 using surface;
 

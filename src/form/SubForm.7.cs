@@ -8,8 +8,8 @@
  * search MENU_HIERARCHY rows, whose first entry is a parent menu, to decide whether a visible
  * touch guide points at a menu.
  */
-using bririlin.unity.ui;
-using bririlin.unity.graph;
+using kairo.unity.ui;
+using kairo.unity.graph;
 using java.lang;
 using game.paint;
 using game.map;
@@ -828,7 +828,7 @@ namespace form
 		{
 			data.EntryData entryData = this.apdat_.entryData_[this.list1_[this.page_]];
 			data.CircuitData circuitData = this.apdat_.circuitData_[entryData.circuits_[item.Index][0]];
-			bririlin.unity.ui.Image chart = circuitData.GetChart(false);
+			kairo.unity.ui.Image chart = circuitData.GetChart(false);
 			int[] mapInfo = this.apdat_.mapInfo_[circuitData.course_][circuitData.stage_];
 			// The source size in mapInfo[3] and [4] is scaled by ClampMax of the two width ratios.
 			// The chart is centred on width / 2 vertically as well, plus 10.

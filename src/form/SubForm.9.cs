@@ -9,7 +9,6 @@
  */
 namespace form
 {
-	using java = global::java;
 	using kairo = global::kairo;
 	using main = global::main;
 	using system = global::system;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using java = biz.source_code;
 using kairo.unity.util;
 using gs = game.stores;
 using kairo;

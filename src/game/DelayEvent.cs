@@ -2,7 +2,6 @@ using kairo.unity.util;
 using kairo;
 using data;
 using gs = game.stores;
-using java = biz.source_code;
 
 using main;
 

@@ -2,10 +2,10 @@ using System;
 using System.Threading;
 using cfg;
 using form;
-using bririlin.unity.form;
-using bririlin.unity.io;
-using bririlin.unity.ui;
-using bririlin.unity.util;
+using kairo.unity.form;
+using kairo.unity.io;
+using kairo.unity.ui;
+using kairo.unity.util;
 using java.lang;
 using java.io;
 using java.util;
@@ -309,7 +309,7 @@ namespace main
                 }
                 str7 += str8;
             }
-            if (bririlin.common.cfg.Config.APPLI_TYPE == 0)
+            if (kairo.common.cfg.Config.APPLI_TYPE == 0)
             {
                 Draw(str7);
                 while ((canvas.GetKeypadState() & FLAG_KERS) != 0)
@@ -344,7 +344,7 @@ namespace main
                         Draw(str7);
                         //---- セーブデータ
                         byte[] array = null;
-                        if (bririlin.common.cfg.Config.APPLI_TYPE == 0)
+                        if (kairo.common.cfg.Config.APPLI_TYPE == 0)
                         {
                             if (type == 1) // scratchpad
                             {
@@ -376,7 +376,7 @@ namespace main
                                 }
                             }
                         }
-                        else if (bririlin.common.cfg.Config.APPLI_TYPE == 1)
+                        else if (kairo.common.cfg.Config.APPLI_TYPE == 1)
                         {
                             try
                             {
@@ -389,11 +389,11 @@ namespace main
                                 flag = true;
                             }  
                         }
-                        String str10 = bririlin.common.cfg.Config.URL_SP + "&ver=" + 108;
+                        String str10 = kairo.common.cfg.Config.URL_SP + "&ver=" + 108;
                         byte[][] array5 = new byte[(array.Length + 51200 - 1) / 51200 + 1][];
                         String[] array6 = new String[array5.Length];
                         String[] array7 = new String[array6.Length];
-                        if (bririlin.common.cfg.Config.DEBUG)
+                        if (kairo.common.cfg.Config.DEBUG)
                         {
                             String arg2 = ((save_ != null) ? save_.strs[0] : String.Empty) + "\n" + text + "\n";
                             try
@@ -448,7 +448,7 @@ namespace main
                             }
                             catch (Exception exception)
                             {
-                                if (bririlin.common.cfg.Config.PRINT)
+                                if (kairo.common.cfg.Config.PRINT)
                                 {
                                     Log.Info(exception);
                                 }
@@ -486,7 +486,7 @@ namespace main
                 }
                 catch (Exception exception) 
                 {
-                    if (bririlin.common.cfg.Config.PRINT)
+                    if (kairo.common.cfg.Config.PRINT)
                     {
                         Log.Info(exception);
                     }

@@ -9,17 +9,17 @@ namespace main
     using game.map;
     using game.paint;
     using java.lang;
-    using bririlin.unity.graph;
-    using bririlin.unity.ui;
-    using bririlin.unity.util;
+    using kairo.unity.graph;
+    using kairo.unity.ui;
+    using kairo.unity.util;
 
     #endregion
 
-    public partial class AppData : bririlin.unity.ui.SaveRecorder
+    public partial class AppData : kairo.unity.ui.SaveRecorder
     {
         #region Methods
 
-        public float[] DrawSeb(bririlin.unity.ui.Graphics g, float x, float y, bririlin.unity.ui.Seb seb, bririlin.unity.ui.Image[] imgs, int frame, int w1000, int h1000, int maxWidth, int maxHeight)
+        public float[] DrawSeb(kairo.unity.ui.Graphics g, float x, float y, kairo.unity.ui.Seb seb, kairo.unity.ui.Image[] imgs, int frame, int w1000, int h1000, int maxWidth, int maxHeight)
         {
             drawSeb_tmp[0] = x;
             drawSeb_tmp[1] = y;
@@ -53,7 +53,7 @@ namespace main
                     mHeight = sprite[5];
                 }
 
-                bririlin.unity.ui.Image img = imgs[sprite[1]];
+                kairo.unity.ui.Image img = imgs[sprite[1]];
                 int drawWidth = ((mWidth - 1) * w1000) / 1000;
                 int drawHeight = ((mHeight - 1) * h1000) / 1000;
                 if (w1000 > 0)
@@ -128,11 +128,11 @@ namespace main
             return drawSeb_tmp;
         }
 
-        public void DrawSebU(bririlin.unity.ui.Graphics g, int x, int y, bririlin.unity.ui.Seb seb, bririlin.unity.ui.Image[] imgs, int frame, int ucnt)
+        public void DrawSebU(kairo.unity.ui.Graphics g, int x, int y, kairo.unity.ui.Seb seb, kairo.unity.ui.Image[] imgs, int frame, int ucnt)
         {
             foreach (int[] sprite in seb.GetSprites(frame))
             {
-                bririlin.unity.ui.Image img = imgs[sprite[1]];
+                kairo.unity.ui.Image img = imgs[sprite[1]];
 
                 if (sprite[2] + (ucnt * sprite[4]) + sprite[4] < img.GetWidth())
                 {
@@ -145,10 +145,10 @@ namespace main
             }
         }
 
-        public void DrawSebU(bririlin.unity.ui.Graphics g, int x, int y, bririlin.unity.ui.Seb seb, bririlin.unity.ui.Image[] imgs, int frame, int layer, int ucnt)
+        public void DrawSebU(kairo.unity.ui.Graphics g, int x, int y, kairo.unity.ui.Seb seb, kairo.unity.ui.Image[] imgs, int frame, int layer, int ucnt)
         {
             int[] sprite = seb.GetSprite(frame, layer);
-            bririlin.unity.ui.Image img = imgs[sprite[1]];
+            kairo.unity.ui.Image img = imgs[sprite[1]];
 
             if (sprite[2] + (ucnt * sprite[4]) + sprite[4] < img.GetWidth())
             {
@@ -160,11 +160,11 @@ namespace main
             }
         }
 
-        public void DrawSebV(bririlin.unity.ui.Graphics g, int x, int y, bririlin.unity.ui.Seb seb, bririlin.unity.ui.Image[] imgs, int frame, int vcnt)
+        public void DrawSebV(kairo.unity.ui.Graphics g, int x, int y, kairo.unity.ui.Seb seb, kairo.unity.ui.Image[] imgs, int frame, int vcnt)
         {
             foreach (int[] sprite in seb.GetSprites(frame))
             {
-                bririlin.unity.ui.Image img = imgs[sprite[1]];
+                kairo.unity.ui.Image img = imgs[sprite[1]];
 
                 if (sprite[3] + (vcnt * sprite[5]) + sprite[5] < img.GetHeight())
                 {
@@ -177,7 +177,7 @@ namespace main
             }
         }
 
-        public void DrawSeb(bririlin.unity.ui.Graphics g, int x, int y, bririlin.unity.ui.Seb seb, bririlin.unity.ui.Image img, int frame)
+        public void DrawSeb(kairo.unity.ui.Graphics g, int x, int y, kairo.unity.ui.Seb seb, kairo.unity.ui.Image img, int frame)
         {
             foreach (int[] sprite in seb.GetSprites(frame))
             {
@@ -190,7 +190,7 @@ namespace main
             }
         }
 
-        public void DrawSebReverse(bririlin.unity.ui.Graphics g, int x, int y, bririlin.unity.ui.Seb seb, int frame, bririlin.unity.ui.Image[] imgs)
+        public void DrawSebReverse(kairo.unity.ui.Graphics g, int x, int y, kairo.unity.ui.Seb seb, int frame, kairo.unity.ui.Image[] imgs)
         {
             foreach (int[] sprite in seb.GetSprites(frame))
             {
@@ -203,7 +203,7 @@ namespace main
             }
         }
 
-        public void DrawCar(bririlin.unity.ui.Graphics g, float x, float y, game.Human human, int dir = -1, int flag = 0)
+        public void DrawCar(kairo.unity.ui.Graphics g, float x, float y, game.Human human, int dir = -1, int flag = 0)
         {
             if (dir == -1)
             {
@@ -326,7 +326,7 @@ namespace main
             DrawCar(g, x, y, pcar, pchara);
         }
 
-        public void DrawChara(bririlin.unity.ui.Graphics g, float x, float y, int sebId, int frame, data.Character chara, int flag = 0, int headDir = -1)
+        public void DrawChara(kairo.unity.ui.Graphics g, float x, float y, int sebId, int frame, data.Character chara, int flag = 0, int headDir = -1)
         {
             if (BitUtil.Check(flag, 2))
             {
@@ -451,7 +451,7 @@ namespace main
                     bool head = layer >= 10;
                     bool face = layer <= 1;
 
-                    bririlin.unity.ui.Image img = null;
+                    kairo.unity.ui.Image img = null;
                     if (face)
                     {
                         layer = c.head_;
@@ -541,7 +541,7 @@ namespace main
 
                     if (local)
                     {
-                        g.PushMatrix(bririlin.unity.ui.Matrix.TranslateTemporary(ax, ay));
+                        g.PushMatrix(kairo.unity.ui.Matrix.TranslateTemporary(ax, ay));
                         ax = ay = 0;
                     }
 
@@ -610,12 +610,12 @@ namespace main
             }
         }
 
-        public void DrawCar(bririlin.unity.ui.Graphics g, float x, float y, PaintCar car, int beginLayer = 0, int layerLength = -1)
+        public void DrawCar(kairo.unity.ui.Graphics g, float x, float y, PaintCar car, int beginLayer = 0, int layerLength = -1)
         {
             DrawCar(g, x, y, car, new PaintChara(), beginLayer, layerLength);
         }
 
-        public void DrawCar(bririlin.unity.ui.Graphics g, float x, float y, PaintCar car, PaintChara driver, int beginLayer = 0, int layerLength = -1)
+        public void DrawCar(kairo.unity.ui.Graphics g, float x, float y, PaintCar car, PaintChara driver, int beginLayer = 0, int layerLength = -1)
         {
             if ((car.Car != null) && (car.Car.state_ == 1))
             {
@@ -803,7 +803,7 @@ namespace main
                         DrawDownForce(g, x, y, car.Dir, car.DownForceFrame, car.DownForce);
                     }
 
-                    bririlin.unity.ui.Image img = null;
+                    kairo.unity.ui.Image img = null;
                     if (layer2 >= 50)
                     {
                         img = car.Data.GetImage(car.Color, car.Grade, car.Damaged);
@@ -1008,7 +1008,7 @@ namespace main
             }
         }
 
-        public void DrawOwner(bririlin.unity.ui.Graphics g, float x, float y, int sebId, int frame, game.Owner owner)
+        public void DrawOwner(kairo.unity.ui.Graphics g, float x, float y, int sebId, int frame, game.Owner owner)
         {
             bool local = g.CheckLocalMatrix();
             if (local)
@@ -1052,7 +1052,7 @@ namespace main
                 bool face = layer <= 1;
                 bool cap = layer == 3;
 
-                bririlin.unity.ui.Image img;
+                kairo.unity.ui.Image img;
                 if (face)
                 {
                     layer = owner.head_;
@@ -1118,12 +1118,12 @@ namespace main
             }
         }
 
-        public void DrawResident(bririlin.unity.ui.Graphics g, float x, float y, int seb, int frame, data.Character chara)
+        public void DrawResident(kairo.unity.ui.Graphics g, float x, float y, int seb, int frame, data.Character chara)
         {
             this.DrawResident(g, x, y, seb, frame, chara.talk_);
         }
 
-        public void DrawResident(bririlin.unity.ui.Graphics g, float x, float y, int seb, int frame, int id)
+        public void DrawResident(kairo.unity.ui.Graphics g, float x, float y, int seb, int frame, int id)
         {
             bool local = g.CheckLocalMatrix();
 
@@ -1218,7 +1218,7 @@ namespace main
             return str2;
         }
 
-        public int[] GetBRectSeb(bririlin.unity.ui.Seb seb, int x, int y, int frame)
+        public int[] GetBRectSeb(kairo.unity.ui.Seb seb, int x, int y, int frame)
         {
             short[] rect = seb.GetBoundingRect(frame);
             this.getBRectSeb_tmp[0] = x + rect[0];
@@ -1228,7 +1228,7 @@ namespace main
             return this.getBRectSeb_tmp;
         }
 
-        public void DrawVerticalScroll(bririlin.unity.ui.Graphics g, int x, int y, int w, int h, int value, int maximum, int largeChange)
+        public void DrawVerticalScroll(kairo.unity.ui.Graphics g, int x, int y, int w, int h, int value, int maximum, int largeChange)
         {
             if (maximum < (largeChange - 1))
             {
