@@ -1,6 +1,5 @@
 using java.io;
 using java.lang;
-using kairo.unity.android;
 using kairo.unity.graph;
 using kairo.unity.util;
 using main;

@@ -1,5 +1,4 @@
 using java.io;
-using kairo.unity.types;
 
 namespace data
 {

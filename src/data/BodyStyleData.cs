@@ -1,5 +1,4 @@
 using java.io;
-using kairo.unity.android;
 using kairo.unity.util;
 using main;
 

@@ -86,6 +86,15 @@ public class ItemData : BaseData {
 	/** グレインチップ */
 	public const int CATEGORY_GRAIN = 15;
 
+	/** ショップの絞り込みで使う分類 */
+	public enum CATEGORY {
+		RESEARCH = CATEGORY_RESEARCH,
+		METAL = CATEGORY_MEDAL,
+		POINT_RESET = CATEGORY_POINT,
+		SUPPLY = CATEGORY_FUEL,
+		SALE_PARTS = CATEGORY_SPECIAL,
+	}
+
 	// shops
 
 	/** 車体部品ショップ */
@@ -758,7 +767,7 @@ public class ItemData : BaseData {
 		}
 		
 		if(category_ == CATEGORY_RESEARCH) {
-			apdat_.AddPopupMessage(0, form.MyFormBase.LT("<0>の研究に着手した。", name_));
+			apdat_.AddPopupMessage(0, main.MyFormBase.LT("<0>の研究に着手した。", name_));
 			if(!apdat_.CheckAlreadyEvent(424)) {
 				if(findsScript_ != null && findsScript_.Length > 0) {
 					apdat_.ExecEvent(425, name_, null);

@@ -2,8 +2,6 @@ namespace data
 {
 	using System.Collections.Generic;
 
-	using EntryData    = data.EntryData;
-	using EventData    = data.EventData;
 	using ArrayUtil    = kairo.unity.util.ArrayUtil;
 	using JInteger     = java.lang.JInteger;
 	using InputStream  = java.io.InputStream;

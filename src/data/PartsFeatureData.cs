@@ -3,7 +3,6 @@ namespace data
 	using InputStream  = java.io.InputStream;
 	using OutputStream = java.io.OutputStream;
 	using AppData      = main.AppData;
-	using AppConst     = main.AppConst;
 	using ArrayUtil    = kairo.unity.util.ArrayUtil;
 	using Language     = kairo.unity.util.Language;
 	using StreamUtil   = kairo.unity.util.StreamUtil;

@@ -4,24 +4,16 @@ using data;
 using form;
 using game;
 using game.map;
-using game.sound;
 using java.lang;
 using java.util;
 using kairo.common.cfg;
-using kairo.unity.component;
 using kairo.unity.form;
 using kairo.unity.graph;
 using kairo.unity.system;
 using kairo.unity.ui;
 using kairo.unity.util;
 using main;
-using mapchip;
 using @record;
-using res;
-using store;
-using form.keyarea;
-using mapobj;
-using UniMapChip = form.mapchip.UniMapChip;
 namespace form
 {
 	public partial class GameForm : MyFormBase, JRunnable

@@ -119,6 +119,12 @@ namespace form
 			return 0;
 		}
 
+		/// 数に単位を付ける（例 1,200P）
+		private static string UNI(string unit, long value)
+		{
+			return Comma(value) + unit;
+		}
+
 		public override void SetTouchValue(int type, int value)
 		{
 		}

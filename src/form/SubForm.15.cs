@@ -5,47 +5,6 @@ namespace form
 {
     public partial class SubForm : MyFormBase, java.lang.JRunnable
     {
-        public const int TYPE_TUNE_MACHINE_LIST = 0x24;
-        public const int TYPE_TUNE_MACHINE = 0x25;
-        public const int TYPE_TRAINING = 0x28;
-        public const int TYPE_GROUPINFO = 0x2a;
-        public const int TYPE_RESEARCH_GROUP = 0x2d;
-        public const int TYPE_DEVCAR_GROUP = 0x2e;
-        public const int TYPE_TUNEUP_GROUP = 0x2f;
-        public const int TYPE_EMPROY_GROUP = 0x30;
-        public const int TYPE_EVOLUTION_GROUP = 0x31;
-        public const int TYPE_SALE_CAR = 0x37;
-        public const int TYPE_MEMBERLIST = 0x38;
-        public const int TYPE_MEMBER = 0x39;
-        public const int TYPE_OFFER = 0x3c;
-        public const int TYPE_COMPOSE_EXECUTE = 0x50;
-        public const int TYPE_PARTS_INFO = 120;
-        public const int TYPE_MATCHRACE_RESULT = 0x80;
-        public const int TYPE_MATCHRACE_REVANGE = 130;
-        public const int TYPE_ANALYSIS_GROUP = 0x83;
-        public const int TYPE_FRIENDAUB_EDIT = 0x99;
-
-        public int type_;
-        private int scrollValue_;
-        private int frame_;
-        public int value1_;
-        public int value3_;
-        public int mode_;
-        public int page_;
-        public data.ItemData itemData_;
-        public data.CarData carData_;
-        public game.Car car_;
-        public game.DataPack data_;
-        public game.CarKit kit_;
-        public data.DriveData drive_;
-        public data.EntryData entry_;
-        public data.TeamData team_;
-        public game.Car[] cars_;
-        public int[] list1_;
-        public game.ui.SwipeBox swipeBox_;
-        public int arg1_;
-        public System.Collections.Generic.List<game.map.DataTable> dataTable_;
-
         private void TYPE_GROUPINFO_Draw(kairo.unity.ui.Graphics g)
         {
             game.Group group = null;
@@ -126,8 +85,8 @@ namespace form
                     base.DrawScroll(g, numArray, 2, 1, 0, 0x20000);
                 }
                 int num7 = numArray[9] + 10;
-                int boxHeaderY = this.GetBoxHeaderY(numArray[6]);
-                boxHeaderY = this.GetBoxHeaderY(numArray[6]);
+                int boxHeaderY = GetBoxHeaderY(numArray[6]);
+                boxHeaderY = GetBoxHeaderY(numArray[6]);
                 boxHeaderY = numArray[6] + 7;
                 int imgType = 8;
                 int bodyFrame = this.apdat_.GetBodyFrame(8, this.loopCounter_);
@@ -326,7 +285,7 @@ namespace form
                             int[] numArray3 = this.apdat_.GetEvenlyDivisionArea(numArray[9] + 10, numArray[7] - 10, 10, k, 2);
                             if (k == 0)
                             {
-                                int[] area = base.DrawCommandMedal(g, numArray3[2], boxHeaderY, medal, "完毕", 1, 2, k == value3_);
+                                int[] area = DrawCommandMedal(g, numArray3[2], boxHeaderY, medal, "完毕", 1, 2, k == value3_);
                                 surface.GameView.AddTouch(g, 2, area[0], area[1], area[2], area[3], 0xe0000 | k);
                             }
                             else
@@ -427,7 +386,7 @@ namespace form
                     int[] numArray11 = base.DrawCommand(g, str4, (int)TYPE_PARTS_INFO, boxHeaderY, 2, true, 10, true);
                     surface.GameView.AddTouch(g, 2, numArray11[0], numArray11[1], numArray11[2], numArray11[3]);
                 }
-                boxHeaderY = this.GetBoxFooterY(numArray[8]);
+                boxHeaderY = GetBoxFooterY(numArray[8]);
                 int drawX = 0;
                 g.PushFont(8);
                 for (int m = 0; m < 5; m++)
@@ -541,7 +500,7 @@ namespace form
             int prevItemNum = this.dataTable_[mode_].List.Count;
             int[] numArray4 = base.DrawWindow(g, 0xda, 0xba, str2, 8, 8, 8, 4);
             int drawX = numArray4[9] + 10;
-            int boxHeaderY = this.GetBoxHeaderY(numArray4[6]);
+            int boxHeaderY = GetBoxHeaderY(numArray4[6]);
             int num9 = 50;
             base.DrawScroll(g, numArray4, 2, 1, 0, -1);
             boxHeaderY = numArray4[6] + 8;

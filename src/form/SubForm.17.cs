@@ -4,6 +4,7 @@ using game.ui;
 using main;
 using kairo.unity.ui;
 using kairo.unity.surface;
+using surface;
 
 namespace form {
 //MyForm用

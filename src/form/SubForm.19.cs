@@ -12,7 +12,6 @@ namespace form
 	using surface;
 	using system;
 	using system.billing;
-	using system.billing.advertising;
 	using system.billing.ui;
 	using system.coin;
 	using system.coin.ui;
@@ -457,7 +456,7 @@ namespace form
 			this.apdat_.resBilling_.DrawSeb(g, (float)(rect[3] + 128), (float)(rect[6] + 73), 0, 1);
 			g.ClearClip();
 			x = rect[9] + 35;
-			this.FillRect2(g, x, 87, 132, 21, Graphics.GetColorOfRGB(79, 79, 79), Graphics.GetColorOfRGB(236, 241, 249));
+			FillRect2(g, x, 87, 132, 21, Graphics.GetColorOfRGB(79, 79, 79), Graphics.GetColorOfRGB(236, 241, 249));
 			string provisionType = this.billingItem_.GetProvisionType();
 			if (provisionType.Equals("medal"))
 			{
@@ -480,7 +479,7 @@ namespace form
 			y = rect[6] + 59 + 8;
 			x = 23;
 			int barHeight = 46;
-			this.FillRect3(g, x, y, width, barHeight, Graphics.GetColorOfRGB(7, 57, 159), Graphics.GetColorOfRGB(206, 217, 152), Graphics.GetColorOfRGB(114, 140, 174));
+			FillRect3(g, x, y, width, barHeight, Graphics.GetColorOfRGB(7, 57, 159), Graphics.GetColorOfRGB(206, 217, 152), Graphics.GetColorOfRGB(114, 140, 174));
 			string text = KairoText.LT("同意用户守则并移动到市场");
 			g.SetColor(Graphics.GetColorOfRGB(255, 251, 240));
 			y += 8;

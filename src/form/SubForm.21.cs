@@ -3,16 +3,11 @@ namespace form
 	using kairo;
 	using kairo.unity;
 	using System.IO;
-	using com.google.zxing;
 	using data;
-	using data.tuner;
 	using game;
 	using game.map;
 	using game.paint;
-	using game.tempauto;
-	using recording;
 
-	using plat;
 
 	using surface;
 	using kairo.unity.ui;
@@ -20,13 +15,10 @@ namespace form
 	using java;
 	using main;
 	using System;
-	using fragment;
-	using kairo.unity.ui.cache;
-	using game.advDev;
 	using kairo.unity.graph;
 	using kairo.unity.form;
 
-	public partial class SubForm : form.MyFormBase, java.lang.JRunnable
+	public partial class SubForm : main.MyFormBase, java.lang.JRunnable
 	{
 		private void TYPE_EVOLUTION_Draw(Graphics g)
 		{
@@ -218,13 +210,13 @@ namespace form
 
             int gradeLimit;
             int cost;
-			int y = this.GetBoxHeaderY(array[6]);
+			int y = GetBoxHeaderY(array[6]);
 			
             int grade = this.GetGrade(this.data_, out gradeLimit, out cost);
             bool maxed = grade >= gradeLimit;
 
 
-			y = this.GetBoxHeaderY(array[6]);
+			y = GetBoxHeaderY(array[6]);
 			g.SetColor(30, 30, 30);
             g.DrawString(this.textAry_[0], (float)(array[9] + ((115 - array[9]) / 2)), (float)y, 2);
             this.apdat_.resCom_.DrawSebAnchor(g, (float)120f, (float)(y + 4), 5, 5, 2);
@@ -446,7 +438,7 @@ namespace form
             g.PopMatrix();
             }
             g.PopFont();
-            y = this.GetBoxFooterY(array[8]);
+            y = GetBoxFooterY(array[8]);
             int[] command = this.DrawCommand(g, "继续", 120, y, 2, true, 10, false);
             GameView.AddTouch(g, 2, command[0], command[1], command[2], command[3]);
         }
@@ -627,9 +619,9 @@ namespace form
 		{
             int[] array = DrawWindow(g, 218, 186, "设施一览", 8, 8, 21, 4);
             int x = array[9] + 10;
-            int y = this.GetBoxHeaderY(array[6]);
+            int y = GetBoxHeaderY(array[6]);
             this.DrawScroll(g, array, this.ary1_.Size(), 7, 0, 0x20000);
-            y = this.GetBoxHeaderY(array[6]);
+            y = GetBoxHeaderY(array[6]);
 			g.SetColor(60, 100, 200);
 			y = array[6] + 10;
 			for (int i = this.scrollValue_; i < (this.scrollValue_ + 7); i++) {
@@ -669,7 +661,7 @@ namespace form
 				}
 				y += 18;
 			}
-            y = this.GetBoxFooterY(array[8]);
+            y = GetBoxFooterY(array[8]);
             g.SetColor(60, 100, 200);
             g.DrawString("点击确认详细信息", (float)120f, (float)y, 2);
         }
@@ -681,7 +673,7 @@ namespace form
             }
             int[] array = DrawWindow(g, 218, 176, "关于能力", 8, 8, 21, 4);
             int x = array[9] + 10;
-            int y = this.GetBoxHeaderY(array[6]);
+            int y = GetBoxHeaderY(array[6]);
             y = array[6] + 10;
             for (int i = 0; i < Character.MAIN_STATUS.Length; i++) {
                 int statusId = Character.MAIN_STATUS[i];
@@ -705,7 +697,7 @@ namespace form
                 GameView.AddTouch(g, 10, x, y, (array[7] - 10) - x, 12, 0x20000 | i, kairo.unity.surface.TouchOption.Create(16));
                 y += 20;
             }
-            y = this.GetBoxFooterY(array[8]);
+            y = GetBoxFooterY(array[8]);
             g.SetColor(60, 100, 200);
             g.DrawString("请点击想要确认的项目", (float)120f, (float)y, 2);
         }

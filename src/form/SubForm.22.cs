@@ -13,110 +13,6 @@ namespace form
 {
     public partial class SubForm : MyFormBase, JRunnable
     {
-        public const int TYPE_TUNE_MACHINE = 37;
-
-        public const int TYPE_ENTRY_RACE = 38;
-
-        public const int TYPE_ENTRY_GRANDPRIX = 39;
-
-        public const int TYPE_TRAINING = 40;
-
-        public const int TYPE_GROUPINFO = 42;
-
-        public const int TYPE_TALENT_MENU = 44;
-
-        public const int TYPE_RESEARCH_GROUP = 45;
-
-        public const int TYPE_EMPROY_GROUP = 48;
-
-        public const int TYPE_GETITEM = 52;
-
-        public const int TYPE_SCRAP = 54;
-
-        public const int TYPE_MEMBER_MENU = 58;
-
-        public const int TYPE_OFFER = 60;
-
-        public const int TYPE_LAYOFF = 61;
-
-        public const int TYPE_REPORT = 63;
-
-        public const int TYPE_TUNEUPD_PARTS = 69;
-
-        public const int TYPE_TUNEUPD_MACHINE = 70;
-
-        public const int TYPE_RECONTRACT = 73;
-
-        public const int TYPE_COMPOSE_CAR_SELECT = 77;
-
-        public const int TYPE_COMPOSE_MATERIAL = 79;
-
-        public const int TYPE_COMPOSE_EXECUTE = 80;
-
-        public const int TYPE_EQUIP_PARTS = 82;
-
-        public const int TYPE_MATCHRACE_RESULT = 128;
-
-        public const int TYPE_CAR_COLOR_SELECT = 133;
-
-        public const int TYPE_BUILD_LIST = 135;
-
-        public const int TYPE_USE_TOOL_CHARA = 136;
-
-        public const int TYPE_EVOLUTION_SELECT = 139;
-
-        public const int TYPE_EVOLUTION = 141;
-
-        public const int TYPE_MODELCAR_INFO = 142;
-
-        public const int TYPE_OWNER_INFO = 143;
-
-        public const int TYPE_RIVALRACE_RESULT = 150;
-
-        public const int TYPE_FRIENDAUB_EDIT = 153;
-
-        public int type_;
-
-        private int scrollValue_;
-
-        public int select_;
-
-        private int frame_;
-
-        public int mode_;
-
-        public int page_;
-
-        public CarData carData_;
-
-        public game.Car car_;
-
-        public TeamData team_;
-
-        public int[] list1_;
-
-        public int[][] qlist1_;
-
-        public Vector ary1_;
-
-        public bool forceDraw_;
-
-        private MatchRankingRecord[][] matchRanking_;
-
-        private int[] eventIds_;
-
-        private ResourceManager[] resEvents_;
-
-        public int arg1_;
-
-        public int arg2_;
-
-        public int arg3_;
-
-        private int thState_;
-
-        public game.Owner owner_;
-
         private void TYPE_CAR_COLOR_SELECT_Draw(Graphics g)
         {
             this.view_.SetTouchRegistEnable(false);
@@ -178,7 +74,7 @@ namespace form
             int[][] results = this.qlist1_;
             int teamColor = this.apdat_.teamData_[0].color_;
             int[] win = this.DrawWindow(g, 203, 186, title, 8, 24, 21, 4);
-            int y = this.GetBoxHeaderY(win[6]);
+            int y = GetBoxHeaderY(win[6]);
             g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
             g.DrawString(carData.GetName(0), 120.0f, (float)y, 2);
             int eventIndex = this.eventIds_[this.page_];
@@ -275,7 +171,7 @@ namespace form
                         }
                     }
                 }
-                y = this.GetBoxFooterY(win[8]);
+                y = GetBoxFooterY(win[8]);
                 if (this.mode_ == 1)
                 {
                     g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
@@ -296,8 +192,8 @@ namespace form
         private void TYPE_TUNE_MACHINE_Draw(Graphics g)
         {
             int[] win = this.DrawWindow(g, 218, 186, "车种的改良", 8, 24, 21, 4, this.page_, this.list1_.Length, 0, 0);
-            int y = this.GetBoxHeaderY(win[6]);
-            y = this.GetBoxHeaderY(win[6]);
+            int y = GetBoxHeaderY(win[6]);
+            y = GetBoxHeaderY(win[6]);
             CarData carData = this.apdat_.carData_[this.list1_[this.page_]];
             this.apdat_.resCom_.DrawSeb(g, (float)win[9], (float)(y - 2), 8, 20);
             g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
@@ -376,7 +272,7 @@ namespace form
                 }
             }
             this.apdat_.DrawCar(g, (float)(win[9] + 28), (float)(win[8] - 18), new game.paint.PaintCar(carData, 4, this.apdat_.teamData_[0].color_, -1, false, 0, 0, 0, 0), 0, -1);
-            y = this.GetBoxFooterY(win[8]);
+            y = GetBoxFooterY(win[8]);
             if (this.apdat_.GetTuneCarGroup(carData.id_) != -1)
             {
                 g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
@@ -409,10 +305,10 @@ namespace form
         {
             int[] win = this.DrawWindow(g, 218, 186, "车种的改良", 8, 24, 21, 4);
             int x = win[9] + 10;
-            int y = this.GetBoxHeaderY(win[6]);
+            int y = GetBoxHeaderY(win[6]);
             int[] cars = this.list1_;
             this.DrawScroll(g, win, cars.Length, 6, 0, 131072);
-            y = this.GetBoxHeaderY(win[6]);
+            y = GetBoxHeaderY(win[6]);
             g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
             g.DrawString("车种一览", (float)(win[9] + 5), (float)y);
             g.DrawString("等级", (float)(win[7] - 58), (float)y, 4);
@@ -458,7 +354,7 @@ namespace form
                 }
                 y += 19;
             }
-            y = this.GetBoxFooterY(win[8]);
+            y = GetBoxFooterY(win[8]);
             g.SetColor(60, 100, 200);
             g.DrawString("要改良哪个车种？", 120.0f, (float)y, 2);
         }
@@ -467,7 +363,7 @@ namespace form
         {
             int[] win = this.DrawWindow(g, 218, 223, MyFormBase.LT("单挑赛的情报"), 8, 24, 21, 4);
             int left = win[9] + 10;
-            int y = this.GetBoxHeaderY(win[6]);
+            int y = GetBoxHeaderY(win[6]);
             int tabWidth = win[10] / 2 + 1;
             int tabStep = tabWidth - 1;
             for (int i = 0; i < 2; i++)
@@ -614,7 +510,7 @@ namespace form
                     if (result == -1)
                     {
                         bool isPush = this.view_.CheckTouch(3, 1376256 | j);
-                        int[] button = this.DrawButton(g, MyFormBase.LT("对战"), boxX + boxW - 5, bottomY - 3, this.apdat_.resGame_.seb[38], 2, 50, isPush, 4);
+                        int[] button = DrawButton(g, MyFormBase.LT("对战"), boxX + boxW - 5, bottomY - 3, this.apdat_.resGame_.seb[38], 2, 50, isPush, 4);
                         g.PushFont(10);
                         long revengeRemainTime = battleLog.GetRevangeRemainTime();
                         g.SetColor(textColor);
@@ -659,7 +555,7 @@ namespace form
                 {
                     this.apdat_.resCom_.seb[0].Draw(g, (float)cursorX, (float)cursorY, this.apdat_.resCom_.img, -1);
                 }
-                y = this.GetBoxFooterY(win[8]);
+                y = GetBoxFooterY(win[8]);
                 if (this.ary1_.Size() > 0)
                 {
                     global::game.multiplay.BattleLog selected = (global::game.multiplay.BattleLog)this.ary1_.ElementAt(this.select_);
@@ -719,7 +615,7 @@ namespace form
                     }
                     y += rankRowHeight;
                 }
-                y = this.GetBoxFooterY(win[8]);
+                y = GetBoxFooterY(win[8]);
                 int myRank = -1;
                 if (this.matchRanking_[1].Length > 0)
                 {

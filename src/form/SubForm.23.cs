@@ -6,7 +6,6 @@ namespace form
 
     using game;
     using data;
-    using staff;
     using main;
 
     using java.lang;
@@ -44,7 +43,7 @@ namespace form
             int width = kairo.unity.graph.Graph.Easing(0x12, 188, 8, this.frame_, TYPE_COMPOSE_EXECUTE);
             int height = kairo.unity.graph.Graph.Easing((this.value1_ / 10), this.value1_, 8, this.frame_, TYPE_COMPOSE_EXECUTE);
             box = this.DrawWindow(g, width, height, MyFormBase.LT("通知"), 8, 8, 0x15, 4);
-            int y = this.GetBoxHeaderY(box[6]);
+            int y = GetBoxHeaderY(box[6]);
             if (this.mode_ == 1)
             {
                 int textWidth = (box[10] - 20);
@@ -69,7 +68,7 @@ namespace form
                 this.DrawScroll(g, box, this.textLay_.GetHeight(), this.textLay_.GetRenderingHeight(), 0, -1);
                 this.textLay_.Draw(g, ((float)(box[9] + 10)), ((float)(box[6] + 8)), this.scrollValue_);
             }
-            y = this.GetBoxFooterY(box[8]);
+            y = GetBoxFooterY(box[8]);
             if (this.mode_ == 1)
             {
                 g.SetColor(0x1e, 0x1e, 0x1e);
@@ -163,7 +162,7 @@ namespace form
             int chartWidth = TYPE_OFFER;
             int chartX = ((box[7] - 8) - chartWidth);
             int labelX = (box[9] + 10);
-            int y = this.GetBoxHeaderY(box[6]);
+            int y = GetBoxHeaderY(box[6]);
             int textX = (labelX + 10);
             int right = chartX;
             if (this.page_ < this.list1_.Length)
@@ -180,7 +179,7 @@ namespace form
                     circuit = entry.GetCircuit(0);
                 }
                 license.read_ = true;
-                y = this.GetBoxHeaderY(box[6]);
+                y = GetBoxHeaderY(box[6]);
                 this.apdat_.resCom_.DrawSeb(g, ((float)box[9]), ((float)y), TYPE_BUILD_UPGRADE, license.icon_);
                 g.SetColor(0xff, 0xff, 0xff);
                 g.DrawStringBold(("『 " + license.name_ + " 』"), 120f, ((float)y), kairo.unity.ui.Graphics.GetColorOfRGB(TYPE_OFFER, 100, 200), 2);
@@ -256,7 +255,7 @@ namespace form
                 {
                     this.apdat_.resCom_.DrawSeb(g, ((float)(box[9] - 6)), ((float)(box[6] - 2)), 0x10);
                 }
-                y = this.GetBoxFooterY(box[8]);
+                y = GetBoxFooterY(box[8]);
                 if (license.state_ == 1)
                 {
                     int[] command = this.DrawCommand(g, "接受考试", TYPE_PARTS_INFO, y, 2, true, true);
@@ -298,7 +297,7 @@ namespace form
                 this.apdat_.DrawChatButton(g, box[3], (box[0] - 0x1c));
             }
             int left = (box[9] + 10);
-            int y = this.GetBoxHeaderY(box[6]);
+            int y = GetBoxHeaderY(box[6]);
             int[] list = this.list1_;
             int tabType = this.tabs_[this.page_];
             int visibleRows = 6;
@@ -312,7 +311,7 @@ namespace form
                 currentEntry = this.apdat_.entryData_[this.apdat_.save_.ints[0x17]];
             }
             this.DrawScroll(g, box, list.Length, visibleRows, 0, 0x20000);
-            y = this.GetBoxHeaderY(box[6]);
+            y = GetBoxHeaderY(box[6]);
             if (this.type_ == TYPE_LVUP_RACE_LIST)
             {
                 g.SetColor(TYPE_OFFER, 100, 200);
@@ -646,7 +645,7 @@ namespace form
                 }
             }
             g.PopFont();
-            y = this.GetBoxFooterY(box[8]);
+            y = GetBoxFooterY(box[8]);
             g.SetColor(TYPE_OFFER, 100, 200);
             if (list.Length == 0)
             {

@@ -3,9 +3,6 @@ using System;
 
 using kairo.unity;
 using kairo.unity.form;
-using kairo.unity.geom;
-using kairo.unity.logic;
-using kairo.unity.render;
 using kairo.unity.surface;
 using kairo.unity.ui;
 using kairo.unity.util;
@@ -16,7 +13,6 @@ using static main.Util;
 
 using surface;
 using game.ui;
-using form.ui;
 
 namespace form
 {

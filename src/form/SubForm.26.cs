@@ -12,7 +12,6 @@ namespace form {
 	using data;
 	using game;
 	using game.ui;
-	using config;
 	using Util = main.Util;
 	using kairo.unity.ui;
 	using kairo.unity.surface;

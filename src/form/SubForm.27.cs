@@ -14,7 +14,6 @@ using kairo.unity;
 using kairo.unity.ui;
 using kairo.unity.util;
 using kairo.unity.surface;
-using kairo.unity.mmenu;
 
 namespace form
 {

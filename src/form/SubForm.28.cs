@@ -1,13 +1,10 @@
 using System;
 using kairo;
-using kairo.ui;
-using kairo.ui.form;
 using kairo.unity.form;
 using kairo.unity.ui;
 using main;
 using game;
 using data;
-using utility;
 
 namespace form
 {

@@ -7,6 +7,7 @@ using data;
 using kairo.common.cfg;
 using kairo.unity.io;
 using kairo.unity.ui;
+using system.billing;
 using system.billing.ui;
 using system;
 using game.multiplay;
@@ -156,7 +157,7 @@ namespace form
                 }
             }
             Font font = g.GetFont(null);
-            if (this.thState_ != 0 && this.THMODEPARAMS[this.thMode_][0] == 1)
+            if (this.thState_ != 0 && THMODEPARAMS[this.thMode_][0] == 1)
             {
                 this.apdat_.DrawConnecting(g, TYPE_PARTS_INFO, TYPE_PARTS_INFO);
                 return;
@@ -536,7 +537,7 @@ namespace form
                     this.process_.draw_(g);
                 }
             }
-            if (this.thState_ != 0 && this.THMODEPARAMS[this.thMode_][0] == 0)
+            if (this.thState_ != 0 && THMODEPARAMS[this.thMode_][0] == 0)
             {
                 this.apdat_.DrawConnecting(g, TYPE_PARTS_INFO, TYPE_PARTS_INFO);
             }
@@ -949,10 +950,10 @@ namespace form
                     {
                         if (this.thMode_ == 7 && this.type_ == TYPE_TREASURE_SHOP && !instance2.Check(65536))
                         {
-                            base.Push(this.MakeTalkForm(this.chara_.id_, KairoText.LT("哎呀，<br>与本部的<co=60,100,200>通信</co>失败了。"), string.Empty));
-                            base.Push(this.MakeTalkForm(this.chara_.id_, KairoText.LT("请确认电波与通信的状态后，<br>再到店里来吧……"), string.Empty));
-                            base.Push(this.MakeTalkForm(this.chara_.id_, KairoText.LT("届时这里会摆满各种有用的商品。"), string.Empty));
-                            base.Push(this.MakeTalkForm(this.chara_.id_, KairoText.LT("所以……<br>我会恭候您的再次光临。"), string.Empty));
+                            base.Push(MakeTalkForm(this.chara_.id_, KairoText.LT("哎呀，<br>与本部的<co=60,100,200>通信</co>失败了。"), string.Empty));
+                            base.Push(MakeTalkForm(this.chara_.id_, KairoText.LT("请确认电波与通信的状态后，<br>再到店里来吧……"), string.Empty));
+                            base.Push(MakeTalkForm(this.chara_.id_, KairoText.LT("届时这里会摆满各种有用的商品。"), string.Empty));
+                            base.Push(MakeTalkForm(this.chara_.id_, KairoText.LT("所以……<br>我会恭候您的再次光临。"), string.Empty));
                             instance2.On(65536);
                             if (this.type_ == TYPE_TREASURE_SHOP)
                             {
@@ -962,7 +963,7 @@ namespace form
                         }
                         else if (this.thMode_ == 1 && Http.PopErrorCode() == 210)
                         {
-                            return base.Push(this.MakeDialog(Http.PopErrorText()));
+                            return base.Push(MakeDialog(Http.PopErrorText()));
                         }
                         else if (this.thMode_ == 7 && this.type_ != TYPE_TREASURE_SHOP)
                         {

@@ -602,7 +602,7 @@ namespace form {
 				}
 				g.PopFont();
 
-				h = this.GetBoxFooterY(info[8]);
+				h = GetBoxFooterY(info[8]);
 				if (building_ != null) {
 					if (build_str_ != null) {
 						String str = "立刻完成";
@@ -756,7 +756,7 @@ namespace form {
 				}
 			}
 			if (building_ == null) {
-				h = this.GetBoxFooterY(info[8]);
+				h = GetBoxFooterY(info[8]);
 				g.SetColor(0, 0, 0);
 				if (chipModel_.Check(64)) {
 					if (chipModel_.GetStockNum() <= 0) {

@@ -1,6 +1,5 @@
 using System;
 using java.util;
-using kairo.unity.geom;
 using kairo.unity.surface;
 using kairo.unity.ui;
 using kairo.unity.util;

@@ -398,7 +398,7 @@ namespace form
 					if (number == -1)
 					{
 						bool addickon = false;
-						if (ptype == (int)PartsType.TYPE.NITRO)
+						if (ptype == (int)PartsTypeData.TYPE.NITRO)
 						{
 							for (int j = 0; j < car_.parts_.Length; j++)
 							{

@@ -5,23 +5,14 @@ using game.map;
 using game.ui;
 using java.lang;
 using java.util;
-using kairo.core;
-using kairo.unity.core;
 using kairo.unity.graph;
 using kairo.unity.ui;
 using kairo.unity.util;
-using kairojre;
 using main;
-using main.form;
 using UnityEngine;
 using data;
-using event1;
 using game;
-using md5;
 using System.Text.RegularExpressions;
-using UnityEngine.SocialPlatforms;
-using AssemblyCSharp;
-using AsType = java.lang.JClass;
 using Object = System.Object;
 
 namespace form
@@ -672,7 +663,7 @@ namespace form
 			}
 			for (int n = 0; n < array.Length; n++)
 			{
-				this.edPoints_[n] = array[n] * MyFormBase.POINT_MUL[n] / 100L;
+				this.edPoints_[n] = array[n] * POINT_MUL[n] / 100L;
 			}
 			int[] array2 = new int[]
 			{
@@ -696,20 +687,20 @@ namespace form
 					}
 				}
 			}
-			for (int num3 = 0; num3 < MyFormBase.POINT_PAGE[0] - 2; num3++)
+			for (int num3 = 0; num3 < POINT_PAGE[0] - 2; num3++)
 			{
 				array[4] += this.edPoints_[num3];
 			}
 			this.edPoints_[4] = array[4];
-			for (int num4 = 0; num4 < MyFormBase.POINT_PAGE[1] - 2; num4++)
+			for (int num4 = 0; num4 < POINT_PAGE[1] - 2; num4++)
 			{
 				array[10] += this.edPoints_[num4];
 			}
 			this.edPoints_[10] = array[10];
-            MyFormBase.POINT_STR = new string[] { MyFormBase.LT("最终资金  <0>万"), MyFormBase.LT("研究数据  <0>pt"), MyFormBase.LT("冠军比赛   <0>种"), MyFormBase.LT("冠军GP    <0>种"), MyFormBase.LT("合计 <0>P"), MyFormBase.LT("车种      <0>种"), MyFormBase.LT("部件      <0>种"), MyFormBase.LT("改良次数  <0>次"), MyFormBase.LT("赞助商    <0>家"), MyFormBase.LT("累计宣传  <0>pt"), MyFormBase.LT("合计 <0>P !!") };
+            POINT_STR = new string[] { MyFormBase.LT("最终资金  <0>万"), MyFormBase.LT("研究数据  <0>pt"), MyFormBase.LT("冠军比赛   <0>种"), MyFormBase.LT("冠军GP    <0>种"), MyFormBase.LT("合计 <0>P"), MyFormBase.LT("车种      <0>种"), MyFormBase.LT("部件      <0>种"), MyFormBase.LT("改良次数  <0>次"), MyFormBase.LT("赞助商    <0>家"), MyFormBase.LT("累计宣传  <0>pt"), MyFormBase.LT("合计 <0>P !!") };
             for (int l = 0; l < this.edPoints_.Length; l++)
 			{
-				this.edItems_[l] = StringUtil.Replace(MyFormBase.POINT_STR[l], "<0>", AppData.CommaSeparate(array[l]));
+				this.edItems_[l] = StringUtil.Replace(POINT_STR[l], "<0>", AppData.CommaSeparate(array[l]));
 			}
 		}
 

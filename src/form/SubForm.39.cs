@@ -3,74 +3,8 @@ namespace form
 
     using kairo.unity.ui;
 
-    public class SubForm : MyFormBase, java.lang.JRunnable
+    public partial class SubForm : MyFormBase, java.lang.JRunnable
     {
-
-        public const int TYPE_ENTRY_GRANDPRIX = 39;
-
-        public const int TYPE_OFFER = 60;
-
-        public const int TYPE_RIVALRACE_ENTRY = 149;
-
-        public int type_;
-
-        public int select_;
-        
-        private int[][] menus_;
-
-        public int value1_;
-
-        public int value3_;
-
-        public int value4_;
-
-        public int page_;
-
-        public data.Character chara_;
-
-        public data.PartsData partsData_;
-
-        public data.CarData carData_;
-
-        public game.Car car_;
-
-        public game.CarKit kit_;
-
-        public game.Group group_;
-
-        public data.EntryData entry_;
-
-        public int[] list1_;
-
-        public int[] list2_;
-
-        public int[] list3_;
-
-        public int[] list4_;
-
-        public int[][] qlist1_;
-
-        public int[][] qlist2_;
-
-        public Image[][] imgCircuits_;
-
-        public game.ui.SwipeBox swipeBox_;
-
-        private int[] eventIds_;
-
-        private ResourceManager[] resEvents_;
-
-        private java.lang.JThread th_;
-
-        private System.Exception thExp_;
-
-        private int thState_;
-
-        private int thMode_;
-
-        private object thArgument_;
-
-        private bool thInterrupt_;
 
         private void TYPE_ANALYSIS_Init()
         {

@@ -7,7 +7,6 @@ using kairo.unity.surface;
 using kairo.unity.ui;
 using main;
 using System;
-using type.core;
 
 namespace form
 {

@@ -4,7 +4,6 @@ namespace form {
 	using java.lang;
 	using kairo.common.cfg;
 	using kairo.dx;
-	using kairo.system;
 	using kairo.unity;
 	using kairo.unity.ui;
 	using kairo.unity.form;
@@ -12,7 +11,6 @@ namespace form {
 	using data;
 	using game;
 	using game.factory;
-	using game.data.param;
 	using system.form;
 	using system.friend.ui;
 

@@ -2,12 +2,10 @@ using game;
 using java;
 using java.lang;
 using java.util;
-using kairo.common.factor;
 using kairo.unity;
 using kairo.unity.form;
 using kairo.unity.ui;
 using main;
-using panel;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -46,12 +44,12 @@ namespace form
                         return base.Pop();
                     }
                 }
-                else if (this.dialog_.dialogId_ == this.DLGID_ITEMSHOP)
+                else if (this.dialog_.dialogId_ == DLGID_ITEMSHOP)
                 {
                     if (this.dialog_.result_ == 0)
                     {
                         this.dialog_ = null;
-                        SubForm subForm = new SubForm(this.TYPE_ITEM_SHOP);
+                        SubForm subForm = new SubForm(TYPE_ITEM_SHOP);
                         subForm.arg1_ = 1;
                         return base.Push(subForm);
                     }
@@ -59,17 +57,17 @@ namespace form
                 else
                 {
                     int num2 = this.list1_[1] / 2;
-                    if (this.dialog_.type_ == this.TYPE_RACE_MACHINE)
+                    if (this.dialog_.type_ == TYPE_RACE_MACHINE)
                     {
                         if (this.dialog_.result_ == -99)
                         {
                             this.qlist1_[this.dialog_.arg1_][1] = -1;
-                            this.apdat_.save_.ints[this.TYPE_PAWN_SHOP + this.dialog_.arg1_] = 1;
+                            this.apdat_.save_.ints[TYPE_PAWN_SHOP + this.dialog_.arg1_] = 1;
                         }
                         else if (this.dialog_.result_ != -1)
                         {
                             this.qlist1_[this.dialog_.arg1_][1] = this.apdat_.garage_[this.dialog_.result_].id_;
-                            this.apdat_.save_.ints[this.TYPE_PAWN_SHOP + this.dialog_.arg1_] = 0;
+                            this.apdat_.save_.ints[TYPE_PAWN_SHOP + this.dialog_.arg1_] = 0;
                         }
                     }
                     else if (this.dialog_.type_ == 50)
@@ -81,20 +79,20 @@ namespace form
                     }
                     else if (this.dialog_.result_ == 0)
                     {
-                        if (this.type_ == this.TYPE_RACE_READY_RETRY)
+                        if (this.type_ == TYPE_RACE_READY_RETRY)
                         {
                             return this.Pop(0);
                         }
                         if (entryData.type_ == 1)
                         {
-                            this.apdat_.ExecEvent(this.TYPE_EVOLUTION_SELECT, LT(entryData.GetName(false)), null);
+                            this.apdat_.ExecEvent(TYPE_EVOLUTION_SELECT, LT(entryData.GetName(false)), null);
                         }
                         else
                         {
-                            this.apdat_.ExecEvent(this.TYPE_USE_TOOL, LT(entryData.GetName(false)), null);
+                            this.apdat_.ExecEvent(TYPE_USE_TOOL, LT(entryData.GetName(false)), null);
                         }
                         entryData.Retire();
-                        this.apdat_.save_.ints[this.TYPE_MATCHRACE_ENTRY] = 1;
+                        this.apdat_.save_.ints[TYPE_MATCHRACE_ENTRY] = 1;
                         return base.Pop();
                     }
                 }
@@ -179,7 +177,7 @@ namespace form
                         }
                         if (vector.Size() == 0)
                         {
-                            return base.Push(this.MakeDialog("没有车手。"));
+                            return base.Push(MakeDialog("没有车手。"));
                         }
                         this.dialog_ = new SubForm(50);
                         this.dialog_.list1_ = this.apdat_.IntegerVectorToIntAry(vector);
@@ -228,13 +226,13 @@ namespace form
                     {
                         if (num12 == 1)
                         {
-                            return base.Push(this.MakeDialog("没有设定\n能够出场比赛的赛车。"));
+                            return base.Push(MakeDialog("没有设定\n能够出场比赛的赛车。"));
                         }
                         if (num12 == 2)
                         {
-                            return base.Push(this.MakeDialog("没有设定\n能够出场比赛的赛手。"));
+                            return base.Push(MakeDialog("没有设定\n能够出场比赛的赛手。"));
                         }
-                        return base.Push(this.MakeDialog("请设定能出场比赛的\n赛车与赛手。"));
+                        return base.Push(MakeDialog("请设定能出场比赛的\n赛车与赛手。"));
                     }
                     if (!this.apdat_.CheckAlreadyEvent(444) && car.GetSpeck(22 + entryData.GetRoad(-1), true, true) < 100)
                     {
@@ -248,7 +246,7 @@ namespace form
                         {
                             return this.Push("没有燃料。", 3, entryFuelCost);
                         }
-                        this.dialog_ = this.MakeDialog("由于燃料不足，\n最高速度会降低。", "参赛\t返回", 1);
+                        this.dialog_ = MakeDialog("由于燃料不足，\n最高速度会降低。", "参赛\t返回", 1);
                         this.dialog_.dialogId_ = 108;
                         return base.Push(this.dialog_);
                     }
@@ -263,7 +261,7 @@ namespace form
             {
                 if (this.canvas_.CheckKeyPulse(33554432))
                 {
-                    if (this.type_ == 20 || this.type_ == this.TYPE_RACE_READY_RETRY)
+                    if (this.type_ == 20 || this.type_ == TYPE_RACE_READY_RETRY)
                     {
                         if (this.apdat_.GetFuel() <= 0)
                         {
@@ -282,8 +280,8 @@ namespace form
                     {
                         this.apdat_.ExecEvent(317, null, null);
                     }
-                    this.dialog_ = this.MakeDialog("要去购买燃料吗？", "是\t否");
-                    this.dialog_.dialogId_ = this.DLGID_ITEMSHOP;
+                    this.dialog_ = MakeDialog("要去购买燃料吗？", "是\t否");
+                    this.dialog_.dialogId_ = DLGID_ITEMSHOP;
                     return base.Push(this.dialog_);
                 }
                 if (this.canvas_.CheckKeyPulse(67108864))
@@ -303,11 +301,11 @@ namespace form
                     {
                         if (this.entry_.type_ == 1)
                         {
-                            this.dialog_ = this.MakeDialog(LT("现在还在<0>的中途，\n要中止参加吗？", this.entry_.GetName(false)), "是\t否", 1);
+                            this.dialog_ = MakeDialog(LT("现在还在<0>的中途，\n要中止参加吗？", this.entry_.GetName(false)), "是\t否", 1);
                         }
                         else
                         {
-                            this.dialog_ = this.MakeDialog(LT("要放弃\n参加<0>吗？", circuitData.name_), "是\t否", 1);
+                            this.dialog_ = MakeDialog(LT("要放弃\n参加<0>吗？", circuitData.name_), "是\t否", 1);
                         }
                         return base.Push(this.dialog_);
                     }
@@ -338,13 +336,13 @@ namespace form
                 }
                 if (vector2.Size() == 0)
                 {
-                    return base.Push(this.MakeDialog("没有能参赛的赛车。"));
+                    return base.Push(MakeDialog("没有能参赛的赛车。"));
                 }
                 int num16 = this.qlist1_[num6][0];
-                this.dialog_ = new SubForm(this.TYPE_RACE_MACHINE);
+                this.dialog_ = new SubForm(TYPE_RACE_MACHINE);
                 this.dialog_.list1_ = this.apdat_.IntegerVectorToIntAry(vector2);
                 this.dialog_.page_ = num15;
-                this.dialog_.arg1_ = ((this.type_ == 20 || this.type_ == this.TYPE_RACE_READY_RETRY) ? this.entry_.nextCircuit_ : -1);
+                this.dialog_.arg1_ = ((this.type_ == 20 || this.type_ == TYPE_RACE_READY_RETRY) ? this.entry_.nextCircuit_ : -1);
                 this.dialog_.entry_ = this.entry_;
                 this.dialog_.circuit_ = this.circuit_;
                 this.dialog_.car_ = this.apdat_.SearchGarage(this.qlist1_[num6][1]);
@@ -360,14 +358,14 @@ namespace form
         {
             if (this.dialog_ != null)
             {
-                if (this.dialog_.type_ == this.TYPE_HEAD_SELECT)
+                if (this.dialog_.type_ == TYPE_HEAD_SELECT)
                 {
                     if (this.dialog_.result_ != -1)
                     {
                         this.list2_[this.owner_.gender_] = this.dialog_.result_;
                     }
                 }
-                else if (this.dialog_.type_ == this.TYPE_CAR_COLOR_SELECT && this.dialog_.result_ != -1)
+                else if (this.dialog_.type_ == TYPE_CAR_COLOR_SELECT && this.dialog_.result_ != -1)
                 {
                     this.value1_ = this.dialog_.result_;
                 }
@@ -403,7 +401,7 @@ namespace form
                 {
                     if (this.select_ == num)
                     {
-                        new panel.MainPanel("队伍的名字", this.text_).Show(this.canvas_, delegate (string name)
+                        new system.panel.InputPanel("队伍的名字", this.text_, 12, 0, "队伍的名字").Show(this.canvas_, delegate (string name)
                         {
                             if (name != null)
                             {
@@ -415,7 +413,7 @@ namespace form
                     if (this.select_ == num2)
                     {
                         Human human = (Human)this.ary1_.ElementAt(this.value1_);
-                        this.dialog_ = new SubForm(this.TYPE_CAR_COLOR_SELECT);
+                        this.dialog_ = new SubForm(TYPE_CAR_COLOR_SELECT);
                         this.dialog_.car_ = new game.Car(-1, -1, human.GetCarData().id_);
                         this.dialog_.select_ = this.value1_;
                         return base.Push(this.dialog_);
@@ -424,7 +422,7 @@ namespace form
                     {
                         if (this.text_.Trim().Length == 0)
                         {
-                            new panel.MainPanel("队伍的名字", this.text_).Show(this.canvas_, delegate (string name)
+                            new system.panel.InputPanel("队伍的名字", this.text_, 12, 0, "队伍的名字").Show(this.canvas_, delegate (string name)
                             {
                                 if (name != null)
                                 {
@@ -473,7 +471,7 @@ namespace form
                 {
                     if (this.select_ == num6)
                     {
-                        this.dialog_ = new SubForm(this.TYPE_HEAD_SELECT);
+                        this.dialog_ = new SubForm(TYPE_HEAD_SELECT);
                         this.dialog_.list1_ = SubForm.OWNER_HEADS[this.owner_.gender_];
                         this.dialog_.select_ = this.list2_[this.owner_.gender_];
                         this.dialog_.owner_ = this.owner_;
@@ -513,7 +511,7 @@ namespace form
                 SubForm subForm = this.dialog_;
                 try
                 {
-                    if (this.dialog_.type_ == this.TYPE_ANALYSIS_GROUP)
+                    if (this.dialog_.type_ == TYPE_ANALYSIS_GROUP)
                     {
                         if (this.dialog_.result_ != -1)
                         {
@@ -524,13 +522,13 @@ namespace form
                             this.apdat_.ResetRoomObjects(group.id_);
                             this.apdat_.save_.ints[8] = group.GetMainTalkChara();
                             this.apdat_.ExecEvent(352, car.name_, null);
-                            if (this.apdat_.save_.ints[this.TYPE_BUILD_LIST] < 3)
+                            if (this.apdat_.save_.ints[TYPE_BUILD_LIST] < 3)
                             {
-                                if (this.apdat_.save_.ints[this.TYPE_BUILD_LIST] == 0)
+                                if (this.apdat_.save_.ints[TYPE_BUILD_LIST] == 0)
                                 {
                                     this.apdat_.ExecEvent(460, null, null);
                                 }
-                                else if (this.apdat_.save_.ints[this.TYPE_BUILD_LIST] == 2)
+                                else if (this.apdat_.save_.ints[TYPE_BUILD_LIST] == 2)
                                 {
                                     this.apdat_.ExecEvent(462, null, null);
                                 }
@@ -538,7 +536,7 @@ namespace form
                                 {
                                     this.apdat_.ExecEvent(461, null, null);
                                 }
-                                this.apdat_.save_.ints[this.TYPE_BUILD_LIST]++;
+                                this.apdat_.save_.ints[TYPE_BUILD_LIST]++;
                                 this.apdat_.save_.lngs[22] = AppData.GetTimeMillis();
                             }
                             else
@@ -567,17 +565,17 @@ namespace form
                             {
                                 this.apdat_.SubNitro(num);
                                 game.ui.Toast.Add("补充了硝化氮气。", Graphics.GetColorOfRGB(0, 255, 255));
-                                this.apdat_.PlaySe(this.TYPE_SCRAP);
+                                this.apdat_.PlaySe(TYPE_SCRAP);
                             }
                             else
                             {
                                 this.apdat_.AddNitro(-num, true);
                                 game.ui.Toast.Add("回收了硝化氮气。", Graphics.GetColorOfRGB(0, 255, 255));
-                                this.apdat_.PlaySe(this.TYPE_LEVELUP_MACHINE_PARTS);
+                                this.apdat_.PlaySe(TYPE_LEVELUP_MACHINE_PARTS);
                             }
                         }
                     }
-                    else if (this.dialog_.type_ == this.TYPE_COMPOSE_MATERIAL)
+                    else if (this.dialog_.type_ == TYPE_COMPOSE_MATERIAL)
                     {
                         if (this.dialog_.result_ != -1)
                         {
@@ -603,7 +601,7 @@ namespace form
                         }
                         this.object_ = null;
                     }
-                    else if (this.dialog_.type_ == this.TYPE_EQUIP_PARTS)
+                    else if (this.dialog_.type_ == TYPE_EQUIP_PARTS)
                     {
                         if (this.dialog_.result_ != -1)
                         {
@@ -652,7 +650,7 @@ namespace form
                             this.apdat_.AddReport(0, 5, salePrice);
                             this.apdat_.AddMoney(salePrice, true);
                             car.RemoveAllParts();
-                            this.apdat_.ExecEvent(this.TYPE_TECH_UPGRADE, LT(car.name_) + "\t" + YEN((long)salePrice), null);
+                            this.apdat_.ExecEvent(TYPE_TECH_UPGRADE, LT(car.name_) + "\t" + YEN((long)salePrice), null);
                             this.apdat_.RemoveGarageCar(this.list1_[this.page_]);
                             this.list1_ = this.RemoveGarageList(this.list1_, this.page_);
                             this.page_ = main.AppData.ClampMax(this.page_, this.list1_.Length - 1);
@@ -707,7 +705,7 @@ namespace form
                 this.value1_ = 0;
             }
             car = this.apdat_.garage_[this.list1_[this.page_]];
-            if (this.type_ == this.TYPE_RACE_MACHINE)
+            if (this.type_ == TYPE_RACE_MACHINE)
             {
                 if (this.car_ == car)
                 {
@@ -747,7 +745,7 @@ namespace form
                                 {
                                     return this.Push("GP徽章不足。", 2, repairCoin);
                                 }
-                                this.dialog_ = this.MakeDialog("使用" + ("<co=60,100,200>" + repairCoin + "枚</co>") + "GP徽章\n进行复活。", "是\t否");
+                                this.dialog_ = MakeDialog("使用" + ("<co=60,100,200>" + repairCoin + "枚</co>") + "GP徽章\n进行复活。", "是\t否");
                             }
                             else
                             {
@@ -756,7 +754,7 @@ namespace form
                                 {
                                     return this.Push("<pic=pt>研究数据不足。", 1, repairPoint);
                                 }
-                                this.dialog_ = this.MakeDialog("<pic=pt>使用研究数据" + ("<co=60,100,200>" + repairPoint + "P</co>") + "\n回复耐久度。", "是\t否");
+                                this.dialog_ = MakeDialog("<pic=pt>使用研究数据" + ("<co=60,100,200>" + repairPoint + "P</co>") + "\n回复耐久度。", "是\t否");
                             }
                             this.dialog_.dialogId_ = 105;
                             return base.Push(this.dialog_);
@@ -769,7 +767,7 @@ namespace form
                                 list2.Add(this.apdat_.garage_[this.list1_[l]]);
                             }
                             this.object_ = list2;
-                            this.dialog_ = new SubForm(this.TYPE_COMPOSE_MATERIAL);
+                            this.dialog_ = new SubForm(TYPE_COMPOSE_MATERIAL);
                             this.dialog_.car_ = car;
                             return base.Push(this.dialog_);
                         }
@@ -788,13 +786,13 @@ namespace form
                             {
                                 this.apdat_.ExecEvent(353, LT(car.name_), null);
                             }
-                            this.dialog_ = new SubForm(this.TYPE_ANALYSIS_GROUP);
+                            this.dialog_ = new SubForm(TYPE_ANALYSIS_GROUP);
                             this.dialog_.car_ = car;
                             return base.Push(this.dialog_);
                         }
                         if (num4 == 4)
                         {
-                            this.dialog_ = this.MakeDialog(LT("将<0>分解为零件。", LT(car.name_)), "是\t否");
+                            this.dialog_ = MakeDialog(LT("将<0>分解为零件。", LT(car.name_)), "是\t否");
                             this.dialog_.dialogId_ = 106;
                             return base.Push(this.dialog_);
                         }
@@ -818,11 +816,11 @@ namespace form
                             }
                             if (num5 > 0)
                             {
-                                this.dialog_ = this.MakeDialog(LT("确定要将部件放回仓库中，\n在<1>中进行出售吗？", LT(car.name_) + "\t" + YEN((long)car.GetSalePrice())), "是\t否");
+                                this.dialog_ = MakeDialog(LT("确定要将部件放回仓库中，\n在<1>中进行出售吗？", LT(car.name_) + "\t" + YEN((long)car.GetSalePrice())), "是\t否");
                             }
                             else
                             {
-                                this.dialog_ = this.MakeDialog(LT("要将<0>在\n<1>中进行出售吗？", LT(car.name_) + "\t" + YEN((long)car.GetSalePrice())), "是\t否");
+                                this.dialog_ = MakeDialog(LT("要将<0>在\n<1>中进行出售吗？", LT(car.name_) + "\t" + YEN((long)car.GetSalePrice())), "是\t否");
                             }
                             this.dialog_.dialogId_ = 100;
                             return base.Push(this.dialog_);
@@ -840,7 +838,7 @@ namespace form
             }
             if (this.canvas_.CheckKeyPulse(67108864) && car != null)
             {
-                new panel.MainPanel("赛车的名字", car.name_).Show(this.canvas_, delegate (string name)
+                new system.panel.InputPanel("赛车的名字", car.name_, 12, 0, "赛车的名字").Show(this.canvas_, delegate (string name)
                 {
                     if (name != null)
                     {
@@ -876,7 +874,7 @@ namespace form
                             game.ui.Toast.Add("没有能装备在那里的部件。");
                             return true;
                         }
-                        this.dialog_ = new SubForm(this.TYPE_EQUIP_PARTS);
+                        this.dialog_ = new SubForm(TYPE_EQUIP_PARTS);
                         this.dialog_.car_ = car;
                         this.dialog_.parts_ = parts;
                         this.dialog_.arg1_ = this.select2_;
@@ -893,9 +891,9 @@ namespace form
 
         private bool TYPE_CLEARPOINT_Update()
         {
-            if (this.select_ < this.POINT_PAGE[this.page_])
+            if (this.select_ < POINT_PAGE[this.page_])
             {
-                this.edEffectPoints_[this.select_] = AppData.ClampMax(this.edEffectPoints_[this.select_] + this.POINT_ADD[this.select_], this.edPoints_[this.select_]);
+                this.edEffectPoints_[this.select_] = AppData.ClampMax(this.edEffectPoints_[this.select_] + POINT_ADD[this.select_], this.edPoints_[this.select_]);
                 if (this.edEffectPoints_[this.select_] >= this.edPoints_[this.select_] || this.canvas_.CheckKeyPulse(1048576))
                 {
                     this.edEffectPoints_[this.select_] = this.edPoints_[this.select_];
@@ -947,7 +945,7 @@ namespace form
             }
             if (flag)
             {
-                this.apdat_.save_.ints[this.TYPE_LOGIN_NEWS]++;
+                this.apdat_.save_.ints[TYPE_LOGIN_NEWS]++;
                 return base.Pop();
             }
             return true;
@@ -968,7 +966,7 @@ namespace form
             {
                 if (group.GetMemberNum() == 0)
                 {
-                    return base.Push(this.MakeDialog("没有成员。"));
+                    return base.Push(MakeDialog("没有成员。"));
                 }
                 this.result_ = this.list1_[this.page_];
                 return base.Pop();
@@ -984,7 +982,7 @@ namespace form
         {
             if (this.dialog_ != null)
             {
-                if (this.dialog_.type_ == this.TYPE_DESIGNER_SELECT)
+                if (this.dialog_.type_ == TYPE_DESIGNER_SELECT)
                 {
                     if (this.dialog_.result_ != -1)
                     {
@@ -1011,22 +1009,22 @@ namespace form
             {
                 if (group.GetMemberNum() == 0)
                 {
-                    return base.Push(this.MakeDialog("没有成员。"));
+                    return base.Push(MakeDialog("没有成员。"));
                 }
                 if (group.CheckWorkOccupy())
                 {
-                    this.apdat_.ExecEvent(this.TYPE_OWNER_SKILL, null, null);
+                    this.apdat_.ExecEvent(TYPE_OWNER_SKILL, null, null);
                 }
                 else
                 {
-                    if (this.type_ == this.TYPE_RESEARCH_GROUP)
+                    if (this.type_ == TYPE_RESEARCH_GROUP)
                     {
                         this.result_ = this.page_;
                         return base.Pop();
                     }
-                    if (this.type_ == this.TYPE_DEVCAR_GROUP)
+                    if (this.type_ == TYPE_DEVCAR_GROUP)
                     {
-                        this.dialog_ = new SubForm(this.TYPE_DESIGNER_SELECT);
+                        this.dialog_ = new SubForm(TYPE_DESIGNER_SELECT);
                         this.dialog_.carData_ = this.carData_;
                         this.dialog_.kit_ = this.kit_;
                         SubForm subForm = this.dialog_;
@@ -1036,17 +1034,17 @@ namespace form
                         this.dialog_.drive_ = this.drive_;
                         return base.Push(this.dialog_);
                     }
-                    if (this.type_ == this.TYPE_EVOLUTION_GROUP)
+                    if (this.type_ == TYPE_EVOLUTION_GROUP)
                     {
                         this.result_ = this.page_;
                         return base.Pop();
                     }
-                    if (this.type_ == this.TYPE_TUNEUP_GROUP)
+                    if (this.type_ == TYPE_TUNEUP_GROUP)
                     {
                         this.result_ = this.page_;
                         return base.Pop();
                     }
-                    if (this.type_ == this.TYPE_ANALYSIS_GROUP)
+                    if (this.type_ == TYPE_ANALYSIS_GROUP)
                     {
                         this.result_ = this.page_;
                         return base.Pop();

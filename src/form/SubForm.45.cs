@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using kairo.extension;
-using kairo.media;
 using kairo.unity;
 using kairo.unity.form;
 using game;
@@ -583,7 +581,7 @@ namespace form
 						}
 					}
 
-					foreach(RankBonusData rankBonusData in apdat_.rankBonusTable_)
+					foreach(RankBonusData rankBonusData in apdat_.rankBonusData_)
 					{
 						if(rankBonusData == null || rankBonusData.state_ != 1)
 						{

@@ -4,37 +4,19 @@ using System.Collections.Generic;
 using java.lang;
 using java.io;
 using java.util;
-using java.text;
 using kairo.unity.form;
 using kairo.unity.sound;
 using kairo.unity.graph;
 using kairo.unity.ui;
-using kairo.unity.common;
 using kairo.unity.util;
-using kairo.unity.net;
-using kairo.unity.res;
-using effect;
 using data;
 using game;
-using menu;
 using main;
-using resource;
-using network;
-using kairo.common.res;
 using kairo.common.cfg;
-using kairo.common.util;
-using kairo.win.language.se;
-using kairo.win.languages;
-using kairo.win.languages.se;
-using effect.particle;
-using game.race;
 using game.map;
-using data.mode;
-using data.annual;
 using game.multiplay;
 using game.ui;
 using form;
-using Charamaker;
 
 namespace form
 {

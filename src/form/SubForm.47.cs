@@ -17,7 +17,6 @@ using kairo.unity;
 using kairo.unity.form;
 using kairo.unity.graph;
 using kairo.unity.io;
-using kairo.unity.res;
 using main;
 
 namespace form{

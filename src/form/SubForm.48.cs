@@ -1,15 +1,8 @@
 using kairo.common.cfg;
-using kairo.doukagame;
-using kairo.json;
-using kairo.panel;
-using kairo.sound;
-using kairo.ui;
 using kairo.unity.form;
 using kairo.unity.system;
 using kairo.unity.ui;
-using dalviren.panel;
 using main;
-using native;
 using System;
 using System.Collections.Generic;
 using System.Linq;

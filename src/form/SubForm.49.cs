@@ -8,7 +8,6 @@ namespace form {
     using java.util;
     using kairo.unity.form;
     using kairo.unity.graph;
-    using kairo.unity.http;
     using kairo.unity.ui;
     using System;
     using System.Collections.Generic;
@@ -353,7 +352,7 @@ namespace form {
                         if (!this.apdat_.CheckMedal(num11)) {
                             return Push(string.Empty, 2, num11);
                         }
-                        this.dialog_ = this.MakeDialog("使用徽章后，\n就能马上结束。", "是\t否");
+                        this.dialog_ = MakeDialog("使用徽章后，\n就能马上结束。", "是\t否");
                         this.dialog_.dialogId_ = 0x68;
                         return Push(this.dialog_); 
                     }
@@ -441,7 +440,7 @@ namespace form {
                             if (!this.apdat_.CheckMedal(num15)) {
                                 return Push(string.Empty, 2, num15);
                             }
-                            this.dialog_ = this.MakeDialog("使用徽章后，\n就能马上结束。", "是\t否");
+                            this.dialog_ = MakeDialog("使用徽章后，\n就能马上结束。", "是\t否");
                             this.dialog_.dialogId_ = 0x68;
                             return Push(this.dialog_);
                         }

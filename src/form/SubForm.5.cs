@@ -43,7 +43,7 @@ namespace form
 
 		public bool IsMenu()
 		{
-			return this.configData_[this.type_][3] == 1;
+			return configData_[this.type_][3] == 1;
 		}
 
 		public static int GetBoxHeaderY(int boxTop)
@@ -63,8 +63,8 @@ namespace form
 
 		public void SetSoftLabel()
 		{
-			int left = this.configData_[this.type_][0];
-			int right = this.configData_[this.type_][1];
+			int left = configData_[this.type_][0];
+			int right = configData_[this.type_][1];
 			if (this.type_ == SubForm.TYPE_TRAINING)
 			{
 				if (this.mode_ != 0)
@@ -788,7 +788,7 @@ namespace form
 			g.PushFont(10);
 			int left = x + 30 + 9;
 			int right = x + width - 4;
-			int[][] positions = this.drawPartsInfo_pos;
+			int[][] positions = drawPartsInfo_pos;
 			if (parts == null && data == null)
 			{
 				g.PopFont();
@@ -842,7 +842,7 @@ namespace form
 			{
 				data = parts.GetData();
 			}
-			int[][] positions = this.drawPartsInfo_pos;
+			int[][] positions = drawPartsInfo_pos;
 			for (int i = 0; i < positions.Length; i++)
 			{
 				int[] evenlyDivisionArea = this.apdat_.GetEvenlyDivisionArea(x, x + width, padding, i, 3, true);

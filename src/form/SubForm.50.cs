@@ -1,14 +1,12 @@
 using System;
 using java.lang;
 using java.io;
-using java.nio;
 using java.util;
 using kairo.unity.form;
 using kairo.unity.ui;
 using kairo.common;
 using kairo.common.cfg;
 using main;
-using main.cs;
 using game;
 using game.ui;
 using form;

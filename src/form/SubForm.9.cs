@@ -22,7 +22,6 @@ namespace form
 	using kairo.unity.graphics;
 	using kairo.unity.graph;
 	using kairo.unity.util;
-	using kairo.unity.native;
 	using main;
 	using system.friend.ui;
 	using system.billing;

@@ -7,6 +7,7 @@ namespace form {
     using java.util;
     using kairo.unity.ui;
     using kairo.unity.util;
+    using system.billing;
     using system.billing.ui;
     using System;
     using System.Collections.Generic;

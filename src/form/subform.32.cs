@@ -12,7 +12,6 @@ using java.lang;
 using java.util;
 using data;
 using game;
-using kairo.unity.font;
 using kairo.unity.graph;
 using kairo.unity.m3d4.util3d;
 using kairo.unity.math;
@@ -20,10 +19,7 @@ using kairo.unity.surface;
 using kairo.unity.ui;
 using main;
 using surface;
-using sys;
 using system;
-using touch;
-using _3d;
 using game.ui;
 
 namespace form

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using kairo.unity.util;
-using gs = game.stores;
 using kairo;
 using data;
 using main;

@@ -1,7 +1,6 @@
 using kairo.unity.util;
 using kairo;
 using data;
-using gs = game.stores;
 
 using main;
 

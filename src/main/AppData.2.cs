@@ -6,7 +6,6 @@ using kairo.unity.ui;
 using kairo.unity.util;
 using java.io;
 using java.lang;
-using javax.microedition.khronos.opengles;
 using form;
 using data;
 using System.Collections.Generic;

@@ -6,6 +6,7 @@ using kairo.unity.form;
 using kairo.unity.io;
 using kairo.unity.ui;
 using kairo.unity.util;
+using kairo.unity.sound;
 using java.lang;
 using java.io;
 using java.util;

@@ -1,12 +1,6 @@
 using UnityEngine;
-using kairo.ui;
-using kairo.lib;
 using java.lang;
 using java.util;
-using wrapJp;
-using puromagi;
-using com.tapjoy;
-using kairo.lib.scene;
 
 namespace main{
 public partial class AppData : kairo.unity.ui.SaveRecorder {
@@ -310,7 +304,7 @@ public partial class AppData : kairo.unity.ui.SaveRecorder {
 						resGame_.DrawSeb(g, gameObject[5], gameObject[6], 68, gameObject[4]);
 						g.PopBlendMode();
 						g.PopRenderMode();
-						y -= (form.FormManager.GetInstance().loopCounter_/4)%2;
+						y -= (kairo.unity.form.FormManager.GetInstance().loopCounter_/4)%2;
 
 						g.PushFont(6);
 						string text = "看里面";

@@ -9,6 +9,7 @@ namespace main
     using game.map;
     using game.paint;
     using java.lang;
+    using kairo.unity.form;
     using kairo.unity.graph;
     using kairo.unity.ui;
     using kairo.unity.util;

@@ -1,0 +1,215 @@
+// Stand-in for the engine's form manager: the stack of forms and one engine frame (update the top form, then draw).
+using System.Collections.Generic;
+using kairo.unity.ui;
+
+namespace kairo.unity.form
+{
+	public class FormManager
+	{
+		private static FormManager instance_;
+
+		public int loopCounter_;
+
+		private readonly List<FormBase> forms_ = new List<FormBase>();
+		private FormBase nextCurrent_;
+		private bool drawAll_;
+		private bool ended_;
+
+		public static FormManager GetInstance()
+		{
+			if (instance_ == null)
+			{
+				instance_ = new FormManager();
+			}
+			return instance_;
+		}
+
+		// true once RemoveAllForms emptied the stack: the application has ended.
+		public bool IsEnded()
+		{
+			return ended_ && forms_.Count == 0 && nextCurrent_ == null;
+		}
+
+		public int GetFormsNum()
+		{
+			return forms_.Count;
+		}
+
+		public FormBase GetForm(int index)
+		{
+			if (index < 0 || index >= forms_.Count)
+			{
+				return null;
+			}
+			return forms_[index];
+		}
+
+		public int GetFormIndex(FormBase form)
+		{
+			return forms_.IndexOf(form);
+		}
+
+		public FormBase GetTopForm()
+		{
+			return forms_.Count == 0 ? null : forms_[forms_.Count - 1];
+		}
+
+		// the base form of the stack (title, factory or race), set by ChangeCurrentForm.
+		public FormBase GetCurrentForm()
+		{
+			return forms_.Count == 0 ? null : forms_[0];
+		}
+
+		public bool Push(FormBase form)
+		{
+			return Push(GetTopForm(), form);
+		}
+
+		// pushes form on top of the stack; parent is the form that opens it.
+		public bool Push(FormBase parent, FormBase form)
+		{
+			if (form == null)
+			{
+				return false;
+			}
+			forms_.Remove(form);
+			forms_.Add(form);
+			ended_ = false;
+			form.alive_ = true;
+			form.Init();
+			return true;
+		}
+
+		public bool Pop()
+		{
+			return Pop(GetTopForm());
+		}
+
+		// removes that form only; the new top form resumes.
+		public bool Pop(FormBase form)
+		{
+			int index = forms_.IndexOf(form);
+			if (index < 0)
+			{
+				return false;
+			}
+			bool top = index == forms_.Count - 1;
+			forms_.RemoveAt(index);
+			form.alive_ = false;
+			form.Finish();
+			if (top && forms_.Count > 0)
+			{
+				forms_[forms_.Count - 1].Resume();
+			}
+			return true;
+		}
+
+		public bool RemoveAllForms()
+		{
+			while (forms_.Count > 0)
+			{
+				FormBase form = forms_[forms_.Count - 1];
+				forms_.RemoveAt(forms_.Count - 1);
+				form.alive_ = false;
+				form.Finish();
+			}
+			ended_ = true;
+			return true;
+		}
+
+		public bool ChangeCurrentForm(FormBase form)
+		{
+			return ChangeCurrentForm(form, false);
+		}
+
+		// replaces every form with form; now = false waits for the end of the running update.
+		public bool ChangeCurrentForm(FormBase form, bool now)
+		{
+			nextCurrent_ = form;
+			if (now)
+			{
+				ApplyChange();
+			}
+			return true;
+		}
+
+		private void ApplyChange()
+		{
+			FormBase form = nextCurrent_;
+			nextCurrent_ = null;
+			if (form == null)
+			{
+				return;
+			}
+			RemoveAllForms();
+			Push(form);
+		}
+
+		// draws every form this frame, also those under the top-most main window.
+		public void DrawAllForms()
+		{
+			drawAll_ = true;
+		}
+
+		// hands an application event to the forms, top first, until one handles it.
+		public bool ProcessEvent(AppEvent evt)
+		{
+			for (int i = forms_.Count - 1; i >= 0; i--)
+			{
+				if (forms_[i].ProcessEvent(evt))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		// one engine frame: input, update of the top form, then drawing of the forms with g.
+		public void Frame(Graphics g)
+		{
+			loopCounter_ = (loopCounter_ + 1) % int.MaxValue;
+			IApplication.GetCurrentApp().RunUpdates();
+			Canvas canvas = Canvas.GetInstance();
+			global::surface.GameView view = global::surface.GameView.GetInstance();
+			drawAll_ = false;
+			try
+			{
+				view.DispatchTouch(GetTopForm());
+				canvas.DecideKeyState();
+				FormBase top = GetTopForm();
+				if (top != null)
+				{
+					top.Update();
+				}
+				ApplyChange();
+				view.BeginFrame();
+				g.Reset();
+				int first = 0;
+				if (!drawAll_)
+				{
+					for (int i = forms_.Count - 1; i >= 0; i--)
+					{
+						if (forms_[i].CheckMainWindow())
+						{
+							first = i;
+							break;
+						}
+					}
+				}
+				for (int i = first; i < forms_.Count; i++)
+				{
+					view.SetTouchRegistEnable(i == forms_.Count - 1);
+					forms_[i].Draw(g);
+					g.Reset();
+				}
+				view.SetTouchRegistEnable(true);
+				canvas.DrawSoftLabels(g);
+			}
+			finally
+			{
+				canvas.EndFrame();
+				view.EndFrame();
+			}
+		}
+	}
+}
