@@ -53,10 +53,10 @@ namespace game
 				return;
 			}
 			this.data_	=	data;
-			this.type_	=	GetType(data);
+			this.type_	=	TypeOf(data);
 		}
 
-		public static int GetType(object data)
+		public static int TypeOf(object data)
 		{
 			if (data == null)				return TYPE_NONE;
 			if (data is PartsData)			return TYPE_PARTSDATA;

@@ -302,7 +302,7 @@ namespace game
 			switch (this.mecWork_)
 			{
 				case WORK_DEVELOP:
-					return AppData.ClampMin(this.mecMaxTime_ - this.mecTime_, 0) * 1000L;
+					return AppData.ClampMin(this.mecMaxTime_ * 1000L - this.mecProgress_, 0L);
 				case WORK_RESEARCH:
 					return this.GetResearchTime(apdat_.itemData_[this.mecResearchItem_], remain);
 				case WORK_REPAIR:
@@ -326,18 +326,16 @@ namespace game
 			switch (this.mecWork_)
 			{
 				case WORK_DEVELOP:
-					this.mecTime_	=	(int)AppData.ClampMax(this.mecTime_ + time / 1000L, int.MaxValue);
+					// 開発は実時間 (ミリ秒を貯めて秒にする)
+					this.mecProgress_	+=	time;
+					this.mecTime_	=	(int)AppData.ClampMax(this.mecProgress_ / 1000L, (long)int.MaxValue);
 					break;
 				case WORK_RESEARCH:
 				case WORK_TUNE:
 				case WORK_ANALYSIS:
 				case WORK_EVOLUTION:
-				{
-					long need = this.GetMecWorkRemainTime();
-					long remain = this.GetRemainProgress();
-					this.mecProgress_	+=	need <= 0 ? remain : remain * AppData.ClampMax(time, need) / need;
+					this.mecProgress_	+=	AppData.ClampMin(AppData.ClampMax(time * this.GetWorkSpeed() / 100L, this.GetRemainProgress()), 0L);
 					break;
-				}
 				default:
 					return true;
 			}
@@ -347,6 +345,21 @@ namespace game
 				return true;
 			}
 			return false;
+		}
+
+		// 今の作業の速さ (%)
+		private long GetWorkSpeed()
+		{
+			switch (this.mecWork_)
+			{
+				case WORK_TUNE:
+					return GetWorkRatio(this.GetDevelopmentPower(apdat_.carData_[this.mecCar_], -1));
+				case WORK_ANALYSIS:
+					return GetWorkRatio(this.GetAnalysys(-1));
+				case WORK_EVOLUTION:
+					return GetWorkRatio(this.GetDevelopmentPower(this.mecData_ != null && this.mecData_.type_ == DataPack.TYPE_CAR ? this.mecData_.Get<Car>().GetData() : null, -1));
+			}
+			return GetWorkRatio(this.GetDevelopmentPower(null, -1));
 		}
 
 		public bool CanMecWorkSkip()
