@@ -24,8 +24,11 @@ public class MapTests
 		map.NewGame();
 		int before = map.buildings_.Size();
 		Assert.True(before > 0);
-		// the road along row 8 starts at the gate
-		Assert.Equal(map.linkGateMap_[8][0], map.mapchips_[8][0][0].Check(Map.FLAG_ROAD));
+		Assert.Equal(Map.MODEL_FACTORY, map.GetFactoryChip().model_.id_);
+		// the road along row 8 starts at the gate and is joined to it all along
+		Assert.True(map.linkGateMap_[8][0]);
+		Assert.True(map.linkGateMap_[8][11]);
+		Assert.False(map.linkGateMap_[7][0]);
 
 		// a flower bed next to the lab raises the lab's environment
 		Building lab = map.modelBuildings_[204][0];

@@ -237,6 +237,8 @@ namespace form
 		private void _update(int cnt)
 		{
 			long now = AppData.GetTimeMillis();
+			if (cnt == 0)
+				frame_ = (frame_ + 1) % int.MaxValue;
 			// 遅れて動くスクリプトと、時期の来たイベント
 			if (cnt == 0 && apdat_.IsTopForm(this))
 				apdat_.UpdateDelayScripts();

@@ -272,13 +272,8 @@ namespace form
 		public override bool Update()
 		{
 			frame_ = (frame_ + 1) % int.MaxValue;
-			if (dialog_ != null)
-			{
-				// レビューなどのダイアログは閉じるだけ
-				if (dialog_.result_ != -1)
-					dialog_ = null;
-				return true;
-			}
+			// ダイアログ（案内、レビューのお願い）は閉じたら忘れる
+			dialog_ = null;
 			if (state_ == 4)
 				return _celemonyUpdate(1);
 			if (apdat_.IsPushSoftLabel(0))
@@ -363,6 +358,13 @@ namespace form
 					apdat_.PlaySe(signalMode_ < 4 ? 5 : 6);
 				}
 				return true;
+			}
+			if (apdat_.IsPushSoftLabel(27))
+			{
+				// 早送りは優勝したことのあるコースだけ（レースメニューと同じ）
+				if (circuit_.highRank_ != 0)
+					return Push("只有已经获得过冠军的\n比赛可以进行快进。");
+				skip_ = true;
 			}
 			signalTime_++;
 			raceFrame_ += skip_ ? raceStep_ * 10 : raceStep_;

@@ -405,18 +405,22 @@ namespace game
 			return parts != null && parts.GetData().GetRank() == this.GetRank();
 		}
 
+		// 付け替え : 装備画面の中 (BeginEquip〜EndEquip) では耐久は EndEquip でまとめて直す
 		public void SetEquip(int slot, Parts parts)
 		{
 			int max = this.GetSpeck(CarData.SPECK_DURABILITY, true, true);
 			this.parts_[slot]	=	parts;
-			this.durability_	=	this.GetDurabilityOf(max, this.GetSpeck(CarData.SPECK_DURABILITY, true, true));
+			if (this.equipBackup_ == null)
+			{
+				this.durability_	=	this.GetDurabilityOf(max, this.GetSpeck(CarData.SPECK_DURABILITY, true, true));
+			}
 		}
 
 		// { 付け替え後の耐久値, 付け替え後の最大耐久 }
 		public int[] GetEquipDurability(int slot, Parts parts)
 		{
 			Parts old = this.parts_[slot];
-			int max = this.GetSpeck(CarData.SPECK_DURABILITY, true, true);
+			int max = this.equipBackup_ != null ? this.durabilityRecord_ : this.GetSpeck(CarData.SPECK_DURABILITY, true, true);
 			this.parts_[slot]	=	parts;
 			int newMax = this.GetSpeck(CarData.SPECK_DURABILITY, true, true);
 			this.parts_[slot]	=	old;
@@ -464,10 +468,7 @@ namespace game
 				return;
 			}
 			int max = this.GetSpeck(CarData.SPECK_DURABILITY, true, true);
-			if (this.durabilityRecord_ != max)
-			{
-				this.durability_	=	this.GetDurabilityOf(this.durabilityRecord_, max);
-			}
+			this.durability_	=	AppData.ClampMax(this.GetDurabilityOf(this.durabilityRecord_, max), max);
 			this.nitro_	=	AppData.ClampMax(this.nitro_, this.GetNitroMax());
 			this.equipBackup_	=	null;
 			this.UpdateEquipDurabilityRecord();

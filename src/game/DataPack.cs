@@ -26,7 +26,8 @@ namespace game
 		public	const	int	TYPE_BODYSTYLE	=	12;
 		public	const	int	TYPE_PARTSTYPE	=	13;
 		public	const	int	TYPE_TRAINING	=	14;
-		public	const	int	TYPE_OTHER		=	15;
+		public	const	int	TYPE_BILLING	=	15;
+		public	const	int	TYPE_OTHER		=	16;
 
 		public	int		type_;
 		public	object	data_;
@@ -74,6 +75,7 @@ namespace game
 			if (data is BodyStyleData)		return TYPE_BODYSTYLE;
 			if (data is PartsTypeData)		return TYPE_PARTSTYPE;
 			if (data is TrainingData)		return TYPE_TRAINING;
+			if (data is system.billing.ui.BillingItem)	return TYPE_BILLING;
 			return TYPE_OTHER;
 		}
 
@@ -111,18 +113,9 @@ namespace game
 				case TYPE_BODYSTYLE:	return Get<BodyStyleData>().name_;
 				case TYPE_PARTSTYPE:	return Get<PartsTypeData>().name_;
 				case TYPE_TRAINING:		return Get<TrainingData>().name_;
+				case TYPE_BILLING:		return Get<system.billing.ui.BillingItem>().GetName();
 			}
-			if (this.data_ == null)
-			{
-				return string.Empty;
-			}
-			// other packed things (e.g. a billing item) name themselves
-			System.Reflection.MethodInfo method = this.data_.GetType().GetMethod("GetName", Type.EmptyTypes);
-			if (method != null)
-			{
-				return (string)method.Invoke(this.data_, null);
-			}
-			return this.data_.ToString();
+			return this.data_ == null ? string.Empty : this.data_.ToString();
 		}
 	}
 }

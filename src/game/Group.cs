@@ -35,7 +35,7 @@ namespace game
 		};
 
 		// 1耐久を直す基本時間 (ミリ秒)
-		private	const	long	REPAIR_TIME_BASE	=	10L * 1000L;
+		private	const	long	REPAIR_TIME_BASE	=	5L * 1000L;
 
 		public	int		id_;
 		public	int		driver_;
@@ -268,7 +268,7 @@ namespace game
 		public long GetRepairTime(Car car, float durability)
 		{
 			long unit = REPAIR_TIME_BASE * (1 + car.GetRank()) * 100L / GetWorkRatio(this.GetRepairSpeed(-1));
-			unit = unit * 100L / (100L + car.GetSpeck(CarData.SPECK_REPAIR, true, true));
+			unit = unit * 100L / AppData.ClampMin(car.GetSpeck(CarData.SPECK_REPAIR, true, true), 1);
 			return (long)(AppData.ClampMin(unit, 1L) * durability);
 		}
 

@@ -328,7 +328,13 @@ namespace game
 			for (int i = 0; i < humans.Size(); i++)
 			{
 				Human other = (Human)humans.ElementAt(i);
-				if (other == this || other.type_ != this.type_)
+				if (other == this || other.type_ != this.type_ || other.route_.Count == 0)
+				{
+					continue;
+				}
+				// 同じ向きに進んでいる相手の後ろでだけ止まる (すれ違いでは止まらない)
+				float[] otherTarget = other.route_[0];
+				if ((otherTarget[0] - other.x_) * dx + (otherTarget[1] - other.y_) * dy <= 0f)
 				{
 					continue;
 				}

@@ -257,6 +257,10 @@ namespace main
 			}
 			Canvas canvas = Canvas.GetInstance();
 			string label = softLabels_[id];
+			if (string.IsNullOrEmpty(label))
+			{
+				return false;
+			}
 			if (label == canvas.GetSoftLabel(0) && canvas.CheckKeyPulse(FLAG_LOTTEY))
 			{
 				return true;

@@ -147,12 +147,12 @@ namespace main
 		#region 表示用の体
 
 		/// <summary>
-		/// 動きのコマ (BODY_PARAMS: {コマ数, 待ち})
+		/// 動きのコマ: BODY_PARAMS[seb][1] フレームごとに体の絵 seb のコマを進めます
 		/// </summary>
 		public int GetBodyFrame(int seb, int counter)
 		{
-			int[] p = BODY_PARAMS[Clamp(seb, 0, BODY_PARAMS.Length - 1)];
-			return counter / ClampMin(p[1], 1) % ClampMin(p[0], 1);
+			int wait = BODY_PARAMS[Clamp(seb, 0, BODY_PARAMS.Length - 1)][1];
+			return counter / ClampMin(wait, 1) % ClampMin(resBody_.seb[seb].GetMaxFrame(), 1);
 		}
 
 		/// <summary>

@@ -12,6 +12,7 @@ public static class Player
 	private static main.Main app_;
 	private static int frames_;
 	private static bool quit_;
+	private static string lastException_;
 
 	public static void Main(string[] args)
 	{
@@ -119,6 +120,8 @@ public static class Player
 
 	private static void RunFrame()
 	{
+		// work a game thread started in the last frame ends before this one (the local services answer at once)
+		java.lang.JThread.JoinAll(10000);
 		FrameRecord.Begin();
 		frames_++;
 		try
@@ -127,9 +130,16 @@ public static class Player
 		}
 		catch (Exception e)
 		{
-			Console.WriteLine("exception: " + e.GetType().Name + ": " + e.Message);
-			Console.WriteLine(e.StackTrace);
+			// the same failure frame after frame is printed once
+			string text = "exception: " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace;
+			if (text != lastException_)
+			{
+				Console.WriteLine(text);
+			}
+			lastException_ = text;
+			return;
 		}
+		lastException_ = null;
 	}
 
 	// runs the work with the console captured, then adds what the last frame drew.

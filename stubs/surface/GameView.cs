@@ -47,6 +47,7 @@ namespace surface
 			return 0;
 		}
 
+		// a form drawn as a window over the others: only the top form registers touch areas here, so nothing more to do.
 		public void BeginWindow(Graphics g)
 		{
 		}
@@ -217,12 +218,6 @@ namespace surface
 			pressed_ = null;
 		}
 
-		// the areas of the last frame, for a host to show.
-		public List<TouchComponent> GetLastAreas()
-		{
-			return lastAreas_;
-		}
-
 		// a touch at (x, y) in game coordinates, handled at the start of the next frame.
 		public void Tap(int x, int y)
 		{
@@ -231,7 +226,7 @@ namespace surface
 			tapY_ = y;
 		}
 
-		public TouchComponent HitTest(int x, int y)
+		private TouchComponent HitTest(int x, int y)
 		{
 			for (int i = lastAreas_.Count - 1; i >= 0; i--)
 			{
@@ -250,7 +245,7 @@ namespace surface
 			return null;
 		}
 
-		// hands the pending tap to the form: touch events, then the area's value and keys.
+		// hands the pending tap to the form: touch events, then (unless the form took them) the area's value and keys.
 		public void DispatchTouch(FormBase form)
 		{
 			if (!tapPending_)
@@ -271,14 +266,19 @@ namespace surface
 				canvas.PressKey(c.option.keys_);
 				return;
 			}
-			if (form.OnTouchEvent(new TouchEvent(c, TouchEvent.TYPE_DOWN, tapX_, tapY_)))
+			// down, up and click go to the form; when it took none of them, the engine does the default
+			bool free = form.OnTouchEvent(new TouchEvent(c, TouchEvent.TYPE_DOWN, tapX_, tapY_));
+			if (form.IsAlive())
 			{
-				ApplyTouch(form, c, canvas);
+				free &= form.OnTouchEvent(new TouchEvent(c, TouchEvent.TYPE_UP, tapX_, tapY_));
 			}
 			if (form.IsAlive())
 			{
-				form.OnTouchEvent(new TouchEvent(c, TouchEvent.TYPE_UP, tapX_, tapY_));
-				form.OnTouchEvent(new TouchEvent(c, TouchEvent.TYPE_CLICK, tapX_, tapY_));
+				free &= form.OnTouchEvent(new TouchEvent(c, TouchEvent.TYPE_CLICK, tapX_, tapY_));
+			}
+			if (free && form.IsAlive())
+			{
+				ApplyTouch(form, c, canvas);
 			}
 		}
 

@@ -64,6 +64,7 @@ namespace game.map
 
 		public int fukidashi_;
 		public int fukidashiFrame_;
+		/** 吹き出しに出す効果値の変化 */
 		public int drawFukidashiArg_;
 
 		public Building(Map map, ChipModel model, MapChipF[][] mapchips, int frame, int level, string name)
@@ -224,7 +225,9 @@ namespace game.map
 		{
 			this.isUpgrade_ = false;
 			this.progressUpgradeTime_ = 0;
+			int value = GetValue(true, -1);
 			this.level_ = AppData.ClampMax(this.level_ + 1, this.model_.GetLevelMax());
+			this.drawFukidashiArg_ = GetValue(true, -1) - value;
 			this.lastUpdateTime_ = AppData.GetTimeMillis();
 			if (this.map_ != null)
 			{

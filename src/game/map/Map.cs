@@ -32,6 +32,14 @@ namespace game.map
 		/** 周りの環境を見る距離 */
 		private const int ENVIRONMENT_RANGE = 2;
 
+		/** 時間帯ごとの明かり (昼、夕方、夜) */
+		private static readonly UnityEngine.Color[] LIGHTS =
+		{
+			new UnityEngine.Color(1f, 1f, 1f, 1f),
+			new UnityEngine.Color(1f, 0.8f, 0.6f, 1f),
+			new UnityEngine.Color(0.45f, 0.5f, 0.75f, 1f),
+		};
+
 		private AppData apdat_;
 
 		public bool isFactory_;
@@ -143,7 +151,6 @@ namespace game.map
 				for (int x = 0; x < this.widthNum_; x++)
 				{
 					this.ground_[y][x] = (y < ground.Count && x < ground[y].Length) ? ground[y][x] : 0;
-					this.lightMap_[y][x] = new UnityEngine.Color(1f, 1f, 1f, 1f);
 					ChipModel model = GetGroundModel(x, y);
 					int frame = AppData.ClampMin(this.ground_[y][x], 0);
 					this.mapchips_[y][x] = new MapChip[] { race ? new MapChip(this, x, y, 0, model, frame) : new MapChipF(this, x, y, 0, model, frame) };
@@ -551,7 +558,12 @@ namespace game.map
 				{
 					this.apdat_.AddPopupMessage(0, "<co=60,100,200>" + b.GetName() + "</co>的环境提高了");
 				}
-				b.environment_ = env;
+				if (env != b.environment_)
+				{
+					int value = b.GetValue(true, -1);
+					b.environment_ = env;
+					b.drawFukidashiArg_ = b.GetValue(true, -1) - value;
+				}
 			}
 		}
 
@@ -629,7 +641,10 @@ namespace game.map
 
 		// ---- the course
 
-		/// <summary>Sets the stage's weather, temperature and time of day; reverse runs the course the other way.</summary>
+		/// <summary>
+		/// Sets the stage's weather, temperature and time of day (which lights the cells); reverse
+		/// runs the course the other way.
+		/// </summary>
 		public void Setup(int stage, bool reverse)
 		{
 			this.stage_ = AppData.Clamp(stage, 0, this.stages_.Count - 1);
@@ -639,6 +654,14 @@ namespace game.map
 			this.timezone_ = s[3];
 			this.courseDirection_ = reverse ? (this.baseDirection_ + 2) % 4 : this.baseDirection_;
 			this.racers_ = new List<Human>();
+			UnityEngine.Color light = LIGHTS[AppData.Clamp(this.timezone_, 0, LIGHTS.Length - 1)];
+			for (int y = 0; y < this.heightNum_; y++)
+			{
+				for (int x = 0; x < this.widthNum_; x++)
+				{
+					this.lightMap_[y][x] = light;
+				}
+			}
 		}
 
 		/// <summary>How many computer cars run on this stage.</summary>

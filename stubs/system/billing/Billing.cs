@@ -127,11 +127,6 @@ namespace system.billing
 			tasks_.Remove(task);
 		}
 
-		public ApplyTask[] GetApplyTasks()
-		{
-			return tasks_.ToArray();
-		}
-
 		// drops the tasks that give nothing.
 		public void UpdateApplyTask(bool force)
 		{
@@ -157,11 +152,6 @@ namespace system.billing.ui
 		public BillingItem(int productId)
 		{
 			productId_ = productId;
-		}
-
-		public int GetProductId()
-		{
-			return productId_;
 		}
 
 		// "name|unit" around the provided amount.

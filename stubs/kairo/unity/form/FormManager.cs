@@ -196,14 +196,31 @@ namespace kairo.unity.form
 						}
 					}
 				}
+				// a form that fails to draw does not keep the others and the soft labels from the screen; the failure is
+				// handed on when the frame is drawn.
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo failure = null;
 				for (int i = first; i < forms_.Count; i++)
 				{
 					view.SetTouchRegistEnable(i == forms_.Count - 1);
-					forms_[i].Draw(g);
+					try
+					{
+						forms_[i].Draw(g);
+					}
+					catch (System.Exception e)
+					{
+						if (failure == null)
+						{
+							failure = System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e);
+						}
+					}
 					g.Reset();
 				}
 				view.SetTouchRegistEnable(true);
 				canvas.DrawSoftLabels(g);
+				if (failure != null)
+				{
+					failure.Throw();
+				}
 			}
 			finally
 			{

@@ -37,11 +37,6 @@ namespace kairo.unity.io
 		{
 		}
 
-		public int GetId()
-		{
-			return id_;
-		}
-
 		// the bytes of the record, or null when it was never written.
 		public static byte[] ReadRecord(int store, int record)
 		{

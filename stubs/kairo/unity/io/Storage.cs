@@ -19,11 +19,5 @@ namespace kairo.unity.io
 				fs.Write(data, 0, data.Length);
 			}
 		}
-
-		public static byte[] Read(int area, string name)
-		{
-			string path = GetPath(area, name);
-			return File.Exists(path) ? File.ReadAllBytes(path) : null;
-		}
 	}
 }

@@ -15,7 +15,6 @@ namespace kairo.unity.ui
 		private static Canvas instance_;
 
 		private int keypad_;
-		private int held_;
 		private int state_;
 		private int pulse_;
 		private int repeat_;
@@ -37,26 +36,15 @@ namespace kairo.unity.ui
 			keypad_ |= keys;
 		}
 
-		// keeps keys down until ReleaseKey.
-		public void HoldKey(int keys)
-		{
-			held_ |= keys;
-		}
-
-		public void ReleaseKey(int keys)
-		{
-			held_ &= ~keys;
-		}
-
 		public int GetKeypadState()
 		{
-			return keypad_ | held_;
+			return keypad_;
 		}
 
 		// latches the keypad into the key state of this frame: pressed, newly pressed, repeated.
 		public void DecideKeyState()
 		{
-			int now = keypad_ | held_;
+			int now = keypad_;
 			pulse_ = now & ~state_;
 			heldFrames_ = (now != 0 && now == state_) ? heldFrames_ + 1 : 0;
 			repeat_ = pulse_;

@@ -41,12 +41,7 @@ namespace kairo.unity.ui
 			rotateCheck_ = check;
 		}
 
-		// the game runs on the engine's one thread: the work is done at once.
-		public void RunOnUiThread(ThreadStart run)
-		{
-			run();
-		}
-
+		// the work is done at once, on the calling thread.
 		public void RunOnUiThread(ThreadStart run, bool wait)
 		{
 			run();

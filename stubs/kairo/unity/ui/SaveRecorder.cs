@@ -65,7 +65,7 @@ namespace kairo.unity.ui
 				return true;
 			}
 
-			// values missing from data (an older, shorter save) keep their defaults.
+			// values missing from data (an older, shorter save) keep their defaults; byte arrays keep their saved length.
 			public void Load(byte[] data)
 			{
 				Reset();
@@ -95,7 +95,14 @@ namespace kairo.unity.ui
 						byte[] v = r.ReadBytes(r.ReadInt32());
 						if (i < bins.Length)
 						{
-							Array.Copy(v, bins[i], Math.Min(v.Length, bins[i].Length));
+							if (v.Length >= bins[i].Length)
+							{
+								bins[i] = v;
+							}
+							else
+							{
+								Array.Copy(v, bins[i], v.Length);
+							}
 						}
 					}
 				}
