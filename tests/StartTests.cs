@@ -24,20 +24,46 @@ namespace tests
 			Assert.NotNull(AppData.GetInstance().owner_);
 		}
 
+		/// <summary>The state a save keeps: members, items, cars, the owner.</summary>
+		private static byte[] Kept(AppData apdat)
+		{
+			java.io.ByteArrayOutputStream os = new java.io.ByteArrayOutputStream();
+			foreach (data.BaseData[] table in new data.BaseData[][] { apdat.characters_, apdat.itemData_ })
+			{
+				foreach (data.BaseData d in table)
+				{
+					d?.Serialize(os);
+				}
+			}
+			foreach (game.Car car in apdat.garage_)
+			{
+				car.Serialize(os);
+			}
+			apdat.owner_.Serialize(os);
+			return os.ToByteArray();
+		}
+
 		[Fact]
 		public void SavedGameIsContinuedFromTheTitle()
 		{
 			Play.NewGame();
+			Play.Do("wait 60");
 			AppData apdat = AppData.GetInstance();
-			long money = apdat.AddMoney(12345, false);
-			int members = apdat.save_.ints.Length;
+			apdat.AddMoney(12345, false);
 			Assert.True(apdat.SaveGame());
+			byte[] game = Kept(apdat);
+			int[] ints = (int[])apdat.save_.ints.Clone();
+			long[] lngs = (long[])apdat.save_.lngs.Clone();
 			apdat.AddMoney(1, false);
 
 			Play.Start(keepSaves: true);
 			Play.Tap("继续游戏");
 			Assert.Contains("GameForm", Play.Frame);
-			Assert.Equal(money, AppData.GetInstance().save_.lngs[0]);
+			apdat = AppData.GetInstance();
+			Assert.Equal(lngs, apdat.save_.lngs);
+			Assert.Equal(ints, apdat.save_.ints);
+			Assert.Equal(game, Kept(apdat));
+			Assert.NotEmpty(apdat.garage_);
 		}
 	}
 }

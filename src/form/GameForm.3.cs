@@ -143,7 +143,9 @@ namespace form
 				ResetCamera();
 				UpdateFactoryObjects();
 			}
-			if (state_ != 0)
+			if (state_ >= 6)
+				SetStateSoftLabel(state_);	// 建設・道路・撤去・移設のモードへ（メニューを閉じて戻った）
+			else if (state_ != 0)
 				ChangeState(5);	// レースなどから戻った
 			else
 				SetSoftLabel(-1, -1, -1, -1);
@@ -957,7 +959,7 @@ namespace form
 			g.FillRect(0, 0, view_.GetGameWidth(), VIEW_Y);
 			g.SetColor(Graphics.GetColorOfRGB(255, 255, 255));
 			int[] cal = apdat_.GetCalendar(AppData.GetTimeMillis(), false);
-			g.DrawString(LT("<0>月<1>日", (cal[1] + 1) + "\t" + cal[2]), 4, 4);
+			g.DrawString(LT("<0>月<1>日", cal[1] + "\t" + cal[2]), 4, 4);
 			g.DrawString(YEN(apdat_.save_.lngs[0]), view_.GetGameWidth() - 4, 4, 4);
 		}
 

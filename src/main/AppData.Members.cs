@@ -289,11 +289,15 @@ namespace main
 		#region イベント
 
 		/// <summary>
-		/// イベントを実行し、実行回数を数えます。画面を開いたらその画面
+		/// イベントを実行し、実行回数を数えます (flag 1 の無いイベントは一度だけ)。画面を開いたらその画面
 		/// </summary>
 		public SubForm ExecEvent(int id, string args = null, int[] argi = null)
 		{
 			if (id < 0 || eventData_ == null || id >= eventData_.Length || eventData_[id] == null)
+			{
+				return null;
+			}
+			if (eventNum_[id] > 0 && !eventData_[id].Check(1))
 			{
 				return null;
 			}
@@ -463,7 +467,7 @@ namespace main
 		public void AddPopupMessage(int type, string text, object chara, int id, object arg, int icon)
 		{
 			popupMessages_.AddElement(new object[] { type, text, chara, id, arg, icon });
-			Log.Info("popup: " + text);
+			game.ui.Toast.Add(text);
 		}
 
 		public void AddPopupMessage(int type, string text, int id, int arg, int form, int icon)
@@ -472,11 +476,16 @@ namespace main
 		}
 
 		/// <summary>
-		/// スクリプト付きのお知らせ (タップで実行)
+		/// スクリプト付きのお知らせ: 知らせて、スクリプト (品物の受け取りなど) を実行します
 		/// </summary>
 		public void AddPopupScriptBuffer(int[] script, int type, string text, Character chara, int id, int icon, int option)
 		{
 			AddPopupMessage(type, text, chara, id, script, icon);
+			if (script != null)
+			{
+				bool cancel;
+				ExecuteScript(script, false, null, null, new int[][] { script }, out cancel);
+			}
 		}
 
 		public bool ExistPopupMessages(int id)
@@ -722,12 +731,11 @@ namespace main
 		{
 			foreach (RankBonusData d in rankBonusData_)
 			{
-				if (d == null || d.state_ != 0 || d.id_ > save_.ints[53])
+				if (d == null || d.state_ != RankBonusData.STATE_NONE || d.id_ > save_.ints[53])
 				{
 					continue;
 				}
-				d.state_ = 1;
-				ExecuteScript(d.script1_, popup, null, null, 0);
+				d.Execute(popup);
 			}
 		}
 

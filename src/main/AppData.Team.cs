@@ -124,12 +124,7 @@ namespace main
 
 		public bool IsTouchGuideVisible(int id)
 		{
-			return IsTouchGuide(id) && FormManager_GetFormsNum() <= 2;
-		}
-
-		private int FormManager_GetFormsNum()
-		{
-			return kairo.unity.form.FormManager.GetInstance().GetFormsNum();
+			return IsTouchGuide(id);
 		}
 
 		/// <summary>
@@ -521,16 +516,20 @@ namespace main
 		}
 
 		/// <summary>
-		/// スキルの効果の合計 (雇っている人)
+		/// チーム全体にかかる技の効果: オーナーの経歴の技 (レベルはオーナーの技ゲージ)
 		/// </summary>
 		public int GetSkillValue(SkillData.Script script)
 		{
-			int value = 0;
-			foreach (Character c in GetStaffs(-1))
+			if (owner_ == null || careerData_ == null || owner_.career_ < 0 || owner_.career_ >= careerData_.Length)
 			{
-				value += c.GetSkillValue(script, true);
+				return 0;
 			}
-			return value;
+			SkillData skill = owner_.GetCareer().GetSKill();
+			if (skill == null || skill.script_ != script)
+			{
+				return 0;
+			}
+			return skill.GetValue(ClampMin(owner_.GetSkillLevel(), 1));
 		}
 
 		/// <summary>
@@ -989,15 +988,16 @@ namespace main
 		}
 
 		/// <summary>
-		/// 調整の幅 {下限, 上限} × 項目
+		/// セッティング3項目の値の幅 {下限, 上限} (0～100、調整の効果とシミュレーターが強いほど狭く高く)
 		/// </summary>
 		public int[][] GetSetupStatusRange(Car car, Character driver, int bonus, int power)
 		{
-			int[][] range = new int[4][];
-			int width = ClampMin(50 - bonus / 4 - power / 10, 5);
+			int[][] range = new int[3][];
+			int width = Clamp(60 - bonus / 4 - power / 10, 10, 60);
 			for (int i = 0; i < range.Length; i++)
 			{
-				range[i] = new int[] { -width, width };
+				int high = Clamp(70 + bonus / 10 + power / 20, width, 100);
+				range[i] = new int[] { high - width, high };
 			}
 			return range;
 		}
@@ -1113,17 +1113,19 @@ namespace main
 			LoadMapChipResource(map);
 		}
 
+		/// <summary>
+		/// 地図のチップの絵を用意します (絵は仮の空の絵: resChip_ の各パックは読み込み時に全番号そろっています)
+		/// </summary>
 		public void LoadMapChipResource(game.map.Map map)
 		{
-			if (map == null)
+			for (int i = 0; i < resChip_.Length; i++)
 			{
-				return;
-			}
-			foreach (ChipModel m in chipModels_)
-			{
-				if (m != null && resChip_[0][0].seb[m.id_ % 1000] == null)
+				for (int j = 0; j < resChip_[i].Length; j++)
 				{
-					resChip_[0][0].seb[m.id_ % 1000] = new Seb(resChip_[0][0]);
+					if (resChip_[i][j].seb == null)
+					{
+						resChip_[i][j].Load(null, ResourceManager.LOAD_IMAGE | ResourceManager.LOAD_SEB);
+					}
 				}
 			}
 		}

@@ -18,7 +18,7 @@ namespace game.map
 
 		public int seatMax_;
 		public int audienceTotal_;
-		public List<int[]> seats_ = new List<int[]>();
+		private List<int[]> seats_ = new List<int[]>();
 
 		public static AudienceManager GetInstance()
 		{

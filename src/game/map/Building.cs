@@ -22,6 +22,14 @@ namespace game.map
 		/** 事務所 */
 		public const int MODEL_OFFICE = 221;
 
+		/** 持ち物でなく手元の数で持つ生産物 (item.txt) */
+		private const int ITEM_MONEY = 0;
+		private const int ITEM_POINT = 1;
+		private const int ITEM_MEDAL = 2;
+		private const int ITEM_FUEL = 3;
+		private const int ITEM_NITRO = 4;
+		private const int ITEM_GRAIN = 5;
+
 		/** 吃谷物：一个蛋要吃的谷物 */
 		private const int HEN_EAT_GRAIN = 10;
 		/** 一个蛋要的时间 */
@@ -372,7 +380,16 @@ namespace game.map
 			{
 				return;
 			}
-			item.AddStock(this.stock_);
+			switch (item.id_)
+			{
+				case ITEM_MONEY:	this.apdat_.AddMoney(this.stock_, false);	break;
+				case ITEM_POINT:	this.apdat_.AddPoint(this.stock_);	break;
+				case ITEM_MEDAL:	this.apdat_.AddMedal(this.stock_, 0);	break;
+				case ITEM_FUEL:		this.apdat_.AddFuel(this.stock_);	break;
+				case ITEM_NITRO:	this.apdat_.AddNitro(this.stock_, false);	break;
+				case ITEM_GRAIN:	this.apdat_.AddGrain(this.stock_, false);	break;
+				default:			item.AddStock(this.stock_);	break;
+			}
 			this.apdat_.PlaySe(7);
 			this.apdat_.AddPopupMessage(0, item.name_ + " " + item.GetNumText(this.stock_));
 			this.stock_ = 0;

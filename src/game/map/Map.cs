@@ -53,7 +53,7 @@ namespace game.map
 		public java.util.Vector buildings_ = new java.util.Vector();
 		public List<Building>[] modelBuildings_;
 		public bool[][] linkGateMap_;
-		public int[] gate_ = new int[] { 0, 0 };
+		private int[] gate_ = new int[] { 0, 0 };
 		private bool updateEnable_ = true;
 		/** 施設を建てる地図 (セルは MapChipF) */
 		private bool buildable_;
@@ -209,7 +209,7 @@ namespace game.map
 			return this.heightNum_;
 		}
 
-		public bool IsInside(int x, int y)
+		private bool IsInside(int x, int y)
 		{
 			return 0 <= x && x < this.widthNum_ && 0 <= y && y < this.heightNum_;
 		}
@@ -312,7 +312,7 @@ namespace game.map
 		}
 
 		/// <summary>Whether model fits with its bottom-right cell at (x, y) on bare ground.</summary>
-		public bool CheckSpace(ChipModel model, int x, int y)
+		private bool CheckSpace(ChipModel model, int x, int y)
 		{
 			int left = x - (model.GetWidthNum() - 1);
 			int top = y - (model.GetHeightNum() - 1);
@@ -460,7 +460,7 @@ namespace game.map
 		}
 
 		/// <summary>Marks the road cells joined to the gate, and the buildings whose entrance is on one.</summary>
-		public void UpdateLinks()
+		private void UpdateLinks()
 		{
 			for (int y = 0; y < this.heightNum_; y++)
 			{

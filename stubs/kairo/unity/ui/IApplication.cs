@@ -47,20 +47,23 @@ namespace kairo.unity.ui
 			run();
 		}
 
-		// done at the start of the next engine frame.
+		// done at the start of the next engine frame (game threads call it).
 		public void RunOnUpdate(ThreadStart run)
 		{
-			updates_.Add(run);
+			lock (updates_)
+			{
+				updates_.Add(run);
+			}
 		}
 
 		public void RunUpdates()
 		{
-			if (updates_.Count == 0)
+			ThreadStart[] runs;
+			lock (updates_)
 			{
-				return;
+				runs = updates_.ToArray();
+				updates_.Clear();
 			}
-			ThreadStart[] runs = updates_.ToArray();
-			updates_.Clear();
 			foreach (ThreadStart run in runs)
 			{
 				run();

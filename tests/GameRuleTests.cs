@@ -1,0 +1,240 @@
+using System;
+using System.IO;
+using data;
+using game;
+using game.ui;
+using main;
+using Xunit;
+
+namespace tests
+{
+	/// <summary>Rules the game's own classes hold: a car's performance, lottery draws, a group's work.</summary>
+	public class GameRuleTests
+	{
+		/// <summary>The tables as the program loads them, and a new game on a save folder of its own.</summary>
+		internal static AppData NewGame()
+		{
+			Environment.SetEnvironmentVariable("GAME_SAVE_DIR", Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N")));
+			AppData apdat = AppData.GetInstance();
+			apdat.LoadData();
+			apdat.NewGame("T", 0);
+			return apdat;
+		}
+
+		[Fact]
+		public void CarReportsItsDataWithLevelGradeAndParts()
+		{
+			AppData apdat = NewGame();
+			CarData data = apdat.carData_[1];
+			Car car = new Car(0, apdat.NewCarId(), data.id_);
+			int speed = data.GetSpeck(CarData.SPECK_SPEED, car.GetDrive(), false, true);
+			Assert.Equal(speed, car.GetSpeck(CarData.SPECK_SPEED));
+
+			// level and grade add the CarData's bonuses
+			car.SetLevel(30);
+			car.SetGrade(2);
+			speed += data.GetSpeckLevelBonus(CarData.SPECK_SPEED, 30) + data.GetSpeckEvolutionBonus(CarData.SPECK_SPEED, 2);
+			Assert.True(speed > data.GetSpeck(CarData.SPECK_SPEED, car.GetDrive(), false, true));
+			Assert.Equal(speed, car.GetSpeck(CarData.SPECK_SPEED));
+			Assert.Equal(data.GetSpeck(CarData.SPECK_SPEED, car.GetDrive(), false, true), car.GetSpeck(CarData.SPECK_SPEED, false, true));
+
+			// an engine adds its speed; a part whose performance is a ratio scales the sum
+			Parts engine = new Parts(apdat.partsData_[0], apdat.teamData_[0]);
+			car.SetEquip(0, engine);
+			speed += engine.GetPerformance(PartsData.PERID_SPEED);
+			Assert.Equal(speed, car.GetSpeck(CarData.SPECK_SPEED));
+			Parts ratio = new Parts(new PartsData(90, "90\tturbo\t0\t1\t1\t\t-1\t-1,-1,-1,-1,-1\t1\t0\t0\t10\t0\t-1\t0\t0\t-1\t100\t100\t0\t0\t0\t100\t24,100,10,20\t100\t10\t1000\t0\tx\t0"), apdat.teamData_[0]);
+			int percent = ratio.GetPerformance(PartsData.PERID_SPEED_RATIO);
+			Assert.True(percent > 0);
+			car.SetEquip(3, ratio);
+			Assert.Equal(speed + speed * percent / 100, car.GetSpeck(CarData.SPECK_SPEED));
+
+			// a part that raises the durability keeps the car's share of it
+			int max = car.GetSpeck(CarData.SPECK_DURABILITY);
+			car.durability_ = max / 2;
+			car.SetEquip(2, new Parts(apdat.partsData_[2], apdat.teamData_[0]));
+			int newMax = car.GetSpeck(CarData.SPECK_DURABILITY);
+			Assert.True(newMax > max);
+			Assert.InRange(car.durability_, newMax / 2 - 1, newMax / 2 + 1);
+
+			// the screens' GetSpeck2 adds the car's feature (a small car: accel + its value in %)
+			Assert.Equal(SkillData.Script.SmallCar, data.GetFeature().script_);
+			int accel = car.GetSpeck(CarData.SPECK_ACCEL);
+			Assert.Equal(accel + accel * data.GetFeature().GetValue(1) / 100, car.GetSpeck2(CarData.SPECK_ACCEL));
+			Assert.Equal(car.GetSpeck(CarData.SPECK_SPEED), car.GetSpeck2(CarData.SPECK_SPEED));
+		}
+
+		[Fact]
+		public void LotteryDrawsPrizesByTheLotRatios()
+		{
+			AppData apdat = NewGame();
+			LotteryManager lottery = new LotteryManager();
+
+			// all the weight on parts: parts only, and a common rope (premium 0) gives common parts
+			LotData parts = new LotData("90\tp\t2\t50\t1\t-1\t0,1,0\tp\t0");
+			for (int i = 0; i < 200; i++)
+			{
+				DataPack prize = lottery.MakeLotteryItem(parts, 0, false);
+				Assert.Equal(DataPack.TYPE_PARTS, prize.type_);
+				Assert.Equal(0, prize.Get<Parts>().GetRare());
+			}
+
+			// all the weight on cars: a premium rope gives only rare cars, a free draw only the cars marked free
+			LotData cars = new LotData("91\tc\t0\t100\t1\t-1\t1,0,0\tc\t0");
+			for (int i = 0; i < 200; i++)
+			{
+				Assert.True(lottery.MakeLotteryItem(cars, 2, false).Get<CarKit>().car_.rare_ >= 2);
+				Assert.True(lottery.MakeLotteryItem(cars, 0, true).Get<CarKit>().car_.Check(256));
+			}
+
+			// over many draws the cars of a body style come by the weights of their value ranks
+			int[] count = new int[apdat.carData_.Length];
+			for (int i = 0; i < 10000; i++)
+			{
+				count[lottery.MakeLotteryItem(cars, 0, false).Get<CarKit>().car_.id_]++;
+			}
+			Assert.Equal(1, apdat.carData_[19].GetValue());
+			Assert.Equal(2, apdat.carData_[1].GetValue());
+			Assert.Equal(2, apdat.carData_[6].GetValue());
+			double expected = (double)ValueRatio.GetRatio(ValueRatio.Type.Car, 1, true) / ValueRatio.GetRatio(ValueRatio.Type.Car, 2, true);
+			Assert.InRange((double)count[19] / (count[1] + count[6]), expected * 0.85, expected * 1.15);
+			Assert.InRange((double)count[1] / count[6], 0.8, 1.25);
+			Assert.Equal(0, count[2] + count[3] + count[18]);
+		}
+
+		[Fact]
+		public void GroupWorkGoesOnWithTimeAndCompletes()
+		{
+			AppData apdat = NewGame();
+			Group group = apdat.groups_[0];
+
+			// research, as the laboratory starts it: done when its time has gone by; a cancel gives the points back
+			ItemData item = apdat.itemData_[300];
+			item.ChangeState(ItemData.STATE_RESEARCH);
+			group.SetMechanicWork(Group.WORK_RESEARCH, 0, true);
+			group.mecResearchItem_ = item.id_;
+			group.mecCostPoint_ = 7;
+			int points = apdat.GetPoint();
+			group.CancelWork();
+			Assert.Equal(points + 7, apdat.GetPoint());
+			Assert.Equal(ItemData.STATE_FINDED, item.state_);
+
+			item.ChangeState(ItemData.STATE_RESEARCH);
+			group.SetMechanicWork(Group.WORK_RESEARCH, 0, true);
+			group.mecResearchItem_ = item.id_;
+			long remain = group.GetMecWorkRemainTime();
+			Assert.True(remain > 10000);
+			Assert.False(group.ProgressWork(remain - 10000));
+			Assert.Equal(ItemData.STATE_RESEARCH, item.state_);
+			Assert.InRange(group.GetMecWorkRemainTime(), 1, 10100);
+			Assert.True(group.ProgressWork(10000));
+			Assert.Equal(ItemData.STATE_COMPLETE, item.state_);
+			Assert.Equal(Group.WORK_NONE, group.mecWork_);
+
+			// a tune of a car model raises the cars of that model
+			Car car = apdat.garage_[0];
+			CarData data = car.GetData();
+			int speed = car.GetSpeck(CarData.SPECK_SPEED);
+			group.SetMechanicWork(Group.WORK_TUNE, 0, true);
+			group.mecCar_ = data.id_;
+			group.mecCarTune_ = 0;
+			Assert.False(group.ProgressWork(0));
+			Assert.True(group.ProgressWork(group.GetMecWorkRemainTime()));
+			Assert.Equal(1, data.tuneCount_[0]);
+			Assert.True(car.GetSpeck(CarData.SPECK_SPEED) > speed);
+
+			// an analysis turns the car's gathered data into research points
+			car.analyze_ = 50000;
+			int research = car.GetResearchFromAnalyze(group);
+			Assert.True(research > 0);
+			points = apdat.GetPoint();
+			car.ChangeState(4);
+			group.SetCar(car);
+			group.SetMechanicWork(Group.WORK_ANALYSIS, 0, true);
+			Assert.True(group.ProgressWork(group.GetMecWorkRemainTime()));
+			Assert.Equal(points + research, apdat.GetPoint());
+			Assert.Equal(0, car.analyze_);
+			Assert.Equal(Car.STATE_NORMAL, car.state_);
+		}
+
+		[Fact]
+		public void LabTechnologyLevelsUpInItsTimeAndStrengthensItsCars()
+		{
+			Play.NewGame();
+			AppData apdat = AppData.GetInstance();
+			Car car = apdat.garage_[0];
+			TechnologyData tech = Array.Find(apdat.technologyData_, t => t != null && t.reinforceType_ == car.GetData().bodyStyle_);
+			int level = tech.level_;
+			int before = car.GetSpeck(CarData.SPECK_SPEED);
+
+			// as the technology screen starts it in the lab
+			LaboTask task = apdat.mapFactory_.modelBuildings_[TechnologyData.MODEL_LABO][0].laboTask_;
+			task.Init(LaboTask.TYPE_TECHNOLOGY, new DataPack(tech));
+			task.AddWorkTaskTechnology(LaboTask.GetWorkTimeTechnology(tech));
+			task.Start();
+			long now = AppData.GetTimeMillis();
+			long time = task.GetRemainingTime();
+			Assert.Equal(LaboTask.GetWorkTimeTechnology(tech), time);
+			task.Update(now + time - 60000);
+			Assert.Equal(level, tech.level_);
+			task.Update(now + time);
+			Assert.Equal(level + 1, tech.level_);
+			Assert.Equal(LaboTask.TYPE_NONE, task.type_);
+
+			int speed = car.GetData().GetSpeck(CarData.SPECK_SPEED, car.GetDrive(), true, true);
+			Assert.True(car.GetSpeck(CarData.SPECK_SPEED) > before);
+			Assert.Equal(speed + speed * tech.GetReinforceValue(-1) / 100, car.GetSpeck(CarData.SPECK_SPEED));
+		}
+
+		[Fact]
+		public void EvolutionWorkEndsInTheNextGradeOfTheCar()
+		{
+			Play.NewGame();
+			AppData apdat = AppData.GetInstance();
+			Car car = apdat.garage_[0];
+			car.SetLevel(20);
+			string name = car.name_;
+
+			// as the evolution window starts it
+			Group group = apdat.groups_[0];
+			group.SetMechanicWork(Group.WORK_EVOLUTION, 0, false);
+			group.mecData_ = new DataPack(car);
+			car.ChangeState(6);
+			group.SetCar(car);
+			long time = group.GetMecWorkRemainTime();
+			Assert.True(time > 60000);
+			Assert.False(group.ProgressWork(time - 60000));
+			Assert.True(group.ProgressWork(60000));
+			Assert.Equal(Car.STATE_NORMAL, car.state_);
+			Play.Do("wait 80");
+			Assert.Equal(1, car.grade_);
+			Assert.Equal(18, car.level_);
+			Assert.Equal(car.GetData().GetName(1), car.name_);
+			Assert.NotEqual(name, car.name_);
+		}
+
+		[Fact]
+		public void FactoryRepairsADamagedCarWithAFreeGroupOverTime()
+		{
+			AppData apdat = NewGame();
+			Car car = apdat.garage_[0];
+			int max = car.GetSpeck(CarData.SPECK_DURABILITY);
+			car.durability_ = max - 10;
+			form.GameForm factory = new form.GameForm();
+			long now = AppData.GetTimeMillis();
+			foreach (Group g in apdat.groups_)
+			{
+				g.mecLastTime_ = now - 1;
+			}
+			factory.ProgressRepair(now);
+			Group group = Array.Find(apdat.groups_, g => g.car_ == car);
+			Assert.Equal(Group.WORK_REPAIR, group.mecWork_);
+			long time = group.GetRepairTime(car, 10f);
+			factory.ProgressRepair(now + time / 2);
+			Assert.InRange(car.durability_, max - 6, max - 4);
+			factory.ProgressRepair(now + time + 1);
+			Assert.Equal(max, car.durability_);
+			Assert.Equal(Group.WORK_NONE, group.mecWork_);
+		}
+	}
+}
