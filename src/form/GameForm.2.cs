@@ -510,6 +510,7 @@ namespace form
 					}
 				}
 				apdat_.save_.ints[17]						= -1;
+				FindLicenses();
 				
 				errLine_ = 2015;
 				

@@ -154,7 +154,7 @@ namespace form
 
 		public override bool Resume()
 		{
-			if (state_ == 1)
+			if (state_ == 1 || state_ >= 6)
 				SetStateSoftLabel(state_);
 			return base.Resume();
 		}
@@ -439,10 +439,25 @@ namespace form
 			formMan_.ChangeCurrentForm(apdat_.frmRace_, false);
 		}
 
-		/// 出場できるレースの一覧
+		/// 大奖赛の途中なら次のレースの出発準備（決まれば dialogId_ 100 で TransportMode）、でなければ出場できるレースの一覧
 		public void ProgramMode()
 		{
-			Push(new SubForm(SubForm.TYPE_ENTRY_LIST));
+			if (apdat_.save_.ints[23] == -1)
+			{
+				Push(new SubForm(SubForm.TYPE_ENTRY_LIST));
+				return;
+			}
+			EntryData entry = apdat_.entryData_[apdat_.save_.ints[23]];
+			long rest = entry.nextCircuit_ < entry.circuits_.Length ? entry.circuits_[entry.nextCircuit_][4] - (AppData.GetTimeMillis() - entry.lastRaceTime_) : 0;
+			if (rest > 0)
+			{
+				Push(SubForm.MakeDialog(LT("距下一战还有<0>。", AppData.GetTimeTextUnit(rest, true, 1, false, ' '))));
+				return;
+			}
+			apdat_.save_.ints[24] = entry.id_;
+			dialog_ = new SubForm(SubForm.TYPE_RACE_READY);
+			dialog_.dialogId_ = 100;
+			Push(dialog_);
 		}
 
 		/// 建物の移設（移す建物を選ぶところから）
@@ -647,7 +662,7 @@ namespace form
 					if (cy < 0 || map.GetHeightNum() <= cy || cx < 0 || map.GetWidthNum() <= cx)
 						return REASON_OUTSIDE;
 					MapChipF c = (MapChipF)map.mapchips_[cy][cx][0];
-					if (c.GetModel() == null)
+					if (c.GetModel() == null || c.GetModelId() == Map.MODEL_TERRAIN)
 						continue;
 					if (from != null && c.GetBuilding() == from)
 						continue;
@@ -984,6 +999,9 @@ namespace form
 					break;
 				string text = group.mecWork_ == 0 ? LT("待机中") : group.GetMecWorkText();
 				g.DrawString(group.GetName() + " " + text, 4, y + 4 + row * 14);
+				// behind the menu a group's row opens its group info (SubForm.OnTouchEvent: touch 48, value 2 + group)
+				if (menu)
+					surface.GameView.AddTouch(g, PopupPanel.TOUCH_ID, 0, y + 2 + row * 14, view_.GetGameWidth(), 14, (int)PopupPanel.PopupType.Group1 + group.id_, kairo.unity.surface.TouchOption.Create(TouchOption.FLAG_VALUE_ONLY));
 				row++;
 			}
 			if (!menu)

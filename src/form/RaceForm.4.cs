@@ -29,7 +29,7 @@ namespace form
 		private static readonly int[] MODEFLAG = MakeModeFlag();
 
 		/// 状態ごとのソフトキー（AppData.softLabels_ の番号）
-		private static readonly int[][] softLabels_ = { new int[] { 0, 1 }, new int[] { 0, 27 }, null, new int[] { 0, 1 }, null };
+		private static readonly int[][] softLabels_ = { new int[] { 0, 1 }, new int[] { 8, 27 }, null, new int[] { 0, 1 }, null };
 
 		private const int TOUCH_NEXT = 4;
 		private const int TOUCH_RETRY = 5;
@@ -67,6 +67,8 @@ namespace form
 		private int[][] teamInfo_ = new int[0][];
 		private int[][] winners_ = new int[0][];
 		private int bestPlayer_ = -1;
+		/// 合格時間を切った資格証の試験（取得の画面を出す）
+		private LicenseData licensePass_;
 		private int laps_ = 1;
 		private int raceFrame_;
 		private int raceStep_ = 1;
@@ -149,6 +151,7 @@ namespace form
 			showRetryButton_ = false;
 			fadeType_ = 0;
 			celemonyEnd_ = false;
+			licensePass_ = null;
 			if (championshipCelemony_)
 			{
 				// 年間の表彰だけ
@@ -221,12 +224,22 @@ namespace form
 				racers_.AddElement(h);
 			}
 
+			// 燃料：出場する車の分を使う。足りなければ最高速度が落ちる（足りた割合、半分まで）
+			int fuelNeeded = 0;
+			foreach (Human h in players_)
+				fuelNeeded += entry_.GetFuelCost(-1, h.car_);
+			int fuelRate = fuelNeeded <= 0 ? 100 : AppData.Clamp(apdat_.GetFuel() * 100 / fuelNeeded, 50, 100);
+			apdat_.AddFuel(-fuelNeeded);
+
 			// 予選：一周のタイム（少しのぶれ）で並べる
 			raceTimes_ = new int[racers_.Size()][];
 			for (int i = 0; i < racers_.Size(); i++)
 			{
 				Human h = (Human)racers_.ElementAt(i);
 				int lap = circuit_.GetPreliminary(entry_, h.team_, h.car_, true, h);
+				if (fuelRate < 100 && h.team_ == 0)
+					lap = circuit_.GetPreliminary(entry_, h.team_, h.car_.GetSpeck(CarData.SPECK_SPEED, true, true) * fuelRate / 100,
+						h.car_.GetSpeck(CarData.SPECK_ACCEL, true, true), h.car_.GetSpeck(CarData.SPECK_CURVE, true, true), h.car_, h.driver_);
 				int prelim = ToFrame(lap * (980 + Util.Random(41)) / 1000);
 				int race = ToFrame((long)lap * laps_ * (970 + Util.Random(61)) / 1000);
 				raceTimes_[i] = new int[] { h.team_, h.driver_.id_, race, prelim };
@@ -276,7 +289,7 @@ namespace form
 			dialog_ = null;
 			if (state_ == 4)
 				return _celemonyUpdate(1);
-			if (apdat_.IsPushSoftLabel(0))
+			if (state_ == 1 && apdat_.IsPushSoftLabel(8))
 				return Push(new SubForm(SubForm.TYPE_RACE_MENU));
 			if (state_ == 0 || state_ == 3)
 				return UpdateWindow();
@@ -335,6 +348,18 @@ namespace form
 					else
 						NextMode();
 				}
+			}
+			else if (mode_ == 16)
+			{
+				// 資格証の取得（閉じたら次へ）
+				if (licensePass_ != null)
+				{
+					SubForm f = new SubForm(SubForm.TYPE_LICENSE_ACQUIRE);
+					f.license_ = licensePass_;
+					licensePass_ = null;
+					return Push(f);
+				}
+				NextMode();
 			}
 			else if (next && (mode_ != 6 || modeFrame_ > 10))
 			{
@@ -414,6 +439,8 @@ namespace form
 				modeStack_.AddElement(new JInteger(10));
 			if (expList_.Size() > 0)
 				modeStack_.AddElement(new JInteger(11));
+			if (licensePass_ != null)
+				modeStack_.AddElement(new JInteger(16));
 			modeStack_.AddElement(new JInteger(bestPlayer_ == 0 ? 12 : MODE_SCENE_CHANGE));
 			NextMode();
 		}
@@ -450,6 +477,20 @@ namespace form
 				}
 			}
 			bestPlayer_ = playerRank;
+
+			// 資格証の試験：自分の一番速い車が合格時間以内なら合格
+			if (entry_.type_ == EntryData.TYPE_LICENSE && playerRank != -1)
+			{
+				LicenseData license = entry_.GetLicense();
+				int time = raceTimes_[order[playerRank]][2];
+				if (license != null && license.state_ != LicenseData.STATE_ACQUIRE)
+				{
+					if (time <= license.passTime_)
+						licensePass_ = license;
+					else
+						apdat_.AddPopupMessage(0, LT("没有达到<0>的合格时间。", license.name_));
+				}
+			}
 
 			// チームの点
 			List<int[]> teams = new List<int[]>();

@@ -13,8 +13,8 @@ namespace form
 		public const int TOUCH_ID = 70;
 		private const int ROW_H = 20;
 
-		private static readonly int[] SHOPS = { SubForm.TYPE_CAR_SHOP, SubForm.TYPE_ITEM_SHOP, SubForm.TYPE_TREASURE_SHOP, SubForm.TYPE_PAWN_SHOP };
-		private static readonly string[] NAMES = { "汽车商店", "道具商店", "宝物商店", "当铺" };
+		private static readonly int[] SHOPS = { SubForm.TYPE_CAR_SHOP, SubForm.TYPE_ITEM_SHOP, SubForm.TYPE_TREASURE_SHOP };
+		private static readonly string[] NAMES = { "汽车商店", "道具商店", "宝物商店" };	// 当铺 opens from a shop (its keeper)
 
 		private bool open_;
 		private int frame_;

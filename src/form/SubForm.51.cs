@@ -22,7 +22,8 @@ namespace form
 
 		/// 開かれることのない画面の種類（TYPE_END より後）
 		public const int TYPE_RANKUP_FINISH = TYPE_END + 1;
-		public const int TYPE_LVUP_RACE_READY = TYPE_END + 2;
+		/// 出場登録（TYPE_ENTRY_MACHINE）の別名：TYPE_RACE_READY と同じ画面
+		public const int TYPE_LVUP_RACE_READY = TYPE_ENTRY_MACHINE;
 		public const int TYPE_CHANGE_COLOR = TYPE_END + 3;
 		public const int TYPE_CHANGE_MARK = TYPE_END + 4;
 		public const int TYPE_CREATE_COLOR = TYPE_END + 5;

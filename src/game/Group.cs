@@ -102,6 +102,7 @@ namespace game
 			{
 				this.mechanic_.AddElement(new JInteger(chara.id_));
 			}
+			chara.team_ = apdat_.teamData_[0];
 			apdat_.history_.Add(History.RecordType.Employ, new int[]{ chara.id_ });
 		}
 
@@ -118,6 +119,7 @@ namespace game
 					this.mechanic_.RemoveElementAt(i);
 				}
 			}
+			chara.team_ = null;
 			apdat_.history_.Add(History.RecordType.LayOff, new int[]{ chara.id_ });
 		}
 

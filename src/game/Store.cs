@@ -147,6 +147,16 @@ namespace game
 
 		public void Add(ItemData item, int num)
 		{
+			// 資金・研究データ・燃料・ニトロ・グレインは在庫でなく、チームの値に足す
+			AppData apdat = AppData.GetInstance();
+			switch (item.id_)
+			{
+				case ItemData.ID_MONEY: apdat.AddMoney(num, false); return;
+				case ItemData.ID_POINT: apdat.AddResearch(num); return;
+				case ItemData.ID_FUEL: apdat.AddFuel(num); return;
+				case ItemData.ID_NITRO: apdat.AddNitro(num, false); return;
+				case ItemData.ID_GRAIN: apdat.AddGrain(num, false); return;
+			}
 			item.stock_ += num;
 			if (adjust_ && item.stock_ > 9999)
 				item.stock_ = 9999;

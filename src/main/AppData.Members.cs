@@ -716,7 +716,7 @@ namespace main
 		}
 
 		/// <summary>
-		/// ランクを上げ、ランクボーナスを実行します
+		/// ランクを上げ、ランクアップの画面を出します（ランクボーナスはその画面を閉じるときに実行されます）
 		/// </summary>
 		public void RankUp(int count)
 		{
@@ -724,7 +724,7 @@ namespace main
 			{
 				save_.ints[53]++;
 			}
-			ExecuteRankupBonus(true);
+			Push(new form.SubForm(form.SubForm.TYPE_RANKUP));
 		}
 
 		public void ExecuteRankupBonus(bool popup)

@@ -498,15 +498,16 @@ namespace main
 		public const int POINT_AVG_LEVEL = 210;
 
 		/// <summary>
-		/// 雇える人の一覧を更新します
+		/// 雇える人の一覧を更新します: まだ載っていない雇える人 (FLAG_EMPLOY) を count 人、見つけてスカウトの一覧に載せます
 		/// </summary>
 		public void UpdateOfferList(int count)
 		{
 			foreach (Character c in characters_)
 			{
-				if (c != null && c.state_ == 0 && c.CheckTerm())
+				if (c != null && c.type_ == Character.TYPE_NORMAL && c.Check(Character.FLAG_EMPLOY) && c.team_ == null && !c.isOffer_ && c.CheckTerm())
 				{
-					c.ChangeState(1);
+					c.ChangeState(Character.STATE_FINDED);
+					c.AddOfferList();
 					if (--count <= 0)
 					{
 						break;
@@ -864,35 +865,36 @@ namespace main
 
 		#region レース
 
+		/// <summary>普通のレース：フリー、その週限定、ライバル戦（ライセンスの試験は資格証の画面から）</summary>
 		public int[] GetNormalEntries()
 		{
-			return GetEntries(0);
+			return GetEntries(EntryData.TYPE_FREE, EntryData.TYPE_WEEK, EntryData.TYPE_RIVAL);
 		}
 
 		public int[] GetGrandPrixEntries()
 		{
-			return GetEntries(2);
+			return GetEntries(EntryData.TYPE_GRANDPRIX);
 		}
 
 		public int[] GetSpecialEntries()
 		{
-			return GetEntries(4);
+			return GetEntries(EntryData.TYPE_SPECIAL);
 		}
 
 		public int[] GetMatchEntries()
 		{
-			return GetEntries(5);
+			return GetEntries(EntryData.TYPE_MATCH);
 		}
 
 		/// <summary>
-		/// 見つかっている種類 type のレース
+		/// 見つかっている種類 types のレース
 		/// </summary>
-		private int[] GetEntries(int type)
+		private int[] GetEntries(params int[] types)
 		{
 			List<int> list = new List<int>();
 			foreach (EntryData e in entryData_)
 			{
-				if (e != null && e.type_ == type && e.state_ != 0)
+				if (e != null && System.Array.IndexOf(types, e.type_) >= 0 && e.state_ != 0)
 				{
 					list.Add(e.id_);
 				}

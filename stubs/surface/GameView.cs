@@ -309,7 +309,9 @@ namespace surface
 				}
 				int current = form.GetTouchValue(c.value, index);
 				form.SetTouchValue(c.value, index);
-				decide = !bar && (flags & TouchOption.FLAG_VALUE_ONLY) == 0 && (current == index || (flags & TouchOption.FLAGS_DECIDE) != 0);
+				// a value the form does not keep decides at once.
+				bool kept = form.GetTouchValue(c.value, index) == index;
+				decide = !bar && (flags & TouchOption.FLAG_VALUE_ONLY) == 0 && (current == index || !kept || (flags & TouchOption.FLAGS_DECIDE) != 0);
 			}
 			else
 			{

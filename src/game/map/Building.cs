@@ -291,6 +291,7 @@ namespace game.map
 					if (notify)
 					{
 						this.apdat_.AddPopupMessage(0, "<co=60,100,200>" + GetName() + "</co>升级完成");
+						this.apdat_.Push(new form.SubForm(form.SubForm.TYPE_UPGRADE_FINISH) { building_ = this });
 					}
 				}
 				return;

@@ -12,22 +12,23 @@ namespace game.ui
 	/// </summary>
 	public class PopupPanel
 	{
-		/// <summary>The icons; the value is the frame of sprite 82 in resGame_ (13 is the touch light).</summary>
+		/// <summary>The icons; the value is the frame of sprite 82 in resGame_. SubForm.OnTouchEvent opens the group
+		/// info for 2..4 (groups 1..3) and the evolution window for 13.</summary>
 		public enum PopupType
 		{
-			Store = 0,
-			Item = 1,
-			Parts = 2,
-			Kit = 3,
-			Paint = 4,
-			Tune = 5,
-			Evolution = 6,
-			Lock = 7,
-			Employ = 8,
-			Layoff = 9,
-			Group1 = 10,
-			Group2 = 11,
-			Group3 = 12,
+			Employ = 0,
+			Layoff = 1,
+			Group1 = 2,
+			Group2 = 3,
+			Group3 = 4,
+			Store = 5,
+			Item = 6,
+			Parts = 7,
+			Kit = 8,
+			Paint = 9,
+			Tune = 10,
+			Lock = 11,
+			Evolution = 13,
 		}
 
 		public const int TOUCH_ID = 48;
@@ -177,9 +178,43 @@ namespace game.ui
 				{
 					this.shows_[i] = (this.shows_[i] + 1) % this.groups_[i].Length;
 				}
+				else if (e.type == TouchEvent.TYPE_CLICK)
+				{
+					return Decide(this.groups_[i][0]);
+				}
 				return false;
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// A single icon was clicked. The group icons and the evolution icon are opened by the window's own
+		/// SubForm.OnTouchEvent (true hands the touch on); employ and lay-off open, over the group info window
+		/// that holds them, the offer list and the member list in lay-off mode (arg2_ 2) of its group.
+		/// </summary>
+		private bool Decide(PopupType type)
+		{
+			form.SubForm owner = kairo.unity.form.FormManager.GetInstance().GetTopForm() as form.SubForm;
+			if (owner == null || owner.type_ != form.SubForm.TYPE_GROUPINFO || (type != PopupType.Employ && type != PopupType.Layoff))
+			{
+				return type != PopupType.Employ && type != PopupType.Layoff;
+			}
+			form.SubForm f;
+			if (type == PopupType.Employ)
+			{
+				f = new form.SubForm(form.SubForm.TYPE_OFFERLIST);
+				f.value1_ = owner.value1_;
+				f.group_ = this.apdat_.groups_[owner.value1_];
+			}
+			else
+			{
+				f = new form.SubForm(form.SubForm.TYPE_MEMBERLIST);
+				f.arg1_ = owner.value1_;
+				f.arg2_ = 2;
+			}
+			owner.dialog_ = f;
+			owner.Push(f);
+			return false;
 		}
 
 		private static bool Inside(int[] rect, int x, int y)

@@ -14,6 +14,9 @@ namespace kairo.unity.form
 		private FormBase nextCurrent_;
 		private bool drawAll_;
 		private bool ended_;
+		// a form uncovered by a Pop during the top form's Update resumes after that Update has returned.
+		private bool updating_;
+		private FormBase resumePending_;
 
 		public static FormManager GetInstance()
 		{
@@ -99,7 +102,14 @@ namespace kairo.unity.form
 			form.Finish();
 			if (top && forms_.Count > 0)
 			{
-				forms_[forms_.Count - 1].Resume();
+				if (updating_)
+				{
+					resumePending_ = forms_[forms_.Count - 1];
+				}
+				else
+				{
+					forms_[forms_.Count - 1].Resume();
+				}
 			}
 			return true;
 		}
@@ -179,7 +189,21 @@ namespace kairo.unity.form
 				FormBase top = GetTopForm();
 				if (top != null)
 				{
-					top.Update();
+					updating_ = true;
+					try
+					{
+						top.Update();
+					}
+					finally
+					{
+						updating_ = false;
+					}
+					FormBase resume = resumePending_;
+					resumePending_ = null;
+					if (resume != null && resume == GetTopForm())
+					{
+						resume.Resume();
+					}
 				}
 				ApplyChange();
 				view.BeginFrame();

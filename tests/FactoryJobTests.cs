@@ -1,0 +1,176 @@
+using System.Linq;
+using game.map;
+using main;
+using Xunit;
+
+namespace tests
+{
+	/// <summary>Jobs of the factory map and the office: buildings, technology, training, sponsors.</summary>
+	public class FactoryJobTests
+	{
+		/// <summary>A new game to the factory, its opening talks paged, soft keys back.</summary>
+		private static AppData Factory()
+		{
+			Play.NewGame();
+			for (int i = 0; i < 8; i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 10");
+			}
+			Assert.Contains("菜单", Play.Frame);
+			return AppData.GetInstance();
+		}
+
+		[Fact]
+		public void BuildingIsPlacedPaidFinishedAndUpgraded()
+		{
+			AppData apdat = Factory();
+			long money = apdat.save_.lngs[0];
+			int stands = apdat.mapFactory_.modelBuildings_[5].Count;
+			Play.Do("key SOFT1");
+			Play.Tap("建造");
+			Play.Do("wait 3");
+			Play.Tap("储藏");
+			Play.Do("wait 3");
+			Play.Do("tap 80 78");
+			Assert.Contains("请选择建造看台的位置。", Play.Frame);
+			// upgrades open with the first build (event 321)
+			Assert.True(apdat.Check(65536));
+			Play.Do("tap 80 78");
+			Play.Do("key SOFT1");
+			Assert.Contains("菜单", Play.Frame);
+			Assert.Equal(money - 5000, apdat.save_.lngs[0]);
+			Assert.Equal(stands + 1, apdat.mapFactory_.modelBuildings_[5].Count);
+			Building stand = apdat.mapFactory_.modelBuildings_[5][stands];
+			Assert.True(stand.IsConstructing());
+
+			// tapping it opens its info; a medal finishes the construction
+			Play.Do("tap 80 78");
+			Play.Do("wait 3");
+			Assert.Contains("设施情报", Play.Frame);
+			Play.Do("key SELECT");
+			Play.Tap("是");
+			Assert.False(stand.IsConstructing());
+			Play.Do("wait 3");
+			Play.Do("tap 154 101");
+			Play.Do("wait 3");
+			Assert.Contains("要进行升级吗？", Play.Frame);
+			Play.Do("tap 119 164");
+			Assert.Equal(money - 5000 - 10000, apdat.save_.lngs[0]);
+			Assert.True(stand.isUpgrade_);
+
+			// when the upgrade time has passed the factory shows it done
+			stand.progressUpgradeTime_ = stand.GetUpgradeTime(-1);
+			Play.Do("wait 31");
+			Assert.Contains("升级完成了!!", Play.Frame);
+			Assert.Equal(2, stand.level_);
+			Play.Do("wait 20");
+			Play.Do("tap 120 120");
+			Assert.DoesNotContain("升级完成了!!", Play.Frame);
+
+			// a save keeps it
+			Assert.True(apdat.SaveGame());
+			Play.Start(keepSaves: true);
+			Play.Tap("继续游戏");
+			Play.WaitFor("GameForm");
+			Building kept = AppData.GetInstance().mapFactory_.modelBuildings_[5][stands];
+			Assert.Equal(2, kept.level_);
+			Assert.Equal(stand.mapchip_.GetXi(), kept.mapchip_.GetXi());
+		}
+
+		/// <summary>Moves the factory's cursor to the cell with the arrow keys and presses SELECT there.</summary>
+		private static void SelectCell(int x, int y)
+		{
+			form.GameForm game = AppData.GetInstance().frmGame_;
+			for (int n = 0; n < 40; n++)
+			{
+				int[] c = game.GetCurCellLocation();
+				if (c[0] == x && c[1] == y)
+				{
+					Play.Do("key SELECT");
+					return;
+				}
+				Play.Do("key " + (c[0] < x ? "RIGHT" : c[0] > x ? "LEFT" : c[1] < y ? "DOWN" : "UP"));
+			}
+			Assert.Fail("cursor does not reach " + x + "," + y);
+		}
+
+		private static int[] FreeCell(int model)
+		{
+			AppData apdat = AppData.GetInstance();
+			for (int y = 0; y < apdat.mapFactory_.GetHeightNum(); y++)
+			{
+				for (int x = 0; x < apdat.mapFactory_.GetWidthNum(); x++)
+				{
+					if (apdat.frmGame_.IsBuildPossible(model, x, y))
+					{
+						return new int[] { x, y };
+					}
+				}
+			}
+			return null;
+		}
+
+		[Fact]
+		public void FactoryMapRefusesWhatItCannotTakeAndRemovesAndMoves()
+		{
+			AppData apdat = Factory();
+			Building bed = apdat.mapFactory_.modelBuildings_[6][0];
+			int bx = bed.mapchip_.GetXi(), by = bed.mapchip_.GetYi();
+			MapChipF factory = apdat.mapFactory_.GetFactoryChip().mapchip_;
+
+			// the flower bed's cell is taken; on the factory's ground nothing is built
+			Play.Do("key SOFT1");
+			Play.Do("wait 8");
+			Play.Tap("建造");
+			Play.Do("wait 3");
+			Play.Tap("储藏");
+			Play.Do("wait 3");
+			Play.Do("tap 157 78");
+			Play.Do("tap 157 78");
+			Assert.Contains("请选择建造花坛的位置。", Play.Frame);
+			SelectCell(bx, by);
+			Assert.Contains("那里已经有别的东西了。", Play.Frame);
+			Play.Do("key SELECT");
+			SelectCell(factory.GetXi(), factory.GetYi());
+			Assert.Contains("工厂的用地内无法建造。", Play.Frame);
+			Play.Do("key SELECT");
+			Play.Do("key SOFT1");
+
+			// the info screen's 移动 moves the bed for nothing
+			long money = apdat.save_.lngs[0];
+			int[] free = FreeCell(6);
+			SelectCell(bx, by);
+			Play.Do("wait 3");
+			Play.Tap("移动");
+			SelectCell(free[0], free[1]);
+			Assert.Equal(6, apdat.mapFactory_.mapchips_[free[1]][free[0]][0].GetModelId());
+			Assert.Single(apdat.mapFactory_.modelBuildings_[6]);
+			Assert.Equal(Map.MODEL_TERRAIN, apdat.mapFactory_.mapchips_[by][bx][0].GetModelId());
+			Assert.Equal(money, apdat.save_.lngs[0]);
+			Play.Do("key SOFT1");
+
+			// 撤去 takes it off for its removal cost
+			Play.Do("key SOFT1");
+			Play.Do("wait 8");
+			Play.Tap("建造");
+			Play.Do("wait 3");
+			Play.Do("tap 157 78");
+			Play.Do("tap 157 78");
+			Assert.Contains("请选择要撤去的设施。", Play.Frame);
+			SelectCell(free[0], free[1]);
+			Assert.Empty(apdat.mapFactory_.modelBuildings_[6]);
+			Assert.Equal(money - apdat.chipModels_[6].removalCost_, apdat.save_.lngs[0]);
+			Play.Do("key SOFT1");
+
+			// with too little money the build list says so
+			apdat.save_.lngs[0] = 50;
+			Play.Do("key SOFT1");
+			Play.Do("wait 8");
+			Play.Tap("建造");
+			Play.Do("wait 3");
+			Play.Do("tap 80 78");
+			Assert.Contains("资金不足。", Play.Frame);
+		}
+	}
+}

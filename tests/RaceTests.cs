@@ -1,0 +1,220 @@
+using main;
+using Xunit;
+
+namespace tests
+{
+	/// <summary>Races (entry, the race, results, ceremony) and race licences, played through the Player.</summary>
+	public class RaceTests
+	{
+		/// <summary>A new game up to the factory with the opening talks paged away.</summary>
+		private static void ToFactory()
+		{
+			Play.NewGame();
+			for (int i = 0; i < 8; i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 10");
+			}
+		}
+
+		/// <summary>Main menu > 比赛 (a talk, then TYPE_ENTRY_LIST).</summary>
+		private static void OpenEntryList()
+		{
+			Play.Do("key SOFT1");
+			Play.Do("wait 3");
+			Play.Tap("比赛");
+			Play.Tap("比赛");
+			Play.Do("wait 5");
+			Play.Do("key 1048576");
+			Play.WaitFor("比赛一览");
+		}
+
+		/// <summary>A row of a list: the first tap selects it, the second opens it.</summary>
+		private static void Open(string label)
+		{
+			Play.Tap(label);
+			Play.Tap(label);
+			Play.Do("wait 5");
+		}
+
+		/// <summary>From 登录出场者 (TYPE_ENTRY_MACHINE): 出发, and 参赛 on the fuel warning if it comes.</summary>
+		private static void Start()
+		{
+			Play.Do("key 1048576");
+			Play.Do("wait 5");
+			if (Play.Frame.Contains("由于燃料不足"))
+			{
+				Open("参赛");
+			}
+			Play.WaitFor("RaceForm");
+		}
+
+		/// <summary>Runs the race and its windows (results, prizes, fans, experience, ceremony) back to a quiet factory;
+		/// returns every frame seen on the way.</summary>
+		private static string RunRace()
+		{
+			System.Text.StringBuilder seen = new System.Text.StringBuilder();
+			for (int i = 0; i < 200; i++)
+			{
+				seen.Append(Play.Do("key 1048576"));
+				seen.Append(Play.Do("wait 20"));
+				if (i > 5 && Play.Frame.StartsWith("frame") && Play.Frame.Split('\n')[0].EndsWith("forms GameForm:3"))
+				{
+					break;
+				}
+			}
+			Assert.EndsWith("forms GameForm:3", Play.Frame.Split('\n')[0]);
+			return seen.ToString();
+		}
+
+		[Fact]
+		public void RaceFromTheEntryListPaysItsPrizeAndIsKeptInASave()
+		{
+			ToFactory();
+			AppData apdat = AppData.GetInstance();
+			long money = apdat.save_.lngs[0];
+			data.EntryData entry = apdat.entryData_[0];
+			Assert.Equal(0, entry.entryCount_);
+
+			OpenEntryList();
+			Open("樱町新人赛");
+			Assert.Contains("参加比赛", Play.Frame);
+			Play.Do("key 1048576");
+			Play.WaitFor("登录出场者");
+			Play.Do("key 1048576");
+			Play.Do("wait 5");
+			// a new game has 50 mL, the race needs more: the code warns and lets the team race slower
+			Assert.Contains("由于燃料不足", Play.Frame);
+			Open("参赛");
+			Play.WaitFor("公式预选赛");
+			string seen = RunRace();
+
+			Assert.Contains("决胜赛结果", seen);
+			Assert.Contains("取得经验值", seen);
+			Assert.Equal(1, entry.entryCount_);
+			Assert.InRange(entry.highRank_, 0, 4);
+			Assert.Equal(0, apdat.GetFuel());
+			if (entry.highRank_ < 3)
+			{
+				Assert.True(apdat.save_.lngs[0] > money);
+			}
+			if (entry.highRank_ == 0)
+			{
+				Assert.Contains("颁奖典礼", seen);
+			}
+			int rank = entry.highRank_;
+			long kept = apdat.save_.lngs[0];
+			Assert.True(apdat.SaveGame());
+
+			Play.Start(keepSaves: true);
+			Play.Tap("继续游戏");
+			Play.WaitFor("GameForm");
+			apdat = AppData.GetInstance();
+			Assert.Equal(rank, apdat.entryData_[0].highRank_);
+			Assert.Equal(1, apdat.entryData_[0].entryCount_);
+			Assert.Equal(kept, apdat.save_.lngs[0]);
+		}
+
+		[Fact]
+		public void EnoughRankPointsRaiseTheRankWithItsScreenAndAFullTank()
+		{
+			ToFactory();
+			AppData apdat = AppData.GetInstance();
+			Assert.Equal(0, apdat.save_.ints[53]);
+			apdat.save_.ints[61] = apdat.GetNextRankPoint(-1);	// the points a few races would give
+			Play.Do("wait 30");
+			Assert.Contains("等级提升!!", Play.Frame);
+			Assert.Equal(1, apdat.save_.ints[53]);
+			Assert.Equal(0, apdat.save_.ints[61]);
+			for (int i = 0; i < 10 && apdat.GetFuel() < apdat.GetFuelMax(); i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 20");
+			}
+			Assert.Equal(apdat.GetFuelMax(), apdat.GetFuel());	// the rank-up gift fills the tank
+		}
+
+		[Fact]
+		public void StrongerCarAndDriverMakeAFasterLap()
+		{
+			ToFactory();
+			AppData apdat = AppData.GetInstance();
+			data.EntryData entry = apdat.entryData_[0];
+			data.CircuitData circuit = entry.GetCircuit(-1);
+			int slow = circuit.GetPreliminary(entry, 0, 50, 50, 50, null, null);
+			int fast = circuit.GetPreliminary(entry, 0, 80, 50, 50, null, null);
+			Assert.True(fast < slow);
+			int rookie = circuit.GetPreliminary(entry, 0, 50, 50, 50, null, apdat.characters_[17]);
+			int ace = circuit.GetPreliminary(entry, 0, 50, 50, 50, null, apdat.characters_[15]);
+			Assert.True(ace < rookie);
+			Assert.True(rookie <= slow);
+		}
+
+		[Fact]
+		public void LicenceExamWithinThePassTimeWinsTheLicenceAndItsRaces()
+		{
+			ToFactory();
+			AppData apdat = AppData.GetInstance();
+			data.LicenseData license = apdat.licenseData_[0];
+			Assert.Equal(data.LicenseData.STATE_FINDED, license.state_);
+			Assert.Equal(0, apdat.entryData_[22].state_);
+			Assert.Equal(0, apdat.entryData_[2].state_);	// 地区大奖赛 needs the C licence
+			apdat.AddFuel(apdat.GetFuelMax());	// a full tank: the exam at full speed
+
+			OpenEntryList();
+			Play.Tap("取得新的资格证");	// the selected row opens at the first tap
+			Play.WaitFor("新资格证");
+			Assert.Contains("『 C级执照 』", Play.Frame);
+			Assert.Contains("合格时间", Play.Frame);
+			Play.Do("key 1048576");
+			Play.WaitFor("登录出场者");
+			Start();
+			string seen = RunRace();
+
+			Assert.Contains("确认资格证", seen);
+			Assert.Equal(data.LicenseData.STATE_ACQUIRE, license.state_);
+			Assert.NotEqual(0, apdat.entryData_[22].state_);	// the races the licence gates are found
+			Assert.NotEqual(0, apdat.entryData_[2].state_);
+			Assert.True(apdat.SaveGame());
+
+			Play.Start(keepSaves: true);
+			Play.Tap("继续游戏");
+			Play.WaitFor("GameForm");
+			Assert.Equal(data.LicenseData.STATE_ACQUIRE, AppData.GetInstance().licenseData_[0].state_);
+		}
+
+		[Fact]
+		public void LicenceExamSlowerThanThePassTimeKeepsTheLicenceOpen()
+		{
+			ToFactory();
+			AppData apdat = AppData.GetInstance();
+			data.LicenseData license = apdat.licenseData_[0];
+			OpenEntryList();
+			Play.Tap("取得新的资格证");	// the selected row opens at the first tap
+			Play.WaitFor("新资格证");
+			Play.Do("key 1048576");
+			Play.WaitFor("登录出场者");
+			Start();	// 50 mL for an 85 mL exam: the car runs slower than the pass time
+			string seen = RunRace();
+
+			Assert.DoesNotContain("确认资格证", seen);
+			Assert.Equal(data.LicenseData.STATE_FINDED, license.state_);
+			Assert.Equal(0, apdat.entryData_[22].state_);
+		}
+
+		[Fact]
+		public void LicenceIsFoundOnlyWhenItsRaceResultsAreMet()
+		{
+			Play.NewGame();
+			AppData apdat = AppData.GetInstance();
+			data.LicenseData b = apdat.licenseData_[1];	// needs 港町杯 won and 地区大奖赛 in the top 3
+			Assert.Equal(data.LicenseData.STATE_UNFINDED, b.state_);
+			Assert.False(b.CheckAchievementTerm());
+			apdat.entryData_[1].highRank_ = 0;
+			apdat.entryData_[2].highRank_ = 3;
+			Assert.False(b.CheckAchievementTerm());
+			apdat.entryData_[2].highRank_ = 2;
+			Assert.True(b.CheckAchievementTerm());
+		}
+	}
+}

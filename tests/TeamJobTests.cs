@@ -1,0 +1,107 @@
+using data;
+using game;
+using main;
+using Xunit;
+
+namespace tests
+{
+	/// <summary>Jobs of the team: members, offers, hiring and lay-offs.</summary>
+	public class TeamJobTests
+	{
+		/// <summary>A new game to the factory, its opening talks paged.</summary>
+		private static AppData Factory()
+		{
+			Play.NewGame();
+			for (int i = 0; i < 8; i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 10");
+			}
+			Assert.Contains("菜单", Play.Frame);
+			return AppData.GetInstance();
+		}
+
+		/// <summary>Presses SELECT (talks page, lists choose) until the frame shows the text.</summary>
+		private static void SelectUntil(string text)
+		{
+			for (int i = 0; i < 12 && !Play.Frame.Contains(text); i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 10");
+			}
+			Assert.Contains(text, Play.Frame);
+		}
+
+		/// <summary>Menu, the row of group 1 under it, then the employ icon of the group info's icon panel.</summary>
+		private static void OpenOfferList()
+		{
+			Play.Do("key SOFT1");
+			Play.Do("wait 3");
+			Play.Tap("第1班 待机中");
+			Play.Do("wait 5");
+			Assert.Contains("第1班 - 山田翔", Play.Frame);
+			Play.Do("tap 200 232");
+			Play.Do("wait 6");
+			Play.Do("tap 152 224");
+			Play.Do("wait 10");
+		}
+
+		[Fact]
+		public void DriverIsHiredInPlaceOfTheOneLaidOff()
+		{
+			AppData apdat = Factory();
+			long money = apdat.save_.lngs[0];
+			Character veteran = apdat.characters_[18];
+			OpenOfferList();
+			SelectUntil("雇用人才");
+			Assert.Contains("老练驾驶员", Play.Frame);
+			Assert.Contains("20,000元", Play.Frame);
+			// group 1 already has a driver: the lay-off screen asks for him
+			SelectUntil("嘻嘻，你能解雇我吗……");
+			Play.Do("key 1048576");
+			Play.Do("wait 10");
+			Assert.Contains("要解雇山田翔吗？", Play.Frame);
+			Play.Tap("是");
+			Play.Do("wait 10");
+			Play.Tap("是");
+			Play.Do("wait 10");
+			SelectUntil("新人驾驶员");
+			Assert.Equal(money - 20000, apdat.save_.lngs[0]);
+			Assert.Equal(18, apdat.groups_[0].driver_);
+			Assert.Equal(0, veteran.GetGroup());
+			Assert.Null(apdat.characters_[1].team_);
+			Assert.Equal(-1, apdat.characters_[1].GetGroup());
+		}
+
+		[Fact]
+		public void OfferIsRefusedWithoutTheContractMoney()
+		{
+			AppData apdat = Factory();
+			OpenOfferList();
+			SelectUntil("雇用人才");
+			apdat.save_.lngs[0] = 100;
+			Play.Do("key 1048576");
+			Play.Do("wait 5");
+			Assert.Contains("资金不足。", Play.Frame);
+			Assert.Equal(100, apdat.save_.lngs[0]);
+			Assert.Equal(1, apdat.groups_[0].driver_);
+		}
+
+		[Fact]
+		public void OfferListTakesOnlyEmployableCharacters()
+		{
+			AppData apdat = GameRuleTests.NewGame();
+			// the starting candidates: found at the start and employable, not yet in a team
+			foreach (Character c in apdat.characters_)
+			{
+				if (c != null)
+				{
+					Assert.Equal(c.Check(Character.FLAG_INIT_FIND) && c.Check(Character.FLAG_EMPLOY) && c.team_ == null, c.isOffer_);
+				}
+			}
+			// a rank-up finds more: never a rival driver (not FLAG_EMPLOY)
+			apdat.UpdateOfferList(5);
+			Assert.False(apdat.characters_[11].isOffer_);
+		}
+	}
+}
