@@ -17,6 +17,16 @@ namespace tests
 			}
 		}
 
+		/// <summary>Pages talks and notices until the factory is alone on the screen.</summary>
+		private static void Quiet()
+		{
+			for (int i = 0; i < 20 && !Play.Frame.Split('\n')[0].EndsWith("forms GameForm:3"); i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 10");
+			}
+		}
+
 		/// <summary>Main menu > 比赛 (a talk, then TYPE_ENTRY_LIST).</summary>
 		private static void OpenEntryList()
 		{
@@ -25,7 +35,11 @@ namespace tests
 			Play.Tap("比赛");
 			Play.Tap("比赛");
 			Play.Do("wait 5");
-			Play.Do("key 1048576");
+			for (int i = 0; i < 5 && Play.Frame.Contains("对话窗口"); i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 5");
+			}
 			Play.WaitFor("比赛一览");
 		}
 
@@ -45,6 +59,11 @@ namespace tests
 			if (Play.Frame.Contains("由于燃料不足"))
 			{
 				Open("参赛");
+			}
+			for (int i = 0; i < 10 && !Play.Frame.Contains("RaceForm"); i++)
+			{
+				Play.Do("key 1048576");	// talks before the race (the team's chances)
+				Play.Do("wait 10");
 			}
 			Play.WaitFor("RaceForm");
 		}
@@ -135,6 +154,119 @@ namespace tests
 		}
 
 		[Fact]
+		public void GrandPrixEntryThenItsNextRoundStartsFromTheProgramme()
+		{
+			ToFactory();
+			AppData apdat = AppData.GetInstance();
+			apdat.licenseData_[0].ChangeState(data.LicenseData.STATE_ACQUIRE);	// opens 地区大奖赛
+			apdat.AddFuel(apdat.GetFuelMax());
+			Play.Do("wait 10");
+			Quiet();
+			data.EntryData gp = apdat.entryData_[2];
+			OpenEntryList();
+			Play.Tap("大奖赛(1)");
+			Play.Do("wait 5");
+			Play.Tap("地区大奖赛");	// the only row, already selected
+			Play.WaitFor("大奖赛 报名");
+			Play.Do("key 1048576");
+			Play.WaitFor("报名参加地区大奖赛吗？");
+			Play.Tap("是");	// selected already: one tap decides
+			Play.Do("wait 5");
+			Assert.Equal(gp.id_, apdat.save_.ints[23]);	// the grand prix is under way
+			Assert.Equal(0, gp.nextCircuit_);
+			Quiet();
+			Play.Do("key SOFT2");	// the factory's 比赛 key during a grand prix: its next round
+			Play.WaitFor("距下一战还有");	// the first round opens a minute after the entry
+			Play.Tap("明白。");
+			Quiet();
+			gp.lastRaceTime_ -= 60 * 60 * 1000;	// an hour later
+
+			Play.Do("key SOFT2");
+			Play.WaitFor("出发前往");
+			Start();
+			RunRace();
+			Assert.Equal(1, gp.nextCircuit_);
+			Assert.Equal(gp.id_, apdat.save_.ints[23]);
+		}
+
+		private static int Field(object o, string name)
+		{
+			return (int)o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+		}
+
+		[Fact]
+		public void ParadeComesBackOnBootWalksItsTrackAndTalksWhenTapped()
+		{
+			ToFactory();
+			AppData apdat = AppData.GetInstance();
+			apdat.save_.ints[137] = 1;	// the troupe was in town when the game was saved
+			Assert.True(apdat.SaveGame());
+			Play.Start(keepSaves: true);
+			Play.Tap("继续游戏");
+			Play.WaitFor("GameForm");
+			Play.Do("wait 30");
+			Quiet();
+			apdat = AppData.GetInstance();
+			Assert.Equal(3, apdat.humans_[4].Size());	// the leader (GetChindonTrack) and two behind
+			game.Human leader = (game.Human)apdat.humans_[4].ElementAt(0);
+			Assert.Equal(0, leader.chindonNumber_);
+			float x = leader.x_;
+			Play.Do("wait 20");
+			Assert.NotEqual(x, leader.x_);	// walking along the road in front of the factory
+
+			// a tap on the leader talks to the troupe (TYPE_CHINDON): its offer of an advert for badges
+			form.GameForm game = apdat.frmGame_;
+			int tx = (int)leader.x_ - Field(game, "camX_");
+			int ty = (int)leader.y_ - Field(game, "camY_") + form.GameForm.VIEW_Y;
+			Play.Do("tap " + tx + " " + ty);
+			Play.Do("wait 5");
+			for (int i = 0; i < 6 && !Play.Frame.Contains("观看广告"); i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 5");
+			}
+			Assert.Contains("观看广告，获得徽章吧!!", Play.Frame);
+			Play.Tap("是");
+			Play.Do("wait 5");
+			Assert.Contains("通信失败了。", Play.Frame);	// no advert network here: the code's answer
+			Assert.Equal(0, leader.chindonReadCnt_);
+		}
+
+		[Fact]
+		public void ParadeTurnsAtTheRoadsEndAndLeavesOnceItsAdvertIsDone()
+		{
+			ToFactory();
+			AppData apdat = AppData.GetInstance();
+			Assert.True(apdat.frmGame_.AppearChindon());
+			Assert.False(apdat.frmGame_.AppearChindon());	// one troupe at a time
+			game.Human leader = (game.Human)apdat.humans_[4].ElementAt(0);
+			float start = leader.x_;
+			float end = leader.route_[0][0];
+			leader.x_ = end;
+			leader.route_.Clear();
+			Play.Do("wait 2");
+			Assert.Single(leader.route_);
+			Assert.True(System.Math.Abs(leader.route_[0][0] - start) < 1f);	// back the other way
+
+			foreach (game.Human h in new System.Collections.Generic.List<object>(EnumerateHumans(apdat)))
+			{
+				h.chindonCmEnd_ = true;
+				h.route_.Clear();
+			}
+			Play.Do("wait 5");
+			Assert.Equal(0, apdat.humans_[4].Size());
+			Assert.Equal(0, apdat.save_.ints[137]);
+		}
+
+		private static System.Collections.Generic.IEnumerable<object> EnumerateHumans(AppData apdat)
+		{
+			for (int i = 0; i < apdat.humans_[4].Size(); i++)
+			{
+				yield return apdat.humans_[4].ElementAt(i);
+			}
+		}
+
+		[Fact]
 		public void StrongerCarAndDriverMakeAFasterLap()
 		{
 			ToFactory();
@@ -200,6 +332,27 @@ namespace tests
 			Assert.DoesNotContain("确认资格证", seen);
 			Assert.Equal(data.LicenseData.STATE_FINDED, license.state_);
 			Assert.Equal(0, apdat.entryData_[22].state_);
+		}
+
+		[Fact]
+		public void HighScoreScreenShowsTheKeptScores()
+		{
+			ToFactory();
+			AppData apdat = AppData.GetInstance();
+			apdat.AddMoney(70000, false);	// 100,000: a new money high score
+			Assert.Equal(100000, apdat.GetMoneyHighScore());
+			Play.Do("key SOFT1");
+			Play.Do("wait 3");
+			Play.Tap("系统");
+			Play.Tap("系统");
+			Play.Do("wait 3");
+			Open("高分记录");
+			Assert.Contains("最高分 1/2", Play.Frame);
+			Assert.Contains("最高通关点数", Play.Frame);
+			Play.Do("key RIGHT");
+			Play.Do("wait 3");
+			Assert.Contains("最高分 2/2", Play.Frame);
+			Assert.Contains("100,000", Play.Frame);
 		}
 
 		[Fact]

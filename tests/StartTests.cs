@@ -17,11 +17,22 @@ namespace tests
 		}
 
 		[Fact]
-		public void NewGameReachesTheFactory()
+		public void NewGameReachesTheFactoryAndItsMainMenuOpens()
 		{
 			Play.NewGame();
-			Assert.Contains("GameForm", Play.Frame);
 			Assert.NotNull(AppData.GetInstance().owner_);
+			Play.Do("wait 60");
+			for (int i = 0; i < 8; i++)
+			{
+				Play.Do("key SELECT");
+			}
+			Play.Do("wait 10");
+			Play.Do("key SOFT1");
+			Assert.Contains("GameForm", Play.Frame);
+			foreach (string entry in new string[] { "建造", "比赛", "本部", "系统" })
+			{
+				Assert.Contains(" " + entry + "\n", Play.Frame.Replace("\r", ""));
+			}
 		}
 
 		/// <summary>The state a save keeps: members, items, cars, the owner.</summary>

@@ -103,5 +103,130 @@ namespace tests
 			apdat.UpdateOfferList(5);
 			Assert.False(apdat.characters_[11].isOffer_);
 		}
+		/// <summary>Moves the factory's cursor (and camera) so that the garage (车库) is on the screen, and taps it.</summary>
+		private static void OpenGarageInfo()
+		{
+			for (int i = 0; i < 5; i++)
+			{
+				Play.Do("key RIGHT");
+				Play.Do("wait 2");
+			}
+			for (int i = 0; i < 6; i++)
+			{
+				Play.Do("key DOWN");
+				Play.Do("wait 2");
+			}
+			Play.Tap("车库");
+			Play.Do("wait 5");
+			Assert.Contains("车辆一览", Play.Frame);
+		}
+
+		[Fact]
+		public void GarageShowsTheTeamsCar()
+		{
+			AppData apdat = Factory();
+			Car car = apdat.garage_[0];
+			OpenGarageInfo();
+			Play.Do("key 1048576");
+			Play.Do("wait 5");
+			Assert.Contains("樱花GT", Play.Frame);
+			Assert.Contains("text 135 77 " + car.GetSpeck(CarData.SPECK_SPEED), Play.Frame);
+			Assert.Contains(car.durability_ + "/" + car.GetSpeck(CarData.SPECK_DURABILITY), Play.Frame);
+		}
+
+		[Fact]
+		public void WarehouseListsWhatTheTeamHolds()
+		{
+			Factory();
+			Play.Tap("仓库");
+			Play.Do("wait 5");
+			Play.Do("key 1048576");
+			Play.Do("wait 5");
+			Assert.Contains("持有物", Play.Frame);
+			Assert.Contains("车体券", Play.Frame);
+			Assert.Contains("5根", Play.Frame);
+		}
+
+		/// <summary>Menu, the shop panel's car shop, its "sell" row: the pawn shop with the shop's keeper.</summary>
+		private static void OpenPawnShop()
+		{
+			Play.Do("key SOFT1");
+			Play.Do("wait 3");
+			Play.Tap("汽车商店");
+			Play.Do("tap 150 164");
+			Play.Do("wait 5");
+			TapUntil("出售持有物", "购买");
+		}
+
+		/// <summary>Taps a list row (the first tap on a row not chosen yet chooses it) until the frame shows the text.</summary>
+		private static void TapUntil(string label, string text)
+		{
+			for (int i = 0; i < 2 && !Play.Frame.Contains(text); i++)
+			{
+				Play.Tap(label);
+				Play.Do("wait 5");
+			}
+			Assert.Contains(text, Play.Frame);
+		}
+
+		[Fact]
+		public void PawnShopBuysAnItemButNotOneThatIsNotForSale()
+		{
+			AppData apdat = Factory();
+			OpenPawnShop();
+			TapUntil("车体券", "非卖品");
+			Play.Do("key 1048576");
+			Play.Do("wait 5");
+			long money = apdat.save_.lngs[0];
+			TapUntil("香蕉", "4根");
+			Assert.Equal(money + 500, apdat.save_.lngs[0]);
+			Assert.Equal(4, apdat.itemData_[200].GetStock());
+		}
+		[Fact]
+		public void RepairOrderIsGivenOnlyForADamagedCar()
+		{
+			AppData apdat = Factory();
+			Car car = apdat.garage_[0];
+			Play.Do("key SOFT1");
+			Play.Do("wait 3");
+			Play.Tap("第1班 待机中");
+			Play.Do("wait 5");
+			TapUntil("下达修理指示", "没有可修理的车辆。");
+			Play.Do("key 1048576");
+			Play.Do("wait 5");
+			car.durability_ = 40;
+			TapUntil("下达修理指示", "樱花GT");
+			Play.Do("key 1048576");
+			Play.Do("wait 5");
+			Group group = apdat.groups_[0];
+			Assert.Same(car, group.repair_);
+			Assert.Equal(3, group.mecWork_);
+		}
+		[Fact]
+		public void MechanicIsLaidOffFromTheGroupsMemberList()
+		{
+			AppData apdat = Factory();
+			Play.Do("key SOFT1");
+			Play.Do("wait 3");
+			Play.Tap("第1班 待机中");
+			Play.Do("wait 5");
+			Play.Do("tap 200 232");
+			Play.Do("wait 6");
+			Play.Do("tap 176 224");
+			Play.Do("wait 10");
+			Assert.Contains("雇用机械师", Play.Frame);
+			TapUntil("田中健", "解雇 2/2");
+			Play.Do("key 1048576");
+			Play.Do("wait 10");
+			Assert.Contains("要解雇田中健吗？", Play.Frame);
+			// 是: the first tap chooses it, the next one answers
+			for (int i = 0; i < 2 && apdat.characters_[3].team_ != null; i++)
+			{
+				Play.Do("tap 78 135");
+				Play.Do("wait 10");
+			}
+			Assert.Null(apdat.characters_[3].team_);
+			Assert.Equal(0, apdat.groups_[0].mechanic_.Size());
+		}
 	}
 }

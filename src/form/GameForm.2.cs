@@ -157,7 +157,7 @@ namespace form
 									apdat_.ExecEvent(255, LT(entry.GetName(false)), null);
 									apdat_.eventNum_[242] = 1;	//決勝で1着になる
 								}
-								else if (rank == (record.racers_.Length - 1)) { apdat_.ExecEvent(254, LT(entry.GetName(false)), null); }
+								else if (rank == (record.racers_.Length - 1) || rank >= record.teams_.Length - 1) { apdat_.ExecEvent(254, LT(entry.GetName(false)), null); }
 								else
 								{
 									TeamData team2 = null;

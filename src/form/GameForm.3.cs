@@ -246,6 +246,8 @@ namespace form
 				apdat_.UpdateDelayScripts();
 			if (cnt == 0 && loopCounter_ % 600 == 0)
 				apdat_.CheckTimingEvents(0);
+			if (cnt == 0 && state_ == 1 && apdat_.IsTopForm(this))
+				CheckSponsorPay();
 			foreach (Group group in apdat_.groups_)
 			{
 				if (group != null)
@@ -257,6 +259,7 @@ namespace form
 			// 通行人とﾁﾝﾄﾞﾝ屋
 			if (cnt == 0)
 				Appear();
+			UpdateChindon();
 			List<Human> leave = new List<Human>();
 			for (int j = apdat_.allHumans_.Size() - 1; j >= 0; j--)
 			{
@@ -317,6 +320,32 @@ namespace form
 			return done;
 		}
 
+		/// スポンサー料：前回の支払いから支払日（SponsorData.SPONSOR_DAY の曜日）を越えたら、契約中のスポンサーの支払い画面を開く。
+		/// 支払った時刻は save_.lngs[23]（契約がない間は今に合わせ、契約後の最初の支払日から払う）。
+		private void CheckSponsorPay()
+		{
+			long now = AppData.GetTimeMillis();
+			long last = apdat_.save_.lngs[23];
+			if (last == 0 || apdat_.GetContractSponsors().Length == 0)
+			{
+				apdat_.save_.lngs[23] = now;
+				return;
+			}
+			int[] today = apdat_.GetCalendar(now, false);
+			for (int k = 1; k <= 7; k++)
+			{
+				int[] cal = apdat_.GetCalendar(last + k * 24L * 60 * 60 * 1000, false);
+				if (cal[0] * 10000 + cal[1] * 100 + cal[2] > today[0] * 10000 + today[1] * 100 + today[2])
+					return;
+				if (Array.IndexOf(SponsorData.SPONSOR_DAY, cal[3] + 1) >= 0)
+				{
+					apdat_.save_.lngs[23] = now;
+					base.Push(new SubForm(SubForm.TYPE_SPONSOR_PAY));
+					return;
+				}
+			}
+		}
+
 		/// 起動した日数を数える（日付が変わって最初の起動で 1 増える）
 		public void UpdateBootDays()
 		{
@@ -362,12 +391,15 @@ namespace form
 			return null;
 		}
 
-		/// カーソルの下にあるもの
+		/// カーソルの下にあるもの（ﾁﾝﾄﾞﾝ屋はカーソルのマスの近くを歩いていれば）
 		public RoomObject GetSelectObject()
 		{
 			MapChipF chip = GetCursorChip();
 			if (chip == null)
 				return null;
+			foreach (RoomObject obj in roomObjects_)
+				if (obj.human_ != null && System.Math.Abs(obj.human_.x_ - chip.GetDrawX()) <= 16 && System.Math.Abs(obj.human_.y_ - chip.GetDrawY()) <= 16)
+					return obj;
 			Building b = chip.GetBuilding();
 			foreach (RoomObject obj in roomObjects_)
 				if (obj.building_ != null && obj.building_ == b)
@@ -390,19 +422,53 @@ namespace form
 			apdat_.allHumans_.AddElement(h);
 		}
 
-		/// ﾁﾝﾄﾞﾝ屋を呼ぶ（もういれば偽）
+		/// ﾁﾝﾄﾞﾝ屋を呼ぶ（もういれば偽）：先頭（chindonNumber_ 0、GetChindonTrack）と二人が一列に工場の前の道を練り歩く
 		public bool AppearChindon()
 		{
 			if (apdat_.humans_[4].Size() > 0 || apdat_.characters_ == null || apdat_.characters_.Length == 0)
 				return false;
-			Human h = new Human(Human.TYPE_CHARA, 0);
-			h.belong_ = 4;
-			h.chindonNumber_ = Util.Random(3);
-			SetPasserRoute(h);
-			apdat_.humans_[4].AddElement(h);
-			apdat_.allHumans_.AddElement(h);
+			for (int n = 0; n < CHINDON_MEMBERS; n++)
+			{
+				Human h = new Human(Human.TYPE_CHARA, 0);
+				h.belong_ = 4;
+				h.chindonNumber_ = n;
+				SetPasserRoute(h);
+				h.x_ -= n * CHINDON_SPACE;	// 先頭の後ろに並ぶ
+				apdat_.humans_[4].AddElement(h);
+				apdat_.allHumans_.AddElement(h);
+			}
+			apdat_.save_.ints[137] = 1;	// 町にいる（次の起動でもまた来る）
 			UpdateFactoryObjects();
 			return true;
+		}
+
+		private const int CHINDON_MEMBERS = 3;
+		private const int CHINDON_SPACE = 12;
+
+		/// ﾁﾝﾄﾞﾝ屋：道の端に着いたら折り返す。CM が終わっていれば（chindonCmEnd_）そのまま去る。
+		private void UpdateChindon()
+		{
+			Map map = apdat_.mapFactory_;
+			for (int i = 0; i < apdat_.humans_[4].Size(); i++)
+			{
+				Human h = (Human)apdat_.humans_[4].ElementAt(i);
+				if (h.route_.Count > 0 || h.leave_)
+					continue;
+				if (h.chindonCmEnd_)
+				{
+					h.leave_ = true;
+					continue;
+				}
+				if (map == null || map.GetWidthNum() <= 0 || map.GetHeightNum() <= 0)
+					continue;
+				int row = map.GetHeightNum() - 1;
+				MapChip left = map.mapchips_[row][0][0];
+				MapChip right = map.mapchips_[row][map.GetWidthNum() - 1][0];
+				MapChip to = System.Math.Abs(h.x_ - right.GetDrawX()) < System.Math.Abs(h.x_ - left.GetDrawX()) ? left : right;
+				h.route_.Add(new float[] { to.GetDrawX(), to.GetDrawY() });
+			}
+			if (apdat_.humans_[4].Size() == 0 && apdat_.save_.ints[137] == 1)
+				apdat_.save_.ints[137] = 0;	// 去った
 		}
 
 		public void RemoveHuman(Human h)
@@ -805,7 +871,10 @@ namespace form
 			if (state_ == 1 && canvas_.CheckKeyPulse(KEY_SELECT))
 			{
 				Building b = ((MapChipF)chip).GetBuilding();
-				if (b != null)
+				RoomObject selected = GetSelectObject();
+				if (selected != null && selected.type_ == 8)
+					base.Push(SubForm.CreateChindon());	// ﾁﾝﾄﾞﾝ屋に話しかける
+				else if (b != null)
 				{
 					SubForm sub = new SubForm(SubForm.TYPE_BUILD_INFO);
 					sub.building_ = b;

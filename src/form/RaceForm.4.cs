@@ -502,7 +502,7 @@ namespace form
 					if (t[0] == team)
 						found = t;
 				if (found == null)
-					teams.Add(new int[] { team, entry_.GetPoint(rank), rank });
+					teams.Add(new int[] { team, entry_.GetPoint(rank), teams.Count });	// [2] チームの中の順位
 			}
 			record.teams_ = teams.ToArray();
 			entry_.record_.AddRaceRecord(record, entry_);

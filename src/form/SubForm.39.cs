@@ -256,6 +256,7 @@ namespace form
             AddMenu(1, 1);
             AddMenu(2, 1);
             AddMenu(3, 1);
+            AddMenu(4, 1);
             AddMenu(31, 1);
             AddMenu(35, 1);
             if (kairo.common.cfg.Config.PTW)

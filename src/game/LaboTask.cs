@@ -74,6 +74,11 @@ namespace game
 		/// <summary>Starts the work: the total time is that of all the tasks.</summary>
 		public void Start()
 		{
+			// an evolution spends the technology's cost in item 200 (what TYPE_TECH_UPGRADE checks and shows)
+			if (this.type_ == TYPE_TECHNOLOGY && this.target_ != null)
+			{
+				this.apdat_.itemData_[200].SubStock(this.target_.Get<TechnologyData>().GetLevelUpCost());
+			}
 			this.totalTime_ = 0;
 			for (int i = 0; i < this.workTask_.Size(); i++)
 			{

@@ -38,10 +38,12 @@ namespace main
 			return apdat_.IsTopForm(this);
 		}
 
+		/// <summary>
+		/// お知らせ (ボタン一つ): 答えを読むことはないので dialog_ にしない
+		/// </summary>
 		public bool Push(string text)
 		{
-			dialog_ = SubForm.MakeDialog(text);
-			return Push(dialog_);
+			return Push(SubForm.MakeDialog(text));
 		}
 
 		public bool Push(string text, string commands)
@@ -79,6 +81,38 @@ namespace main
 		private static string GetSoftLabelText(int id)
 		{
 			return (id < 0 || AppData.softLabels_ == null || id >= AppData.softLabels_.Length) ? null : AppData.softLabels_[id];
+		}
+
+		/// <summary>
+		/// 設定画面の値 (SubForm.CONFIG_VALUES) を置く sysSave_.ints の番号: 画面 1, 音效 4, BGM 5, 速度の単位 6 (-1 は設定でない)
+		/// </summary>
+		private static int GetConfigIndex(int type)
+		{
+			switch (type & 0x7FFF0000)
+			{
+				case 0x60000: return 1;
+				case 0x90000: return 4;
+				case 0x80000: return 5;
+				case 0x130000: return 6;
+			}
+			return -1;
+		}
+
+		public override int GetTouchValue(int type, int index)
+		{
+			int i = GetConfigIndex(type);
+			return i < 0 ? base.GetTouchValue(type, index) : apdat_.sysSave_.ints[i];
+		}
+
+		public override void SetTouchValue(int type, int value)
+		{
+			int i = GetConfigIndex(type);
+			if (i < 0)
+			{
+				base.SetTouchValue(type, value);
+				return;
+			}
+			apdat_.sysSave_.ints[i] = value;
 		}
 
 		/// <summary>
