@@ -10,12 +10,16 @@ namespace tests
 	{
 		public static string Last { get; private set; } = string.Empty;
 
-		/// <summary>Starts the game afresh on an empty save folder of its own.</summary>
+		/// <summary>Starts the game afresh on an empty save folder of its own (agreeing to the terms it shows first),
+		/// or on the save folder of the last start.</summary>
 		public static string Start(bool keepSaves = false)
 		{
 			if (!keepSaves)
 			{
 				Environment.SetEnvironmentVariable("GAME_SAVE_DIR", Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N")));
+				Last = Player.Start();
+				Do("wait 1");
+				return Tap("同意开始游戏");
 			}
 			return Last = Player.Start();
 		}

@@ -175,6 +175,14 @@ namespace tests
 			Assert.Equal(gp.id_, apdat.save_.ints[23]);	// the grand prix is under way
 			Assert.Equal(0, gp.nextCircuit_);
 			Quiet();
+			Play.Do("key SOFT1");	// during a grand prix the menu has the series ranking (TYPE_RANK)
+			Play.Do("wait 3");
+			Open("队伍排名");
+			Assert.Contains("1. 新车队", Play.Frame);	// no points yet: the player's team first
+			Assert.Contains("0P", Play.Frame);
+			Play.Do("key 1048576");
+			Play.Do("wait 3");
+			Quiet();
 			Play.Do("key SOFT2");	// the factory's 比赛 key during a grand prix: its next round
 			Play.WaitFor("距下一战还有");	// the first round opens a minute after the entry
 			Play.Tap("明白。");
@@ -264,6 +272,33 @@ namespace tests
 			{
 				yield return apdat.humans_[4].ElementAt(i);
 			}
+		}
+
+		[Fact]
+		public void LevelUpTicketRaisesAWonRaceFromTheStore()
+		{
+			ToFactory();
+			AppData apdat = AppData.GetInstance();
+			data.EntryData entry = apdat.entryData_[0];
+			apdat.itemData_[150].AddStock(1);	// 比赛升级券 (item shop)
+			entry.levelupPossible_ = true;	// won once
+			int level = entry.level_;
+			long prize = entry.GetPrize(0);
+			Play.Tap("仓库");	// 设施情报 > 持有物一览 (TYPE_STORE), the ticket is the first row
+			Play.Do("wait 5");
+			Play.Do("key 1048576");
+			Play.WaitFor("比赛升级券");
+			Play.Do("key 0x2000000");	// use
+			Play.WaitFor("晋级可能的比赛一览");	// TYPE_LVUP_RACE_LIST
+			Play.Do("key 1048576");
+			Play.WaitFor("赛车晋级");	// TYPE_LVUP_RACE
+			Play.Do("key 1048576");
+			Play.WaitFor("挑战上位比赛吗？");
+			Play.Tap("是");
+			Play.Do("wait 5");
+			Assert.Equal(0, apdat.itemData_[150].GetStock());
+			Assert.True(entry.level_ > level);
+			Assert.True(entry.GetPrize(0) > prize);
 		}
 
 		[Fact]

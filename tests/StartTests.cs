@@ -8,12 +8,18 @@ namespace tests
 	public class StartTests
 	{
 		[Fact]
-		public void TitleIsDrawnAtStart()
+		public void TitleIsDrawnAtStartOnceTheTermsAreAgreed()
 		{
-			string frame = Play.Start();
+			System.Environment.SetEnvironmentVariable("GAME_SAVE_DIR", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "gametest-" + System.Guid.NewGuid().ToString("N")));
+			Player.Start();
+			string frame = Play.Do("wait 1");
+			Assert.Contains("同意开始游戏", frame);
+			Assert.Contains("同意开始游戏", Play.Do("wait 5"));
+			frame = Play.Tap("同意开始游戏");
 			Assert.Contains("新游戏", frame);
 			Assert.Contains("touch ", frame);
 			Assert.DoesNotContain("继续游戏", frame);
+			Assert.DoesNotContain("同意开始游戏", Play.Start(keepSaves: true) + Play.Do("wait 1"));
 		}
 
 		[Fact]

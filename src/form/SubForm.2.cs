@@ -961,6 +961,9 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable {
 		else if(type_ == TYPE_LICENSE_ACQUIRE) {
 			TYPE_LICENSE_ACQUIRE_Init();
 		}
+		else if(type_ == TYPE_RANK) {
+			TYPE_RANK_Init();
+		}
 		else if(type_ == TYPE_FRIENDAUB_GET) {
 			TYPE_FRIENDAUB_GET_Init();
 		}

@@ -496,6 +496,10 @@ namespace form
                 {
                     this.TYPE_LICENSE_ACQUIRE_Draw(g);
                 }
+                else if (this.type_ == TYPE_RANK)
+                {
+                    this.TYPE_RANK_Draw(g);
+                }
                 else if (this.type_ == TYPE_FRIENDAUB_GET)
                 {
                     this.TYPE_FRIENDAUB_GET_Draw(g);

@@ -309,6 +309,10 @@ namespace form
             {
                 AddMenu(10, 1);
             }
+            if (apdat_.save_.ints[23] != -1)
+            {
+                AddMenu(15, 1);
+            }
             AddMenu(11, 1);
             AddMenu(0, 1);
             value1_ = 0;

@@ -411,6 +411,10 @@ namespace form
             {
                 return TYPE_LICENSE_ACQUIRE_Update();
             }
+            else if (type_ == TYPE_RANK)
+            {
+                return TYPE_RANK_Update();
+            }
             else if (type_ == TYPE_FRIENDAUB_GET)
             {
                 return TYPE_FRIENDAUB_GET_Update();

@@ -18,6 +18,7 @@ namespace form
 		private int select_;
 		private bool existSave_;
 		private SubForm makeTeam_;
+		private SubForm saveMenu_;
 
 		public TitleForm() : base(1)
 		{
@@ -28,6 +29,7 @@ namespace form
 			existSave_ = apdat_.ExistSaveData();
 			select_ = existSave_ ? MENU_CONTINUE : MENU_NEW;
 			makeTeam_ = null;
+			saveMenu_ = null;
 			SetSoftLabel(null, null, null, null);
 			return true;
 		}
@@ -41,6 +43,32 @@ namespace form
 		public override bool Update()
 		{
 			loopCounter_++;
+			if (apdat_.sysSave_.ints[23] != 1)
+			{
+				// 利用規約 (同意するまで閉じません)
+				return Push(new SubForm(SubForm.TYPE_KIYAKU));
+			}
+			if (saveMenu_ != null)
+			{
+				// セーブメニュー: 0 続きから / 1 最初から (上書き) / 2 削除
+				int result = saveMenu_.result_;
+				saveMenu_ = null;
+				if (result == 0)
+				{
+					return Continue();
+				}
+				if (result == 1)
+				{
+					return StartNewGame();
+				}
+				if (result == 2)
+				{
+					AppData.DeleteRecord(AppData.GAME_RECORD);
+					existSave_ = false;
+					select_ = MENU_NEW;
+				}
+				return true;
+			}
 			if (makeTeam_ != null)
 			{
 				// チーム登録画面が閉じた
@@ -67,20 +95,30 @@ namespace form
 			{
 				if (select_ == MENU_NEW)
 				{
+					if (existSave_)
+					{
+						saveMenu_ = new SubForm(SubForm.TYPE_SAVE_MENU);
+						return Push(saveMenu_);
+					}
 					return StartNewGame();
 				}
 				if (select_ == MENU_CONTINUE && existSave_)
 				{
-					if (!apdat_.LoadGame())
-					{
-						existSave_ = false;
-						select_ = MENU_NEW;
-						return Push(LT("读取存档失败了。"));
-					}
-					return formMan_.ChangeCurrentForm(apdat_.frmGame_, false);
+					return Continue();
 				}
 			}
 			return true;
+		}
+
+		private bool Continue()
+		{
+			if (!apdat_.LoadGame())
+			{
+				existSave_ = false;
+				select_ = MENU_NEW;
+				return Push(LT("读取存档失败了。"));
+			}
+			return formMan_.ChangeCurrentForm(apdat_.frmGame_, false);
 		}
 
 		/// <summary>
