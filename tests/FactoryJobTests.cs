@@ -1,4 +1,5 @@
 using System.Linq;
+using game;
 using game.map;
 using main;
 using Xunit;
@@ -36,7 +37,8 @@ namespace tests
 			Assert.Contains("请选择建造看台的位置。", Play.Frame);
 			// upgrades open with the first build (event 321)
 			Assert.True(apdat.Check(65536));
-			Play.Do("tap 80 78");
+			int[] cell = FreeCell(5);
+			SelectCell(cell[0], cell[1]);
 			Play.Do("key SOFT1");
 			Assert.Contains("菜单", Play.Frame);
 			Assert.Equal(money - 5000, apdat.save_.lngs[0]);
@@ -44,8 +46,8 @@ namespace tests
 			Building stand = apdat.mapFactory_.modelBuildings_[5][stands];
 			Assert.True(stand.IsConstructing());
 
-			// tapping it opens its info; a medal finishes the construction
-			Play.Do("tap 80 78");
+			// selecting it opens its info; a medal finishes the construction
+			SelectCell(cell[0], cell[1]);
 			Play.Do("wait 3");
 			Assert.Contains("设施情报", Play.Frame);
 			Play.Do("key SELECT");
@@ -171,6 +173,213 @@ namespace tests
 			Play.Do("wait 3");
 			Play.Do("tap 80 78");
 			Assert.Contains("资金不足。", Play.Frame);
+		}
+
+		/// <summary>Main menu > 本部 > the office entry at y.</summary>
+		private static void Office(int y)
+		{
+			Play.Do("key SOFT1");
+			Play.Do("wait 8");
+			Play.Do("tap 37 70");
+			Play.Do("wait 3");
+			Play.Do("tap 37 70");
+			Play.Do("wait 5");
+			Play.Do("tap 110 " + y);
+			Play.Do("wait 3");
+			Play.Do("tap 110 " + y);
+			Play.Do("wait 5");
+		}
+
+		[Fact]
+		public void TechnologyEvolvesInTheLabAtItsCost()
+		{
+			AppData apdat = Factory();
+			data.ItemData item = apdat.itemData_[200];
+			Office(150);
+			Assert.Contains("要进化什么？", Play.Frame);
+			Play.Do("tap 110 60");
+			Play.Do("wait 3");
+			Play.Do("tap 110 60");
+			Play.Do("wait 5");
+			Assert.Contains("确认进化内容 1/3", Play.Frame);
+			data.TechnologyData tech = apdat.technologyData_.First(t => Play.Frame.Contains(t.name_ + "的科技"));
+			int level = tech.level_, cost = tech.GetLevelUpCost(), stock = item.GetStock();
+			Play.Do("tap 119 220");
+			Play.Do("wait 3");
+			Assert.Equal(stock - cost, item.GetStock());
+			LaboTask task = apdat.mapFactory_.modelBuildings_[data.TechnologyData.MODEL_LABO][0].laboTask_;
+			Assert.Equal(LaboTask.TYPE_TECHNOLOGY, task.type_);
+
+			// its time over, the lab levels it up and the factory shows it
+			task.passageTime_ = task.totalTime_;
+			Play.Do("wait 31");
+			Assert.Equal(level + 1, tech.level_);
+			Assert.Equal(LaboTask.TYPE_NONE, task.type_);
+			Play.Do("wait 20");
+			Assert.Contains("科技进化完毕", Play.Frame);
+
+			// a save keeps it
+			Assert.True(apdat.SaveGame());
+			Play.Start(keepSaves: true);
+			Play.Tap("继续游戏");
+			Play.WaitFor("GameForm");
+			Assert.Equal(level + 1, AppData.GetInstance().technologyData_[tech.id_].level_);
+			Assert.Equal(stock - cost, AppData.GetInstance().itemData_[200].GetStock());
+		}
+
+		[Fact]
+		public void TechnologyNeedsItsItems()
+		{
+			AppData apdat = Factory();
+			apdat.itemData_[200].SubStock(apdat.itemData_[200].GetStock());
+			Office(150);
+			Play.Do("tap 110 60");
+			Play.Do("wait 3");
+			Play.Do("tap 110 60");
+			Play.Do("wait 5");
+			Play.Do("tap 119 220");
+			Assert.Contains(apdat.itemData_[200].name_ + "不足。", Play.Frame);
+			Assert.Equal(LaboTask.TYPE_NONE, apdat.mapFactory_.modelBuildings_[data.TechnologyData.MODEL_LABO][0].laboTask_.type_);
+		}
+
+		[Fact]
+		public void TrainingRaisesStatsAndASkillIsLearnedForPoints()
+		{
+			AppData apdat = Factory();
+			Office(65);
+			Assert.Contains("团队成员", Play.Frame);
+			data.Character chara = apdat.characters_.First(c => c != null && Play.Frame.Contains(" 69 70 " + c.name_));
+			Play.Do("tap 100 75");
+			Play.Do("wait 3");
+			Play.Do("tap 100 75");
+			Play.Do("wait 5");
+			Assert.Contains("学习技能", Play.Frame);
+			int[] stats = Enumerable.Range(0, 6).Select(chara.GetStatus).ToArray();
+			long money = apdat.save_.lngs[0];
+
+			// 训练 > 跑步 (100元): the member's numbers go up for its cost
+			Play.Tap("训练");
+			Play.Do("wait 5");
+			for (int i = 0; i < 4 && !Play.Frame.Contains("跑步"); i++)
+			{
+				Play.Do("tap 120 120");
+				Play.Do("wait 5");
+			}
+			Play.Do("tap 140 78");
+			Play.Do("wait 3");
+			Play.Do("tap 140 78");
+			Play.Do("wait 30");
+			Assert.Contains("跑步中", Play.Frame);
+			Assert.Equal(money - 100, apdat.save_.lngs[0]);
+			for (int i = 0; i < 10 && Play.Frame.Contains("跑步中"); i++)
+			{
+				Play.Do("wait 10");
+				Play.Do("tap 120 120");
+			}
+			Assert.True(Enumerable.Range(0, 6).Sum(chara.GetStatus) > stats.Sum());
+			Play.Do("key SOFT2");
+			Play.Do("wait 3");
+			Assert.Contains("学习技能", Play.Frame);
+
+			// 学习技能 > 体力 for 10 research points
+			data.SkillData skill = apdat.skillData_.First(k => k != null && k.name_ == "体力");
+			int level = chara.skillLevels_[skill.id_], points = apdat.save_.ints[21];
+			Play.Do("tap 150 203");
+			Play.Do("wait 3");
+			Play.Do("tap 150 203");
+			Play.Do("wait 5");
+			Assert.Contains("要学习哪个技能？", Play.Frame);
+			Play.Do("tap 100 62");
+			Play.Do("wait 3");
+			Play.Do("tap 100 62");
+			Play.Do("wait 5");
+			Play.Tap("是");
+			Play.Do("wait 40");
+			Assert.Contains("学会了", Play.Frame);
+			Play.Do("tap 120 120");
+			Play.Do("wait 3");
+			Assert.Equal(level + 1, chara.skillLevels_[skill.id_]);
+			Assert.Equal(points - 10, apdat.save_.ints[21]);
+		}
+
+		[Fact]
+		public void SponsorSignedAtTheOfficePaysOnItsDayAndRewards()
+		{
+			AppData apdat = Factory();
+			Office(94);
+			Play.Tap("事务所");
+			Play.Do("wait 3");
+			Play.Tap("事务所");
+			Play.Do("wait 5");
+			Assert.Contains("设施情报", Play.Frame);
+			Play.Do("key SELECT");
+			Play.Do("wait 5");
+			Assert.Contains("申请签约", Play.Frame);
+			data.SponsorData sponsor = apdat.sponsorData_.First(d => d != null && Play.Frame.Contains(d.name_));
+			Play.Tap("申请签约");
+			Play.Do("wait 5");
+			Play.Tap("是");
+			for (int i = 0; i < 6 && Play.Frame.Contains("SubForm"); i++)
+			{
+				Play.Do("key SELECT");
+				Play.Do("wait 5");
+			}
+			Assert.Equal(data.SponsorData.STATE_CONTRACT, sponsor.state_);
+			Assert.Same(sponsor, apdat.mapFactory_.modelBuildings_[221][0].GetSponsor());
+
+			// a week on, the sponsor day pays its money; enough satisfaction brings its reward
+			long money = apdat.save_.lngs[0];
+			data.ItemData reward = apdat.itemData_[sponsor.rewards_[0][0]];
+			int stock = reward.GetStock();
+			sponsor.satisfaction_ = sponsor.GetSatisfactionMax() * 2;
+			apdat.save_.lngs[23] -= 8L * 24 * 60 * 60 * 1000;
+			Play.Do("wait 30");
+			Assert.Contains("SubForm", Play.Frame);
+			Play.Do("wait 30");
+			Assert.Contains("支付赞助费", Play.Frame);
+			Play.Tap("接受");
+			Assert.Equal(money + sponsor.GetTotalPay(), apdat.save_.lngs[0]);
+			Play.Do("wait 40");
+			for (int i = 0; i < 10 && Play.Frame.Contains("SubForm"); i++)
+			{
+				Play.Do("wait 30");
+				Play.Do("tap 120 120");
+			}
+			Assert.Equal(1, sponsor.rewardsGet_);
+			Assert.Equal(stock + sponsor.rewards_[0][1], reward.GetStock());
+		}
+
+		[Fact]
+		public void MechanicsTrainedAtTheTrainingLabLevelUp()
+		{
+			AppData apdat = Factory();
+			int[] cell = FreeCell(208);
+			Building lab = apdat.mapFactory_.Build(208, cell[0], cell[1], null, false);
+			Play.Do("wait 2");
+			SelectCell(cell[0], cell[1]);
+			Play.Do("wait 5");
+			Play.Do("key SELECT");
+			Play.Do("wait 5");
+			Assert.Contains("登录要教育的机械师", Play.Frame);
+			Play.Do("tap 120 236");
+			Assert.Contains("点击机械师", Play.Frame);
+			Play.Do("key SELECT");
+			Play.Do("wait 3");
+			data.Character mechanic = apdat.characters_.First(c => c != null && Play.Frame.Contains(" 69 70 " + c.name_));
+			int level = mechanic.level_;
+			long money = apdat.save_.lngs[0];
+			Play.Do("tap 100 74");
+			Play.Do("wait 10");
+			Play.Do("tap 120 236");
+			Play.Do("wait 5");
+			Assert.Equal(money - lab.GetTrainingCost(), apdat.save_.lngs[0]);
+			Assert.Equal(LaboTask.TYPE_TRAINING, lab.laboTask_.type_);
+
+			// the training over, the mechanic goes up a level
+			lab.laboTask_.passageTime_ = lab.laboTask_.totalTime_;
+			Play.Do("wait 31");
+			Assert.Equal(level + 1, mechanic.level_);
+			Assert.Equal(LaboTask.TYPE_NONE, lab.laboTask_.type_);
 		}
 	}
 }

@@ -1,0 +1,47 @@
+using main;
+using Xunit;
+
+namespace tests
+{
+	/// <summary>Issue 8: saving, the save menu, and the settings kept across starts.</summary>
+	public class SaveJobTests
+	{
+		private static void OpenSystemMenu()
+		{
+			Play.NewGame();
+			Play.Do("wait 60");
+			for (int i = 0; i < 8; i++)
+			{
+				Play.Do("key SELECT");
+			}
+			Play.Do("wait 10");
+			Play.Do("key SOFT1");
+			Play.Do("tap 38 97");
+			Play.Do("tap 38 97");
+		}
+
+		[Fact]
+		public void SaveScreenSavesAndTheSaveMenuDeletesTheSave()
+		{
+			OpenSystemMenu();
+			AppData.GetInstance().AddMoney(777, false);
+			long money = AppData.GetInstance().save_.lngs[0];
+			Assert.Contains("存档完毕。", Play.Tap("存档"));
+
+			Play.Start(keepSaves: true);
+			Assert.Contains("删除存档", Play.Tap("新游戏"));
+			Play.Do("tap 10 14");
+			Assert.Contains("GameForm", Play.Frame);
+			Assert.Equal(money, AppData.GetInstance().save_.lngs[0]);
+
+			Play.Start(keepSaves: true);
+			Play.Tap("新游戏");
+			Play.Tap("删除存档");
+			Play.Tap("删除存档");
+			Play.Tap("是");
+			Play.Tap("是");
+			Assert.DoesNotContain("继续游戏", Play.Frame);
+			Assert.False(AppData.GetInstance().ExistSaveData());
+		}
+	}
+}
