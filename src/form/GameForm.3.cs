@@ -351,15 +351,27 @@ namespace form
 		{
 			long now = AppData.GetTimeMillis();
 			int[] today = apdat_.GetCalendar(now, false);
-			if (apdat_.save_.lngs[19] != 0)
+			bool first = apdat_.save_.lngs[19] == 0;
+			if (!first)
 			{
 				int[] last = apdat_.GetCalendar(apdat_.save_.lngs[19], false);
 				if (last[0] == today[0] && last[1] == today[1] && last[2] == today[2])
 					return;
+				// 連続起動日数 (save_.ints[77]): 前回が昨日なら続く、空いたら 1 から
+				int[] yesterday = apdat_.GetCalendar(now - AppData.MILLISPERDAY, false);
+				if (last[0] == yesterday[0] && last[1] == yesterday[1] && last[2] == yesterday[2])
+					apdat_.save_.ints[77]++;
+				else
+					apdat_.save_.ints[77] = 1;
 			}
+			else
+				apdat_.save_.ints[77] = 1;
 			apdat_.save_.lngs[19] = now;
 			apdat_.save_.ints[95]++;
 			apdat_.AutoSave();
+			// ログインボーナス (日付が変わった)
+			if (!first)
+				base.Push(new SubForm(SubForm.TYPE_LOGIN_BONUS));
 		}
 
 		/// 工場の中のものと建物の進行（建設・生産）、倉庫

@@ -238,6 +238,13 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable
 				if (type == 2)
 				{
 					this.qlist1_[i] = apdat_.GetMatchEntries();
+					if (apdat_.Check(4096)) //対戦 (the -1 row: 与其他队伍进行对战)
+					{
+						int[] ary = new int[this.qlist1_[i].Length + 1];
+						System.Array.Copy( this.qlist1_[i], 0, ary, 1, this.qlist1_[i].Length );
+						ary[0] = -1;
+						this.qlist1_[i] = ary;
+					}
 				}
 				
 				for (int j = 0; j < this.qlist1_[i].Length - 1; j++)

@@ -20,7 +20,7 @@ namespace game
 		public bool kill;
 		public Seb seb;
 		public int frame;
-		/// 絵のアニメーション：-1 なし、0 一度きりで消える、1 繰り返す
+		/// 絵のアニメーション：-1 なし、0 一度きりで最後の絵に止まる、1 以上 その回数で消える
 		public int loop;
 		public DataPack data;
 
@@ -49,11 +49,11 @@ namespace game
 				if (loop == 0)
 				{
 					frame = seb.GetMaxFrame() - 1;
-					kill = true;
 				}
 				else
 				{
 					frame = 0;
+					kill = --loop == 0;
 				}
 			}
 		}

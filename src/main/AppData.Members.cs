@@ -683,16 +683,16 @@ namespace main
 		}
 
 		/// <summary>
-		/// kind 0:燃料 1:ナイトロ 2:穀物 3:資金 4:研究データ
+		/// kind = 道具の id : 0:資金 1:研究データ 3:燃料 4:ナイトロ 5:穀物
 		/// </summary>
 		public int GetMedalOfItem(int kind, int amount)
 		{
 			switch (kind)
 			{
-				case 0: return GetMedalOfFuel(amount);
-				case 1: return GetMedalOfNitro(amount);
-				case 2: return GetMedalOfGrain(amount);
-				case 3: return GetMedalOfMoney(amount);
+				case 0: return GetMedalOfMoney(amount);
+				case 3: return GetMedalOfFuel(amount);
+				case 4: return GetMedalOfNitro(amount);
+				case 5: return GetMedalOfGrain(amount);
 			}
 			return GetMedalOfPoint(amount);
 		}

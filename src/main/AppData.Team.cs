@@ -473,6 +473,14 @@ namespace main
 
 		public void AddCharacter(Character chara, bool popup)
 		{
+			// an online team's driver joins the table (as AddTeam)
+			if (chara.id_ < 0 || chara.id_ >= characters_.Length || characters_[chara.id_] != chara)
+			{
+				List<Character> list = new List<Character>(characters_);
+				chara.id_ = list.Count;
+				list.Add(chara);
+				characters_ = list.ToArray();
+			}
 			chara.ChangeState(1);
 			if (popup)
 			{
@@ -707,20 +715,32 @@ namespace main
 
 		public int GetComposeCost(Car car, Parts parts, DataPack data)
 		{
+			if (data == null)
+			{
+				return 0;
+			}
 			int level = car != null ? car.level_ : (parts != null ? parts.level_ : 0);
 			return 100 * (level + 1) / (GetComposeCompatible(car, parts, data) == 1 ? 2 : 1);
 		}
 
 		public int GetComposeExp(Car car, Parts parts, DataPack data)
 		{
+			if (data == null)
+			{
+				return 0;
+			}
 			int exp = 10;
-			if (data != null && data.type_ == DataPack.TYPE_CAR)
+			if (data.type_ == DataPack.TYPE_CAR)
 			{
 				exp = 10 * (data.Get<Car>().level_ + 1);
 			}
-			else if (data != null && data.type_ == DataPack.TYPE_PARTS)
+			else if (data.type_ == DataPack.TYPE_PARTS)
 			{
 				exp = 5 * (data.Get<Parts>().level_ + 1);
+			}
+			else if (data.type_ == DataPack.TYPE_ITEM)
+			{
+				exp = data.Get<ItemData>().composeExperience_;
 			}
 			return GetComposeCompatible(car, parts, data) == 1 ? exp * 2 : exp;
 		}
@@ -826,7 +846,7 @@ namespace main
 			}
 			foreach (ItemData item in itemData_)
 			{
-				if (item != null && item.state_ != ItemData.STATE_UNFINDED && item.Check(ItemData.FLAG_STORE))
+				if (item != null && item.saleShop_ == shopType && item.state_ != ItemData.STATE_UNFINDED && item.Check(ItemData.FLAG_STORE))
 				{
 					list.Add(new DataPack(item));
 				}
@@ -904,6 +924,14 @@ namespace main
 
 		public void AddEntry(EntryData entry, bool popup)
 		{
+			// a match entry made on the spot joins the table (as AddTeam)
+			if (entry.id_ < 0 || entry.id_ >= entryData_.Length || entryData_[entry.id_] != entry)
+			{
+				List<EntryData> list = new List<EntryData>(entryData_);
+				entry.id_ = list.Count;
+				list.Add(entry);
+				entryData_ = list.ToArray();
+			}
 			entry.Find(popup);
 		}
 
@@ -1116,7 +1144,7 @@ namespace main
 		}
 
 		/// <summary>
-		/// 地図のチップの絵を用意します (絵は仮の空の絵: resChip_ の各パックは読み込み時に全番号そろっています)
+		/// 地図のチップの絵を用意します (絵は仮の空の絵; レースの後で解放されたパックは作り直します)
 		/// </summary>
 		public void LoadMapChipResource(game.map.Map map)
 		{
@@ -1124,6 +1152,10 @@ namespace main
 			{
 				for (int j = 0; j < resChip_[i].Length; j++)
 				{
+					if (resChip_[i][j] == null)
+					{
+						resChip_[i][j] = new ResourceManager("chip" + i + "_img.inf", "chip" + i + "_seb.inf", null, null, null, null, null);
+					}
 					if (resChip_[i][j].seb == null)
 					{
 						resChip_[i][j].Load(null, ResourceManager.LOAD_IMAGE | ResourceManager.LOAD_SEB);

@@ -226,8 +226,16 @@ namespace surface
 			tapY_ = y;
 		}
 
+		// the form's own areas come before the soft keys (id -1): some screens draw buttons under the soft-key bar.
 		private TouchComponent HitTest(int x, int y)
 		{
+			for (int i = lastAreas_.Count - 1; i >= 0; i--)
+			{
+				if (!lastAreas_[i].fullScreen && lastAreas_[i].id != -1 && lastAreas_[i].Contains(x, y))
+				{
+					return lastAreas_[i];
+				}
+			}
 			for (int i = lastAreas_.Count - 1; i >= 0; i--)
 			{
 				if (!lastAreas_[i].fullScreen && lastAreas_[i].Contains(x, y))

@@ -10,9 +10,13 @@ namespace kairo.unity.util
 		private ZipArchive zip_;
 		private string dir_;
 
+		/// data null (a record that was never downloaded): an empty archive.
 		public JarInflater(byte[] data)
 		{
-			zip_ = new ZipArchive(new MemoryStream(data), ZipArchiveMode.Read);
+			if (data != null)
+			{
+				zip_ = new ZipArchive(new MemoryStream(data), ZipArchiveMode.Read);
+			}
 		}
 
 		/// name is a folder under res/, or a zip file res/<name> (or res/<name>.jar).
@@ -35,7 +39,7 @@ namespace kairo.unity.util
 
 		public bool Exist(string name)
 		{
-			return dir_ != null ? File.Exists(Path.Combine(dir_, name)) : zip_.GetEntry(name) != null;
+			return dir_ != null ? File.Exists(Path.Combine(dir_, name)) : zip_ != null && zip_.GetEntry(name) != null;
 		}
 
 		/// The bytes of the entry name, or null when there is none.

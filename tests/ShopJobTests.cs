@@ -1,0 +1,165 @@
+using main;
+using Xunit;
+
+namespace tests
+{
+	/// <summary>The debug screens, shops and the garage, played through the Player.</summary>
+	public class ShopJobTests
+	{
+		/// <summary>A new game up to the factory with the opening talks paged away.</summary>
+		private static void ToFactory()
+		{
+			Play.NewGame();
+			for (int i = 0; i < 8; i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 10");
+			}
+		}
+
+		/// <summary>A row of a list: the first tap selects it, the second opens it.</summary>
+		private static void Open(string label)
+		{
+			Play.Tap(label);
+			Play.Tap(label);
+			Play.Do("wait 5");
+		}
+
+		/// <summary>Main menu > 比赛 > 樱町新人赛 > 出发, through to the race itself.</summary>
+		private static void ToRace()
+		{
+			ToFactory();
+			Play.Do("key SOFT1");
+			Play.Do("wait 3");
+			Play.Tap("比赛");
+			Play.Tap("比赛");
+			Play.Do("wait 5");
+			for (int i = 0; i < 5 && Play.Frame.Contains("对话窗口"); i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 5");
+			}
+			Play.WaitFor("比赛一览");
+			Open("樱町新人赛");
+			Play.Do("key 1048576");
+			Play.WaitFor("登录出场者");
+			Play.Do("key 1048576");
+			Play.Do("wait 5");
+			if (Play.Frame.Contains("由于燃料不足"))
+			{
+				Open("参赛");
+			}
+			for (int i = 0; i < 10 && !Play.Frame.Contains("RaceForm"); i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 10");
+			}
+			Play.WaitFor("RaceForm");
+		}
+
+		[Fact]
+		public void DebugFormOpensFromTheRaceMenuAndAddsMoney()
+		{
+			ToRace();
+			for (int i = 0; i < 30 && !Play.Frame.Contains("菜单"); i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 5");
+			}
+			// the race menu opens the debug screen on key 1 (NUM0) whatever Config.DEBUG says
+			Play.Tap("菜单");
+			Play.Do("wait 3");
+			Play.Do("key NUM0");
+			Play.Do("wait 3");
+			Assert.Contains("DebugForm", Play.Frame);
+			Assert.Contains("30,000 G", Play.Frame);
+			AppData apdat = AppData.GetInstance();
+			long money = apdat.save_.lngs[0];
+			Play.Tap("资金");	// selects the row
+			Play.Do("key RIGHT");
+			Play.Do("wait 1");
+			Assert.Equal(money + 100000L, apdat.save_.lngs[0]);
+			Assert.Contains("130,000 G", Play.Frame);
+			Play.Do("key SOFT2");	// 返回
+			Play.Do("wait 3");
+			Assert.DoesNotContain("DebugForm", Play.Frame.Split('\n')[0]);
+		}
+
+		[Fact]
+		public void SpFormIsOfferedBySystemMenuOnlyWithPtw()
+		{
+			ToFactory();
+			Play.Do("key SOFT1");
+			Play.Do("wait 3");
+			Open("系统");
+			Assert.Contains("变更设定", Play.Frame);
+			Assert.DoesNotContain("发送SP", Play.Frame);	// shipped settings: PTW false
+			Play.Do("key SOFT2");
+			Play.Do("wait 3");
+			Play.Do("key SOFT2");
+			Play.Do("wait 3");
+			kairo.common.cfg.Config.PTW = true;
+			try
+			{
+				Play.Do("key SOFT1");
+				Play.Do("wait 3");
+				for (int i = 0; i < 2 && !Play.Frame.Contains("发送SP"); i++)
+				{
+					Play.Tap("系统");	// a menu entry already selected opens on the first tap
+					Play.Do("wait 3");
+				}
+				Open("发送SP");
+				Assert.Contains("SpForm", Play.Frame);
+				Assert.Contains("详细情报请访问官方网站。", Play.Frame);
+				Play.Do("key SELECT");
+				Play.Do("wait 3");
+				Assert.DoesNotContain("SpForm", Play.Frame.Split('\n')[0]);
+			}
+			finally
+			{
+				kairo.common.cfg.Config.PTW = false;
+			}
+		}
+
+		[Fact]
+		public void TreasureShopSellsForMedalsOnly()
+		{
+			ToFactory();
+			AppData apdat = AppData.GetInstance();
+			data.ItemData item = apdat.itemData_[202];
+			long money = apdat.save_.lngs[0];
+			int medals = apdat.GetMedal();
+			int stock = item.GetStock();
+			Play.Do("key SOFT1");
+			Play.Do("wait 3");
+			Play.Do("tap 150 199");	// 宝物商店 on the shop panel
+			Play.Do("tap 150 199");
+			Play.WaitFor("高级合成材料");
+			Assert.DoesNotContain("香蕉", Play.Frame);	// item-shop goods stay in the item shop
+			Play.Tap("高级合成材料");	// the first row is selected: one tap buys
+			Play.Do("wait 10");
+			Assert.Equal(medals - 3, apdat.GetMedal());
+			Assert.Equal(money, apdat.save_.lngs[0]);
+			Assert.Equal(stock + 1, item.GetStock());
+		}
+
+		[Fact]
+		public void TreasureShopRefusesWhenMedalsAreShort()
+		{
+			ToFactory();
+			AppData apdat = AppData.GetInstance();
+			data.ItemData item = apdat.itemData_[202];
+			apdat.AddMedal(2 - apdat.GetMedal(), 0);	// 2 medals, the goods cost 3
+			int stock = item.GetStock();
+			Play.Do("key SOFT1");
+			Play.Do("wait 3");
+			Play.Do("tap 150 199");
+			Play.Do("tap 150 199");
+			Play.WaitFor("高级合成材料");
+			Play.Tap("高级合成材料");
+			Play.WaitFor("1枚不足");
+			Assert.Equal(2, apdat.GetMedal());
+			Assert.Equal(stock, item.GetStock());
+		}
+	}
+}
