@@ -180,9 +180,7 @@ namespace tests
 			Store.GetInstance().Add(apdat.itemData_[511], 1);
 			Play.Do("key SOFT1");
 			Play.Do("wait 3");
-			Play.Do("tap 37 70");
-			Play.Do("tap 37 70");
-			Play.Do("wait 3");
+			Play.Choose("本部", "成员列表");
 			Play.Do("tap 110 65");
 			Play.Do("tap 110 65");
 			Play.Do("wait 5");

@@ -180,9 +180,7 @@ namespace tests
 		{
 			Play.Do("key SOFT1");
 			Play.Do("wait 8");
-			Play.Do("tap 37 70");
-			Play.Do("wait 3");
-			Play.Do("tap 37 70");
+			Play.Choose("本部", "成员列表");
 			Play.Do("wait 5");
 			Play.Do("tap 110 " + y);
 			Play.Do("wait 3");

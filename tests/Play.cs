@@ -58,6 +58,19 @@ namespace tests
 			throw new Xunit.Sdk.XunitException("no \"" + label + "\" on the screen:\n" + Frame);
 		}
 
+		/// <summary>Taps a menu entry by its label until the screen shows the text its screen draws
+		/// (the first tap may only select the entry).</summary>
+		public static string Choose(string label, string shows)
+		{
+			for (int i = 0; i < 2 && !Frame.Contains(shows); i++)
+			{
+				Tap(label);
+				Do("wait 3");
+			}
+			Assert.Contains(shows, Frame);
+			return Frame;
+		}
+
 		/// <summary>From the title, a new game up to the factory screen.</summary>
 		public static string NewGame()
 		{

@@ -16,8 +16,7 @@ namespace tests
 			}
 			Play.Do("wait 10");
 			Play.Do("key SOFT1");
-			Play.Do("tap 38 97");
-			Play.Do("tap 38 97");
+			Play.Choose("系统", "变更设定");
 		}
 
 		[Fact]

@@ -68,11 +68,29 @@ namespace game.multiplay
 			this.car_.durability_	=	this.car_.GetSpeck(CarData.SPECK_DURABILITY, true, true);
 			this.car_.mob_		=	true;
 			this.car_.ChangeState(Car.STATE_ONLINE);
-			this.driver_		=	new Character(data.driverSkill_);
+			this.driver_		=	MakeDriver(data.driverSkill_);
 			for (int i = 0; i < this.carSpeck_.Length; i++)
 			{
 				this.carSpeck_[i]	=	this.car_.GetSpeck(i, true, true);
 			}
+		}
+
+		// ドライバー id の者に似せた、この対戦だけのドライバー (名前と能力)
+		private static Character MakeDriver(int id)
+		{
+			Character driver = new Character(id);
+			Character[] table = AppData.GetInstance().characters_;
+			if (table != null && 0 <= id && id < table.Length && table[id] != null)
+			{
+				driver.name_ = table[id].name_;
+				driver.statusInit_ = table[id].statusInit_;
+			}
+			driver.status_ = new int[6];
+			if (driver.statusInit_ != null)
+			{
+				System.Array.Copy(driver.statusInit_, 0, driver.status_, 0, System.Math.Min(6, driver.statusInit_.Length));
+			}
+			return driver;
 		}
 
 		// BattleLog.MakeInfo で作った情報から姿・クルマ・ドライバー・性能を作る
@@ -93,7 +111,7 @@ namespace game.multiplay
 			this.car_.durability_	=	this.car_.GetSpeck(CarData.SPECK_DURABILITY, true, true);
 			this.car_.mob_		=	true;
 			this.car_.ChangeState(Car.STATE_ONLINE);
-			this.driver_		=	new Character(values[10]);
+			this.driver_		=	MakeDriver(values[10]);
 			this.driver_.level_	=	values[11];
 			System.Array.Copy(values, 12, this.carSpeck_, 0, CarData.SPECK_END);
 		}
