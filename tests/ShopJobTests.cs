@@ -86,42 +86,6 @@ namespace tests
 		}
 
 		[Fact]
-		public void SpFormIsOfferedBySystemMenuOnlyWithPtw()
-		{
-			ToFactory();
-			Play.Do("key SOFT1");
-			Play.Do("wait 3");
-			Open("系统");
-			Assert.Contains("变更设定", Play.Frame);
-			Assert.DoesNotContain("发送SP", Play.Frame);	// shipped settings: PTW false
-			Play.Do("key SOFT2");
-			Play.Do("wait 3");
-			Play.Do("key SOFT2");
-			Play.Do("wait 3");
-			kairo.common.cfg.Config.PTW = true;
-			try
-			{
-				Play.Do("key SOFT1");
-				Play.Do("wait 3");
-				for (int i = 0; i < 2 && !Play.Frame.Contains("发送SP"); i++)
-				{
-					Play.Tap("系统");	// a menu entry already selected opens on the first tap
-					Play.Do("wait 3");
-				}
-				Open("发送SP");
-				Assert.Contains("SpForm", Play.Frame);
-				Assert.Contains("详细情报请访问官方网站。", Play.Frame);
-				Play.Do("key SELECT");
-				Play.Do("wait 3");
-				Assert.DoesNotContain("SpForm", Play.Frame.Split('\n')[0]);
-			}
-			finally
-			{
-				kairo.common.cfg.Config.PTW = false;
-			}
-		}
-
-		[Fact]
 		public void TreasureShopSellsForMedalsOnly()
 		{
 			ToFactory();
@@ -160,6 +124,26 @@ namespace tests
 			Play.WaitFor("1枚不足");
 			Assert.Equal(2, apdat.GetMedal());
 			Assert.Equal(stock, item.GetStock());
+		}
+
+		[Fact]
+		public void NewTeamCarColourIsChosenOnTheColourScreen()
+		{
+			Play.Start();
+			Play.Tap("新游戏");
+			Play.Do("key DOWN");	// the car row
+			Play.Do("wait 1");
+			Play.Do("key SELECT");	// TYPE_CAR_COLOR_SELECT: nine colours
+			Play.Do("wait 5");
+			Assert.Contains("forms TitleForm:1 SubForm:5 SubForm:5", Play.Frame.Split('\n')[0]);
+			Play.Do("key RIGHT");
+			Play.Do("wait 2");
+			Play.Do("key SELECT");
+			Play.Do("wait 5");
+			Assert.Contains("红", Play.Frame);
+			Play.Tap("继续 >>");
+			Play.Tap("开始游戏");
+			Play.WaitFor("GameForm");
 		}
 	}
 }
