@@ -236,5 +236,18 @@ namespace tests
 			Assert.Equal(max, car.durability_);
 			Assert.Equal(Group.WORK_NONE, group.mecWork_);
 		}
+
+		[Fact]
+		public void TrainingRaisesTheStatusesOfItsEffectRows()
+		{
+			AppData apdat = NewGame();
+			TrainingData running = apdat.trainingData_[0];	// 跑步: 力量 6 (+0..3), 灵巧 3 (+0..2)
+			int[] up = apdat.GetTrainingUpStatus(running, null, false, null, out bool big);
+			Assert.False(big);
+			Assert.InRange(up[Character.STATUS_STR], 6, 9);
+			Assert.InRange(up[Character.STATUS_AGI], 3, 5);
+			Assert.Equal(0, up[Character.STATUS_INT]);
+			Assert.Equal(6, apdat.GetTrainingUpStatusTest(running, null)[Character.STATUS_STR]);
+		}
 	}
 }

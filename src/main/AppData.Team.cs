@@ -588,6 +588,14 @@ namespace main
 		public int[] GetTrainingUpStatus(TrainingData data, Character chara, bool cheer, Character cheerChara, out bool bigBonus)
 		{
 			int[] up = GetTrainingUpStatusTest(data, chara);
+			// 効果の行 i = 能力 TRAINING_TO_STATUS[i] の {基本, ばらつき}
+			for (int i = 0; i < data.effect_.Length && i < TrainingData.TRAINING_TO_STATUS.Length; i++)
+			{
+				if (data.effect_[i].Length >= 2 && data.effect_[i][1] > 0)
+				{
+					up[TrainingData.TRAINING_TO_STATUS[i]] += Util.Random(data.effect_[i][1] + 1);
+				}
+			}
 			bigBonus = cheerChara != null || (cheer && Util.Random(100) < 10);
 			for (int i = 0; i < up.Length; i++)
 			{
@@ -606,12 +614,9 @@ namespace main
 		public int[] GetTrainingUpStatusTest(TrainingData data, Character chara)
 		{
 			int[] up = new int[20];
-			foreach (int[] e in data.effect_)
+			for (int i = 0; i < data.effect_.Length && i < TrainingData.TRAINING_TO_STATUS.Length; i++)
 			{
-				if (e.Length >= 2 && e[0] >= 0 && e[0] < up.Length)
-				{
-					up[e[0]] += e[1];
-				}
+				up[TrainingData.TRAINING_TO_STATUS[i]] += data.effect_[i][0];
 			}
 			return up;
 		}
