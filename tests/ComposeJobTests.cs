@@ -11,12 +11,7 @@ namespace tests
 		/// <summary>A new game, its opening talks paged, then the garage building (车库) and its car screen.</summary>
 		private static AppData Garage()
 		{
-			Play.NewGame();
-			for (int i = 0; i < 8; i++)
-			{
-				Play.Do("key 1048576");
-				Play.Do("wait 10");
-			}
+			Play.ToFactory();
 			for (int i = 0; i < 5; i++) Play.Do("key RIGHT");
 			for (int i = 0; i < 6; i++) Play.Do("key DOWN");
 			Play.Do("wait 1");
@@ -137,12 +132,7 @@ namespace tests
 		[Fact]
 		public void EggIsEatenByAMember()
 		{
-			Play.NewGame();
-			for (int i = 0; i < 8; i++)
-			{
-				Play.Do("key 1048576");
-				Play.Do("wait 10");
-			}
+			Play.ToFactory();
 			AppData apdat = AppData.GetInstance();
 			Store.GetInstance().Add(apdat.itemData_[500], 2);
 			Play.Tap("仓库");
@@ -170,12 +160,7 @@ namespace tests
 		[Fact]
 		public void MemberScreenUsesAnItemOnHim()
 		{
-			Play.NewGame();
-			for (int i = 0; i < 8; i++)
-			{
-				Play.Do("key 1048576");
-				Play.Do("wait 10");
-			}
+			Play.ToFactory();
 			AppData apdat = AppData.GetInstance();
 			Store.GetInstance().Add(apdat.itemData_[511], 1);
 			Play.Do("key SOFT1");

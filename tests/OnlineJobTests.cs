@@ -7,17 +7,6 @@ namespace tests
 	/// <summary>Online match and rival races (issue 22) and friends (issue 23), played through the Player.</summary>
 	public class OnlineJobTests
 	{
-		/// <summary>A new game up to the factory with the opening talks paged away.</summary>
-		private static void ToFactory()
-		{
-			Play.NewGame();
-			for (int i = 0; i < 8; i++)
-			{
-				Play.Do("key 1048576");
-				Play.Do("wait 10");
-			}
-		}
-
 		/// <summary>Main menu > 比赛 (TYPE_ENTRY_LIST), talks paged away.</summary>
 		private static void OpenEntryList()
 		{
@@ -37,7 +26,7 @@ namespace tests
 		[Fact]
 		public void MatchRaceFindsAnOpponentOnTheServerStandInAndIsRacedAndLogged()
 		{
-			ToFactory();
+			Play.ToFactory();
 			AppData apdat = AppData.GetInstance();
 			apdat.On(4096);	// rank 2's bonus opens 对战 (rankbonus.txt script1 7,4096)
 			OpenEntryList();
@@ -66,7 +55,7 @@ namespace tests
 		[Fact]
 		public void AnotherOpponentCostsMoneyAndTooLittleGetsTheCodesAnswer()
 		{
-			ToFactory();
+			Play.ToFactory();
 			AppData apdat = AppData.GetInstance();
 			apdat.On(4096);
 			OpenEntryList();

@@ -81,6 +81,17 @@ namespace tests
 			return WaitFor("GameForm");
 		}
 
+		/// <summary>A new game up to the factory with the opening talks paged away.</summary>
+		public static void ToFactory()
+		{
+			NewGame();
+			for (int i = 0; i < 8; i++)
+			{
+				Do("key 1048576");
+				Do("wait 10");
+			}
+		}
+
 		/// <summary>Runs frames until the frame shows the text (team registration runs on a thread of its own).</summary>
 		public static string WaitFor(string text)
 		{

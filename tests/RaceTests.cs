@@ -6,17 +6,6 @@ namespace tests
 	/// <summary>Races (entry, the race, results, ceremony) and race licences, played through the Player.</summary>
 	public class RaceTests
 	{
-		/// <summary>A new game up to the factory with the opening talks paged away.</summary>
-		private static void ToFactory()
-		{
-			Play.NewGame();
-			for (int i = 0; i < 8; i++)
-			{
-				Play.Do("key 1048576");
-				Play.Do("wait 10");
-			}
-		}
-
 		/// <summary>Pages talks and notices until the factory is alone on the screen.</summary>
 		private static void Quiet()
 		{
@@ -89,7 +78,7 @@ namespace tests
 		[Fact]
 		public void RaceFromTheEntryListPaysItsPrizeAndIsKeptInASave()
 		{
-			ToFactory();
+			Play.ToFactory();
 			AppData apdat = AppData.GetInstance();
 			long money = apdat.save_.lngs[0];
 			data.EntryData entry = apdat.entryData_[0];
@@ -137,7 +126,7 @@ namespace tests
 		[Fact]
 		public void EnoughRankPointsRaiseTheRankWithItsScreenAndAFullTank()
 		{
-			ToFactory();
+			Play.ToFactory();
 			AppData apdat = AppData.GetInstance();
 			Assert.Equal(0, apdat.save_.ints[53]);
 			apdat.save_.ints[61] = apdat.GetNextRankPoint(-1);	// the points a few races would give
@@ -156,7 +145,7 @@ namespace tests
 		[Fact]
 		public void GrandPrixEntryThenItsNextRoundStartsFromTheProgramme()
 		{
-			ToFactory();
+			Play.ToFactory();
 			AppData apdat = AppData.GetInstance();
 			apdat.licenseData_[0].ChangeState(data.LicenseData.STATE_ACQUIRE);	// opens 地区大奖赛
 			apdat.AddFuel(apdat.GetFuelMax());
@@ -205,7 +194,7 @@ namespace tests
 		[Fact]
 		public void ParadeComesBackOnBootWalksItsTrackAndTalksWhenTapped()
 		{
-			ToFactory();
+			Play.ToFactory();
 			AppData apdat = AppData.GetInstance();
 			apdat.save_.ints[137] = 1;	// the troupe was in town when the game was saved
 			Assert.True(apdat.SaveGame());
@@ -243,7 +232,7 @@ namespace tests
 		[Fact]
 		public void ParadeTurnsAtTheRoadsEndAndLeavesOnceItsAdvertIsDone()
 		{
-			ToFactory();
+			Play.ToFactory();
 			AppData apdat = AppData.GetInstance();
 			Assert.True(apdat.frmGame_.AppearChindon());
 			Assert.False(apdat.frmGame_.AppearChindon());	// one troupe at a time
@@ -277,7 +266,7 @@ namespace tests
 		[Fact]
 		public void LevelUpTicketRaisesAWonRaceFromTheStore()
 		{
-			ToFactory();
+			Play.ToFactory();
 			AppData apdat = AppData.GetInstance();
 			data.EntryData entry = apdat.entryData_[0];
 			apdat.itemData_[150].AddStock(1);	// 比赛升级券 (item shop)
@@ -304,7 +293,7 @@ namespace tests
 		[Fact]
 		public void StrongerCarAndDriverMakeAFasterLap()
 		{
-			ToFactory();
+			Play.ToFactory();
 			AppData apdat = AppData.GetInstance();
 			data.EntryData entry = apdat.entryData_[0];
 			data.CircuitData circuit = entry.GetCircuit(-1);
@@ -320,7 +309,7 @@ namespace tests
 		[Fact]
 		public void LicenceExamWithinThePassTimeWinsTheLicenceAndItsRaces()
 		{
-			ToFactory();
+			Play.ToFactory();
 			AppData apdat = AppData.GetInstance();
 			data.LicenseData license = apdat.licenseData_[0];
 			Assert.Equal(data.LicenseData.STATE_FINDED, license.state_);
@@ -353,7 +342,7 @@ namespace tests
 		[Fact]
 		public void LicenceExamSlowerThanThePassTimeKeepsTheLicenceOpen()
 		{
-			ToFactory();
+			Play.ToFactory();
 			AppData apdat = AppData.GetInstance();
 			data.LicenseData license = apdat.licenseData_[0];
 			OpenEntryList();
@@ -372,7 +361,7 @@ namespace tests
 		[Fact]
 		public void HighScoreScreenShowsTheKeptScores()
 		{
-			ToFactory();
+			Play.ToFactory();
 			AppData apdat = AppData.GetInstance();
 			apdat.AddMoney(70000, false);	// 100,000: a new money high score
 			Assert.Equal(100000, apdat.GetMoneyHighScore());

@@ -110,12 +110,7 @@ namespace tests
 		[Fact]
 		public void CompensationIsAppliedOnceOnTheReturnToTheFactory()
 		{
-			Play.NewGame();
-			for (int i = 0; i < 8; i++)
-			{
-				Play.Do("key 1048576");
-				Play.Do("wait 10");
-			}
+			Play.ToFactory();
 			Play.Do("key SOFT1");
 			Play.Do("wait 3");
 			Play.Tap("比赛");

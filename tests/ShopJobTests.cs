@@ -6,17 +6,6 @@ namespace tests
 	/// <summary>The debug screens, shops and the garage, played through the Player.</summary>
 	public class ShopJobTests
 	{
-		/// <summary>A new game up to the factory with the opening talks paged away.</summary>
-		private static void ToFactory()
-		{
-			Play.NewGame();
-			for (int i = 0; i < 8; i++)
-			{
-				Play.Do("key 1048576");
-				Play.Do("wait 10");
-			}
-		}
-
 		/// <summary>A row of a list: the first tap selects it, the second opens it.</summary>
 		private static void Open(string label)
 		{
@@ -28,7 +17,7 @@ namespace tests
 		/// <summary>Main menu > 比赛 > 樱町新人赛 > 出发, through to the race itself.</summary>
 		private static void ToRace()
 		{
-			ToFactory();
+			Play.ToFactory();
 			Play.Do("key SOFT1");
 			Play.Do("wait 3");
 			Play.Tap("比赛");
@@ -88,7 +77,7 @@ namespace tests
 		[Fact]
 		public void TreasureShopSellsForMedalsOnly()
 		{
-			ToFactory();
+			Play.ToFactory();
 			AppData apdat = AppData.GetInstance();
 			data.ItemData item = apdat.itemData_[202];
 			long money = apdat.save_.lngs[0];
@@ -110,7 +99,7 @@ namespace tests
 		[Fact]
 		public void TreasureShopRefusesWhenMedalsAreShort()
 		{
-			ToFactory();
+			Play.ToFactory();
 			AppData apdat = AppData.GetInstance();
 			data.ItemData item = apdat.itemData_[202];
 			apdat.AddMedal(2 - apdat.GetMedal(), 0);	// 2 medals, the goods cost 3

@@ -11,12 +11,7 @@ namespace tests
 		/// <summary>A new game to the factory, its opening talks paged.</summary>
 		private static AppData Factory()
 		{
-			Play.NewGame();
-			for (int i = 0; i < 8; i++)
-			{
-				Play.Do("key 1048576");
-				Play.Do("wait 10");
-			}
+			Play.ToFactory();
 			Assert.Contains("菜单", Play.Frame);
 			return AppData.GetInstance();
 		}
