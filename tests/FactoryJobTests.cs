@@ -6,7 +6,7 @@ using Xunit;
 
 namespace tests
 {
-	/// <summary>Jobs of the factory map and the office: buildings, technology, training, sponsors.</summary>
+	/// <summary>Jobs of the factory map and the office: buildings, technology.</summary>
 	public class FactoryJobTests
 	{
 		/// <summary>A new game to the factory, its opening talks paged, soft keys back.</summary>
@@ -76,7 +76,7 @@ namespace tests
 		}
 
 		/// <summary>Moves the factory's cursor to the cell with the arrow keys and presses SELECT there.</summary>
-		private static void SelectCell(int x, int y)
+		internal static void SelectCell(int x, int y)
 		{
 			form.GameForm game = AppData.GetInstance().frmGame_;
 			for (int n = 0; n < 40; n++)
@@ -92,7 +92,7 @@ namespace tests
 			Assert.Fail("cursor does not reach " + x + "," + y);
 		}
 
-		private static int[] FreeCell(int model)
+		internal static int[] FreeCell(int model)
 		{
 			AppData apdat = AppData.GetInstance();
 			for (int y = 0; y < apdat.mapFactory_.GetHeightNum(); y++)
@@ -170,16 +170,19 @@ namespace tests
 			Assert.Contains("资金不足。", Play.Frame);
 		}
 
-		/// <summary>Main menu > 本部 > the office entry at y.</summary>
-		private static void Office(int y)
+		/// <summary>Main menu > 本部 > the office entry of that label.</summary>
+		internal static void Office(string label)
 		{
 			Play.Do("key SOFT1");
 			Play.Do("wait 8");
 			Play.Choose("本部", "成员列表");
 			Play.Do("wait 5");
-			Play.Do("tap 110 " + y);
+			Play.Tap(label);
 			Play.Do("wait 3");
-			Play.Do("tap 110 " + y);
+			if (Play.Frame.Contains("成员列表"))
+			{
+				Play.Tap(label);
+			}
 			Play.Do("wait 5");
 		}
 
@@ -188,7 +191,7 @@ namespace tests
 		{
 			AppData apdat = Factory();
 			data.ItemData item = apdat.itemData_[200];
-			Office(150);
+			Office("科技");
 			Assert.Contains("要进化什么？", Play.Frame);
 			Play.Do("tap 110 60");
 			Play.Do("wait 3");
@@ -225,7 +228,7 @@ namespace tests
 		{
 			AppData apdat = Factory();
 			apdat.itemData_[200].SubStock(apdat.itemData_[200].GetStock());
-			Office(150);
+			Office("科技");
 			Play.Do("tap 110 60");
 			Play.Do("wait 3");
 			Play.Do("tap 110 60");
@@ -233,146 +236,6 @@ namespace tests
 			Play.Do("tap 119 220");
 			Assert.Contains(apdat.itemData_[200].name_ + "不足。", Play.Frame);
 			Assert.Equal(LaboTask.TYPE_NONE, apdat.mapFactory_.modelBuildings_[data.TechnologyData.MODEL_LABO][0].laboTask_.type_);
-		}
-
-		[Fact]
-		public void TrainingRaisesStatsAndASkillIsLearnedForPoints()
-		{
-			AppData apdat = Factory();
-			Office(65);
-			Assert.Contains("团队成员", Play.Frame);
-			data.Character chara = apdat.characters_.First(c => c != null && Play.Frame.Contains(" 69 70 " + c.name_));
-			Play.Do("tap 100 75");
-			Play.Do("wait 3");
-			Play.Do("tap 100 75");
-			Play.Do("wait 5");
-			Assert.Contains("学习技能", Play.Frame);
-			int[] stats = Enumerable.Range(0, 6).Select(chara.GetStatus).ToArray();
-			long money = apdat.save_.lngs[0];
-
-			// 训练 > 跑步 (100元): the member's numbers go up for its cost
-			Play.Tap("训练");
-			Play.Do("wait 5");
-			for (int i = 0; i < 4 && !Play.Frame.Contains("跑步"); i++)
-			{
-				Play.Do("tap 120 120");
-				Play.Do("wait 5");
-			}
-			Play.Do("tap 140 78");
-			Play.Do("wait 3");
-			Play.Do("tap 140 78");
-			Play.Do("wait 30");
-			Assert.Contains("跑步中", Play.Frame);
-			Assert.Equal(money - 100, apdat.save_.lngs[0]);
-			for (int i = 0; i < 10 && Play.Frame.Contains("跑步中"); i++)
-			{
-				Play.Do("wait 10");
-				Play.Do("tap 120 120");
-			}
-			Assert.True(Enumerable.Range(0, 6).Sum(chara.GetStatus) > stats.Sum());
-			Play.Do("key SOFT2");
-			Play.Do("wait 3");
-			Assert.Contains("学习技能", Play.Frame);
-
-			// 学习技能 > 体力 for 10 research points
-			data.SkillData skill = apdat.skillData_.First(k => k != null && k.name_ == "体力");
-			int level = chara.skillLevels_[skill.id_], points = apdat.save_.ints[21];
-			Play.Do("tap 150 203");
-			Play.Do("wait 3");
-			Play.Do("tap 150 203");
-			Play.Do("wait 5");
-			Assert.Contains("要学习哪个技能？", Play.Frame);
-			Play.Do("tap 100 62");
-			Play.Do("wait 3");
-			Play.Do("tap 100 62");
-			Play.Do("wait 5");
-			Play.Tap("是");
-			Play.Do("wait 40");
-			Assert.Contains("学会了", Play.Frame);
-			Play.Do("tap 120 120");
-			Play.Do("wait 3");
-			Assert.Equal(level + 1, chara.skillLevels_[skill.id_]);
-			Assert.Equal(points - 10, apdat.save_.ints[21]);
-		}
-
-		[Fact]
-		public void SponsorSignedAtTheOfficePaysOnItsDayAndRewards()
-		{
-			AppData apdat = Factory();
-			Office(94);
-			Play.Tap("事务所");
-			Play.Do("wait 3");
-			Play.Tap("事务所");
-			Play.Do("wait 5");
-			Assert.Contains("设施情报", Play.Frame);
-			Play.Do("key SELECT");
-			Play.Do("wait 5");
-			Assert.Contains("申请签约", Play.Frame);
-			data.SponsorData sponsor = apdat.sponsorData_.First(d => d != null && Play.Frame.Contains(d.name_));
-			Play.Tap("申请签约");
-			Play.Do("wait 5");
-			Play.Tap("是");
-			for (int i = 0; i < 6 && Play.Frame.Contains("SubForm"); i++)
-			{
-				Play.Do("key SELECT");
-				Play.Do("wait 5");
-			}
-			Assert.Equal(data.SponsorData.STATE_CONTRACT, sponsor.state_);
-			Assert.Same(sponsor, apdat.mapFactory_.modelBuildings_[221][0].GetSponsor());
-
-			// a week on, the sponsor day pays its money; enough satisfaction brings its reward
-			long money = apdat.save_.lngs[0];
-			data.ItemData reward = apdat.itemData_[sponsor.rewards_[0][0]];
-			int stock = reward.GetStock();
-			sponsor.satisfaction_ = sponsor.GetSatisfactionMax() * 2;
-			apdat.save_.lngs[23] -= 8L * 24 * 60 * 60 * 1000;
-			Play.Do("wait 30");
-			Assert.Contains("SubForm", Play.Frame);
-			Play.Do("wait 30");
-			Assert.Contains("支付赞助费", Play.Frame);
-			Play.Tap("接受");
-			Assert.Equal(money + sponsor.GetTotalPay(), apdat.save_.lngs[0]);
-			Play.Do("wait 40");
-			for (int i = 0; i < 10 && Play.Frame.Contains("SubForm"); i++)
-			{
-				Play.Do("wait 30");
-				Play.Do("tap 120 120");
-			}
-			Assert.Equal(1, sponsor.rewardsGet_);
-			Assert.Equal(stock + sponsor.rewards_[0][1], reward.GetStock());
-		}
-
-		[Fact]
-		public void MechanicsTrainedAtTheTrainingLabLevelUp()
-		{
-			AppData apdat = Factory();
-			int[] cell = FreeCell(208);
-			Building lab = apdat.mapFactory_.Build(208, cell[0], cell[1], null, false);
-			Play.Do("wait 2");
-			SelectCell(cell[0], cell[1]);
-			Play.Do("wait 5");
-			Play.Do("key SELECT");
-			Play.Do("wait 5");
-			Assert.Contains("登录要教育的机械师", Play.Frame);
-			Play.Do("tap 120 236");
-			Assert.Contains("点击机械师", Play.Frame);
-			Play.Do("key SELECT");
-			Play.Do("wait 3");
-			data.Character mechanic = apdat.characters_.First(c => c != null && Play.Frame.Contains(" 69 70 " + c.name_));
-			int level = mechanic.level_;
-			long money = apdat.save_.lngs[0];
-			Play.Do("tap 100 74");
-			Play.Do("wait 10");
-			Play.Do("tap 120 236");
-			Play.Do("wait 5");
-			Assert.Equal(money - lab.GetTrainingCost(), apdat.save_.lngs[0]);
-			Assert.Equal(LaboTask.TYPE_TRAINING, lab.laboTask_.type_);
-
-			// the training over, the mechanic goes up a level
-			lab.laboTask_.passageTime_ = lab.laboTask_.totalTime_;
-			Play.Do("wait 31");
-			Assert.Equal(level + 1, mechanic.level_);
-			Assert.Equal(LaboTask.TYPE_NONE, lab.laboTask_.type_);
 		}
 	}
 }

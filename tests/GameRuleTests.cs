@@ -152,9 +152,12 @@ namespace tests
 			group.SetCar(car);
 			group.SetMechanicWork(Group.WORK_ANALYSIS, 0, true);
 			Assert.True(group.ProgressWork(group.GetMecWorkRemainTime()));
-			Assert.Equal(points + research, apdat.GetPoint());
-			Assert.Equal(0, car.analyze_);
-			Assert.Equal(Car.STATE_NORMAL, car.state_);
+			// its screen (分析赛车) adds them and takes the car apart (InfoJobTests plays it)
+			kairo.unity.form.FormManager forms = kairo.unity.form.FormManager.GetInstance();
+			form.SubForm analysis = (form.SubForm)forms.GetTopForm();
+			forms.Pop(analysis);
+			Assert.Equal(form.SubForm.TYPE_ANALYSIS, analysis.type_);
+			Assert.Equal(research, analysis.value1_);
 		}
 
 		[Fact]

@@ -42,5 +42,26 @@ namespace tests
 			Assert.DoesNotContain("继续游戏", Play.Frame);
 			Assert.False(AppData.GetInstance().ExistSaveData());
 		}
+
+		[Fact]
+		public void ConfigButtonsChangeTheSettingsAndTheyAreKeptAcrossStarts()
+		{
+			OpenSystemMenu();
+			Play.Choose("变更设定", "BGM");
+			Assert.Contains("text 76 77 3", Play.Frame);
+			Play.Do("tap 200 80");	// BGM +
+			Play.Do("tap 200 80");
+			Play.Do("tap 65 104");	// 音效 -
+			Play.Tap("优先速度");
+			Play.Do("wait 2");
+			Assert.Contains("text 76 77 5", Play.Frame);
+			Assert.Contains("text 76 101 2", Play.Frame);
+			Play.Tap("返回");
+			Assert.DoesNotContain("BGM", Play.Frame);
+
+			Play.Start(keepSaves: true);	// kept in the system save, not in the game
+			int[] ints = AppData.GetInstance().sysSave_.ints;
+			Assert.Equal(new[] { 0, 2, 5 }, new[] { ints[1], ints[4], ints[5] });
+		}
 	}
 }

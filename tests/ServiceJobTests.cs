@@ -5,7 +5,7 @@ using Xunit;
 
 namespace tests
 {
-	/// <summary>Issues 21 (login bonus, news, compensation) and 24 (store purchases).</summary>
+	/// <summary>Issue 21 (login bonus, news, compensation); issue 24's tests are in BillingJobTests.</summary>
 	public class ServiceJobTests
 	{
 		/// <summary>A new game kept on disk whose last boot was <paramref name="daysAgo"/> days ago, continued.</summary>
@@ -142,50 +142,6 @@ namespace tests
 			Assert.EndsWith("forms GameForm:3", Play.Frame.Split('\n')[0]);
 			Assert.Empty(ap.compensations_);
 			Assert.True(ap.GetPoint() >= points + 777);
-		}
-
-		/// <summary>A new game, its first talks done, in the treasure shop (宝物商店 on the shop panel).</summary>
-		private static void OpenTreasureShop()
-		{
-			Play.NewGame();
-			Play.Do("wait 60");
-			for (int i = 0; i < 8; i++)
-			{
-				Play.Do("key SELECT");
-			}
-			Play.Do("wait 10");
-			Play.Do("key SOFT1");
-			Play.Do("wait 3");
-			Play.Do("tap 150 200");
-			Play.Do("tap 150 200");
-			Play.Do("wait 10");
-			ClearTalks();
-		}
-
-		[Fact]
-		public void PaidGoodEndsUnpaidAndTheHistoryStaysEmpty()
-		{
-			OpenTreasureShop();
-			AppData ap = AppData.GetInstance();
-			Assert.Contains("彩票店", Play.Frame);
-			int medals = ap.GetMedal();
-			long money = ap.save_.lngs[0];
-			Play.Tap("徽章袋");
-			Play.Tap("徽章袋");
-			Play.Do("wait 10");
-			Assert.Contains("无法连接至Play商店，", Play.Frame);	// the store is not reached: TYPE_BUY_BILLING_ITEM closes
-			Play.Tap("明白。");
-			ClearTalks();	// the keeper's words on paid goods (first time)
-			Play.Do("wait 5");
-			Assert.Contains("彩票店", Play.Frame);
-			Assert.Equal(medals, ap.GetMedal());
-			Assert.Equal(money, ap.save_.lngs[0]);
-			Assert.Equal(0, ap.itemData_.First(d => d != null && d.id_ == 203).stock_);
-
-			Play.Tap("徽章的购买记录");
-			Play.Do("wait 5");
-			Assert.Contains("没有徽章的购买记录", Play.Frame);
-			Assert.Contains("open browser: http://racing-portal.example/", Play.Tap("笔记"));	// TYPE_MARKET_NOTES: the notes page
 		}
 	}
 }

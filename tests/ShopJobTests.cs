@@ -115,6 +115,111 @@ namespace tests
 			Assert.Equal(stock, item.GetStock());
 		}
 
+		/// <summary>Menu, then a shop of the shop panel (its row on the first tap only chooses it).</summary>
+		private static void OpenShop(string shop, string shows)
+		{
+			Play.Do("key SOFT1");
+			Play.Do("wait 3");
+			Play.Choose(shop, shows);
+			Play.Do("wait 5");
+		}
+
+		/// <summary>Taps a list row until the money changes (the first tap on a row not chosen yet chooses it).</summary>
+		private static void Buy(string label)
+		{
+			long money = AppData.GetInstance().save_.lngs[0];
+			for (int i = 0; i < 2 && money == AppData.GetInstance().save_.lngs[0]; i++)
+			{
+				Play.Tap(label);
+				Play.Do("wait 5");
+			}
+		}
+
+		[Fact]
+		public void ShopsSellForMoneyAndTheStoreAndTheSaveKeepTheGoods()
+		{
+			Play.ToFactory();
+			AppData apdat = AppData.GetInstance();
+			long money = apdat.save_.lngs[0];
+			int bananas = apdat.itemData_[200].GetStock();
+			long price = apdat.itemData_[200].GetPrice();	// 500元, less a member's discount skill
+			OpenShop("道具商店", "香蕉");
+			Buy("香蕉");
+			Assert.Equal(money - price, apdat.save_.lngs[0]);
+			Assert.Equal(bananas + 1, apdat.itemData_[200].GetStock());
+			Assert.Contains("香蕉", Play.Frame);	// no sale count: the goods stay on sale
+			Play.Do("key SOFT2");
+			Play.Do("wait 5");
+			// the car shop sells the cars on sale as kits
+			OpenShop("汽车商店", "樱花GT");
+			Assert.Contains("5,000元", Play.Frame);
+			Buy("樱花GT");
+			Assert.Equal(money - price - 5000, apdat.save_.lngs[0]);
+			Assert.Single(game.Store.GetInstance().kits_);
+			Play.Do("key SOFT2");
+			Play.Do("wait 5");
+			Play.Tap("仓库");
+			Play.Do("wait 3");
+			Play.Do("key 1048576");
+			Play.WaitFor("持有物");
+			Play.WaitFor("樱花GT");	// the kit among the store's goods
+			Play.Do("key SOFT2");
+			Play.Do("wait 10");
+			// the save keeps it
+			Play.Do("key SOFT1");
+			Play.Choose("系统", "变更设定");
+			Assert.Contains("存档完毕。", Play.Tap("存档"));
+			Play.Start(keepSaves: true);
+			Play.Tap("新游戏");
+			Play.Do("tap 10 14");
+			apdat = AppData.GetInstance();
+			Assert.Equal(money - price - 5000, apdat.save_.lngs[0]);
+			Assert.Equal(bananas + 1, apdat.itemData_[200].GetStock());
+			Assert.Single(game.Store.GetInstance().kits_);
+		}
+
+		[Fact]
+		public void CarShopRefusesAKitWhenMoneyIsShort()
+		{
+			Play.ToFactory();
+			AppData apdat = AppData.GetInstance();
+			apdat.save_.lngs[0] = 4000;	// the kit costs 5,000元
+			OpenShop("汽车商店", "樱花GT");
+			Play.Tap("樱花GT");
+			Play.Tap("樱花GT");
+			Play.WaitFor("资金不足。");
+			Assert.Equal(4000, apdat.save_.lngs[0]);
+			Assert.Empty(game.Store.GetInstance().kits_);
+		}
+
+		[Fact]
+		public void ShopPagesTurnByKeysAndATabStartsAtItsFirstRow()
+		{
+			Play.ToFactory();
+			AppData apdat = AppData.GetInstance();
+			OpenShop("道具商店", "香蕉");
+			Play.Do("key RIGHT");	// the next page: one category, without the "sell" row
+			Play.Do("wait 3");
+			Assert.DoesNotContain("出售持有物", Play.Frame);
+			Assert.Contains("香蕉", Play.Frame);
+			Play.Do("key LEFT");	// back to ALL
+			Play.Do("wait 3");
+			Assert.Contains("出售持有物", Play.Frame);
+			Play.Tap("合成材料");	// chooses the 6th row
+			Play.Do("wait 3");
+			Play.Do("tap 135 33");	// the last tab: 硝化补给 alone
+			Play.Do("wait 5");
+			Play.Do("tap 135 33");
+			Play.Do("wait 5");
+			int nitro = apdat.GetNitro();
+			int medals = apdat.GetMedal();
+			Play.Do("key SELECT");	// buys the tab's first row: the refill goes to the tank, not to the store
+			Play.Do("wait 5");
+			Assert.True(apdat.GetNitro() > nitro);
+			Assert.True(apdat.GetMedal() < medals);
+			Assert.Equal(0, apdat.itemData_[53].GetStock());
+		}
+
 		[Fact]
 		public void NewTeamCarColourIsChosenOnTheColourScreen()
 		{

@@ -532,6 +532,10 @@ namespace form
 					
 					apdat_.save_.ints[80]								+= 1;
 				}
+				else if (entry.type_ == 6)
+				{
+					apdat_.ProcessRivalRaceResult(entry);
+				}
 				
 				//貼り付けスキル登録
 				apdat_.SetPutSkillTrigger(new int[]{113, 116, 117});

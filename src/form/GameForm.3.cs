@@ -248,6 +248,8 @@ namespace form
 				apdat_.CheckTimingEvents(0);
 			if (cnt == 0 && state_ == 1 && apdat_.IsTopForm(this))
 				CheckSponsorPay();
+			if (cnt == 0 && state_ == 1 && apdat_.IsTopForm(this))
+				CheckContracts();
 			foreach (Group group in apdat_.groups_)
 			{
 				if (group != null)
@@ -310,7 +312,19 @@ namespace form
 			if (!tick)
 				time += 10 * 1000;
 			group.mecLastTime_ = now;
+			int phase = group.mecWork_ == 1 && group.mecMaxTime_ > 0 ? group.mecTime_ * 3 / group.mecMaxTime_ : 2;
 			bool done = group.ProgressWork(time);
+			// 開発の 1/3・2/3 を越えたら風洞実験・試走の担当者選び（設計は開発を始めるときに済んでいる）
+			if (tick && !done && phase < 2 && group.mecTime_ * 3 / group.mecMaxTime_ > phase)
+			{
+				SubForm sub = new SubForm(phase == 0 ? SubForm.TYPE_EXPERIMENTER_SELECT : SubForm.TYPE_TESTER_SELECT);
+				sub.group_ = group;
+				sub.car_ = group.car_;
+				sub.carData_ = group.car_.GetData();
+				sub.drive_ = group.car_.GetDrive();
+				sub.kit_ = group.car_.devKit_;
+				apdat_.Push(sub);
+			}
 			if (done)
 			{
 				apdat_.ResetRoomObjects(group.id_);
@@ -318,6 +332,26 @@ namespace form
 					apdat_.AddPopupMessage(0, LT("<co=0000c8><0></co>的工作完成了。", group.GetName()));
 			}
 			return done;
+		}
+
+		/// ドライバーの契約：残り日数 (contract_) は contractLastCheckTime_ から一日ごとに減り、切れたら続約か解約を選ぶ画面を開く。
+		private void CheckContracts()
+		{
+			long now = AppData.GetTimeMillis();
+			foreach (Character chara in apdat_.characters_)
+			{
+				if (chara == null || chara.GetTeamId() != 0 || !chara.Check(Character.FLAG_DRIVER) || chara.contractLastCheckTime_ == 0)
+					continue;
+				for (; chara.contract_ > 0 && now - chara.contractLastCheckTime_ >= AppData.MILLISPERDAY; chara.contract_--)
+					chara.contractLastCheckTime_ += AppData.MILLISPERDAY;
+				if (chara.contract_ <= 0)
+				{
+					SubForm sub = new SubForm(SubForm.TYPE_RECONTRACT);
+					sub.list1_ = new int[] { chara.id_ };
+					base.Push(sub);
+					return;
+				}
+			}
 		}
 
 		/// スポンサー料：前回の支払いから支払日（SponsorData.SPONSOR_DAY の曜日）を越えたら、契約中のスポンサーの支払い画面を開く。

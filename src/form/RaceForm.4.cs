@@ -425,6 +425,7 @@ namespace form
 			}
 			if (state_ != 1)
 				return;
+			apdat_.save_.ints[84] = 0;	// a match counts as given up from its start (SubForm thMode 4) until it is run to the end
 			MakeResult();
 			ChangeState(3);
 			modeStack_ = new java.util.Vector();
@@ -555,6 +556,8 @@ namespace form
 				int exp = entry_.GetExperience() * EntryData.GetRankExpRatio(rank) / 100;
 				expList_.AddElement(new int[] { 0, h.driver_.id_ });
 				exps.Add(AppData.ClampMin(exp, 1));
+				// 走った車の分析データ（分析性能 100 で経験値 1 につき 1000、車库の「分析」が使う）
+				h.car_.analyze_ += AppData.ClampMin(exp, 1) * h.car_.GetSpeck(CarData.SPECK_ANALYSIS, true, true) * 10;
 			}
 			experience_ = exps.ToArray();
 			lvupList_ = new int[experience_.Length];

@@ -891,6 +891,7 @@ namespace form
                             }
                             instance2.SaveAll();
                             instance3.UpdateApplyTask(true);
+                            this.PushReceivedMarket();
                             return true;
                         }
                         if (this.thMode_ == 2)
@@ -946,6 +947,7 @@ namespace form
                             }
                             else if (this.thMode_ == 8)
                             {
+                                this.PushReceivedMarket();
                                 return base.Pop();
                             }
                         }

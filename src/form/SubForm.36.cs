@@ -150,6 +150,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable
 	foreach (data.LicenseData lic in apdat_.licenseData_)
 	{
 		if (lic == null || lic.state_ != 1) continue;
+		apdat_.entryData_[lic.entry_].nextCircuit_ = 0;	// as TYPE_ENTRY_RACE_Init does for the entries it lists
 		
 		v.Add( new JInteger( lic.id_ ) );
 	}

@@ -278,6 +278,7 @@ namespace form
 
         private void TYPE_OFFICE_MENU_Init()
         {
+            AddMenu(16, 1);
             AddMenu(20, 1);
             AddMenu(30, 1);
             AddMenu(23, 1);
@@ -309,6 +310,7 @@ namespace form
             {
                 AddMenu(10, 1);
             }
+            AddMenu(18, 1);
             if (apdat_.save_.ints[23] != -1)
             {
                 AddMenu(15, 1);

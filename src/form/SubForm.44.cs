@@ -297,6 +297,7 @@ namespace form {
 					}
 					apdat_.ExecEvent(TYPE_MEC_TRAINING_MEMBER, JString.ValueOf(ary.Size()), null);
 					dialog_ = new SubForm(27);
+					dialog_.building_ = apdat_.mapFactory_.modelBuildings_[221].Find(b => b.sponsor_ == -1) ?? apdat_.mapFactory_.modelBuildings_[221][0];
 					dialog_.list1_ = apdat_.IntegerVectorToIntAry(ary);
 					return Push(dialog_);
 				} else {

@@ -222,6 +222,17 @@ namespace form
 			return true;
 		}
 
+		// the purchases and gifts the billing holds are handed over, each on its report
+		private void PushReceivedMarket()
+		{
+			foreach(system.billing.ApplyTask task in system.billing.BillingManager.GetInstance().GetApplyTasks())
+			{
+				SubForm received = new SubForm(TYPE_RECEIVED_MARKET);
+				received.applyTask_ = task;
+				base.Push(received);
+			}
+		}
+
 		// 購入
 		private bool TYPE_BUY_BILLING_ITEM_Update()
 		{

@@ -410,6 +410,8 @@ namespace form
 			{
 				page_ = swipeBox_.GetDecide();
 				frame2_ = 1;
+				scrollValue_ = 0;
+				select_ = 0;
 				swipeBox_.CancelDecide();
 			}
 			if(dialog_ != null)
@@ -521,11 +523,11 @@ namespace form
 				int num = page_;
 				if(canvas_.CheckKeyRepeat(0x10000))
 				{
-					page_ = (page_ - 1 + list1_.Length) % list1_.Length;
+					page_ = (page_ - 1 + dataTable_.Count) % dataTable_.Count;
 				}
 				else if(canvas_.CheckKeyRepeat(0x40000))
 				{
-					page_ = (page_ + 1 + list1_.Length) % list1_.Length;
+					page_ = (page_ + 1 + dataTable_.Count) % dataTable_.Count;
 				}
 				if(num != page_)
 				{

@@ -24,11 +24,12 @@ namespace form
 		public const int TYPE_RANKUP_FINISH = TYPE_END + 1;
 		/// 出場登録（TYPE_ENTRY_MACHINE）の別名：TYPE_RACE_READY と同じ画面
 		public const int TYPE_LVUP_RACE_READY = TYPE_ENTRY_MACHINE;
-		public const int TYPE_CHANGE_COLOR = TYPE_END + 3;
-		public const int TYPE_CHANGE_MARK = TYPE_END + 4;
-		public const int TYPE_CREATE_COLOR = TYPE_END + 5;
-		public const int TYPE_CREATE_MARK = TYPE_END + 6;
-		public const int TYPE_EQUIP_MARK = TYPE_END + 7;
+		/// 開発の担当者選び（実験・試走）と設計・実験・試走の演出：Update の振り分けで TYPE_DESIGNER_SELECT / TYPE_DESIGN と同じ処理に並ぶ番号
+		public const int TYPE_CHANGE_COLOR = TYPE_EXPERIMENTER_SELECT;
+		public const int TYPE_CHANGE_MARK = TYPE_TESTER_SELECT;
+		public const int TYPE_CREATE_COLOR = TYPE_DESIGN;
+		public const int TYPE_CREATE_MARK = TYPE_EXPERIMENT;
+		public const int TYPE_EQUIP_MARK = TYPE_TEST;
 
 		private IApplication app_
 		{

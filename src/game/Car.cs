@@ -409,6 +409,15 @@ namespace game
 		public void SetEquip(int slot, Parts parts)
 		{
 			int max = this.GetSpeck(CarData.SPECK_DURABILITY, true, true);
+			// 外したパーツは倉庫へ戻し、付けるパーツは倉庫から出す
+			if (this.parts_[slot] != null)
+			{
+				Store.GetInstance().Add(this.parts_[slot], false);
+			}
+			if (parts != null)
+			{
+				Store.GetInstance().Sub(parts);
+			}
 			this.parts_[slot]	=	parts;
 			if (this.equipBackup_ == null)
 			{

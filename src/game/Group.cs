@@ -103,6 +103,9 @@ namespace game
 				this.mechanic_.AddElement(new JInteger(chara.id_));
 			}
 			chara.team_ = apdat_.teamData_[0];
+			// 雇う（続約する）たびに契約は CONTRACT_DAYS 日から数え直す
+			chara.contract_ = Character.CONTRACT_DAYS;
+			chara.contractLastCheckTime_ = AppData.GetTimeMillis();
 			apdat_.history_.Add(History.RecordType.Employ, new int[]{ chara.id_ });
 		}
 
@@ -557,6 +560,15 @@ namespace game
 					{
 						this.car_.ChangeState(Car.STATE_NORMAL);
 						apdat_.history_.Add(History.RecordType.MakeCar, new int[]{ this.car_.base_ });
+						// 開発結果の画面（list4_ は出来上がった車の性能）
+						SubForm result = new SubForm(SubForm.TYPE_DEVELOPED_MACHINE);
+						result.arg1_	=	this.id_;
+						result.list4_	=	new int[28];
+						for (int i = 0; i < result.list4_.Length; i++)
+						{
+							result.list4_[i]	=	this.car_.GetSpeck(i, false, true);
+						}
+						apdat_.Push(result);
 					}
 					break;
 				case WORK_RESEARCH:
@@ -572,9 +584,11 @@ namespace game
 				case WORK_ANALYSIS:
 					if (this.car_ != null)
 					{
-						apdat_.AddResearch(this.car_.GetResearchFromAnalyze(this));
-						this.car_.analyze_	=	0;
-						this.car_.ChangeState(Car.STATE_NORMAL);
+						// 分析赛车 (TYPE_ANALYSIS) が研究データを足し、車を部品とキットに分ける
+						SubForm form = new SubForm(SubForm.TYPE_ANALYSIS);
+						form.car_	=	this.car_;
+						form.group_	=	this;
+						apdat_.Push(form);
 					}
 					break;
 				case WORK_EVOLUTION:

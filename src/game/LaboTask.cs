@@ -29,6 +29,8 @@ namespace game
 		public long passageTime_;
 		public long totalTime_;
 		private long lastTime_;
+		// rows {character, exp} of the trainings ended, shown by TYPE_MEC_TRAINING_RESULT when the last task ends
+		private java.util.Vector trained_ = new java.util.Vector();
 
 		public LaboTask(Building building)
 		{
@@ -102,7 +104,10 @@ namespace game
 			return AppData.ClampMin(this.totalTime_ - this.passageTime_, 0L);
 		}
 
-		/// <summary>Ends the first task: a trained mechanic goes up a level.</summary>
+		/// <summary>
+		/// Ends the first task: a trained mechanic earns the experience of a level; after the last
+		/// task the result screen hands it over (and opens TYPE_LEVELUP for the levels gained).
+		/// </summary>
 		public void EndWorkTask()
 		{
 			if (this.workTask_.Size() <= 0)
@@ -114,10 +119,18 @@ namespace game
 			if (task[WORK_KIND] == TYPE_TRAINING && task[WORK_CHARA] != -1)
 			{
 				Character chara = this.apdat_.characters_[task[WORK_CHARA]];
-				if (chara.level_ < chara.GetLevelMax())
+				this.trained_.AddElement(new int[] { chara.id_, AppData.ClampMin(chara.GetNextExp() - chara.exp_, 0) });
+			}
+			if (this.workTask_.Size() == 0 && this.trained_.Size() > 0)
+			{
+				form.SubForm result = new form.SubForm(form.SubForm.TYPE_MEC_TRAINING_RESULT);
+				result.qlist1_ = new int[this.trained_.Size()][];
+				for (int i = 0; i < result.qlist1_.Length; i++)
 				{
-					chara.LevelUp();
+					result.qlist1_[i] = (int[])this.trained_.ElementAt(i);
 				}
+				this.trained_.RemoveAllElements();
+				this.apdat_.Push(result);
 			}
 		}
 

@@ -157,6 +157,9 @@ namespace game
 				case ItemData.ID_NITRO: apdat.AddNitro(num, false); return;
 				case ItemData.ID_GRAIN: apdat.AddGrain(num, false); return;
 			}
+			// 補給品（燃料・ニトロ・グレイン）は実行スクリプトでその場で補給され、在庫にならない
+			if (item.category_ == ItemData.CATEGORY_FUEL || item.category_ == ItemData.CATEGORY_NITRO || item.category_ == ItemData.CATEGORY_GRAIN)
+				return;
 			item.stock_ += num;
 			if (adjust_ && item.stock_ > 9999)
 				item.stock_ = 9999;

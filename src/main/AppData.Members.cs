@@ -96,11 +96,11 @@ namespace main
 		#region 時間
 
 		/// <summary>
-		/// 現在の時刻 (ミリ秒)
+		/// 現在の時刻 (ミリ秒)：デバッグ画面の経過時間 (save_.lngs[3]) だけ進めた時刻
 		/// </summary>
 		public static long GetTimeMillis()
 		{
-			return JSystem.CurrentTimeMillis();
+			return JSystem.CurrentTimeMillis() + (instance_ != null && instance_.save_ != null ? instance_.save_.lngs[3] : 0L);
 		}
 
 		/// <summary>
@@ -316,8 +316,30 @@ namespace main
 				{
 					form = f;
 				}
+				if (HoldAfterWait(script, i, f, args, argi))
+				{
+					break;
+				}
 			}
 			return form;
+		}
+
+		/// <summary>
+		/// ウェイト (命令 6) の後の行は、ウェイトの画面が閉じてから実行します (SubForm.Finish が delayEvent_ の line_ から)
+		/// </summary>
+		private bool HoldAfterWait(int[][] script, int i, SubForm f, string args, int[] argi)
+		{
+			if (script[i][0] != 6 || f == null || i + 1 >= script.Length)
+			{
+				return false;
+			}
+			int delayId = GetDelayId(script);
+			if (delayId == -1)
+			{
+				return false;
+			}
+			f.delayEvent_ = new DelayEvent(delayId, i + 1, 0, -1, save_.ints[8], args, argi);
+			return true;
 		}
 
 		public SubForm ExecuteScript(int[] scr, bool popup, string args, int[] argi, int[][] script)
@@ -326,17 +348,18 @@ namespace main
 			return ExecuteScript(scr, popup, args, argi, script, out cancel);
 		}
 
-		public SubForm ExecuteScript(int[][] script, bool popup, string args, int[] argi = null, int unused = 0)
+		/// <param name="line">the line to start from (the rest of a script after a wait)</param>
+		public SubForm ExecuteScript(int[][] script, bool popup, string args, int[] argi = null, int line = 0)
 		{
 			SubForm form = null;
 			if (script == null)
 			{
 				return null;
 			}
-			foreach (int[] scr in script)
+			for (int i = line; i < script.Length; i++)
 			{
 				bool cancel;
-				SubForm f = ExecuteScript(scr, popup, args, argi, script, out cancel);
+				SubForm f = ExecuteScript(script[i], popup, args, argi, script, out cancel);
 				if (cancel)
 				{
 					break;
@@ -344,6 +367,10 @@ namespace main
 				if (f != null)
 				{
 					form = f;
+				}
+				if (HoldAfterWait(script, i, f, args, argi))
+				{
+					break;
 				}
 			}
 			return form;

@@ -315,7 +315,9 @@ namespace main
 		{
 			for (int i = 0; i < groups_.Length; i++)
 			{
-				if (groups_[i].mecWork_ != Group.WORK_NONE && (groups_[i].repair_ == car || groups_[i].mecCar_ == car.id_))
+				if (groups_[i].mecWork_ != Group.WORK_NONE && (groups_[i].repair_ == car || groups_[i].mecCar_ == car.id_
+					|| groups_[i].mecWork_ == Group.WORK_ANALYSIS && groups_[i].car_ == car	// 分析は SetCar、進化は mecData_
+					|| groups_[i].mecData_ != null && groups_[i].mecData_.Get<Car>() == car))
 				{
 					return i;
 				}
@@ -383,12 +385,12 @@ namespace main
 		{
 			Group g = groups_[group];
 			g.mecCar_ = carDataId;
-			g.SetMechanicWork(Group.WORK_DEVELOP, 0, true);
 			Car car = new Car(0, NewCarId(), carDataId, drive);
 			car.devKit_ = kit;
 			car.ChangeState(1);
 			garage_.Add(car);
 			g.SetCar(car);
+			g.SetMechanicWork(Group.WORK_DEVELOP, 0, true);
 			return car;
 		}
 
@@ -750,9 +752,22 @@ namespace main
 			return GetComposeCompatible(car, parts, data) == 1 ? exp * 2 : exp;
 		}
 
+		// the research data an evolution costs: the one the evolution window shows (the car's, kit's or part's own)
 		public int GetEvolutionCost(DataPack data)
 		{
-			return 1000 * (GetEvolutionGrade(data) + 1);
+			if (data.type_ == DataPack.TYPE_CAR)
+			{
+				return data.Get<Car>().GetEvolutionCost();
+			}
+			if (data.type_ == DataPack.TYPE_KIT)
+			{
+				return data.Get<CarKit>().GetEvolutionCost();
+			}
+			if (data.type_ == DataPack.TYPE_PARTS)
+			{
+				return data.Get<Parts>().GetEvolutionCost();
+			}
+			return 0;
 		}
 
 		public long GetEvolutionTime(DataPack data)
@@ -840,12 +855,19 @@ namespace main
 			list.Clear();
 			if (shopType == ItemData.SHOP_CAR)
 			{
+				// 売り出し中の車はキット、パーツは salePartsList_ (数に限りなし)
 				foreach (CarData d in carData_)
 				{
-					if (d != null && d.state_ == 1)
+					if (d != null && d.shopSale_)
 					{
-						list.Add(new DataPack(d));
+						list.Add(new DataPack(new CarKit(new Car(0, -1, d.id_))));
+						list[list.Count - 1].num_ = -1;
 					}
+				}
+				foreach (Parts p in salePartsList_)
+				{
+					list.Add(new DataPack(p));
+					list[list.Count - 1].num_ = -1;
 				}
 				return;
 			}
@@ -854,6 +876,8 @@ namespace main
 				if (item != null && item.saleShop_ == shopType && item.state_ != ItemData.STATE_UNFINDED && item.Check(ItemData.FLAG_STORE))
 				{
 					list.Add(new DataPack(item));
+					// 入荷数 (saleNum_) で売る品だけ数に限りがある (ShopBuyGoods が減らす)
+					list[list.Count - 1].num_ = item.Check(ItemData.FLAG_ARRIVAL) ? item.saleNum_ : -1;
 				}
 			}
 		}
@@ -1103,13 +1127,53 @@ namespace main
 		public void AddMatchOffenceLog(TeamData team, Car car, Character driver)
 		{
 			BattleLog log = new BattleLog();
+			OnlineTeam rival = team.onlineTeam_;
+			log.team_ = rival;
+			log.vsFriendid_ = rival.friendId_;
+			log.vsInfo_ = BattleLog.MakeInfo(team, rival.leaguePoint_, rival.owner_, rival.car_, rival.driver_, null);
 			matchLog_[0].Add(log);
 			UpdateMatchLog();
 		}
 
+		/// <summary>
+		/// 対戦の結果: 相手のチームより上の順位なら勝ち。点を動かし、記録に残して結果の画面を出します
+		/// </summary>
 		public void ProcessMatchRaceResult(EntryData entry)
 		{
-			save_.ints[POINT_LEAGUE] = ClampMin(save_.ints[POINT_LEAGUE] + (save_.ints[17] == 0 ? 20 : -10), 0);
+			TeamData team = teamData_[entry.racers_[0][0]];
+			BattleLog log = battleMatchLog_ != null ? battleMatchLog_ : matchLog_[0][matchLog_[0].Count - 1];
+			int race = entry.nextCircuit_ - 1;
+			bool win = entry.GetRaceRank(race, 0) < entry.GetRaceRank(race, team.id_);
+			int score = GetLeagueResultScore(GetLeaguePoint(), save_.ints[80], team.onlineTeam_.leaguePoint_, win);
+			log.result_ = win ? 1 : 0;
+			log.decision_ = true;
+			if (log.isRevenge_)
+			{
+				log.revengeScore_ = score;
+			}
+			else
+			{
+				log.myScore_ = score;
+			}
+			save_.ints[POINT_LEAGUE] = ClampMin(save_.ints[POINT_LEAGUE] + score, 0);
+			SubForm f = new SubForm(SubForm.TYPE_MATCHRACE_RESULT);
+			f.entry_ = entry;
+			f.battleLog_ = log;
+			f.onlineTeam_ = team.onlineTeam_;
+			Push(f);
+		}
+
+		/// <summary>
+		/// ライバル戦の結果: ライバルのチームより上なら勝ち (結果の画面が勝ったときに賞品を渡します)
+		/// </summary>
+		public void ProcessRivalRaceResult(EntryData entry)
+		{
+			int race = entry.nextCircuit_ - 1;
+			SubForm f = new SubForm(SubForm.TYPE_RIVALRACE_RESULT);
+			f.entry_ = entry;
+			f.chara_ = characters_[entry.racers_[0][2]];
+			f.value1_ = entry.GetRaceRank(race, 0) < entry.GetRaceRank(race, entry.racers_[0][0]) ? 1 : 0;
+			Push(f);
 		}
 
 		public int GetFriendInviteBonus()

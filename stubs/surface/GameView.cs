@@ -154,8 +154,12 @@ namespace surface
 		public static void AddTouch(Graphics g, int id, int x, int y, Seb seb, int frame, int value, TouchOption option)
 		{
 			int[] r = SpriteRect(seb, frame);
+			int count = GetInstance().areas_.Count;
 			AddTouch(g, id, x + r[0], y + r[1], r[2], r[3], value, option, null);
-			GetInstance().areas_[GetInstance().areas_.Count - 1].keyValue = true;
+			if (GetInstance().areas_.Count > count)	// not while registration is off
+			{
+				GetInstance().areas_[count].keyValue = true;
+			}
 		}
 
 		// an area w wide and as high as the sprite.

@@ -268,9 +268,20 @@ namespace system
 
 		// ---- connections
 
+		// the records are kept on this machine; when GAME_SERVER_URL names the server, it must answer first
+		// (nothing listening there: Http's error 1, a ConnectionException, as with an unreachable server).
+		private static void Reach()
+		{
+			if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL")))
+			{
+				Http.Connect("/", null, false);
+			}
+		}
+
 		// writes the values given and reads back the whole record.
 		public GameDataRecord ConnectGameData(GameDataRecord rd)
 		{
+			Reach();
 			GameDataRecord stored = Find(rd.GetFriendId(), rd.GetRecordType());
 			if (stored == null)
 			{
@@ -296,6 +307,7 @@ namespace system
 		// other players' records of type 0 (this machine keeps none but this player's).
 		public GameDataRecord[] ConnectGameDataSearch(string columns, string where, string order, string key, long min, long center, long max, string counts, int type)
 		{
+			Reach();
 			List<GameDataRecord> found = new List<GameDataRecord>();
 			foreach (GameDataRecord rd in records_)
 			{
@@ -310,6 +322,7 @@ namespace system
 		// [0]: the best `count` players by key; [1]: the players around this one. Each record has its "_rank".
 		public GameDataRecord[][] ConnectGameDataRanking(string friendId, string columns, string where, string key, string count, bool around, string option)
 		{
+			Reach();
 			List<GameDataRecord> all = new List<GameDataRecord>();
 			foreach (GameDataRecord rd in records_)
 			{
@@ -338,18 +351,21 @@ namespace system
 		// gift codes: this machine issues none, so a code gives nothing.
 		public string[] ConnectGift(string code)
 		{
+			Reach();
 			return new string[0];
 		}
 
 		// the log of a match another player fought against this one: there are no other players here.
 		public byte[] ConnectArenaLogData(object battleLog)
 		{
+			Reach();
 			Http.SetError(2, "没有对战记录。", "arena");
 			throw new ConnectionException("no match log", 404);
 		}
 
 		public void ConnectArenaLogClear()
 		{
+			Reach();
 		}
 	}
 }

@@ -75,7 +75,7 @@ namespace game.multiplay
 			}
 		}
 
-		// ドライバー id の者に似せた、この対戦だけのドライバー (名前と能力)
+		// ドライバー id の者に似せた、この対戦だけのドライバー (名前と能力; DeserializeUpload と同じく NewGame した作成キャラ)
 		private static Character MakeDriver(int id)
 		{
 			Character driver = new Character(id);
@@ -85,11 +85,9 @@ namespace game.multiplay
 				driver.name_ = table[id].name_;
 				driver.statusInit_ = table[id].statusInit_;
 			}
-			driver.status_ = new int[6];
-			if (driver.statusInit_ != null)
-			{
-				System.Array.Copy(driver.statusInit_, 0, driver.status_, 0, System.Math.Min(6, driver.statusInit_.Length));
-			}
+			driver.NewGame();
+			driver.type_ = Character.TYPE_CREATE;
+			driver.flag_ = Character.FLAG_DRIVER;
 			return driver;
 		}
 

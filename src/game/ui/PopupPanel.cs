@@ -190,11 +190,15 @@ namespace game.ui
 		/// <summary>
 		/// A single icon was clicked. The group icons and the evolution icon are opened by the window's own
 		/// SubForm.OnTouchEvent (true hands the touch on); employ and lay-off open, over the group info window
-		/// that holds them, the offer list and the member list in lay-off mode (arg2_ 2) of its group.
+		/// that holds them, the offer list of its group and the team's member list in lay-off mode (arg2_ 2).
 		/// </summary>
 		private bool Decide(PopupType type)
 		{
 			form.SubForm owner = kairo.unity.form.FormManager.GetInstance().GetTopForm() as form.SubForm;
+			if (owner != null && owner.type_ == form.SubForm.TYPE_GARAGE_LIST && (type == PopupType.Paint || type == PopupType.Tune))
+			{
+				return DecideGarage(owner, type);
+			}
 			if (owner == null || owner.type_ != form.SubForm.TYPE_GROUPINFO || (type != PopupType.Employ && type != PopupType.Layoff))
 			{
 				return type != PopupType.Employ && type != PopupType.Layoff;
@@ -208,11 +212,37 @@ namespace game.ui
 			}
 			else
 			{
+				// all the team's members (arg1_ -1), the cursor on the group's first (TYPE_MEMBERLIST_Init reads group_)
 				f = new form.SubForm(form.SubForm.TYPE_MEMBERLIST);
-				f.arg1_ = owner.value1_;
+				f.arg1_ = -1;
+				f.group_ = this.apdat_.groups_[owner.value1_];
 				f.arg2_ = 2;
 			}
 			owner.dialog_ = f;
+			owner.Push(f);
+			return false;
+		}
+
+		/// <summary>
+		/// The garage list's paint icon opens the paint screen of the car chosen on its car tab; the tune
+		/// icon opens the list of car models to improve.
+		/// </summary>
+		private bool DecideGarage(form.SubForm owner, PopupType type)
+		{
+			form.SubForm f;
+			if (type == PopupType.Tune)
+			{
+				f = new form.SubForm(form.SubForm.TYPE_TUNE_MACHINE_LIST);
+			}
+			else
+			{
+				if (owner.page_ != 0 || owner.list1_.Length == 0 || owner.list1_[owner.select_] < 0)
+				{
+					return false;
+				}
+				f = new form.SubForm(form.SubForm.TYPE_PAINT);
+				f.car_ = this.apdat_.garage_[owner.list1_[owner.select_]];
+			}
 			owner.Push(f);
 			return false;
 		}

@@ -1,4 +1,4 @@
-// Stand-in for the app store's billing: the store is never reached, so nothing is ever paid for or provisioned.
+// Stand-in for the app store's billing: the store is never reached, so nothing is ever paid for (only a test may hand one in).
 using System.Collections.Generic;
 using kairo.unity.io;
 using kairo.unity.util;
@@ -10,6 +10,9 @@ namespace system.billing
 	{
 		// the character who keeps the shop of paid items (characters_[8], as the treasure shop shows).
 		public const int SHOP_OWNER = 8;
+
+		// the app store: none here (not reached). Only a test hands one in; the stand-in itself never pays.
+		public static System.Action<BillingItem> store_;
 
 		private static MyBilling instance_;
 		private readonly Dictionary<int, BillingItem> items_ = new Dictionary<int, BillingItem>();
@@ -26,7 +29,7 @@ namespace system.billing
 		// false: the store could not be reached.
 		public bool IsInitialized()
 		{
-			return false;
+			return store_ != null;
 		}
 
 		// the product as far as known here: not bought, no price from the store.
@@ -53,10 +56,15 @@ namespace system.billing
 			throw new ConnectionException("the store is not reached", -1);
 		}
 
+		// a purchase is the store's: a paid one waits as a task until the game hands it over (Provisioning).
 		public void LaunchPurchaseFlow(BillingItem item)
 		{
-			Http.SetError(1, null, "billing");
-			throw new ConnectionException("the store is not reached", -1);
+			if (store_ == null)
+			{
+				Http.SetError(1, null, "billing");
+				throw new ConnectionException("the store is not reached", -1);
+			}
+			store_(item);
 		}
 
 		public void UpdateApplyTask(bool force)
@@ -64,12 +72,15 @@ namespace system.billing
 			BillingManager.GetInstance().UpdateApplyTask(force);
 		}
 
-		// hands over what a task gives: unpaid tasks give nothing.
+		// hands over what a task gives into the coin wallet: a purchase as bought coins, a gift as free coins.
 		public void Provisioning(ApplyTask task)
 		{
 			if (task != null)
 			{
-				BillingManager.GetInstance().Remove(task);
+				if (task.Enable() && BillingManager.GetInstance().Remove(task))
+				{
+					system.coin.MyCoin.GetInstance().Add(task.productId_, task.provisionValueI_);
+				}
 			}
 		}
 	}
@@ -80,6 +91,7 @@ namespace system.billing
 	{
 		public SecureString name_;
 		public int provisionValueI_;
+		public int productId_ = -1;
 		private bool enable_;
 
 		public ApplyTask(string src)
@@ -122,9 +134,15 @@ namespace system.billing
 			tasks_.Add(task);
 		}
 
-		public void Remove(ApplyTask task)
+		public bool Remove(ApplyTask task)
 		{
-			tasks_.Remove(task);
+			return tasks_.Remove(task);
+		}
+
+		// the tasks waiting to be handed over.
+		public List<ApplyTask> GetApplyTasks()
+		{
+			return new List<ApplyTask>(tasks_);
 		}
 
 		// drops the tasks that give nothing.
@@ -147,7 +165,12 @@ namespace system.billing.ui
 		}
 
 		private readonly int productId_;
+		// what the store tells of the product: nothing, as it is not reached (a test may fill them in for its store).
 		public string name_ = "|";
+		public string price_ = string.Empty;
+		public string provisionType_ = string.Empty;
+		public int provisionValue_;
+		public int state_ = (int)STATE.NOT_PURCHASED;
 
 		public BillingItem(int productId)
 		{
@@ -160,20 +183,25 @@ namespace system.billing.ui
 			return name_;
 		}
 
-		// the store's price text: empty, the store gave none.
+		// the store's price text.
 		public string GetPrice()
 		{
-			return string.Empty;
+			return price_;
 		}
 
 		public string GetProvisionType()
 		{
-			return string.Empty;
+			return provisionType_;
 		}
 
 		public int GetProvisionValue()
 		{
-			return 0;
+			return provisionValue_;
+		}
+
+		public int GetProductId()
+		{
+			return productId_;
 		}
 
 		public string GetSeriesName()
@@ -188,7 +216,7 @@ namespace system.billing.ui
 
 		public int GetState()
 		{
-			return (int)STATE.NOT_PURCHASED;
+			return state_;
 		}
 	}
 }

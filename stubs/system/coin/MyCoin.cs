@@ -1,4 +1,4 @@
-// Stand-in for the paid-coin wallet of the billing service: with nothing ever bought it holds no coins and no history.
+// Stand-in for the paid-coin wallet of the billing service: it holds the coins handed over (none unless bought) and their history.
 using System.Collections.Generic;
 using kairo.unity.util;
 
@@ -32,6 +32,24 @@ namespace system.coin
 		public List<CoinLogRecord> GetLog()
 		{
 			return log_;
+		}
+
+		// coins handed over: bought ones of a product, or free ones (productId -1), with a line in the history.
+		public void Add(int productId, int num)
+		{
+			long now = java.lang.JSystem.CurrentTimeMillis();
+			int before = GetPayCoin() + GetFreeCoin();
+			CoinSet coin = new CoinSet();
+			coin.ItemId = productId;
+			coin.Num = num;
+			coin.PurchaseTime = now;
+			coins_.Add(coin);
+			CoinLogRecord record = new CoinLogRecord();
+			record.Before = before;
+			record.After = before + num;
+			record.Time = now;
+			record.Type = productId != -1 ? 0 : 2;
+			log_.Add(record);
 		}
 
 		public int GetPayCoin()

@@ -53,6 +53,8 @@ namespace system.form
 
 		public override bool Update()
 		{
+			// set each frame: the menu that pushed this screen sets its own labels after the push
+			Init();
 			if (canvas_.CheckKeyPulse(KEY_SOFT2) || canvas_.CheckKeyPulse(KEY_SELECT))
 			{
 				return Pop();

@@ -1,0 +1,215 @@
+using data;
+using game;
+using main;
+using Xunit;
+
+namespace tests
+{
+	/// <summary>Jobs of the garage: the car list and its paint and tune icons, and parts put on a car.</summary>
+	public class GarageJobTests
+	{
+		/// <summary>From the factory, the menu's 车库 (the garage list).</summary>
+		internal static AppData GarageList()
+		{
+			Play.Do("key SOFT1");
+			Play.Do("wait 3");
+			// the map's own 车库 label comes first in the frame: tap the menu's (the last one)
+			for (int i = 0; i < 2 && !Play.Frame.Contains("开发新车"); i++)
+			{
+				string line = System.Array.FindLast(Play.Frame.Split('\n'), l => l.StartsWith("text ") && l.EndsWith(" 车库"));
+				string[] w = line.Split(' ');
+				Play.Do("tap " + (int)float.Parse(w[1]) + " " + ((int)float.Parse(w[2]) + 4));
+				Play.Do("wait 3");
+			}
+			Assert.Contains("开发新车", Play.Frame);
+			return AppData.GetInstance();
+		}
+
+		/// <summary>Opens the icon panel under the garage list and taps its icon number i.</summary>
+		private static void TapIcon(int i, int icons)
+		{
+			Play.Do("tap 120 232");
+			Play.Do("wait 8");
+			Play.Do("tap " + (120 - (icons * 24 + 4) / 2 + 14 + i * 24) + " 224");
+			Play.Do("wait 10");
+		}
+
+		/// <summary>Pages talk windows with the select key.</summary>
+		private static void Page(int times)
+		{
+			for (int i = 0; i < times; i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 10");
+			}
+		}
+
+		[Fact]
+		public void GarageListPaintsTheChosenCar()
+		{
+			Play.ToFactory();
+			AppData apdat = GarageList();
+			Car car = apdat.garage_[0];
+			Assert.Contains("樱花GT", Play.Frame);
+			car.color_ = 0;
+			long money = apdat.save_.lngs[0];
+			TapIcon(0, 2);
+			Assert.Contains("涂装 1/6", Play.Frame);
+			Play.Do("key RIGHT");
+			Play.Do("key RIGHT");
+			Play.Do("wait 3");
+			Assert.Contains("黄", Play.Frame);
+			Assert.Contains("5,000元", Play.Frame);
+			Play.Do("key 1048576");
+			Play.Do("wait 10");
+			Assert.Contains("支付5,000元", Play.Frame);
+			for (int i = 0; i < 2 && Play.Frame.Contains("支付5,000元"); i++)
+			{
+				Play.Tap("是");
+				Play.Do("wait 10");
+			}
+			Assert.Contains("车的涂装完成了！", Play.Frame);
+			Assert.Equal(2, car.color_);
+			Assert.Equal(money - 5000, apdat.save_.lngs[0]);
+			// the save keeps it
+			Assert.True(apdat.SaveGame());
+			Play.Start(keepSaves: true);
+			Play.Tap("继续游戏");
+			Play.WaitFor("GameForm");
+			Assert.Equal(2, AppData.GetInstance().garage_[0].color_);
+		}
+
+		[Fact]
+		public void PaintIsRefusedWithoutTheMoneyAndFreeForTheSameColour()
+		{
+			Play.ToFactory();
+			AppData apdat = GarageList();
+			Car car = apdat.garage_[0];
+			car.color_ = 0;
+			apdat.save_.lngs[0] = 100;
+			TapIcon(0, 2);
+			Play.Do("key LEFT");
+			Play.Do("wait 3");
+			Play.Do("key 1048576");
+			Play.Do("wait 10");
+			Assert.Contains("资金不足。", Play.Frame);
+			Assert.Equal(0, car.color_);
+			for (int i = 0; i < 3 && Play.Frame.Contains("资金不足。"); i++)
+			{
+				Play.Do("tap 168 159");
+				Play.Do("wait 10");
+			}
+			// back on the car's own colour the paint screen closes and nothing is paid
+			Play.Tap(">");
+			Play.Do("wait 3");
+			Play.Do("key 1048576");
+			Play.Do("wait 10");
+			Assert.True(Play.Frame.Contains("开发新车"), Play.Last);
+			Assert.Equal(100, apdat.save_.lngs[0]);
+			Assert.Equal(0, car.color_);
+		}
+		/// <summary>From the factory, the car shop's 标准引擎 (on sale from the start) into the store; back to the factory.</summary>
+		internal static void BuyEngine()
+		{
+			Play.Do("key SOFT1");
+			Play.Do("wait 3");
+			Play.Choose("汽车商店", "出售持有物");
+			for (int i = 0; i < 2 && !Store.GetInstance().GetStocks().Exists(d => d.type_ == DataPack.TYPE_PARTS); i++)
+			{
+				Play.Tap("标准引擎");
+				Play.Do("wait 10");
+			}
+			Play.Do("key SOFT2");
+			Play.Do("wait 5");
+			for (int i = 0; i < 8 && Play.Frame.Contains("对话窗口"); i++)
+			{
+				Page(1);
+			}
+		}
+
+		[Fact]
+		public void PartBoughtIsPutOnTheCar()
+		{
+			Play.ToFactory();
+			AppData apdat = AppData.GetInstance();
+			Car car = apdat.garage_[0];
+			int speed = car.GetSpeck(CarData.SPECK_SPEED);
+			BuyEngine();
+			Parts parts = Store.GetInstance().GetStocks().Find(d => d.type_ == DataPack.TYPE_PARTS).Get<Parts>();
+			Assert.Equal("标准引擎", parts.GetName());
+			// the garage building, its car, the first part slot
+			for (int i = 0; i < 5; i++) Play.Do("key RIGHT");
+			for (int i = 0; i < 6; i++) Play.Do("key DOWN");
+			Play.Do("wait 1");
+			Play.Do("tap 140 67");
+			Play.Do("wait 5");
+			Play.Do("key 1048576");
+			Play.Do("wait 10");
+			Play.Do("tap 32 230");
+			Play.Do("wait 5");
+			Assert.Contains("请选择要装备的部件", Play.Frame);
+			for (int i = 0; i < 2 && Play.Frame.Contains("请选择要装备的部件"); i++)
+			{
+				Play.Tap("标准引擎");
+				Play.Do("wait 10");
+			}
+			Assert.Same(parts, car.parts_[0]);
+			Assert.True(car.GetSpeck(CarData.SPECK_SPEED) > speed);
+			Assert.Contains("text 135 77 " + car.GetSpeck(CarData.SPECK_SPEED), Play.Frame);
+			// the part left the store for the car
+			Assert.DoesNotContain(Store.GetInstance().GetStocks(), d => d.type_ == DataPack.TYPE_PARTS);
+			Assert.True(apdat.SaveGame());
+			Play.Start(keepSaves: true);
+			Play.Tap("继续游戏");
+			Play.WaitFor("GameForm");
+			Assert.Equal("标准引擎", AppData.GetInstance().garage_[0].parts_[0].GetName());
+		}
+
+		[Fact]
+		public void TuneOfACarModelNeedsItsResearchData()
+		{
+			Play.ToFactory();
+			AppData apdat = AppData.GetInstance();
+			// the research 车种改良 opens tuning (the garage list's tune icon)
+			apdat.itemData_[303].ChangeState(ItemData.STATE_COMPLETE);
+			Assert.True(apdat.Check(0x2000));
+			GarageList();
+			TapIcon(1, 3);
+			Assert.Contains("要改良哪个车种？", Play.Frame);
+			Play.Tap("樱花GT");
+			Play.Do("wait 10");
+			Page(1);
+			Assert.Contains("点击开始进行改良", Play.Frame);
+			CarData data = apdat.carData_[0];
+			int cost = data.GetTuneResearch(0);
+			// too little research data: the answer the code gives, nothing starts
+			apdat.save_.ints[21] = cost - 1;
+			Play.Do("key 1048576");
+			Play.Do("wait 10");
+			Assert.Contains("研究数据不足。", Play.Frame);
+			for (int i = 0; i < 3 && Play.Frame.Contains("研究数据不足。"); i++)
+			{
+				Play.Do("tap 168 159");
+				Play.Do("wait 10");
+			}
+			Assert.Equal(Group.WORK_NONE, apdat.groups_[0].mecWork_);
+			// enough: a group is chosen and starts the tune, paying its research data
+			apdat.save_.ints[21] = cost + 10;
+			Play.Do("key 1048576");
+			Play.Do("wait 10");
+			Assert.Contains("改良团队 1/4", Play.Frame);
+			Play.Do("key 1048576");
+			Play.Do("wait 10");
+			for (int i = 0; i < 8 && Play.Frame.Contains("对话窗口"); i++)
+			{
+				Page(1);
+			}
+			Group group = apdat.groups_[0];
+			Assert.Equal(Group.WORK_TUNE, group.mecWork_);
+			Assert.Equal(data.id_, group.mecCar_);
+			Assert.Equal(0, group.mecCarTune_);
+			Assert.Equal(10, apdat.save_.ints[21]);
+			Assert.True(Play.Frame.Contains("开发新车"), Play.Frame);
+		}
+	}
+}
