@@ -211,5 +211,66 @@ namespace tests
 			Assert.Equal(10, apdat.save_.ints[21]);
 			Assert.True(Play.Frame.Contains("开发新车"), Play.Frame);
 		}
+		[Fact]
+		public void NitroIsChargedIntoTheCarsTank()
+		{
+			Play.ToFactory();
+			AppData apdat = AppData.GetInstance();
+			apdat.itemData_[305].ChangeState(ItemData.STATE_COMPLETE);
+			Play.Do("key SOFT1");
+			Play.Do("wait 3");
+			Play.Choose("汽车商店", "出售持有物");
+			for (int i = 0; i < 2 && !Store.GetInstance().GetStocks().Exists(d => d.type_ == DataPack.TYPE_PARTS); i++)
+			{
+				Play.Tap("小型硝化罐");
+				Play.Do("wait 10");
+			}
+			Play.Do("key SOFT2");
+			Play.Do("wait 5");
+			for (int i = 0; i < 8 && Play.Frame.Contains("对话窗口"); i++)
+			{
+				Page(1);
+			}
+			for (int i = 0; i < 5; i++) Play.Do("key RIGHT");
+			for (int i = 0; i < 6; i++) Play.Do("key DOWN");
+			Play.Do("wait 1");
+			Play.Do("tap 140 67");
+			Play.Do("wait 5");
+			Play.Do("key 1048576");
+			Play.Do("wait 10");
+			// the tank goes into a free slot; then the nitro command (the first of the row)
+			Play.Do("tap 107 230");
+			Play.Do("wait 5");
+			for (int i = 0; i < 2 && Play.Frame.Contains("请选择要装备的部件"); i++)
+			{
+				Play.Tap("小型硝化罐");
+				Play.Do("wait 10");
+			}
+			Car car = apdat.garage_[0];
+			Assert.True(car.GetNitroMax() > 0);
+			int nitro = apdat.GetNitro();
+			Play.Do("tap 25 251");
+			Play.Do("wait 3");
+			Play.Do("tap 25 251");
+			Play.Do("wait 10");
+			Assert.Contains("补充硝化气体", Play.Frame);
+			Assert.Contains("text 81.5 98.5 " + nitro, Play.Frame);
+			// right fills the tank in tenths of its size, up to what the team holds
+			Play.Do("key RIGHT");
+			Play.Do("wait 2");
+			Play.Tap("补充");
+			Play.Do("wait 3");
+			Play.Tap("补充");
+			Play.Do("wait 5");
+			Assert.Contains("补充了硝化氮气。", Play.Frame);
+			int filled = System.Math.Min(nitro, car.GetNitroMax() / 10);
+			Assert.Equal(filled, car.nitro_);
+			Assert.Equal(nitro - filled, apdat.GetNitro());
+			Assert.True(apdat.SaveGame());
+			Play.Start(keepSaves: true);
+			Play.Tap("继续游戏");
+			Play.WaitFor("GameForm");
+			Assert.Equal(filled, AppData.GetInstance().garage_[0].nitro_);
+		}
 	}
 }

@@ -91,6 +91,20 @@ namespace tests
 			Assert.Equal(league, apdat.GetLeaguePoint());
 			Assert.Equal(1, apdat.save_.ints[80]);
 			Assert.True(apdat.GetGrain() >= grain + 10);	// the match's prize (grain chips, event 447)
+
+			// the team raced was uploaded to the server stand-in, and reads back as the game reads a team found there
+			system.GameDataRecord rd = new system.GameDataRecord(0, false);
+			rd.Add("s_info");
+			rd.Add("d0");
+			rd = system.KairoService.GetInstance().ConnectGameData(rd);
+			game.multiplay.OnlineTeam uploaded = new game.multiplay.OnlineTeam(rd);
+			java.io.ByteArrayInputStream stream = new java.io.ByteArrayInputStream(rd.GetData("d0"));
+			uploaded.owner_.DeserializeUpload(stream);
+			uploaded.car_.DeserializeUpload(stream);
+			uploaded.driver_.DeserializeUpload(stream);
+			data.Character driver = apdat.characters_[uploaded.driver_.id_];
+			Assert.Equal(driver.status_, uploaded.driver_.status_);
+			Assert.Equal(apdat.GetTeamName(), uploaded.name_);
 			Assert.True(apdat.SaveGame());
 
 			Play.Start(keepSaves: true);

@@ -44,6 +44,30 @@ namespace tests
 		}
 
 		[Fact]
+		public void BuildingIsAutoSavedWithoutTheSaveScreen()
+		{
+			Play.ToFactory();
+			AppData ap = AppData.GetInstance();
+			long money = ap.save_.lngs[0];
+			int stands = ap.mapFactory_.modelBuildings_[5].Count;
+			Play.Do("key SOFT1");
+			Play.Tap("建造");
+			Play.Do("wait 3");
+			Play.Tap("储藏");
+			Play.Do("wait 3");
+			Play.Do("tap 80 78");	// 看台
+			int[] cell = FactoryJobTests.FreeCell(5);
+			FactoryJobTests.SelectCell(cell[0], cell[1]);
+
+			Play.Start(keepSaves: true);	// no 存档, no quit: BuildAfter's AutoSave kept it
+			Play.Tap("继续游戏");
+			Play.Do("wait 10");
+			ap = AppData.GetInstance();
+			Assert.Equal(money - 5000, ap.save_.lngs[0]);
+			Assert.Equal(stands + 1, ap.mapFactory_.modelBuildings_[5].Count);
+		}
+
+		[Fact]
 		public void ConfigButtonsChangeTheSettingsAndTheyAreKeptAcrossStarts()
 		{
 			OpenSystemMenu();

@@ -66,6 +66,14 @@ namespace tests
 			Assert.Equal(0, veteran.GetGroup());
 			Assert.Null(apdat.characters_[1].team_);
 			Assert.Equal(-1, apdat.characters_[1].GetGroup());
+
+			// a save keeps it
+			Assert.True(apdat.SaveGame());
+			Play.Start(keepSaves: true);
+			Play.Tap("继续游戏");
+			Play.WaitFor("GameForm");
+			Assert.Equal(18, AppData.GetInstance().groups_[0].driver_);
+			Assert.Null(AppData.GetInstance().characters_[1].team_);
 		}
 
 		[Fact]
@@ -98,6 +106,69 @@ namespace tests
 			apdat.UpdateOfferList(5);
 			Assert.False(apdat.characters_[11].isOffer_);
 		}
+		[Fact]
+		public void LastMemberOfABusyGroupIsNotLaidOff()
+		{
+			AppData apdat = Factory();
+			Group group = apdat.groups_[0];
+			group.Layoff(apdat.characters_[group.driver_]);
+			group.mecWork_ = 2;	// research of 设计所图纸
+			group.mecResearchItem_ = 300;
+			Play.Do("key SOFT1");
+			Play.Do("wait 3");
+			Play.Do("tap 6 208");
+			Play.Do("wait 5");
+			Play.Do("tap 200 232");
+			Play.Do("wait 6");
+			Play.Do("tap 176 224");
+			Play.Do("wait 10");
+			Assert.Contains("团队成员", Play.Frame);
+			Play.Do("key SELECT");
+			Play.Do("wait 5");
+			Assert.Contains("解雇 1/3", Play.Frame);
+			Play.Do("key SELECT");
+			Play.Do("wait 10");
+			Assert.Contains("田中健正在进行研究的工作，现", Play.Frame);
+			Assert.Same(apdat.teamData_[0], apdat.characters_[3].team_);
+		}
+
+		/// <summary>The number of the owner's face on the owner page of a new team.</summary>
+		private static int Face()
+		{
+			return int.Parse(System.Text.RegularExpressions.Regex.Match(Play.Frame, @"text 1\d\d 63 (\d+)").Groups[1].Value);
+		}
+
+		/// <summary>Where (x) the picked face of the head list is drawn, and its number.</summary>
+		private static int[] Picked()
+		{
+			var m = System.Text.RegularExpressions.Regex.Match(Play.Frame, @"text (\d+)\S* 125 (\d+)");
+			return new int[] { int.Parse(m.Groups[1].Value) + 1, int.Parse(m.Groups[2].Value) };
+		}
+
+		[Fact]
+		public void OwnersFaceIsChosenFromTheHeadList()
+		{
+			Play.Start();
+			Play.Tap("新游戏");
+			Play.Tap("继续 >>");
+			int face = Face();
+			// 脸 opens TYPE_HEAD_SELECT over the page; a tap picks a neighbour, a tap on the picked one decides
+			Play.Do("tap 170 68");
+			Play.Do("wait 3");
+			Assert.Equal(face, Picked()[1]);
+			int gender = Play.Frame.Contains("text 116 63 女") ? 1 : 0;
+			Play.Do(face < form.SubForm.OWNER_HEADS[gender].Length ? "tap 180 160" : "tap 60 160");
+			Play.Do("wait 3");
+			Play.Do("tap " + Picked()[0] + " 160");
+			Play.Do("wait 5");
+			int chosen = Face();
+			Assert.NotEqual(face, chosen);
+			Play.Tap("开始游戏");
+			Play.WaitFor("GameForm");
+			Owner owner = AppData.GetInstance().owner_;
+			Assert.Equal(form.SubForm.OWNER_HEADS[owner.gender_][chosen - 1], owner.head_);
+		}
+
 		/// <summary>Moves the factory's cursor (and camera) so that the garage (车库) is on the screen, and taps it.</summary>
 		private static void OpenGarageInfo()
 		{
@@ -209,8 +280,8 @@ namespace tests
 			Play.Do("wait 6");
 			Play.Do("tap 176 224");
 			Play.Do("wait 10");
-			Assert.Contains("雇用机械师", Play.Frame);
-			TapUntil("田中健", "解雇 2/2");
+			Assert.Contains("团队成员", Play.Frame);
+			TapUntil("田中健", "解雇 2/4");
 			Play.Do("key 1048576");
 			Play.Do("wait 10");
 			Assert.Contains("要解雇田中健吗？", Play.Frame);

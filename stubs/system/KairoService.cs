@@ -1,5 +1,6 @@
 // Stand-in for the game's online service (player id, game data records, rankings, match search, gift codes): a local
-// service on this machine whose records are kept in record store 2 of $GAME_SAVE_DIR; it holds only this player's records.
+// service on this machine; the player's own state is kept in record store 2 of $GAME_SAVE_DIR, the records of all the
+// players (teams uploaded for matches) in $GAME_SERVER_DIR/records.dat (default: the save folder, this player alone).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -98,6 +99,7 @@ namespace system
 
 		private static KairoService instance_;
 
+		private string dir_;
 		private int friendId_;
 		private int flags_;
 		private string name_;
@@ -105,9 +107,11 @@ namespace system
 
 		public static KairoService GetInstance()
 		{
-			if (instance_ == null)
+			// another save folder is another install of the game: another player
+			if (instance_ == null || instance_.dir_ != RecordStore.GetDirectory())
 			{
 				instance_ = new KairoService();
+				instance_.dir_ = RecordStore.GetDirectory();
 				instance_.Load();
 			}
 			return instance_;
@@ -169,7 +173,7 @@ namespace system
 					name_ = r.ReadBoolean() ? r.ReadString() : null;
 				}
 			}
-			byte[] data = RecordStore.ReadRecord(STORE, RECORD_DATA);
+			byte[] data = File.Exists(GetRecordsPath()) ? File.ReadAllBytes(GetRecordsPath()) : null;
 			if (data != null)
 			{
 				using (BinaryReader r = new BinaryReader(new MemoryStream(data), Encoding.UTF8))
@@ -230,7 +234,25 @@ namespace system
 					}
 				}
 			}
-			RecordStore.WriteRecord(STORE, RECORD_DATA, ms.ToArray());
+			Directory.CreateDirectory(Path.GetDirectoryName(GetRecordsPath()));
+			File.WriteAllBytes(GetRecordsPath(), ms.ToArray());
+		}
+
+		// the server's records of all the players.
+		private string GetRecordsPath()
+		{
+			string dir = Environment.GetEnvironmentVariable("GAME_SERVER_DIR");
+			return string.IsNullOrEmpty(dir) ? Path.Combine(dir_, "rs" + STORE + "_" + RECORD_DATA + ".dat") : Path.Combine(dir, "records.dat");
+		}
+
+		// a search condition "column op value" (op =, != or <=); a column the record lacks reads 0.
+		private bool Matches(GameDataRecord rd, string condition)
+		{
+			string[] w = condition.Trim().Split(new string[] { "!=", "<=", "=" }, 2, StringSplitOptions.None);
+			string column = w[0].Trim();
+			long value = long.Parse(w[1].Trim());
+			long have = column == "friendid" ? rd.GetFriendId() : rd.GetValue(column);
+			return condition.Contains("!=") ? have != value : condition.Contains("<=") ? have <= value : have == value;
 		}
 
 		private GameDataRecord Find(int friendId, int type)
@@ -291,6 +313,8 @@ namespace system
 					throw new ConnectionException("no such player", 404);
 				}
 				stored = new GameDataRecord(rd.GetFriendId(), rd.GetRecordType(), true);
+				stored.Add("pid", (long)kairo.common.cfg.Config.PID);
+				stored.Add("reg_friend", 1L);
 				records_.Add(stored);
 			}
 			foreach (KeyValuePair<string, object> kv in rd.values_)
@@ -300,19 +324,29 @@ namespace system
 					stored.values_[kv.Key] = kv.Value;
 				}
 			}
+			if (stored.GetFriendId() == GetFriendIdInt() && name_ != null)
+			{
+				stored.values_["t_user.name"] = name_;
+			}
 			SaveAll();
 			return Answer(stored, rd.values_.Keys);
 		}
 
-		// other players' records of type 0 (this machine keeps none but this player's).
+		// the players' records of type 0 that meet the conditions, with key between min and max: up to counts ("below,above")
+		// of them under and over center.
 		public GameDataRecord[] ConnectGameDataSearch(string columns, string where, string order, string key, long min, long center, long max, string counts, int type)
 		{
 			Reach();
+			string[] n = counts.Split(',');
+			int[] left = { int.Parse(n[0]), int.Parse(n[1]) };
 			List<GameDataRecord> found = new List<GameDataRecord>();
 			foreach (GameDataRecord rd in records_)
 			{
-				if (rd.GetRecordType() == 0 && rd.GetFriendId() != GetFriendIdInt())
+				long v = rd.GetValue(key);
+				int side = v < center ? 0 : 1;
+				if (rd.GetRecordType() == 0 && min <= v && v <= max && left[side] > 0 && Array.TrueForAll(where.Split(','), c => Matches(rd, c)))
 				{
+					left[side]--;
 					found.Add(Answer(rd, null));
 				}
 			}
