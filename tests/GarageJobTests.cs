@@ -47,9 +47,25 @@ namespace tests
 		[Fact]
 		public void GarageListPaintsTheChosenCar()
 		{
-			Play.ToFactory();
+			// the team colour chosen at the registration (TYPE_CAR_COLOR_SELECT) is the car's
+			Play.Start();
+			Play.Tap("新游戏");
+			Play.Do("key DOWN");
+			Play.Do("wait 2");
+			Play.Do("key 1048576");
+			Play.Do("wait 5");
+			Play.Do("key RIGHT");
+			Play.Do("wait 2");
+			Play.Do("key 1048576");
+			Play.Do("wait 5");
+			string chosen = System.Array.Find(Play.Frame.Split('\n'), l => l.StartsWith("text 56 149 ")).Substring(12);
+			Play.Tap("继续 >>");
+			Play.Tap("开始游戏");
+			Play.WaitFor("GameForm");
+			Page(8);
 			AppData apdat = GarageList();
 			Car car = apdat.garage_[0];
+			Assert.Equal(chosen, AppData.TEAMCOLOR_NAME[car.color_]);
 			Assert.Contains("樱花GT", Play.Frame);
 			car.color_ = 0;
 			long money = apdat.save_.lngs[0];
@@ -145,6 +161,10 @@ namespace tests
 			Play.Do("wait 5");
 			Play.Do("key 1048576");
 			Play.Do("wait 10");
+			// the tyre slot: no tyre in the store
+			Play.Do("tap 57 230");
+			Play.Do("wait 5");
+			Assert.Contains("没有能装备在那里的部件。", Play.Frame);
 			Play.Do("tap 32 230");
 			Play.Do("wait 5");
 			Assert.Contains("请选择要装备的部件", Play.Frame);
@@ -163,6 +183,56 @@ namespace tests
 			Play.Tap("继续游戏");
 			Play.WaitFor("GameForm");
 			Assert.Equal("标准引擎", AppData.GetInstance().garage_[0].parts_[0].GetName());
+		}
+
+		[Fact]
+		public void PartInfoTakesThePartOffTheCarAndSellsIt()
+		{
+			Play.ToFactory();
+			AppData apdat = AppData.GetInstance();
+			Car car = apdat.garage_[0];
+			Parts parts = new Parts(apdat.partsData_[0], null);
+			Store.GetInstance().Add(parts, false);
+			car.SetEquip(0, parts);
+			Assert.DoesNotContain(Store.GetInstance().GetStocks(), d => d.type_ == DataPack.TYPE_PARTS);
+			GarageList();
+			Play.Do("tap 120 2");
+			Play.Do("wait 5");
+			OpenPartsInfo();
+			Assert.Contains("text 89 204 樱花GT", Play.Frame);
+			// its first command (off the car) puts it back in the store
+			Play.Do("tap 41 223");
+			Play.Do("wait 3");
+			Play.Do("tap 41 223");
+			Play.Do("wait 10");
+			Assert.Null(car.parts_[0]);
+			Assert.Contains(Store.GetInstance().GetStocks(), d => d.data_ == parts);
+			// sold for its price: out of the store
+			long money = apdat.save_.lngs[0];
+			OpenPartsInfo();
+			Assert.Contains("text 89 204 --------", Play.Frame);
+			Play.Do("tap 41 223");
+			Play.Do("wait 3");
+			Play.Do("tap 41 223");
+			Play.Do("wait 10");
+			for (int i = 0; i < 2 && Play.Frame.Contains("信息"); i++)
+			{
+				Play.Tap("是");
+				Play.Do("wait 10");
+			}
+			Assert.Equal(money + parts.GetPurchasePrice(), apdat.save_.lngs[0]);
+			Assert.DoesNotContain(Store.GetInstance().GetStocks(), d => d.type_ == DataPack.TYPE_PARTS);
+		}
+
+		/// <summary>On the garage list's parts tab: the first row's parts info (部件情报).</summary>
+		private static void OpenPartsInfo()
+		{
+			for (int i = 0; i < 2 && !Play.Frame.Contains("部件情报"); i++)
+			{
+				Play.Do("tap 60 24");
+				Play.Do("wait 5");
+			}
+			Assert.Contains("部件情报", Play.Frame);
 		}
 
 		[Fact]
@@ -271,6 +341,70 @@ namespace tests
 			Play.Tap("继续游戏");
 			Play.WaitFor("GameForm");
 			Assert.Equal(filled, AppData.GetInstance().garage_[0].nitro_);
+		}
+		/// <summary>Main menu > 比赛 > 樱町新人赛 > 参加比赛: the entry screen (登录出场者) with its driver and car rows.</summary>
+		private static void OpenEntry()
+		{
+			Play.Do("key SOFT1");
+			Play.Do("wait 3");
+			Play.Tap("比赛");
+			Play.Tap("比赛");
+			Play.Do("wait 5");
+			for (int i = 0; i < 5 && Play.Frame.Contains("对话窗口"); i++)
+			{
+				Page(1);
+			}
+			EntryFromList();
+		}
+
+		/// <summary>From the race list (比赛一览): 樱町新人赛 > 参加比赛 to the entry screen.</summary>
+		private static void EntryFromList()
+		{
+			Play.WaitFor("比赛一览");
+			Play.Tap("樱町新人赛");
+			Play.Tap("樱町新人赛");
+			Play.Do("wait 5");
+			Play.Do("key 1048576");
+			for (int i = 0; i < 5 && !Play.Frame.Contains("登录出场者"); i++)
+			{
+				Page(1);
+			}
+			Assert.Contains("登录出场者", Play.Frame);
+		}
+
+		[Fact]
+		public void RaceCarIsChosenOnTheEntryScreen()
+		{
+			Play.ToFactory();
+			AppData apdat = AppData.GetInstance();
+			// one car, already on the other row: nothing to choose
+			OpenEntry();
+			Play.Do("tap 124 95");
+			Play.Do("wait 10");
+			Assert.Contains("没有能参赛的赛车。", Play.Frame);
+			Page(1);
+			for (int i = 0; i < 4 && !Play.Frame.Contains("比赛一览"); i++)
+			{
+				Play.Do("key SOFT2");
+				Play.Do("wait 5");
+			}
+			// a second car in the garage is offered for the first row
+			Car second = new Car(0, apdat.NewCarId(), 0);
+			second.name_ = "二号车";
+			apdat.garage_.Add(second);
+			EntryFromList();
+			Play.Do("tap 124 95");
+			Play.Do("wait 10");
+			Assert.Contains("出场的赛车", Play.Frame);
+			Assert.Contains("二号车", Play.Frame);
+			// its first command takes this car for the row
+			Play.Do("tap 25 251");
+			Play.Do("wait 3");
+			Play.Do("tap 25 251");
+			Play.Do("wait 10");
+			Assert.Contains("登录出场者", Play.Frame);
+			Assert.Contains("text 124 95 二号车", Play.Frame);
+			Assert.Contains("text 124 162 樱花GT", Play.Frame);
 		}
 	}
 }

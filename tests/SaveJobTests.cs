@@ -44,6 +44,28 @@ namespace tests
 		}
 
 		[Fact]
+		public void SaveThatCannotBeWrittenIsReported()
+		{
+			OpenSystemMenu();
+			string dir = System.Environment.GetEnvironmentVariable("GAME_SAVE_DIR");
+			string file = System.IO.Path.GetTempFileName();
+			try
+			{
+				System.Environment.SetEnvironmentVariable("GAME_SAVE_DIR", System.IO.Path.Combine(file, "save"));	// under a file
+				Play.Tap("存档");
+				Play.Do("wait 3");
+				Assert.Contains("存档失败【", Play.Frame);	// and the exception
+				Play.Tap("明白。");
+				Assert.DoesNotContain("存档失败", Play.Frame);
+			}
+			finally
+			{
+				System.Environment.SetEnvironmentVariable("GAME_SAVE_DIR", dir);
+				System.IO.File.Delete(file);
+			}
+		}
+
+		[Fact]
 		public void BuildingIsAutoSavedWithoutTheSaveScreen()
 		{
 			Play.ToFactory();

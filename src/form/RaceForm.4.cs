@@ -558,6 +558,8 @@ namespace form
 				exps.Add(AppData.ClampMin(exp, 1));
 				// 走った車の分析データ（分析性能 100 で経験値 1 につき 1000、車库の「分析」が使う）
 				h.car_.analyze_ += AppData.ClampMin(exp, 1) * h.car_.GetSpeck(CarData.SPECK_ANALYSIS, true, true) * 10;
+				// 分析のタッチガイド（イベント 219、41,7 が調べる）はこの車を指す
+				apdat_.save_.ints[90] = h.car_.id_;
 			}
 			experience_ = exps.ToArray();
 			lvupList_ = new int[experience_.Length];

@@ -239,11 +239,11 @@ namespace form{
 			if(canvas_.CheckKeyPulse(TOUCH_TO_NEXT)){
 				if(switch1_){
 					var  store = game.Store.GetInstance();
-					int  ln    = apdat_.audienceGifts_.Count;
-					// Every pending gift is added to the store with its opt_[0] value. An item
+					int  ln    = ary1_.Size();
+					// Every row shown (same items merged) is added to the store with its opt_[0] value. An item
 					// passing Check(256) and not already on sale starts a shop sale.
 					for(int i = 0; i < ln; i++){
-						game.DataPack present = (game.DataPack)apdat_.audienceGifts_[i][1];
+						game.DataPack present = (game.DataPack)((object[])ary1_.ElementAt(i))[1];
 						var item = present.Get<data.ItemData>();
 						store.Add(item, present.opt_[0]);
 						if(item.Check(256) && !item.shopSale_){
