@@ -120,19 +120,25 @@ namespace tests
 			Play.Do("wait 3");
 			Play.Do("key 1048576");
 			Play.Do("wait 10");
-			Assert.True(Play.Frame.Contains("开发新车"), Play.Last);
+			Assert.Contains("开发新车", Play.Frame);
 			Assert.Equal(100, apdat.save_.lngs[0]);
 			Assert.Equal(0, car.color_);
 		}
+
 		/// <summary>From the factory, the car shop's 标准引擎 (on sale from the start) into the store; back to the factory.</summary>
 		internal static void BuyEngine()
+		{
+			BuyPart("标准引擎");
+		}
+
+		private static void BuyPart(string name)
 		{
 			Play.Do("key SOFT1");
 			Play.Do("wait 3");
 			Play.Choose("汽车商店", "出售持有物");
 			for (int i = 0; i < 2 && !Store.GetInstance().GetStocks().Exists(d => d.type_ == DataPack.TYPE_PARTS); i++)
 			{
-				Play.Tap("标准引擎");
+				Play.Tap(name);
 				Play.Do("wait 10");
 			}
 			Play.Do("key SOFT2");
@@ -141,6 +147,60 @@ namespace tests
 			{
 				Page(1);
 			}
+		}
+
+		/// <summary>From the factory: the camera to the garage building (车库), its info, its car (TYPE_GARAGE).</summary>
+		private static void GarageCar()
+		{
+			for (int i = 0; i < 5; i++) Play.Do("key RIGHT");
+			for (int i = 0; i < 6; i++) Play.Do("key DOWN");
+			Play.Do("wait 1");
+			Play.Do("tap 140 67");
+			Play.Do("wait 5");
+			Play.Do("key 1048576");
+			Play.Do("wait 10");
+			Assert.Contains("潜力", Play.Frame);
+		}
+
+		/// <summary>On the garage list: the car row opens the car (TYPE_GARAGE); its 5th command is 出售.</summary>
+		private static void TapSell()
+		{
+			for (int i = 0; i < 2 && !Play.Frame.Contains("潜力"); i++)
+			{
+				Play.Do("tap 100 40");
+				Play.Do("wait 5");
+			}
+			Assert.Contains("潜力", Play.Frame);
+			Play.Do("tap 193 251");
+			Play.Do("wait 3");
+			Play.Do("tap 193 251");
+			Play.Do("wait 10");
+		}
+
+		[Fact]
+		public void LockIconLocksTheChosenCar()
+		{
+			Play.ToFactory();
+			AppData apdat = GarageList();
+			Car car = apdat.garage_[0];
+			TapIcon(1, 2);
+			Assert.True(car.lock_);
+			// a locked car is not offered for sale: the garage's 出售 command (the 5th) does nothing
+			TapSell();
+			Assert.DoesNotContain("出售吗", Play.Frame);
+			Assert.True(apdat.SaveGame());
+			Play.Start(keepSaves: true);
+			Play.Tap("继续游戏");
+			Play.WaitFor("GameForm");
+			Page(3);
+			apdat = GarageList();
+			car = apdat.garage_[0];
+			Assert.True(car.lock_);
+			// unlocked, the same command asks about the sale
+			TapIcon(1, 2);
+			Assert.False(car.lock_);
+			TapSell();
+			Assert.Contains("出售吗", Play.Frame);
 		}
 
 		[Fact]
@@ -154,13 +214,7 @@ namespace tests
 			Parts parts = Store.GetInstance().GetStocks().Find(d => d.type_ == DataPack.TYPE_PARTS).Get<Parts>();
 			Assert.Equal("标准引擎", parts.GetName());
 			// the garage building, its car, the first part slot
-			for (int i = 0; i < 5; i++) Play.Do("key RIGHT");
-			for (int i = 0; i < 6; i++) Play.Do("key DOWN");
-			Play.Do("wait 1");
-			Play.Do("tap 140 67");
-			Play.Do("wait 5");
-			Play.Do("key 1048576");
-			Play.Do("wait 10");
+			GarageCar();
 			// the tyre slot: no tyre in the store
 			Play.Do("tap 57 230");
 			Play.Do("wait 5");
@@ -279,7 +333,7 @@ namespace tests
 			Assert.Equal(data.id_, group.mecCar_);
 			Assert.Equal(0, group.mecCarTune_);
 			Assert.Equal(10, apdat.save_.ints[21]);
-			Assert.True(Play.Frame.Contains("开发新车"), Play.Frame);
+			Assert.Contains("开发新车", Play.Frame);
 		}
 		[Fact]
 		public void NitroIsChargedIntoTheCarsTank()
@@ -287,27 +341,8 @@ namespace tests
 			Play.ToFactory();
 			AppData apdat = AppData.GetInstance();
 			apdat.itemData_[305].ChangeState(ItemData.STATE_COMPLETE);
-			Play.Do("key SOFT1");
-			Play.Do("wait 3");
-			Play.Choose("汽车商店", "出售持有物");
-			for (int i = 0; i < 2 && !Store.GetInstance().GetStocks().Exists(d => d.type_ == DataPack.TYPE_PARTS); i++)
-			{
-				Play.Tap("小型硝化罐");
-				Play.Do("wait 10");
-			}
-			Play.Do("key SOFT2");
-			Play.Do("wait 5");
-			for (int i = 0; i < 8 && Play.Frame.Contains("对话窗口"); i++)
-			{
-				Page(1);
-			}
-			for (int i = 0; i < 5; i++) Play.Do("key RIGHT");
-			for (int i = 0; i < 6; i++) Play.Do("key DOWN");
-			Play.Do("wait 1");
-			Play.Do("tap 140 67");
-			Play.Do("wait 5");
-			Play.Do("key 1048576");
-			Play.Do("wait 10");
+			BuyPart("小型硝化罐");
+			GarageCar();
 			// the tank goes into a free slot; then the nitro command (the first of the row)
 			Play.Do("tap 107 230");
 			Play.Do("wait 5");

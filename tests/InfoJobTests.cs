@@ -255,13 +255,13 @@ namespace tests
 			{
 				seen += Play.Do("wait 20");
 			}
-			Assert.Contains("赛车的分析数据", seen);
 			Assert.Equal(car.id_, apdat.save_.ints[90]);
 			for (int i = 0; i < 10 && Play.Frame.Contains("对话窗口"); i++)
 			{
-				Play.Do("key 1048576");
-				Play.Do("wait 10");
+				seen += Play.Do("key 1048576");
+				seen += Play.Do("wait 10");
 			}
+			Assert.Contains("赛车的分析数据已经攒够了。", seen);
 			Assert.True(apdat.SaveGame());
 			Play.Start(keepSaves: true);
 			Play.Tap("继续游戏");

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace tests
 {
-	/// <summary>Online match and rival races (issue 22) and friends (issue 23), played through the Player.</summary>
+	/// <summary>Online match and rival races (issue 22), played through the Player; friends are in FriendJobTests.</summary>
 	public class OnlineJobTests
 	{
 		/// <summary>Main menu > 比赛 (TYPE_ENTRY_LIST), talks paged away.</summary>

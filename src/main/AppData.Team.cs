@@ -200,6 +200,7 @@ namespace main
 				if (h != null && h.belong_ == group)
 				{
 					allHumans_.RemoveElementAt(i);
+					humans_[group].Remove(h);
 				}
 			}
 		}
@@ -367,6 +368,12 @@ namespace main
 			if (carData == null && data is Car)
 			{
 				carData = ((Car)data).GetData();
+			}
+			// a kit row of TYPE_CREATE_CAR (the garage list's kit tab): its car, built from the kit
+			if (carData == null && data is CarKit)
+			{
+				carData = ((CarKit)data).GetData();
+				kit = kit ?? (CarKit)data;
 			}
 			if (carData == null)
 			{

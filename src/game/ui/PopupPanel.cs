@@ -195,7 +195,7 @@ namespace game.ui
 		private bool Decide(PopupType type)
 		{
 			form.SubForm owner = kairo.unity.form.FormManager.GetInstance().GetTopForm() as form.SubForm;
-			if (owner != null && owner.type_ == form.SubForm.TYPE_GARAGE_LIST && (type == PopupType.Paint || type == PopupType.Tune))
+			if (owner != null && owner.type_ == form.SubForm.TYPE_GARAGE_LIST && (type == PopupType.Paint || type == PopupType.Tune || type == PopupType.Lock))
 			{
 				return DecideGarage(owner, type);
 			}
@@ -225,11 +225,33 @@ namespace game.ui
 
 		/// <summary>
 		/// The garage list's paint icon opens the paint screen of the car chosen on its car tab; the tune
-		/// icon opens the list of car models to improve.
+		/// icon opens the list of car models to improve; the lock icon locks or unlocks the chosen car, kit
+		/// or part (a locked one is not sold nor used up as material).
 		/// </summary>
 		private bool DecideGarage(form.SubForm owner, PopupType type)
 		{
 			form.SubForm f;
+			if (type == PopupType.Lock)
+			{
+				if (owner.page_ == 0 && owner.list1_.Length > 0 && owner.list1_[owner.select_] >= 0)
+				{
+					Car car = this.apdat_.garage_[owner.list1_[owner.select_]];
+					car.lock_ = !car.lock_;
+				}
+				else if (owner.page_ > 0 && owner.select_ < owner.dataTable_[owner.page_ - 1].List.Count)
+				{
+					DataPack pack = owner.dataTable_[owner.page_ - 1].List[owner.select_];
+					if (pack.type_ == DataPack.TYPE_PARTS)
+					{
+						pack.Get<Parts>().lock_ = !pack.Get<Parts>().lock_;
+					}
+					else
+					{
+						pack.Get<CarKit>().lock_ = !pack.Get<CarKit>().lock_;
+					}
+				}
+				return false;
+			}
 			if (type == PopupType.Tune)
 			{
 				f = new form.SubForm(form.SubForm.TYPE_TUNE_MACHINE_LIST);
