@@ -21,13 +21,7 @@ namespace tests
 		/// <summary>A new game, its first talks done, in the treasure shop (宝物商店 on the shop panel).</summary>
 		private static void OpenTreasureShop()
 		{
-			Play.NewGame();
-			Play.Do("wait 60");
-			for (int i = 0; i < 8; i++)
-			{
-				Play.Do("key SELECT");
-			}
-			Play.Do("wait 10");
+			Play.ToFactory();
 			Play.Do("key SOFT1");
 			Play.Do("wait 3");
 			Play.Do("tap 150 200");
@@ -57,7 +51,7 @@ namespace tests
 			Play.Tap("徽章袋");
 			Play.Tap("徽章袋");
 			Play.Do("wait 10");
-			Assert.Contains("无法连接至Play商店，", Play.Frame);	// the store is not reached: TYPE_BUY_BILLING_ITEM closes
+			Assert.Contains("请确认账号。", Play.Frame);	// the store is not reached: TYPE_BUY_BILLING_ITEM closes
 			Play.Tap("明白。");
 			ClearTalks();	// the keeper's words on paid goods (first time)
 			Play.Do("wait 5");
@@ -89,7 +83,7 @@ namespace tests
 				ClearTalks();
 				Play.Do("wait 5");
 				Assert.Contains("彩票店", Play.Frame);
-				Assert.DoesNotContain("无法连接至Play商店，", Play.Frame);	// TYPE_BUY_BILLING_ITEM never opened
+				Assert.DoesNotContain("请确认账号。", Play.Frame);	// TYPE_BUY_BILLING_ITEM never opened
 			}
 			finally
 			{

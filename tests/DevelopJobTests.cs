@@ -204,5 +204,98 @@ namespace tests
 			Assert.Contains("研究数据不足。", Play.Frame);
 			Assert.DoesNotContain("研究团队", Play.Frame);
 		}
+
+		[Fact]
+		public void PartResearchedAtTheLaboratoryStandsInTheStore()
+		{
+			AppData apdat = Laboratory();
+			ItemData plan = apdat.itemData_[306];	// 赛车电脑开发: its script gives part 5 (赛车电脑)
+			for (int i = 0; i < 4; i++)
+			{
+				Play.Do("key DOWN");
+				Play.Do("wait 2");
+			}
+			Assert.Contains("辅助驾驶。", Play.Frame);	// the part's data under the list
+			Play.Tap("赛车电脑开发");
+			Play.Do("wait 10");
+			for (int i = 0; i < 6 && plan.state_ != ItemData.STATE_RESEARCH; i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 10");
+			}
+			PageUntil("菜单");
+			apdat.groups_[0].mecProgress_ = plan.GetResearchProgressMax();
+			Play.Do("wait 2");
+			Assert.Contains("获得部件", Play.Frame);
+			PageUntil("菜单");
+			Assert.Equal(ItemData.STATE_COMPLETE, plan.state_);
+			Assert.Contains(apdat.salePartsList_, p => p.GetData().id_ == 5);
+
+			// the store lists it with the performance of its data; a save keeps it
+			Play.Tap("仓库");
+			Play.Do("wait 3");
+			Play.Do("key 1048576");
+			Play.WaitFor("赛车电脑");
+			Assert.Contains("text 63 186 驾驶\ntext 98 186 10\n", Play.Frame);
+			Assert.True(apdat.SaveGame());
+			Play.Start(keepSaves: true);
+			Play.Tap("继续游戏");
+			Play.WaitFor("GameForm");
+			game.Parts part = game.Store.GetInstance().stock_.Select(d => d.Get<game.Parts>()).Single(p => p != null);
+			Assert.Equal(5, part.GetData().id_);
+			Assert.Equal(10, part.GetPerformance(data.PartsData.PERID_DRIVE_ASSIST));
+		}
+
+		[Fact]
+		public void KitFromTheGarageListIsDevelopedIntoACar()
+		{
+			AppData apdat = Settled();
+			Play.Do("key SOFT1");
+			Play.Do("wait 3");
+			Play.Choose("汽车商店", "樱花GT");
+			for (int i = 0; i < 3 && game.Store.GetInstance().kits_.Count == 0; i++)
+			{
+				Play.Tap("樱花GT");
+				Play.Do("wait 5");
+			}
+			game.CarKit kit = game.Store.GetInstance().kits_[0].Get<game.CarKit>();
+			Play.Do("key SOFT2");
+			Play.Do("wait 5");
+			PageUntil("菜单");
+			long money = apdat.save_.lngs[0];
+			int cars = apdat.garage_.Count;
+			Play.Do("key SOFT1");
+			Play.Do("wait 3");
+			string row = Play.Frame.Split('\n').First(l => l.StartsWith("text 36 ") && l.EndsWith(" 车库"));
+			int y = (int)float.Parse(row.Split(' ')[2], System.Globalization.CultureInfo.InvariantCulture) + 4;
+			Play.Do("tap 40 " + y);
+			Play.Do("wait 3");
+			Play.Do("tap 40 " + y);
+			Play.Do("wait 10");
+			// the kit tab, its kit chosen: TYPE_CREATE_CAR with the kit goes straight to the drive
+			Play.Do("tap 75 2");
+			Play.Do("wait 10");
+			Play.Do("key 1048576");
+			Play.Do("wait 10");
+			PageUntil("选择驱动方式");
+			Play.Do("tap 39 149");
+			Play.Do("wait 3");
+			Play.Do("tap 39 149");
+			PageUntil("开发团队 1/4");
+			Play.Tap("交给这个团队");
+			PageUntil("委托设计车体的人");
+			Play.Tap("开始设计");
+			PageUntil("车体设计中");
+			for (int i = 0; i < 40 && !Play.Frame.Contains("完成"); i++)
+			{
+				Play.Do("wait 30");
+			}
+			PageUntil("开发中 : 樱花GT");
+			game.Car car = apdat.garage_[cars];
+			Assert.True(car.IsDevelop());
+			Assert.Same(kit, car.devKit_);
+			Assert.Empty(game.Store.GetInstance().kits_);
+			Assert.Equal(money - kit.GetPrice(), apdat.save_.lngs[0]);
+		}
 	}
 }

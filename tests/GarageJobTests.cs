@@ -334,6 +334,35 @@ namespace tests
 			Assert.Equal(0, group.mecCarTune_);
 			Assert.Equal(10, apdat.save_.ints[21]);
 			Assert.Contains("开发新车", Play.Frame);
+			// the work ends: its result screen raises the model's cars once, and counts the tune when closed
+			Car car = apdat.garage_[0];
+			int speed = car.GetSpeck(CarData.SPECK_SPEED);
+			int gain = data.GetSpeck(CarData.SPECK_SPEED, null, true, true);
+			data.tuneCount_[0]++;
+			gain = data.GetSpeck(CarData.SPECK_SPEED, null, true, true) - gain;
+			data.tuneCount_[0]--;
+			group.mecLastTime_ -= 24L * 60 * 60 * 1000;
+			for (int i = 0; i < 4 && !Play.Frame.Contains("forms GameForm:3\n"); i++)
+			{
+				Play.Do("key SOFT2");	// back to the factory, where the groups' work goes on
+				Play.Do("wait 5");
+			}
+			Play.WaitFor("车种的改良结果");
+			Assert.Equal(Group.WORK_NONE, group.mecWork_);
+			Play.Do("wait 100");
+			Play.Do("key 1048576");
+			Play.Do("wait 5");
+			Assert.DoesNotContain("车种的改良结果", Play.Frame);
+			Assert.Equal(1, data.tuneCount_[0]);
+			Assert.True(gain > 0);
+			Assert.Equal(speed + gain, car.GetSpeck(CarData.SPECK_SPEED));
+			Assert.True(apdat.SaveGame());
+			Play.Start(keepSaves: true);
+			Play.Tap("继续游戏");
+			Play.WaitFor("GameForm");
+			apdat = AppData.GetInstance();
+			Assert.Equal(1, apdat.carData_[0].tuneCount_[0]);
+			Assert.Equal(speed + gain, apdat.garage_[0].GetSpeck(CarData.SPECK_SPEED));
 		}
 		[Fact]
 		public void NitroIsChargedIntoTheCarsTank()

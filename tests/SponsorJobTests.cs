@@ -215,5 +215,45 @@ namespace tests
 			Assert.Equal(1, sponsor.rewardsGet_);
 			Assert.Equal(stock + sponsor.rewards_[0][1], reward.GetStock());
 		}
+
+		/// <summary>设施一览 > 事务所 > 设施情报 > SELECT: the office's contract screen.</summary>
+		private static void OfficeContract()
+		{
+			FactoryJobTests.Office("设施一览");
+			Play.Tap("事务所");
+			Play.Do("wait 3");
+			Play.Tap("事务所");
+			Play.Do("wait 5");
+			Play.Do("key SELECT");
+			Play.Do("wait 5");
+			Assert.Contains("与赞助商签约", Play.Frame);
+		}
+
+		[Fact]
+		public void NewSponsorContractCannotBeChangedBeforeItsPayDay()
+		{
+			AppData apdat = Factory();
+			SponsorData sponsor = apdat.sponsorData_[0];
+			apdat.SponsorContract(sponsor, apdat.mapFactory_.modelBuildings_[221][0]);
+			OfficeContract();
+			Assert.Contains("在周一前无法变更。", Play.Frame);
+			Assert.DoesNotContain("解除契约", Play.Frame);
+			Play.Do("key SOFT2");
+			Play.Do("wait 5");
+			Play.Do("key SOFT2");
+			Play.Do("wait 5");
+
+			// the pay day lifts the lock
+			apdat.save_.lngs[23] -= 8L * AppData.MILLISPERDAY;
+			for (int i = 0; i < 10 && !Play.Frame.Contains("接受"); i++)
+			{
+				Play.Do("wait 10");
+			}
+			Play.Tap("接受");
+			Play.Do("wait 10");
+			Assert.False(sponsor.cancelLock_);
+			OfficeContract();
+			Assert.Contains("解除契约", Play.Frame);
+		}
 	}
 }

@@ -77,7 +77,7 @@ namespace game
 			this.speck_		=	new int[CarData.SPECK_END];
 			for (int i = 0; data != null && i < this.speck_.Length; i++)
 			{
-				this.speck_[i]	=	data.GetSpeck(i, this.GetDrive(), false, true);
+				this.speck_[i]	=	data.GetSpeck(i, this.GetDrive(), true, true);
 			}
 			this.durability_	=	this.speck_[CarData.SPECK_DURABILITY];
 			this.durabilityRecord_	=	this.durability_;
@@ -190,8 +190,8 @@ namespace game
 		}
 
 		/// <summary>
-		/// The car's performance: its base values (speck_), with growth (level, tuning, evolution
-		/// grade) and with the equipped parts and the drive bonus of the race.
+		/// The car's performance: its base values (speck_, with the model's tunes baked in), with growth
+		/// (level, evolution grade) and with the equipped parts and the drive bonus of the race.
 		/// </summary>
 		public int GetSpeck(int speckId, bool growth = true, bool equip = true)
 		{
@@ -201,7 +201,6 @@ namespace game
 			{
 				value += data.GetSpeckLevelBonus(speckId, this.level_);
 				value += data.GetSpeckEvolutionBonus(speckId, this.grade_);
-				value += data.GetSpeckTuneBonus(speckId);
 				if (Array.IndexOf(CarData.EVOL_SPECKS, speckId) != -1)
 				{
 					value += value * Parts.GetReinforce(data.bodyStyle_) / 100;

@@ -577,8 +577,12 @@ namespace game
 					break;
 				case WORK_TUNE:
 				{
-					CarData car = apdat_.carData_[this.mecCar_];
-					car.tuneCount_[this.mecCarTune_]	=	AppData.ClampMax(car.tuneCount_[this.mecCarTune_] + 1, car.GetTuneMax());
+					// 改良結果の画面 (TYPE_TUNEUPD_MACHINE) が車種のクルマに改良を反映し、閉じるときに tuneCount_ を足す
+					SubForm form = new SubForm(SubForm.TYPE_TUNEUPD_MACHINE);
+					form.arg1_	=	this.id_;
+					form.arg2_	=	this.mecCar_;
+					form.arg3_	=	this.mecCarTune_;
+					apdat_.Push(form);
 					break;
 				}
 				case WORK_ANALYSIS:

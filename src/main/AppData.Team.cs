@@ -667,6 +667,8 @@ namespace main
 		public void SponsorContract(SponsorData sponsor, game.map.Building building)
 		{
 			sponsor.state_ = SponsorData.STATE_CONTRACT;
+			// 次の支払日まで変更できない (TYPE_SPONSOR_PAY_Init が解く)
+			sponsor.cancelLock_ = true;
 			if (building != null)
 			{
 				building.sponsor_ = sponsor.id_;
