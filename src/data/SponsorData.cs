@@ -18,7 +18,6 @@ namespace data
 		public const int STATE_CONTRACT = 2;
 
 		public const int BENEFIT_NONE  = 0;
-		public const int BENEFIT_MONEY = 1;
 		public const int BENEFIT_ITEM  = 2;
 
 		/** 業種 */
@@ -190,10 +189,6 @@ namespace data
 		/** 契約特典の説明、特典なしならnull */
 		public string GetBenefitExplain()
 		{
-			if (benefitType_ == BENEFIT_MONEY)
-			{
-				return MyFormBase.LT("每周<0>", MyFormBase.YEN(benefitValue_));
-			}
 			if (benefitType_ == BENEFIT_ITEM)
 			{
 				ItemData item = apdat_.itemData_[benefitContents_];
