@@ -105,6 +105,9 @@ namespace tests
 			Assert.Equal(ItemData.STATE_COMPLETE, plan.state_);
 			Assert.Equal(1, apdat.chipModels_[225].state_);
 			Assert.Equal(game.Group.WORK_NONE, apdat.groups_[0].mecWork_);
+			Play.Do("wait 30");
+			Assert.Contains("新的设施", Play.Frame);	// TYPE_GETITEM shows the plan
+			Assert.Contains("设计所", Play.Frame);
 		}
 
 		[Fact]

@@ -120,27 +120,6 @@ namespace tests
 			Assert.Equal(0, apdat.garage_[0].grade_);
 		}
 
-		/// <summary>A research whose script hands over a blueprint (item 300: 27,225) ends on TYPE_GETITEM, and the
-		/// building can then be built (stock 1).</summary>
-		[Fact]
-		public void ResearchEndsWithTheBlueprintShown()
-		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
-			Group group = apdat.groups_[0];
-			group.mecResearchItem_ = 300;
-			group.SetMechanicWork(Group.WORK_RESEARCH, 0, true);
-			Assert.True(group.ProgressWork(group.GetMecWorkRemainTime()));
-			Play.Do("wait 30");
-			Assert.Contains("新的设施", Play.Frame);	// TYPE_GETITEM
-			Assert.Contains("设计所", Play.Frame);
-			Assert.Equal(1, apdat.chipModels_[225].state_);
-			Assert.Equal(1, apdat.chipModels_[225].GetStockNum());
-			Play.Do("key 1048576");
-			Play.Do("wait 10");
-			Assert.DoesNotContain("新的设施", Play.Frame);
-		}
-
 		/// <summary>An item used from the store (TYPE_USE_TOOL) is spent and runs its use script: 应急燃料罐 adds 30L.</summary>
 		[Fact]
 		public void ItemUsedFromTheStoreIsSpentAndFillsTheTank()

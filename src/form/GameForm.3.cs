@@ -30,6 +30,8 @@ namespace form
 		private const int TOUCH_MAP = 60;
 		private const int TOUCH_FACTORY_INFO = 61;
 		private const int PASSER_MAX = 5;
+		private const int PASSERS = 5;	// 通行人の apdat_.humans_ の番号（0..3 は班、4 はﾁﾝﾄﾞﾝ屋）
+		private const int MEMBER_SPACE = 8;
 		private const int FLAG_BUILDING = 64;
 		private const int FLAG_REMOVABLE = 256;
 		private const int FLAG_ROAD = 2097152;
@@ -142,6 +144,10 @@ namespace form
 				ResetCursor();
 				ResetCamera();
 				UpdateFactoryObjects();
+				// 班の人（新しいゲーム・続きから・レースの後は誰もいない）
+				foreach (Group group in apdat_.groups_)
+					if (apdat_.humans_[group.id_].Size() == 0)
+						apdat_.ResetRoomObjects(group.id_);
 			}
 			if (state_ >= 6)
 				SetStateSoftLabel(state_);	// 建設・道路・撤去・移設のモードへ（メニューを閉じて戻った）
@@ -456,15 +462,15 @@ namespace form
 		/// 通行人を出す
 		public void Appear()
 		{
-			if (apdat_.mapFactory_ == null || apdat_.humans_[0].Size() >= PASSER_MAX || Util.Random(200) != 0)
+			if (apdat_.mapFactory_ == null || apdat_.humans_[PASSERS].Size() >= PASSER_MAX || Util.Random(200) != 0)
 				return;
 			if (apdat_.characters_ == null || apdat_.characters_.Length == 0)
 				return;
 			Human h = new Human(Human.TYPE_CHARA, Util.Random(apdat_.characters_.Length));
-			h.belong_ = 0;
+			h.belong_ = PASSERS;
 			SetPasserRoute(h);
 			h.leave_ = true;
-			apdat_.humans_[0].AddElement(h);
+			apdat_.humans_[PASSERS].AddElement(h);
 			apdat_.allHumans_.AddElement(h);
 		}
 
@@ -522,6 +528,21 @@ namespace form
 			apdat_.allHumans_.Remove(h);
 			if (0 <= h.belong_ && h.belong_ < apdat_.humans_.Length)
 				apdat_.humans_[h.belong_].Remove(h);
+		}
+
+		/// 班の人：工場の入口（建物の最初のマス）から工場の中の班のマスへ歩き、そこに立つ（n 人目は横にずれる）
+		public void SetMemberRoute(Human h, int n)
+		{
+			Building factory = apdat_.mapFactory_ == null ? null : apdat_.mapFactory_.GetFactoryChip();
+			if (factory == null)
+				return;
+			MapChipF[][] cells = factory.mapchips_;
+			MapChipF from = cells[0][0];
+			MapChipF to = cells[cells.Length - 1][h.belong_ % cells[0].Length];
+			h.x_ = from.GetDrawX();
+			h.y_ = from.GetDrawY();
+			h.route_.Clear();
+			h.route_.Add(new float[] { to.GetDrawX() + n * MEMBER_SPACE, to.GetDrawY() });
 		}
 
 		/// 工場の前の道を左端から右端へ歩く

@@ -190,7 +190,7 @@ namespace main
 		}
 
 		/// <summary>
-		/// 作業班の部屋の人を作り直させます
+		/// 作業班の部屋の人を作り直します: 班の人 (ドライバーとメカニック) が工場の中の班の場所へ歩きます
 		/// </summary>
 		public void ResetRoomObjects(int group)
 		{
@@ -202,6 +202,15 @@ namespace main
 					allHumans_.RemoveElementAt(i);
 					humans_[group].Remove(h);
 				}
+			}
+			Character[] members = groups_[group].GetMembers();
+			for (int n = 0; n < members.Length; n++)
+			{
+				Human h = new Human(Human.TYPE_CHARA, members[n].id_);
+				h.belong_ = group;
+				frmGame_.SetMemberRoute(h, n);
+				humans_[group].AddElement(h);
+				allHumans_.AddElement(h);
 			}
 		}
 
