@@ -131,27 +131,8 @@ namespace tests
 			Assert.Equal(ItemData.STATE_COMPLETE, item.state_);
 			Assert.Equal(Group.WORK_NONE, group.mecWork_);
 
-			// a tune of a car model raises the cars of that model
 			Car car = apdat.garage_[0];
-			CarData data = car.GetData();
-			int speed = car.GetSpeck(CarData.SPECK_SPEED);
-			group.SetMechanicWork(Group.WORK_TUNE, 0, true);
-			group.mecCar_ = data.id_;
-			group.mecCarTune_ = 0;
-			Assert.False(group.ProgressWork(0));
-			Assert.True(group.ProgressWork(group.GetMecWorkRemainTime()));
-			// its screen (车种的改良结果) bakes the tune into the model's cars; closing it counts the tune (GarageJobTests plays it)
 			kairo.unity.form.FormManager forms = kairo.unity.form.FormManager.GetInstance();
-			form.SubForm tune = (form.SubForm)forms.GetTopForm();
-			forms.Pop(tune);
-			Assert.Equal(form.SubForm.TYPE_TUNEUPD_MACHINE, tune.type_);
-			Assert.Equal(data.id_, tune.arg2_);
-			Assert.Equal(0, data.tuneCount_[0]);
-			int tuned = car.GetSpeck(CarData.SPECK_SPEED);
-			Assert.True(tuned > speed);
-			data.tuneCount_[0]++;	// as the screen's close does: the tune counts once
-			Assert.Equal(tuned, car.GetSpeck(CarData.SPECK_SPEED));
-			Assert.Equal(tuned, new Car(0, -1, data.id_, car.drive_).GetSpeck(CarData.SPECK_SPEED));	// new cars of the model come tuned
 
 			// an analysis turns the car's gathered data into research points
 			car.analyze_ = 50000;

@@ -356,6 +356,7 @@ namespace tests
 			Assert.Equal(1, data.tuneCount_[0]);
 			Assert.True(gain > 0);
 			Assert.Equal(speed + gain, car.GetSpeck(CarData.SPECK_SPEED));
+			Assert.Equal(speed + gain, new Car(0, -1, data.id_, car.drive_).GetSpeck(CarData.SPECK_SPEED));	// new cars of the model come tuned
 			Assert.True(apdat.SaveGame());
 			Play.Start(keepSaves: true);
 			Play.Tap("继续游戏");

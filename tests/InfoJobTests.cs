@@ -339,39 +339,12 @@ namespace tests
 			Play.Do("wait 120");
 			Assert.Empty(driver.route_);	// arrived at the group's place in the factory
 
-			// the mechanic is laid off: the group's figures are made again for its members
-			Play.Do("key SOFT1");
-			Play.Do("wait 3");
-			Play.Tap("第1班 待机中");
-			Play.Do("wait 5");
-			Play.Do("tap 200 232");
-			Play.Do("wait 6");
-			Play.Do("tap 176 224");
-			Play.Do("wait 10");
-			for (int i = 0; i < 2 && !Play.Frame.Contains("解雇 2/4"); i++)
-			{
-				Play.Tap("田中健");
-				Play.Do("wait 5");
-			}
-			Play.Do("key 1048576");
-			Play.Do("wait 10");
-			for (int i = 0; i < 2 && apdat.characters_[3].team_ != null; i++)
-			{
-				Play.Do("tap 78 135");
-				Play.Do("wait 10");
-			}
-			Assert.Null(apdat.characters_[3].team_);
-			Assert.Null(apdat.SearchHuman(3));
-			Assert.NotSame(driver, apdat.SearchHuman(group.driver_));
-			Assert.Equal(1, apdat.humans_[0].Size());
-
 			// a load makes them again
 			Assert.True(apdat.SaveGame());
 			Play.Start(keepSaves: true);
 			Play.Tap("继续游戏");
 			Play.WaitFor("GameForm");
-			Assert.NotNull(AppData.GetInstance().SearchHuman(group.driver_));
-			Assert.Null(AppData.GetInstance().SearchHuman(3));
+			Assert.Equal(group.GetMembers().Length, AppData.GetInstance().humans_[0].Size());
 		}
 
 		/// <summary>Opens the garage building on the factory map.</summary>

@@ -293,6 +293,7 @@ namespace tests
 			}
 			Assert.Null(apdat.characters_[3].team_);
 			Assert.Equal(0, apdat.groups_[0].mechanic_.Size());
+			Assert.Equal(1, apdat.humans_[0].Size());	// the group's figures are made again: the driver alone
 		}
 	}
 }

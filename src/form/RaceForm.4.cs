@@ -174,6 +174,8 @@ namespace form
 			apdat_.mapRace_.Setup(entry_.GetStage(), entry_.IsReverse());
 			audienceMan_.Create(apdat_.mapRace_);
 			apdat_.LoadMapResource(apdat_.mapRace_);
+			// RaceForm.Finish releases the race pack after each race
+			apdat_.resRace_ = new kairo.unity.ui.ResourceManager("race_img.inf", "race_seb.inf", null, null, null, null, null);
 			MakeRacers();
 			mode_ = -1;
 			ChangeState(0);
@@ -478,6 +480,13 @@ namespace form
 				}
 			}
 			bestPlayer_ = playerRank;
+			// チームの通算成績 (队伍情报 の「<0>战<1>胜」= save_.ints[50] / [51])
+			if (playerRank != -1)
+			{
+				apdat_.save_.ints[50]++;
+				if (playerRank == 0)
+					apdat_.save_.ints[51]++;
+			}
 
 			// 資格証の試験：自分の一番速い車が合格時間以内なら合格
 			if (entry_.type_ == EntryData.TYPE_LICENSE && playerRank != -1)

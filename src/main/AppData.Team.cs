@@ -231,7 +231,7 @@ namespace main
 			for (int i = 0; i < allHumans_.Size(); i++)
 			{
 				Human h = allHumans_.ElementAt(i) as Human;
-				if (h != null && h.type_ != Human.TYPE_CAR && h.characterIndex_ == charaId)
+				if (h != null && h.type_ != Human.TYPE_CAR && h.characterIndex_ == charaId && h.belong_ < GROUP_MAX)	// a team member, not a passer
 				{
 					return h;
 				}

@@ -185,7 +185,7 @@ namespace main
 			string[] ary = args.Split('\t');
 			for (int i = 0; i < ary.Length; i++)
 			{
-				text = text.Replace("<" + i + ">", ary[i]);
+				text = text.Replace("<" + i + ">", ary[i]).Replace("{" + i + "}", ary[i]);
 			}
 			return text;
 		}

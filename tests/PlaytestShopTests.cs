@@ -1,0 +1,47 @@
+using main;
+using Xunit;
+
+namespace tests
+{
+	/// <summary>Regressions found by playing longer mixed sessions (playtester q2, notes/playtest.md).</summary>
+	public class PlaytestShopTests
+	{
+		/// <summary>A race run to its end counts in the team's totals that 本部 > 队伍情报 shows as 「<0>战<1>胜」
+		/// (save_.ints[50] / [51]; nothing wrote them, so the screen kept 0战0胜 after a won race).</summary>
+		[Fact]
+		public void RaceRunCountsInTheTeamsRecordOfTheTeamInfo()
+		{
+			Play.ToFactory();
+			AppData apdat = AppData.GetInstance();
+			Play.Do("key SOFT1");
+			Play.Do("wait 3");
+			Play.Choose("比赛", "对话窗口");
+			for (int i = 0; i < 5 && Play.Frame.Contains("对话窗口"); i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 5");
+			}
+			Play.Tap("樱町新人赛");
+			Play.Tap("樱町新人赛");
+			Play.Do("wait 5");
+			Play.Do("key 1048576");
+			Play.WaitFor("登录出场者");
+			Play.Do("key 1048576");
+			Play.Do("wait 5");
+			Play.Tap("参赛");
+			Play.Tap("参赛");
+			Play.WaitFor("RaceForm");
+			for (int i = 0; i < 200 && !(i > 5 && Play.Frame.Split('\n')[0].EndsWith("forms GameForm:3")); i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 20");
+			}
+			int wins = apdat.entryData_[0].highRank_ == 0 ? 1 : 0;
+			Assert.Equal(1, apdat.save_.ints[50]);
+			Assert.Equal(wins, apdat.save_.ints[51]);
+
+			FactoryJobTests.Office("队伍情报");
+			Assert.Contains("1战" + wins + "胜", Play.Frame);
+		}
+	}
+}
