@@ -70,7 +70,7 @@ namespace tests
 			car.color_ = 0;
 			long money = apdat.save_.lngs[0];
 			TapIcon(0, 2);
-			Assert.Contains("涂装 1/6", Play.Frame);
+			Assert.Contains("涂装 1/9", Play.Frame);
 			Play.Do("key RIGHT");
 			Play.Do("key RIGHT");
 			Play.Do("wait 3");

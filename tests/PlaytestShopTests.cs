@@ -43,5 +43,25 @@ namespace tests
 			FactoryJobTests.Office("队伍情报");
 			Assert.Contains("1战" + wins + "胜", Play.Frame);
 		}
+
+		/// <summary>The team registration's colour grid (TYPE_CAR_COLOR_SELECT, 3 x 3) offers 9 colours: its last cell
+		/// threw every frame in the registration's draw while the game had only 6 team colours.</summary>
+		[Fact]
+		public void LastCellOfTheColourGridIsATeamColour()
+		{
+			Play.Start();
+			Play.Tap("新游戏");
+			Play.Do("tap 60 150");	// 队伍颜色
+			Play.Do("wait 5");
+			Play.Do("tap 180 172");	// the bottom-right cell: the first tap selects it, the second decides
+			Play.Do("wait 3");
+			Play.Do("tap 180 172");
+			Play.Do("wait 5");
+			Assert.Contains("text 56 149 " + AppData.TEAMCOLOR_NAME[8], Play.Frame);
+			Play.Tap("继续 >>");
+			Play.Tap("开始游戏");
+			Play.WaitFor("GameForm");
+			Assert.Equal(8, AppData.GetInstance().garage_[0].color_);
+		}
 	}
 }

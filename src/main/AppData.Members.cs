@@ -137,6 +137,17 @@ namespace main
 			{
 				time = 0;
 			}
+			if (ceil)
+			{
+				// 最後の単位へ先に切り上げる (59分59.5秒 は 1小时、59分60秒 にしない)
+				int first = 0;
+				while (first < ms.Length - 1 && time / ms[first] == 0)
+				{
+					first++;
+				}
+				long unit = ms[Math.Min(first + units - 1, ms.Length - 1)];
+				time = (time + unit - 1) / unit * unit;
+			}
 			string text = string.Empty;
 			int count = 0;
 			for (int i = 0; i < ms.Length && count < units; i++)

@@ -321,6 +321,11 @@ namespace surface
 				}
 				int current = form.GetTouchValue(c.value, index);
 				form.SetTouchValue(c.value, index);
+				// a scroll bar keeps the selection (value type scroll_[2]) among the rows it shows
+				if (bar && !o.drag_ && o.scroll_.Length >= 3 && o.scroll_[2] != -1)
+				{
+					form.SetTouchValue(o.scroll_[2], System.Math.Min(System.Math.Max(form.GetTouchValue(o.scroll_[2], 0), index), index + o.scroll_[1] - 1));
+				}
 				// a value the form does not keep decides at once.
 				bool kept = form.GetTouchValue(c.value, index) == index;
 				decide = !bar && (flags & TouchOption.FLAG_VALUE_ONLY) == 0 && (current == index || !kept || (flags & TouchOption.FLAGS_DECIDE) != 0);
