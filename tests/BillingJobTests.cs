@@ -51,9 +51,10 @@ namespace tests
 			Play.Tap("徽章袋");
 			Play.Tap("徽章袋");
 			Play.Do("wait 10");
+			ClearTalks();	// the keeper's words on paid goods (first time)
+			Play.Do("wait 10");
 			Assert.Contains("请确认账号。", Play.Frame);	// the store is not reached: TYPE_BUY_BILLING_ITEM closes
 			Play.Tap("明白。");
-			ClearTalks();	// the keeper's words on paid goods (first time)
 			Play.Do("wait 5");
 			Assert.Contains("彩票店", Play.Frame);
 			Assert.Equal(medals, ap.GetMedal());

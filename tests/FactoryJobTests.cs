@@ -212,6 +212,12 @@ namespace tests
 			Assert.Equal(level + 1, tech.level_);
 			Assert.Equal(LaboTask.TYPE_NONE, task.type_);
 			Play.Do("wait 20");
+			Assert.Contains("的研究完成了！", Play.Frame);	// event 311: its talk, then the level-up screen
+			for (int i = 0; i < 4 && Play.Frame.Contains("对话窗口"); i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 10");
+			}
 			Assert.Contains("科技进化完毕", Play.Frame);
 
 			// a save keeps it

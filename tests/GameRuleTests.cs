@@ -143,8 +143,8 @@ namespace tests
 			group.SetCar(car);
 			group.SetMechanicWork(Group.WORK_ANALYSIS, 0, true);
 			Assert.True(group.ProgressWork(group.GetMecWorkRemainTime()));
-			// its screen (分析赛车) adds them and takes the car apart (InfoJobTests plays it)
-			form.SubForm analysis = (form.SubForm)forms.GetTopForm();
+			// its screen (分析赛车, shown after the research's screen) adds them and takes the car apart (InfoJobTests plays it)
+			form.SubForm analysis = (form.SubForm)forms.GetForm(forms.GetFormsNum() - 2);
 			forms.Pop(analysis);
 			Assert.Equal(form.SubForm.TYPE_ANALYSIS, analysis.type_);
 			Assert.Equal(research, analysis.value1_);

@@ -95,6 +95,10 @@ namespace tests
 			for (int i = 0; i < 20 && !Play.Frame.Contains("介绍赞助商"); i++)
 			{
 				Play.Do("wait 10");
+				if (Play.Frame.Contains("介绍赞助商"))
+				{
+					break;
+				}
 				Play.Do(Play.Frame.Contains("继续") ? "tap 120 180" : "key 1048576");
 			}
 			Assert.Contains("介绍赞助商", Play.Frame);

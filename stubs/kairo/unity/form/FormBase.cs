@@ -23,6 +23,9 @@ namespace kairo.unity.form
 
 		private int id_;
 		internal bool alive_;
+		// true once the form has been updated as the top form (FormManager.Push).
+		internal bool shown_;
+		internal FormBase parent_;
 
 		public FormBase(int id)
 		{

@@ -17,6 +17,8 @@ namespace kairo.unity.form
 		// a form uncovered by a Pop during the top form's Update resumes after that Update has returned.
 		private bool updating_;
 		private FormBase resumePending_;
+		// the form whose Init runs: forms pushed from it go above it.
+		private FormBase initing_;
 
 		public static FormManager GetInstance()
 		{
@@ -68,7 +70,8 @@ namespace kairo.unity.form
 			return Push(GetTopForm(), form);
 		}
 
-		// pushes form on top of the stack; parent is the form that opens it.
+		// pushes form on top of the stack; parent is the form that opens it. Forms one parent opens together show in the
+		// order pushed: a form goes under those the same parent pushed before it that have not been updated yet.
 		public bool Push(FormBase parent, FormBase form)
 		{
 			if (form == null)
@@ -76,10 +79,20 @@ namespace kairo.unity.form
 				return false;
 			}
 			forms_.Remove(form);
-			forms_.Add(form);
+			form.shown_ = false;
+			form.parent_ = parent;
+			int index = forms_.Count;
+			while (index > 1 && forms_[index - 1].parent_ == parent && forms_[index - 1] != initing_ && !forms_[index - 1].shown_)
+			{
+				index--;
+			}
+			forms_.Insert(index, form);
 			ended_ = false;
 			form.alive_ = true;
+			FormBase outer = initing_;
+			initing_ = form;
 			form.Init();
+			initing_ = outer;
 			return true;
 		}
 
@@ -190,6 +203,7 @@ namespace kairo.unity.form
 				if (top != null)
 				{
 					updating_ = true;
+					top.shown_ = true;
 					try
 					{
 						top.Update();
