@@ -8,18 +8,10 @@ namespace tests
 	/// <summary>Jobs of development: research in the laboratory, cars and parts.</summary>
 	public class DevelopJobTests
 	{
-		/// <summary>A new game to the factory, its opening talks paged.</summary>
-		private static AppData Factory()
-		{
-			Play.ToFactory();
-			Assert.Contains("菜单", Play.Frame);
-			return AppData.GetInstance();
-		}
-
 		/// <summary>The factory once the first research item is found and its talk paged (the main menu stays as it is).</summary>
 		private static AppData Settled()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			// the timing-0 check runs every 600 loops
 			for (int i = 0; i < 20 && !apdat.Check(8); i++)
 			{

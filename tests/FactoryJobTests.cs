@@ -9,18 +9,10 @@ namespace tests
 	/// <summary>Jobs of the factory map and the office: buildings, technology.</summary>
 	public class FactoryJobTests
 	{
-		/// <summary>A new game to the factory, its opening talks paged, soft keys back.</summary>
-		private static AppData Factory()
-		{
-			Play.ToFactory();
-			Assert.Contains("菜单", Play.Frame);
-			return AppData.GetInstance();
-		}
-
 		[Fact]
 		public void BuildingIsPlacedPaidFinishedAndUpgraded()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			long money = apdat.save_.lngs[0];
 			int stands = apdat.mapFactory_.modelBuildings_[5].Count;
 			Play.Do("key SOFT1");
@@ -111,7 +103,7 @@ namespace tests
 		[Fact]
 		public void FactoryMapRefusesWhatItCannotTakeAndRemovesAndMoves()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			Building bed = apdat.mapFactory_.modelBuildings_[6][0];
 			int bx = bed.mapchip_.GetXi(), by = bed.mapchip_.GetYi();
 			MapChipF factory = apdat.mapFactory_.GetFactoryChip().mapchip_;
@@ -189,7 +181,7 @@ namespace tests
 		[Fact]
 		public void TechnologyEvolvesInTheLabAtItsCost()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			data.ItemData item = apdat.itemData_[200];
 			Office("科技");
 			Assert.Contains("要进化什么？", Play.Frame);
@@ -232,7 +224,7 @@ namespace tests
 		[Fact]
 		public void TechnologyNeedsItsItems()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			apdat.itemData_[200].SubStock(apdat.itemData_[200].GetStock());
 			Office("科技");
 			Play.Do("tap 110 60");

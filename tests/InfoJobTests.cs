@@ -8,18 +8,10 @@ namespace tests
 	/// <summary>Issue 6 (the factory's information screens), 10 (skill info) and the soft-key bar over form buttons.</summary>
 	public class InfoJobTests
 	{
-		/// <summary>A new game to the factory, its opening talks paged.</summary>
-		private static AppData Factory()
-		{
-			Play.ToFactory();
-			Assert.Contains("菜单", Play.Frame);
-			return AppData.GetInstance();
-		}
-
 		[Fact]
 		public void TeamInfoPagesAndGroupInfoShowTheTeam()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			Play.Do("key SOFT1");
 			Play.Do("wait 8");
 			Play.Tap("本部");
@@ -58,7 +50,7 @@ namespace tests
 		[Fact]
 		public void OfferShowsTheCandidatesSkills()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			apdat.save_.ints[87] = 0;
 			Play.Do("key SOFT1");
 			Play.Do("wait 5");
@@ -104,7 +96,7 @@ namespace tests
 		[Fact]
 		public void ButtonsUnderTheSoftKeyBarWinOverItAndTheSoftKeyStillWorks()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			Building garage = apdat.mapFactory_.modelBuildings_[215][0];
 			SelectCell(garage.mapchip_.GetXi(), garage.mapchip_.GetYi());
 			Play.Do("wait 3");
@@ -131,7 +123,7 @@ namespace tests
 		[Fact]
 		public void RacedCarIsAnalysedInTheGarageAndTakenApartForResearch()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			Car car = apdat.GetCars()[0];
 			// a race gives the car analysis data; its first result talk opens the analysis (flag 0x20000)
 			OpenEntryList();
@@ -178,7 +170,7 @@ namespace tests
 		[Fact]
 		public void FirstWinOfTheCupBringsTheNewsAndANewRaceEvent()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			data.EntryData cup = apdat.entryData_[1];
 			foreach (int[] r in cup.racers_)
 			{
@@ -244,7 +236,7 @@ namespace tests
 		[Fact]
 		public void RacedCarWithEnoughAnalysisDataGetsTheAnalysisTouchGuide()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			Car car = apdat.GetCars()[0];
 			car.analyze_ = 10000;	// the data of earlier races (one race gives a little)
 			OpenEntryList();
@@ -278,7 +270,7 @@ namespace tests
 		[Fact]
 		public void GarageOffersTheAnalysisOnlyWithTheFlagAndAnalysisData()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			Car car = apdat.GetCars()[0];
 			car.analyze_ = 5000;
 			OpenGarage(apdat);
@@ -296,7 +288,7 @@ namespace tests
 		[Fact]
 		public void CircuitInfoOfALicenceTestAlreadyRunShowsItsCircuit()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			data.EntryData entry = apdat.entryData_[apdat.licenseData_[0].entry_];
 			entry.nextCircuit_ = entry.circuits_.Length;	// as the race leaves it
 			Play.Do("key SOFT1");
@@ -329,7 +321,7 @@ namespace tests
 		[Fact]
 		public void MembersWalkIntoTheFactoryAndComeBackForTheirGroup()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			Group group = apdat.groups_[0];
 			Human driver = apdat.SearchHuman(group.driver_);
 			Assert.NotNull(driver);

@@ -92,6 +92,26 @@ namespace tests
 			}
 		}
 
+		/// <summary>From the race list: the race's 参加比赛, then 出发 on the entry screen (登录出场者).</summary>
+		public static void EnterRace(string name)
+		{
+			Tap(name);
+			Tap(name);
+			Do("wait 5");
+			Do("key 1048576");
+			WaitFor("登录出场者");
+			Do("key 1048576");
+			Do("wait 5");
+		}
+
+		/// <summary>A new game to the factory, its opening talks paged and its menu key back; the game's state.</summary>
+		public static main.AppData Factory()
+		{
+			ToFactory();
+			Assert.Contains("菜单", Frame);
+			return main.AppData.GetInstance();
+		}
+
 		/// <summary>Runs frames until the frame shows the text (team registration runs on a thread of its own).</summary>
 		public static string WaitFor(string text)
 		{

@@ -21,13 +21,7 @@ namespace tests
 				Play.Do("key 1048576");
 				Play.Do("wait 5");
 			}
-			Play.Tap("樱町新人赛");
-			Play.Tap("樱町新人赛");
-			Play.Do("wait 5");
-			Play.Do("key 1048576");
-			Play.WaitFor("登录出场者");
-			Play.Do("key 1048576");
-			Play.Do("wait 5");
+			Play.EnterRace("樱町新人赛");
 			Play.Tap("参赛");
 			Play.Tap("参赛");
 			Play.WaitFor("RaceForm");

@@ -118,13 +118,7 @@ namespace tests
 			Play.Do("wait 5");
 			ClearTalks();
 			Play.WaitFor("比赛一览");
-			Play.Tap("樱町新人赛");
-			Play.Tap("樱町新人赛");
-			Play.Do("wait 5");
-			Play.Do("key 1048576");
-			Play.WaitFor("登录出场者");
-			Play.Do("key 1048576");
-			Play.Do("wait 5");
+			Play.EnterRace("樱町新人赛");
 			if (Play.Frame.Contains("由于燃料不足"))
 			{
 				Play.Tap("参赛");

@@ -8,14 +8,6 @@ namespace tests
 	/// <summary>Jobs of sponsors: contracts at the office, their pay and rewards, the sponsor space; the drivers' contracts.</summary>
 	public class SponsorJobTests
 	{
-		/// <summary>A new game to the factory, its opening talks paged.</summary>
-		private static AppData Factory()
-		{
-			Play.ToFactory();
-			Assert.Contains("菜单", Play.Frame);
-			return AppData.GetInstance();
-		}
-
 		/// <summary>Pages talks with SELECT until the frame shows the text.</summary>
 		private static void PageUntil(string text)
 		{
@@ -40,7 +32,7 @@ namespace tests
 		[Fact]
 		public void SponsorSpaceSignsANewSponsorShowsItAndCancelsIt()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			FactoryJobTests.Office("赞助商");
 			PageUntil("剩余赞助商位置");
 			int space = apdat.GetSponsorSpace();
@@ -77,7 +69,7 @@ namespace tests
 		[Fact]
 		public void SponsorsBonusIntroducesASponsorNotYetFound()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			SponsorData sponsor = apdat.sponsorData_[1];
 			SponsorData unfound = apdat.sponsorData_[2];
 			Assert.Equal(SponsorData.STATE_UNFINDED, unfound.state_);
@@ -137,7 +129,7 @@ namespace tests
 		[Fact]
 		public void DriverContractRunsOutAndIsRenewedForItsCost()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			Character driver = ContractRunOut(apdat);
 			driver.firstCost_ = 10000;
 			int cost = driver.GetReContractCost();
@@ -160,7 +152,7 @@ namespace tests
 		[Fact]
 		public void DriverWhoseContractRunsOutLeavesWhenItIsEnded()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			Character driver = ContractRunOut(apdat);
 			TapLast("解约");
 			TapLast("解约");
@@ -176,7 +168,7 @@ namespace tests
 		[Fact]
 		public void SponsorSignedAtTheOfficePaysOnItsDayAndRewards()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			FactoryJobTests.Office("设施一览");
 			Play.Tap("事务所");
 			Play.Do("wait 3");
@@ -236,7 +228,7 @@ namespace tests
 		[Fact]
 		public void NewSponsorContractCannotBeChangedBeforeItsPayDay()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			SponsorData sponsor = apdat.sponsorData_[0];
 			apdat.SponsorContract(sponsor, apdat.mapFactory_.modelBuildings_[221][0]);
 			OfficeContract();

@@ -8,14 +8,6 @@ namespace tests
 	/// <summary>Jobs of the team: members, offers, hiring and lay-offs.</summary>
 	public class TeamJobTests
 	{
-		/// <summary>A new game to the factory, its opening talks paged.</summary>
-		private static AppData Factory()
-		{
-			Play.ToFactory();
-			Assert.Contains("菜单", Play.Frame);
-			return AppData.GetInstance();
-		}
-
 		/// <summary>Presses SELECT (talks page, lists choose) until the frame shows the text.</summary>
 		private static void SelectUntil(string text)
 		{
@@ -44,7 +36,7 @@ namespace tests
 		[Fact]
 		public void DriverIsHiredInPlaceOfTheOneLaidOff()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			long money = apdat.save_.lngs[0];
 			Character veteran = apdat.characters_[18];
 			OpenOfferList();
@@ -79,7 +71,7 @@ namespace tests
 		[Fact]
 		public void OfferIsRefusedWithoutTheContractMoney()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			OpenOfferList();
 			SelectUntil("雇用人才");
 			apdat.save_.lngs[0] = 100;
@@ -109,7 +101,7 @@ namespace tests
 		[Fact]
 		public void LastMemberOfABusyGroupIsNotLaidOff()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			Group group = apdat.groups_[0];
 			group.Layoff(apdat.characters_[group.driver_]);
 			group.mecWork_ = 2;	// research of 设计所图纸
@@ -190,7 +182,7 @@ namespace tests
 		[Fact]
 		public void GarageShowsTheTeamsCar()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			Car car = apdat.garage_[0];
 			OpenGarageInfo();
 			Play.Do("key 1048576");
@@ -203,7 +195,7 @@ namespace tests
 		[Fact]
 		public void WarehouseListsWhatTheTeamHolds()
 		{
-			Factory();
+			Play.Factory();
 			Play.Tap("仓库");
 			Play.Do("wait 5");
 			Play.Do("key 1048576");
@@ -238,7 +230,7 @@ namespace tests
 		[Fact]
 		public void PawnShopBuysAnItemButNotOneThatIsNotForSale()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			OpenPawnShop();
 			TapUntil("车体券", "非卖品");
 			Play.Do("key 1048576");
@@ -251,7 +243,7 @@ namespace tests
 		[Fact]
 		public void RepairOrderIsGivenOnlyForADamagedCar()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			Car car = apdat.garage_[0];
 			Play.Do("key SOFT1");
 			Play.Do("wait 3");
@@ -271,7 +263,7 @@ namespace tests
 		[Fact]
 		public void MechanicIsLaidOffFromTheGroupsMemberList()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			Play.Do("key SOFT1");
 			Play.Do("wait 3");
 			Play.Tap("第1班 待机中");

@@ -9,14 +9,6 @@ namespace tests
 	/// <summary>Jobs of training and skills: a member's training, skills, mechanics trained at the lab.</summary>
 	public class TrainingJobTests
 	{
-		/// <summary>A new game to the factory, its opening talks paged, soft keys back.</summary>
-		private static AppData Factory()
-		{
-			Play.ToFactory();
-			Assert.Contains("菜单", Play.Frame);
-			return AppData.GetInstance();
-		}
-
 		/// <summary>Taps the skill list's 体力 row (the first tap may only choose it) until the frame shows the text.</summary>
 		private static void TapRowUntil(string text)
 		{
@@ -42,7 +34,7 @@ namespace tests
 		[Fact]
 		public void TrainingRaisesStatsAndASkillIsLearnedForPoints()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			FactoryJobTests.Office("成员列表");
 			Assert.Contains("团队成员", Play.Frame);
 			data.Character chara = apdat.characters_.First(c => c != null && Play.Frame.Contains(" 69 70 " + c.name_));
@@ -118,7 +110,7 @@ namespace tests
 		[Fact]
 		public void MechanicsTrainedAtTheTrainingLabLevelUp()
 		{
-			AppData apdat = Factory();
+			AppData apdat = Play.Factory();
 			int[] cell = FactoryJobTests.FreeCell(208);
 			Building lab = apdat.mapFactory_.Build(208, cell[0], cell[1], null, false);
 			Play.Do("wait 2");
