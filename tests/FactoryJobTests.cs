@@ -48,14 +48,17 @@ namespace tests
 			Assert.Equal(money - 5000 - 10000, apdat.save_.lngs[0]);
 			Assert.True(stand.isUpgrade_);
 
-			// when the upgrade time has passed the factory shows it done
-			stand.progressUpgradeTime_ = stand.GetUpgradeTime(-1);
-			Play.Do("wait 31");
-			Assert.Contains("升级完成了!!", Play.Frame);
+			// its info shows the time left; a medal finishes the upgrade
+			SelectCell(cell[0], cell[1]);
+			Play.Do("wait 3");
+			Assert.Contains("30分", Play.Frame);
+			Assert.Contains("touch 33 157 111 8 8", Play.Frame);	// the 完毕 button beside its label
+			Play.Do("tap 161 115");
+			Play.Tap("是");
+			Play.Do("wait 3");
 			Assert.Equal(2, stand.level_);
-			Play.Do("wait 20");
-			Play.Do("tap 120 120");
-			Assert.DoesNotContain("升级完成了!!", Play.Frame);
+			Assert.Contains("100人", Play.Frame);
+			Play.Tap("返回");
 
 			// a save keeps it
 			Assert.True(apdat.SaveGame());

@@ -173,7 +173,7 @@ namespace tests
 			Play.Do("wait 3");
 			Quiet();
 			Play.Do("key SOFT2");	// the factory's 比赛 key during a grand prix: its next round
-			Play.WaitFor("距下一战还有");	// the first round opens a minute after the entry
+			Play.WaitFor("距下一战还有1分。");	// the first round opens a minute after the entry
 			Play.Tap("明白。");
 			Quiet();
 			gp.lastRaceTime_ -= 60 * 60 * 1000;	// an hour later

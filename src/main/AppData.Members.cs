@@ -153,11 +153,6 @@ namespace main
 			for (int i = 0; i < ms.Length && count < units; i++)
 			{
 				long v = time / ms[i];
-				bool last = (count == units - 1) || (i == ms.Length - 1);
-				if (last && ceil && time % ms[i] > 0)
-				{
-					v++;
-				}
 				if (v == 0 && count == 0 && i < ms.Length - 1)
 				{
 					continue;

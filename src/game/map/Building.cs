@@ -218,7 +218,7 @@ namespace game.map
 
 		public bool IsUpgradePossible()
 		{
-			return !this.isConstruct_ && !this.isUpgrade_ && this.level_ < this.model_.GetLevelMax()
+			return !this.isConstruct_ && this.level_ < this.model_.GetLevelMax()
 				&& CheckUpgradeCondition() && this.apdat_.CheckMoney(GetUpgradeCost(-1));
 		}
 
