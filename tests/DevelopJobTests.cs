@@ -26,7 +26,7 @@ namespace tests
 		}
 
 		/// <summary>Pages talks with SELECT until the frame shows the text.</summary>
-		private static void PageUntil(string text)
+		internal static void PageUntil(string text)
 		{
 			for (int i = 0; i < 12 && !Play.Frame.Contains(text); i++)
 			{
@@ -54,8 +54,30 @@ namespace tests
 			return apdat;
 		}
 
+		/// <summary>From the car kinds: the first kind and drive, the first team and designer; the design show's end.</summary>
+		private static void Develop()
+		{
+			Play.Do("tap 46 149");
+			Play.Do("wait 3");
+			Play.Do("tap 46 149");
+			PageUntil("选择驱动方式");
+			Play.Do("tap 39 149");
+			Play.Do("wait 3");
+			Play.Do("tap 39 149");
+			PageUntil("开发团队 1/4");
+			Play.Tap("交给这个团队");
+			PageUntil("委托设计车体的人");
+			Play.Tap("开始设计");
+			PageUntil("车体设计中");
+			for (int i = 0; i < 40 && !Play.Frame.Contains("完成"); i++)
+			{
+				Play.Do("wait 30");
+			}
+			PageUntil("开发中 : 樱花GT");
+		}
+
 		/// <summary>The factory, then 菜单 > 研究 (the entry shows once the first research item is found).</summary>
-		private static AppData Laboratory()
+		internal static AppData Laboratory()
 		{
 			AppData apdat = Settled();
 			// finding the first research item turned the 研究 menu entry on
@@ -108,24 +130,8 @@ namespace tests
 			AppData apdat = CreateCar();
 			long money = apdat.save_.lngs[0];
 			int cars = apdat.garage_.Count;
-			Play.Do("tap 46 149");
-			Play.Do("wait 3");
-			Play.Do("tap 46 149");
-			PageUntil("选择驱动方式");
-			Play.Do("tap 39 149");
-			Play.Do("wait 3");
-			Play.Do("tap 39 149");
-			PageUntil("开发团队 1/4");
-			Play.Tap("交给这个团队");
-			PageUntil("委托设计车体的人");
-			Play.Tap("开始设计");
-			PageUntil("车体设计中");
-			for (int i = 0; i < 40 && !Play.Frame.Contains("完成"); i++)
-			{
-				Play.Do("wait 30");
-			}
+			Develop();
 			// the design show's gains go into the new car; the team starts developing it
-			PageUntil("开发中 : 樱花GT");
 			game.Car car = apdat.garage_[cars];
 			game.Group group = apdat.groups_[0];
 			Assert.True(car.IsDevelop());
@@ -171,6 +177,30 @@ namespace tests
 			game.Car kept = AppData.GetInstance().garage_[cars];
 			Assert.Equal(game.Car.STATE_NORMAL, kept.state_);
 			Assert.Equal(speed, kept.GetSpeck(1, false, true));
+		}
+
+		[Fact]
+		public void DevelopmentMarksPassedWhileTheGameWasClosedOpenTheirChoicesOnTheNextStart()
+		{
+			AppData apdat = CreateCar();
+			Develop();
+			game.Group group = apdat.groups_[0];
+			// the clock goes on past both marks between two starts
+			apdat.save_.lngs[3] += group.mecMaxTime_ * 1000L * 5 / 6;
+			Assert.True(apdat.SaveGame());
+			Play.Start(keepSaves: true);
+			Play.Tap("继续游戏");
+			Play.WaitFor("GameForm");
+			PageUntil("委托进行风洞实验的人");
+			Play.Tap("开始实验");
+			// the wind tunnel's show and talks paged, the test run's choice follows
+			for (int i = 0; i < 40 && !Play.Frame.Contains("委托进行试跑的人"); i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 10");
+			}
+			Assert.Contains("委托进行试跑的人", Play.Frame);
+			Assert.True(AppData.GetInstance().groups_[0].car_.IsDevelop());
 		}
 
 		[Fact]

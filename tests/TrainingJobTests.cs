@@ -110,10 +110,45 @@ namespace tests
 		[Fact]
 		public void MechanicsTrainedAtTheTrainingLabLevelUp()
 		{
-			AppData apdat = Play.Factory();
+			// the lab's plan is researched at the laboratory: its time over, the lab can be built
+			AppData apdat = DevelopJobTests.Laboratory();
+			data.ItemData plan = apdat.itemData_.First(d => d != null && d.name_ == "开发室图纸");
+			for (int i = 0; i < 5; i++)
+			{
+				Play.Do("key DOWN");
+				Play.Do("wait 2");
+			}
+			Play.Tap("开发室图纸");
+			Play.Do("wait 10");
+			for (int i = 0; i < 6 && plan.state_ != data.ItemData.STATE_RESEARCH; i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 10");
+			}
+			DevelopJobTests.PageUntil("菜单");
+			apdat.save_.lngs[3] += plan.devTime_;	// the clock goes on
+			Play.Do("wait 30");
+			Assert.Contains("新的设施", Play.Frame);
+			Assert.Contains("开发室", Play.Frame);
+			DevelopJobTests.PageUntil("菜单");
+
+			// 菜单 > 建造 > 设施 > 开发室, placed on a free cell; its building time over, it stands
+			Play.Do("key SOFT1");
+			Play.Do("wait 8");
+			Play.Choose("建造", "设施");
+			Play.Tap("设施");
+			Play.Do("wait 3");
+			Play.Do("tap 157 78");
+			Play.Do("wait 3");
+			Play.Do("tap 157 78");
+			Assert.Contains("请选择建造开发室的位置。", Play.Frame);
 			int[] cell = FactoryJobTests.FreeCell(208);
-			Building lab = apdat.mapFactory_.Build(208, cell[0], cell[1], null, false);
-			Play.Do("wait 2");
+			FactoryJobTests.SelectCell(cell[0], cell[1]);
+			Building lab = Assert.Single(apdat.mapFactory_.modelBuildings_[208]);
+			apdat.save_.lngs[3] += apdat.chipModels_[208].GetBuildTime();
+			Play.Do("wait 30");
+			Assert.False(lab.IsConstructing());
+			DevelopJobTests.PageUntil("菜单");
 			FactoryJobTests.SelectCell(cell[0], cell[1]);
 			Play.Do("wait 5");
 			Play.Do("key SELECT");

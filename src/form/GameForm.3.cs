@@ -320,8 +320,8 @@ namespace form
 			group.mecLastTime_ = now;
 			int phase = group.mecWork_ == 1 && group.mecMaxTime_ > 0 ? group.mecTime_ * 3 / group.mecMaxTime_ : 2;
 			bool done = group.ProgressWork(time);
-			// 開発の 1/3・2/3 を越えたら風洞実験・試走の担当者選び（設計は開発を始めるときに済んでいる）
-			if (tick && !done && phase < 2 && group.mecTime_ * 3 / group.mecMaxTime_ > phase)
+			// 開発の 1/3・2/3 を越えたら（閉じている間に越えた分も）風洞実験・試走の担当者選び（設計は開発を始めるときに済んでいる）
+			for (; !done && phase < 2 && group.mecTime_ * 3 / group.mecMaxTime_ > phase; phase++)
 			{
 				SubForm sub = new SubForm(phase == 0 ? SubForm.TYPE_EXPERIMENTER_SELECT : SubForm.TYPE_TESTER_SELECT);
 				sub.group_ = group;
