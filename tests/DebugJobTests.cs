@@ -4,25 +4,23 @@ using Xunit;
 
 namespace tests
 {
-	/// <summary>Issue 26: the debug screens, reached with DEBUG / PTW turned on by the test (shipped off).</summary>
+	/// <summary>The debug screens, offered by a build with DEBUG / PTW turned on in cfg.MyConfig (shipped off).</summary>
 	public class DebugJobTests
 	{
-		/// <summary>Runs the body with DEBUG and PTW set so in cfg.MyConfig and kairo Config, restoring them afterwards.</summary>
+		/// <summary>Runs the body with DEBUG and PTW set so in cfg.MyConfig, restoring them afterwards.</summary>
 		private static void With(bool debug, bool ptw, Action body)
 		{
-			bool[] old = { cfg.MyConfig.DEBUG, kairo.common.cfg.Config.DEBUG, cfg.MyConfig.PTW, kairo.common.cfg.Config.PTW };
+			bool[] old = { cfg.MyConfig.DEBUG, cfg.MyConfig.PTW };
 			try
 			{
-				cfg.MyConfig.DEBUG = kairo.common.cfg.Config.DEBUG = debug;
-				cfg.MyConfig.PTW = kairo.common.cfg.Config.PTW = ptw;
+				cfg.MyConfig.DEBUG = debug;
+				cfg.MyConfig.PTW = ptw;
 				body();
 			}
 			finally
 			{
 				cfg.MyConfig.DEBUG = old[0];
-				kairo.common.cfg.Config.DEBUG = old[1];
-				cfg.MyConfig.PTW = old[2];
-				kairo.common.cfg.Config.PTW = old[3];
+				cfg.MyConfig.PTW = old[1];
 				if (AppData.GetInstance().save_ != null)
 				{
 					AppData.GetInstance().save_.lngs[3] = 0;	// the debug clock shift stays with this test

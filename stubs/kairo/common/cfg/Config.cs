@@ -4,10 +4,13 @@ namespace kairo.common.cfg
 	public class Config
 	{
 		public static int APPLI_TYPE = 3;
-		public static bool DEBUG = false;
-		public static bool PTW = false;
-		public static bool PRINT = (DEBUG) ? true : false;
-		public static bool DEBUG_CMD = (DEBUG) ? true : false;
+		// DEBUG and PTW are the game's own settings (cfg.MyConfig): read from it, so that a build with MyConfig changed
+		// is a debug build; PRINT and DEBUG_CMD follow DEBUG as MyConfig derives them.
+		private static readonly System.Type game_ = System.Type.GetType("cfg.MyConfig, Program");
+		public static bool DEBUG { get { return Setting("DEBUG"); } }
+		public static bool PTW { get { return Setting("PTW"); } }
+		public static bool PRINT { get { return DEBUG; } }
+		public static bool DEBUG_CMD { get { return DEBUG; } }
 		public static bool TRIAL_VERSION = false;
 		public static bool ADMOB_ENABLE = true;
 		public static bool UNITY_EDITOR = false;
@@ -17,5 +20,10 @@ namespace kairo.common.cfg
 		// game server stand-in on this machine (see system.Http).
 		public static string URL_SITE = "http://studio.example/";
 		public static string URL_SP = "http://studio.example/sp?pid=" + PID;
+
+		private static bool Setting(string name)
+		{
+			return game_ != null && (bool)game_.GetField(name).GetValue(null);
+		}
 	}
 }
