@@ -99,7 +99,7 @@ namespace tests
 			MyBilling.store_ = delegate(BillingItem item)	// a store that takes the payment: the bought good waits as a task
 			{
 				ApplyTask task = new ApplyTask(item.GetName() + "\t" + item.GetProvisionValue());
-				task.productId_ = item.GetProductId();
+				task.productId_ = 1;
 				BillingManager.GetInstance().AddApplyTask(task);
 			};
 			try
