@@ -21,9 +21,7 @@ namespace data
 			USE		= 1,
 		}
 
-		/** 在庫（設計図）の数だけ建てられる */
 		public const int FLAG_INIT_FIND	= 1;
-		public const int FLAG_STOCK		= 64;
 
 		/** 路面（公路、越野、湿路、冰雪路）の文字色 */
 		public static readonly int[] ROADTYPECOLORS =

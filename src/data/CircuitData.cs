@@ -13,11 +13,7 @@ namespace data
 	/** サーキット */
 	public class CircuitData : BaseData
 	{
-		/** 雪の降る地 */
-		public const int FLAG_SNOW = 2;
-
 		public const int ROAD_ON     = 0;
-		public const int ROAD_OFF    = 1;
 		public const int ROAD_WET    = 2;
 		public const int ROAD_FROZEN = 3;
 

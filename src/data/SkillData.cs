@@ -41,14 +41,6 @@ namespace data
 			PartsElectronics,
 		}
 
-		public const int TYPE_ABILITY	= 0;
-		public const int TYPE_SKILL		= 1;
-
-		public const int LEARNER_DRIVER		= 1;
-		public const int LEARNER_MECHANIC	= 2;
-
-		public const int FLAG_DEBUG_MAX	= 8;
-
 		private static AppData apdat_;
 
 		public int		sort_;

@@ -17,7 +17,6 @@ namespace data
 		public const int STATE_FINDED   = 1;
 		public const int STATE_CONTRACT = 2;
 
-		public const int BENEFIT_NONE  = 0;
 		public const int BENEFIT_ITEM  = 2;
 
 		/** 業種 */

@@ -10,8 +10,6 @@ namespace data
 
 	public class TeamData : BaseData
 	{
-		public const int TYPE_RECYCLE = -1;
-		public const int TYPE_NORMAL  = 0;
 		public const int TYPE_ONLINE  = 1;
 
 		/** 車の色をドライバーの色にする */

@@ -33,7 +33,6 @@ namespace form
 		private const int PASSERS = 5;	// 通行人の apdat_.humans_ の番号（0..3 は班、4 はﾁﾝﾄﾞﾝ屋）
 		private const int MEMBER_SPACE = 8;
 		private const int FLAG_BUILDING = 64;
-		private const int FLAG_REMOVABLE = 256;
 		private const int FLAG_ROAD = 2097152;
 
 		private const int REASON_OK = 0;

@@ -31,11 +31,6 @@ namespace form
 			frame_ = anim ? 5 : 0;
 		}
 
-		public bool IsOpen()
-		{
-			return open_;
-		}
-
 		public void Draw(Graphics g)
 		{
 			if (!open_ && frame_ <= 0)

@@ -62,11 +62,6 @@ namespace main
 			DrawBox(g, x, y, x + w - 1, y + 14);
 		}
 
-		public static void FillRect(Graphics g, int x, int y, int w, int h, int color1, int color2, int type)
-		{
-			FillGradientRect(g, x, y, w, h, color1, color2, type);
-		}
-
 		/// <summary>
 		/// グラデーション (type 0: 縦 それ以外: 横)
 		/// </summary>
@@ -609,11 +604,6 @@ namespace main
 		{
 			int w = (int)(20 * scale);
 			DrawGauge(g, x - w / 2, y, w, value, max, 0);
-		}
-
-		public void DrawDuraCircle(Graphics g, int x, int y, float value, int max, float scale = 1f)
-		{
-			DrawDuraCircle(g, x, y, (int)value, max, scale);
 		}
 
 		public void DrawTankGauge(Graphics g, int x, int y, int value, int max, int seb)

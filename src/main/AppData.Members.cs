@@ -30,11 +30,6 @@ namespace main
 			return (value < min) ? min : ((value > max) ? max : value);
 		}
 
-		public static float Clamp(float value, float min, float max)
-		{
-			return (value < min) ? min : ((value > max) ? max : value);
-		}
-
 		public static int ClampMax(int value, int max)
 		{
 			return (value > max) ? max : value;
@@ -196,11 +191,6 @@ namespace main
 			return (ms / 60000) + "'" + MyFormBase.Format(ms / 1000 % 60, 2, '0') + "\"" + MyFormBase.Format(ms / 10 % 100, 2, '0');
 		}
 
-		public string GetTimeString(long frame)
-		{
-			return GetTimeString((int)frame);
-		}
-
 		/// <summary>
 		/// 遊んだ時間を数えます (ミリ秒を save_.lngs[13] に足す)
 		/// </summary>
@@ -224,23 +214,9 @@ namespace main
 			return 3;
 		}
 
-		public int GetOrientation()
-		{
-			return 0;
-		}
-
 		public void SetWindowTitle(int type)
 		{
 			Canvas.GetInstance().SetSoftLabel(0, type == 0 ? null : string.Empty);
-		}
-
-		public void SetRotateCheck()
-		{
-		}
-
-		public IApplication GetCurrentApp()
-		{
-			return IApplication.GetCurrentApp();
 		}
 
 		#endregion
@@ -490,11 +466,6 @@ namespace main
 		public void AddPopupMessage(int type, string text)
 		{
 			AddPopupMessage(type, text, null, -1, null, 0);
-		}
-
-		public void AddPopupMessage(int type, string text, int id, int icon)
-		{
-			AddPopupMessage(type, text, null, id, null, icon);
 		}
 
 		public void AddPopupMessage(int type, string text, object chara, int id, object arg, int icon)

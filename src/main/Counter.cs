@@ -21,11 +21,5 @@ namespace main
 				apdat.save_.lngs[SAVE_INDEX + (int)type] += amount;
 			}
 		}
-
-		public static long GetCount(Type type)
-		{
-			AppData apdat = AppData.GetInstance();
-			return apdat.save_ == null ? 0 : apdat.save_.lngs[SAVE_INDEX + (int)type];
-		}
 	}
 }

@@ -23,8 +23,6 @@ namespace main
 		public int result_ = -1;
 		public int draw_;
 
-		private static bool highFrameRate_;
-
 		public MyFormBase(int id) : base(id)
 		{
 			apdat_ = AppData.GetInstance();
@@ -120,12 +118,6 @@ namespace main
 		/// </summary>
 		public void SetFrameRate(bool high)
 		{
-			highFrameRate_ = high;
-		}
-
-		public static bool IsHighFrameRate()
-		{
-			return highFrameRate_;
 		}
 
 		public static int GetColorOfRGB(int r, int g, int b)
@@ -326,15 +318,6 @@ namespace main
 			{
 				int h = wnd[8] - wnd[6] - 2 + expand;
 				apdat_.DrawVerticalScroll(g, wnd[7] + 2, wnd[6] + 1, 3, h, 0, num, showMax);
-			}
-			surface.GameView.AddTouch(g, 12, wnd[7] + 2, wnd[6] + 1, 3, wnd[8] - wnd[6] - 2 + expand, 262144, kairo.unity.surface.TouchOption.Create(new int[] { num, showMax, selectValueType }));
-		}
-
-		public void DrawScroll(Graphics g, int[] wnd, int num, int showMax, int expand, int value, int selectValueType)
-		{
-			if (num > showMax)
-			{
-				apdat_.DrawVerticalScroll(g, wnd[7] + 2, wnd[6] + 1, 3, wnd[8] - wnd[6] - 2 + expand, value, num, showMax);
 			}
 			surface.GameView.AddTouch(g, 12, wnd[7] + 2, wnd[6] + 1, 3, wnd[8] - wnd[6] - 2 + expand, 262144, kairo.unity.surface.TouchOption.Create(new int[] { num, showMax, selectValueType }));
 		}

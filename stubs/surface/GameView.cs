@@ -162,13 +162,6 @@ namespace surface
 			}
 		}
 
-		// an area w wide and as high as the sprite.
-		public static void AddTouch(Graphics g, int id, int x, int y, int w, Seb seb, int value, TouchOption option)
-		{
-			int[] r = SpriteRect(seb, 0);
-			AddTouch(g, id, x, y + r[1], w, r[3], value, option, null);
-		}
-
 		private static int[] SpriteRect(Seb seb, int frame)
 		{
 			int[] s = seb != null ? seb.GetSprite(frame, 0) : null;

@@ -19,8 +19,6 @@ namespace game.map
 		public const int FLAG_POWERUP_LABO = 0x2000000;
 		/** 鸡舍 */
 		public const int MODEL_HEN = 249;
-		/** 事務所 */
-		public const int MODEL_OFFICE = 221;
 
 		/** 持ち物でなく手元の数で持つ生産物 (item.txt) */
 		private const int ITEM_MONEY = 0;

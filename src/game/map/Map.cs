@@ -24,7 +24,6 @@ namespace game.map
 	/// </summary>
 	public class Map
 	{
-		public const int MODEL_ROAD = 0;
 		public const int MODEL_TERRAIN = 9;
 		public const int MODEL_FACTORY = 200;
 		/** 道路 */
@@ -67,32 +66,6 @@ namespace game.map
 		private List<int[]> stages_ = new List<int[]>();
 		private int stage_;
 		private int baseDirection_;
-
-		/// <summary>
-		/// Reads a map: data, or else res/map/name. race: the map is raced on (its chips are all
-		/// placed at once); otherwise it is the factory to build on (cells that hold buildings,
-		/// the file's chips placed by NewGame).
-		/// </summary>
-		public static Map Load(string name, bool race, byte[] data)
-		{
-			if (data == null)
-			{
-				JarInflater jar = new JarInflater("map");
-				try
-				{
-					data = jar.GetData(name);
-				}
-				finally
-				{
-					jar.Close();
-				}
-			}
-			if (data == null)
-			{
-				throw new System.IO.FileNotFoundException("map " + name);
-			}
-			return new Map(data, race);
-		}
 
 		public Map(byte[] data, bool race)
 		{

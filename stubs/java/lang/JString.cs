@@ -12,21 +12,6 @@ namespace java.lang
 			return v.ToString(CultureInfo.InvariantCulture);
 		}
 
-		public static string ValueOf(long v)
-		{
-			return v.ToString(CultureInfo.InvariantCulture);
-		}
-
-		public static string ValueOf(float v)
-		{
-			return v.ToString(CultureInfo.InvariantCulture);
-		}
-
-		public static string ValueOf(object v)
-		{
-			return v == null ? "null" : Convert.ToString(v, CultureInfo.InvariantCulture);
-		}
-
 		public static string New(byte[] bytes)
 		{
 			return Encoding.UTF8.GetString(bytes);

@@ -38,7 +38,7 @@ namespace system.billing
 			BillingItem item;
 			if (!items_.TryGetValue(productId, out item))
 			{
-				item = new BillingItem(productId);
+				item = new BillingItem();
 				items_[productId] = item;
 			}
 			return item;
@@ -164,18 +164,12 @@ namespace system.billing.ui
 			SOLD_OUT = 2,
 		}
 
-		private readonly int productId_;
 		// what the store tells of the product: nothing, as it is not reached (a test may fill them in for its store).
 		public string name_ = "|";
 		public string price_ = string.Empty;
 		public string provisionType_ = string.Empty;
 		public int provisionValue_;
 		public int state_ = (int)STATE.NOT_PURCHASED;
-
-		public BillingItem(int productId)
-		{
-			productId_ = productId;
-		}
 
 		// "name|unit" around the provided amount.
 		public string GetName()
@@ -197,11 +191,6 @@ namespace system.billing.ui
 		public int GetProvisionValue()
 		{
 			return provisionValue_;
-		}
-
-		public int GetProductId()
-		{
-			return productId_;
 		}
 
 		public string GetSeriesName()

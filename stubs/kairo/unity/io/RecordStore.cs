@@ -98,18 +98,5 @@ namespace kairo.unity.io
 			}
 			return result;
 		}
-
-		public static void WriteByteArray(int pad, int offset, byte[] data)
-		{
-			Directory.CreateDirectory(RecordStore.GetDirectory());
-			string path = GetPath(pad);
-			byte[] all = File.Exists(path) ? File.ReadAllBytes(path) : new byte[0];
-			if (all.Length < offset + data.Length)
-			{
-				Array.Resize(ref all, offset + data.Length);
-			}
-			Array.Copy(data, 0, all, offset, data.Length);
-			File.WriteAllBytes(path, all);
-		}
 	}
 }

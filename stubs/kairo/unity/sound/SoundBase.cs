@@ -4,7 +4,6 @@ namespace kairo.unity.sound
 	public class SoundBase
 	{
 		public const int STATE_STOP = 0;
-		public const int STATE_PLAYING = 2;
 
 		private int volume_ = 255;
 		private int state_ = STATE_STOP;

@@ -22,7 +22,6 @@ namespace kairo.unity.ui
 	{
 		// type 0: OK; type 3: yes / no.
 		public const int BUTTON_OK = 1;
-		public const int BUTTON_YES = 8;
 		public const int BUTTON_NO = 16;
 
 		private readonly int type_;

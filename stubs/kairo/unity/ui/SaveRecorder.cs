@@ -137,11 +137,6 @@ namespace kairo.unity.ui
 			{
 				RecordStore.WriteRecord(STORE, record_, ToByteArray());
 			}
-
-			public void Delete()
-			{
-				RecordStore.DeleteRecord(STORE, record_);
-			}
 		}
 
 		// raw records of store 0, for data that is not a Property (the game's serialized tables).

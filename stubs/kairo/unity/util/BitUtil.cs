@@ -25,19 +25,13 @@ namespace kairo.unity.util
 			return (high << 8) | low;
 		}
 
-		/// Packs two shorts: high is the first, low the second.
-		public static int Join(short high, short low)
-		{
-			return (high << 16) | (low & 0xffff);
-		}
-
 		/// Unpacks what Join(byte, byte) packed: { high, low }.
 		public static sbyte[] Split(short v)
 		{
 			return new sbyte[] { (sbyte)(v >> 8), (sbyte)v };
 		}
 
-		/// Unpacks what Join(short, short) packed: { high, low }.
+		/// Unpacks two shorts, high and low: { high, low }.
 		public static short[] Split(int v)
 		{
 			return new short[] { (short)(v >> 16), (short)v };
