@@ -7,7 +7,7 @@ using Xunit;
 
 namespace tests
 {
-	/// <summary>Issue 24 (store purchases): the billing stand-in answers unpaid; only these tests set it to paid.</summary>
+	/// <summary>Store purchases: the billing stand-in answers unpaid; only these tests set it to paid.</summary>
 	public class BillingJobTests
 	{
 		private static void ClearTalks()

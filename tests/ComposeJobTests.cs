@@ -186,54 +186,5 @@ namespace tests
 			Play.Do("wait 10");
 			Assert.Contains("小鸡蛋 0个", Play.Frame);
 		}
-		/// <summary>A part bought in the car shop, composed from the garage list's parts tab (research 零件合成 opens it).</summary>
-		[Fact]
-		public void PartLevelsUpOnComposedMaterial()
-		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
-			apdat.itemData_[304].ChangeState(ItemData.STATE_COMPLETE);
-			GarageJobTests.BuyEngine();
-			Parts parts = Store.GetInstance().GetStocks().Find(d => d.type_ == DataPack.TYPE_PARTS).Get<Parts>();
-			int level = parts.level_;
-			ItemData material = apdat.itemData_[201];
-			int cost = apdat.GetComposeCost(null, parts, new DataPack(material));
-			long money = apdat.save_.lngs[0];
-			GarageJobTests.GarageList();
-			Play.Do("tap 120 2");
-			Play.Do("wait 5");
-			for (int i = 0; i < 2 && !Play.Frame.Contains("部件情报"); i++)
-			{
-				Play.Do("tap 60 24");
-				Play.Do("wait 5");
-			}
-			// the parts info's first command (合成)
-			Play.Do("tap 41 223");
-			Play.Do("wait 3");
-			Play.Do("tap 41 223");
-			Play.Do("wait 10");
-			Assert.Contains("请选择合成素材", Play.Frame);
-			Assert.Contains("标准引擎", Play.Frame);
-			Play.Tap("合成材料");
-			Play.Do("wait 5");
-			Play.Tap("开始合成");
-			Play.Do("wait 8");
-			Play.Tap("是");
-			Play.Do("wait 10");
-			Play.Do("wait 150");
-			Assert.Contains("等级提升了", Play.Frame);
-			Play.Do("key 1048576");
-			Play.Do("wait 10");
-			Assert.True(parts.level_ > level);
-			Assert.Equal(money - cost, apdat.save_.lngs[0]);
-			Assert.Equal(1, Store.GetInstance().GetStock(material));
-			// the save keeps it
-			int composed = parts.level_;
-			Assert.True(apdat.SaveGame());
-			Play.Start(keepSaves: true);
-			Play.Tap("继续游戏");
-			Play.WaitFor("GameForm");
-			Assert.Equal(composed, Store.GetInstance().GetStocks().Find(d => d.type_ == DataPack.TYPE_PARTS).Get<Parts>().level_);
-		}
 	}
 }

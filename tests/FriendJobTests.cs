@@ -3,7 +3,7 @@ using Xunit;
 
 namespace tests
 {
-	/// <summary>Friends (issue 23): the friend screen of the system menu and the jewels of the friends' bonus
+	/// <summary>Friends: the friend screen of the system menu and the jewels of the friends' bonus
 	/// (本部 > 宝珠奖励, TYPE_FRIENDAUB_EDIT), played through the Player.</summary>
 	public class FriendJobTests
 	{

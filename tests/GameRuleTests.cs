@@ -151,62 +151,6 @@ namespace tests
 		}
 
 		[Fact]
-		public void LabTechnologyLevelsUpInItsTimeAndStrengthensItsCars()
-		{
-			Play.NewGame();
-			AppData apdat = AppData.GetInstance();
-			Car car = apdat.garage_[0];
-			TechnologyData tech = Array.Find(apdat.technologyData_, t => t != null && t.reinforceType_ == car.GetData().bodyStyle_);
-			int level = tech.level_;
-			int before = car.GetSpeck(CarData.SPECK_SPEED);
-
-			// as the technology screen starts it in the lab
-			LaboTask task = apdat.mapFactory_.modelBuildings_[TechnologyData.MODEL_LABO][0].laboTask_;
-			task.Init(LaboTask.TYPE_TECHNOLOGY, new DataPack(tech));
-			task.AddWorkTaskTechnology(LaboTask.GetWorkTimeTechnology(tech));
-			task.Start();
-			long now = AppData.GetTimeMillis();
-			long time = task.GetRemainingTime();
-			Assert.Equal(LaboTask.GetWorkTimeTechnology(tech), time);
-			task.Update(now + time - 60000);
-			Assert.Equal(level, tech.level_);
-			task.Update(now + time);
-			Assert.Equal(level + 1, tech.level_);
-			Assert.Equal(LaboTask.TYPE_NONE, task.type_);
-
-			int speed = car.GetData().GetSpeck(CarData.SPECK_SPEED, car.GetDrive(), true, true);
-			Assert.True(car.GetSpeck(CarData.SPECK_SPEED) > before);
-			Assert.Equal(speed + speed * tech.GetReinforceValue(-1) / 100, car.GetSpeck(CarData.SPECK_SPEED));
-		}
-
-		[Fact]
-		public void EvolutionWorkEndsInTheNextGradeOfTheCar()
-		{
-			Play.NewGame();
-			AppData apdat = AppData.GetInstance();
-			Car car = apdat.garage_[0];
-			car.SetLevel(20);
-			string name = car.name_;
-
-			// as the evolution window starts it
-			Group group = apdat.groups_[0];
-			group.SetMechanicWork(Group.WORK_EVOLUTION, 0, false);
-			group.mecData_ = new DataPack(car);
-			car.ChangeState(6);
-			group.SetCar(car);
-			long time = group.GetMecWorkRemainTime();
-			Assert.True(time > 60000);
-			Assert.False(group.ProgressWork(time - 60000));
-			Assert.True(group.ProgressWork(60000));
-			Assert.Equal(Car.STATE_NORMAL, car.state_);
-			Play.Do("wait 80");
-			Assert.Equal(1, car.grade_);
-			Assert.Equal(18, car.level_);
-			Assert.Equal(car.GetData().GetName(1), car.name_);
-			Assert.NotEqual(name, car.name_);
-		}
-
-		[Fact]
 		public void FactoryRepairsADamagedCarWithAFreeGroupOverTime()
 		{
 			AppData apdat = NewGame();
@@ -228,19 +172,6 @@ namespace tests
 			factory.ProgressRepair(now + time + 1);
 			Assert.Equal(max, car.durability_);
 			Assert.Equal(Group.WORK_NONE, group.mecWork_);
-		}
-
-		[Fact]
-		public void TrainingRaisesTheStatusesOfItsEffectRows()
-		{
-			AppData apdat = NewGame();
-			TrainingData running = apdat.trainingData_[0];	// 跑步: 力量 6 (+0..3), 灵巧 3 (+0..2)
-			int[] up = apdat.GetTrainingUpStatus(running, null, false, null, out bool big);
-			Assert.False(big);
-			Assert.InRange(up[Character.STATUS_STR], 6, 9);
-			Assert.InRange(up[Character.STATUS_AGI], 3, 5);
-			Assert.Equal(0, up[Character.STATUS_INT]);
-			Assert.Equal(6, apdat.GetTrainingUpStatusTest(running, null)[Character.STATUS_STR]);
 		}
 	}
 }

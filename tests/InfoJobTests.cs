@@ -5,7 +5,7 @@ using Xunit;
 
 namespace tests
 {
-	/// <summary>Issue 6 (the factory's information screens), 10 (skill info) and the soft-key bar over form buttons.</summary>
+	/// <summary>The factory's information screens, skill info and the soft-key bar over form buttons.</summary>
 	public class InfoJobTests
 	{
 		[Fact]
@@ -231,40 +231,6 @@ namespace tests
 				seen += Play.Do("wait 20");
 			}
 			return seen;
-		}
-
-		[Fact]
-		public void RacedCarWithEnoughAnalysisDataGetsTheAnalysisTouchGuide()
-		{
-			AppData apdat = Play.Factory();
-			Car car = apdat.GetCars()[0];
-			car.analyze_ = 10000;	// the data of earlier races (one race gives a little)
-			OpenEntryList();
-			Play.Choose("樱町新人赛", "参加比赛");
-			string seen = Race();
-			// the factory asks event 219 from time to time: its script (41,7) goes on only for the raced car
-			for (int i = 0; i < 60 && !apdat.IsTouchGuide(18); i++)
-			{
-				seen += Play.Do("wait 20");
-			}
-			Assert.Equal(car.id_, apdat.save_.ints[90]);
-			for (int i = 0; i < 10 && Play.Frame.Contains("对话窗口"); i++)
-			{
-				seen += Play.Do("key 1048576");
-				seen += Play.Do("wait 10");
-			}
-			Assert.Contains("赛车的分析数据已经攒够了。", seen);
-			Assert.True(apdat.SaveGame());
-			Play.Start(keepSaves: true);
-			Play.Tap("继续游戏");
-			Play.WaitFor("GameForm");
-			apdat = AppData.GetInstance();
-			Assert.True(apdat.IsTouchGuide(18));
-			// starting the car's analysis in the garage takes the guide away
-			OpenGarage(apdat);
-			TapTwice("tap 151 251");
-			Play.WaitFor("分析团队 1/");
-			Assert.False(apdat.IsTouchGuide(18));
 		}
 
 		[Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace tests
 {
-	/// <summary>Issue 16 (evolution, items and gifts).</summary>
+	/// <summary>Evolution, items and gifts.</summary>
 	public class ItemJobTests
 	{
 		private static void ClearTalks()

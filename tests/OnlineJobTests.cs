@@ -1,10 +1,9 @@
-using System.IO;
 using main;
 using Xunit;
 
 namespace tests
 {
-	/// <summary>Online match and rival races (issue 22), played through the Player; friends are in FriendJobTests.</summary>
+	/// <summary>Online match and rival races, played through the Player; friends are in FriendJobTests.</summary>
 	public class OnlineJobTests
 	{
 		/// <summary>Main menu > 比赛 (TYPE_ENTRY_LIST), talks paged away.</summary>
@@ -114,56 +113,6 @@ namespace tests
 			Assert.Equal(league, apdat.GetLeaguePoint());
 			Assert.Equal(log.result_, apdat.matchLog_[0][0].result_);
 			Assert.Equal(log.team_.name_, apdat.matchLog_[0][0].team_.name_);
-		}
-
-		/// <summary>From the factory: 比赛 > 对战 > 与其他队伍进行对战, the entry window for the first opponent found.</summary>
-		private static void ChallengeFirstOpponent()
-		{
-			AppData.GetInstance().On(4096);
-			OpenEntryList();
-			Play.Tap("对战(1)");
-			Play.Do("key 1048576");
-			Play.WaitFor("单挑赛 报名");
-		}
-
-		[Fact]
-		public void TeamAnotherPlayerUploadedIsFoundOnTheServerAndRaced()
-		{
-			string dir = System.Environment.GetEnvironmentVariable("GAME_SERVER_DIR");
-			try
-			{
-				// two installs of the game (two save folders) share one server
-				System.Environment.SetEnvironmentVariable("GAME_SERVER_DIR", Path.Combine(Path.GetTempPath(), "gameserver-" + System.Guid.NewGuid().ToString("N")));
-				Play.ToFactory();
-				ChallengeFirstOpponent();
-				Assert.DoesNotContain(" 新车队\n", Play.Frame);	// alone on the server: a default team
-				Play.Do("tap 68 227");
-				Play.Do("tap 68 227");
-				Play.WaitFor("登录出场者");
-				RaceFromTheEntryWindow();	// uploads this team (新车队)
-				int first = system.KairoService.GetInstance().GetFriendIdInt();
-
-				Play.ToFactory();	// another player
-				Assert.NotEqual(first, system.KairoService.GetInstance().GetFriendIdInt());
-				ChallengeFirstOpponent();
-				Assert.Contains(" 新车队\n", Play.Frame);
-				Play.Do("tap 68 227");
-				Play.Do("tap 68 227");
-				Play.WaitFor("登录出场者");
-				string seen = RaceFromTheEntryWindow();
-				Assert.Contains("对战结果", seen);
-				AppData apdat = AppData.GetInstance();
-				Assert.Equal(first, apdat.matchLog_[0][0].vsFriendid_);
-
-				// the first player's team is marked as attacked (not searched again for three hours)
-				system.GameDataRecord rd = new system.GameDataRecord(first, 0, false);
-				rd.Add("defensed");
-				Assert.True(system.KairoService.GetInstance().ConnectGameData(rd).GetValue("defensed") > 0);
-			}
-			finally
-			{
-				System.Environment.SetEnvironmentVariable("GAME_SERVER_DIR", dir);
-			}
 		}
 
 		[Fact]

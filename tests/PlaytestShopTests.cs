@@ -3,7 +3,7 @@ using Xunit;
 
 namespace tests
 {
-	/// <summary>Regressions found by playing longer mixed sessions (playtester q2, notes/playtest.md).</summary>
+	/// <summary>Shops and garage screens played in longer mixed runs.</summary>
 	public class PlaytestShopTests
 	{
 		/// <summary>A race run to its end counts in the team's totals that 本部 > 队伍情报 shows as 「<0>战<1>胜」

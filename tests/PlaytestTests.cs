@@ -3,7 +3,7 @@ using Xunit;
 
 namespace tests
 {
-	/// <summary>Regressions found by playing longer mixed sessions (playtester q1, notes/playtest.md #34, #35).</summary>
+	/// <summary>Races and menus played in longer mixed runs.</summary>
 	public class PlaytestTests
 	{
 		/// <summary>Main menu > 比赛 > 樱町新人赛 > 参加比赛 > 出发, the race and its windows back to a quiet factory.</summary>
@@ -40,7 +40,7 @@ namespace tests
 		}
 
 		/// <summary>RaceForm.Finish releases the race pack (resRace_) after each race; the next race of the same run
-		/// drew its windows with it (#34).</summary>
+		/// drew its windows with it.</summary>
 		[Fact]
 		public void SecondRaceOfARunIsRacedToItsResult()
 		{
@@ -53,7 +53,7 @@ namespace tests
 		}
 
 		/// <summary>The group info's scroll bar switches between the command row and the member rows; the cursor
-		/// follows it onto a member, whose screen SELECT opens (#35).</summary>
+		/// follows it onto a member, whose screen SELECT opens.</summary>
 		[Fact]
 		public void ScrollBarOfTheGroupInfoTakesTheCursorToAMember()
 		{

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace tests
 {
-	/// <summary>Issue 16: the fans' presents (TYPE_PRESENT, opened by event 313's script 26), played through the Player.</summary>
+	/// <summary>The fans' presents (TYPE_PRESENT, opened by event 313's script 26), played through the Player.</summary>
 	public class PresentJobTests
 	{
 		/// <summary>Pages windows and talks with SELECT until the frame shows the text.</summary>

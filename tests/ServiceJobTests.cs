@@ -5,7 +5,7 @@ using Xunit;
 
 namespace tests
 {
-	/// <summary>Issue 21 (login bonus, news, compensation); issue 24's tests are in BillingJobTests.</summary>
+	/// <summary>Login bonus, news, compensation; store purchases are in BillingJobTests.</summary>
 	public class ServiceJobTests
 	{
 		/// <summary>A new game kept on disk whose last boot was <paramref name="daysAgo"/> days ago, continued.</summary>
