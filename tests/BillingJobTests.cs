@@ -24,8 +24,7 @@ namespace tests
 			Play.ToFactory();
 			Play.Do("key SOFT1");
 			Play.Do("wait 3");
-			Play.Do("tap 150 200");
-			Play.Do("tap 150 200");
+			Play.Tap("宝物商店");
 			Play.Do("wait 10");
 			ClearTalks();
 		}

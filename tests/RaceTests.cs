@@ -22,7 +22,10 @@ namespace tests
 			Play.Do("key SOFT1");
 			Play.Do("wait 3");
 			Play.Tap("比赛");
-			Play.Tap("比赛");
+			if (!Play.Frame.Contains("比赛一览"))	// the first tap may only select the entry
+			{
+				Play.Tap("比赛");
+			}
 			Play.Do("wait 5");
 			for (int i = 0; i < 5 && Play.Frame.Contains("对话窗口"); i++)
 			{
@@ -392,6 +395,31 @@ namespace tests
 			Assert.False(b.CheckAchievementTerm());
 			apdat.entryData_[2].highRank_ = 2;
 			Assert.True(b.CheckAchievementTerm());
+		}
+
+		[Fact]
+		public void RacingFromTheStartReachesRankTwoAndItsMatches()
+		{
+			Play.ToFactory();
+			AppData apdat = AppData.GetInstance();
+			for (int i = 0; i < 15 && apdat.save_.ints[53] < 2; i++)
+			{
+				apdat.AddFuel(apdat.GetFuelMax());	// what the fuel tank yields between races
+				OpenEntryList();
+				Open("樱町新人赛");
+				for (int k = 0; k < 3 && !Play.Frame.Contains("登录出场者"); k++)
+				{
+					Play.Do("key 1048576");	// the first may close a notice (new fans)
+					Play.Do("wait 5");
+				}
+				Start();
+				RunRace();
+				Play.Do("wait 30");
+				Quiet();	// the rank-up screen and its gift
+			}
+			Assert.Equal(2, apdat.save_.ints[53]);
+			OpenEntryList();
+			Assert.Contains("对战(", Play.Frame);
 		}
 	}
 }

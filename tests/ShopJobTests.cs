@@ -83,11 +83,7 @@ namespace tests
 			long money = apdat.save_.lngs[0];
 			int medals = apdat.GetMedal();
 			int stock = item.GetStock();
-			Play.Do("key SOFT1");
-			Play.Do("wait 3");
-			Play.Do("tap 150 199");	// 宝物商店 on the shop panel
-			Play.Do("tap 150 199");
-			Play.WaitFor("高级合成材料");
+			OpenShop("宝物商店", "高级合成材料");
 			Assert.DoesNotContain("香蕉", Play.Frame);	// item-shop goods stay in the item shop
 			Play.Tap("高级合成材料");	// the first row is selected: one tap buys
 			Play.Do("wait 10");
@@ -104,11 +100,7 @@ namespace tests
 			data.ItemData item = apdat.itemData_[202];
 			apdat.AddMedal(2 - apdat.GetMedal(), 0);	// 2 medals, the goods cost 3
 			int stock = item.GetStock();
-			Play.Do("key SOFT1");
-			Play.Do("wait 3");
-			Play.Do("tap 150 199");
-			Play.Do("tap 150 199");
-			Play.WaitFor("高级合成材料");
+			OpenShop("宝物商店", "高级合成材料");
 			Play.Tap("高级合成材料");
 			Play.WaitFor("1枚不足");
 			Assert.Equal(2, apdat.GetMedal());
@@ -122,6 +114,19 @@ namespace tests
 			Play.Do("wait 3");
 			Play.Choose(shop, shows);
 			Play.Do("wait 5");
+		}
+
+		[Fact]
+		public void EachLabelOfTheShopPanelOpensItsShop()
+		{
+			Play.ToFactory();
+			OpenShop("汽车商店", "樱花GT");
+			Play.Do("key SOFT2");
+			Play.Do("wait 5");
+			OpenShop("道具商店", "香蕉");
+			Play.Do("key SOFT2");
+			Play.Do("wait 5");
+			OpenShop("宝物商店", "高级合成材料");
 		}
 
 		/// <summary>Taps a list row until the money changes (the first tap on a row not chosen yet chooses it).</summary>

@@ -46,7 +46,7 @@ namespace form
 				frame_--;
 			int width = 120;
 			int height = SHOPS.Length * ROW_H + 8;
-			int bottom = GameForm.VIEW_Y + GameForm.VIEW_H;
+			int bottom = GameForm.VIEW_Y + GameForm.VIEW_H - AppData.GetInstance().frmGame_.GetFactoryInfoHeight();
 			int y = Graph.Easing(bottom, bottom - height, 5, frame_, 0);
 			int x = 240 - width - 4;
 			g.SetColor(Graphics.GetColorOfRGB(51, 102, 153));

@@ -745,7 +745,7 @@ namespace main
 			{
 				rank = save_.ints[53];
 			}
-			return 100 * (rank + 1) * (rank + 2) / 2;
+			return 15 * (rank + 1) * (rank + 2) / 2;
 		}
 
 		public void AddRankPoint(int point)
