@@ -107,13 +107,14 @@ namespace tests
 			Assert.Equal(stock, item.GetStock());
 		}
 
-		/// <summary>Menu, then a shop of the shop panel (its row on the first tap only chooses it).</summary>
+		/// <summary>Menu, then a shop of the shop panel: one tap on its label opens it.</summary>
 		private static void OpenShop(string shop, string shows)
 		{
 			Play.Do("key SOFT1");
 			Play.Do("wait 3");
-			Play.Choose(shop, shows);
+			Play.Tap(shop);
 			Play.Do("wait 5");
+			Assert.Contains(shows, Play.Frame);
 		}
 
 		[Fact]
