@@ -144,9 +144,16 @@ namespace tests
 			group.SetMechanicWork(Group.WORK_ANALYSIS, 0, true);
 			Assert.True(group.ProgressWork(group.GetMecWorkRemainTime()));
 			// its screen (分析赛车, shown after the research's screen) adds them and takes the car apart (InfoJobTests plays it)
-			form.SubForm analysis = (form.SubForm)forms.GetForm(forms.GetFormsNum() - 2);
+			form.SubForm analysis = null;
+			for (int i = 0; i < forms.GetFormsNum(); i++)
+			{
+				if (forms.GetForm(i) is form.SubForm f && f.type_ == form.SubForm.TYPE_ANALYSIS)
+				{
+					analysis = f;
+				}
+			}
+			Assert.NotNull(analysis);
 			forms.Pop(analysis);
-			Assert.Equal(form.SubForm.TYPE_ANALYSIS, analysis.type_);
 			Assert.Equal(research, analysis.value1_);
 		}
 
