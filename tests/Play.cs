@@ -98,7 +98,14 @@ namespace tests
 			Tap(name);
 			Tap(name);
 			Do("wait 5");
-			Do("key 1048576");
+			for (int i = 0; i < 3 && !Frame.Contains("登录出场者"); i++)	// a passing notice may take the key
+			{
+				Do("key 1048576");
+				for (int j = 0; j < 20 && !Frame.Contains("登录出场者"); j++)
+				{
+					Do("wait 2");
+				}
+			}
 			WaitFor("登录出场者");
 			Do("key 1048576");
 			Do("wait 5");
