@@ -7,7 +7,7 @@ using Xunit;
 
 namespace tests
 {
-	/// <summary>Issue 24 (store purchases): the billing stand-in answers unpaid; only these tests set it to paid.</summary>
+	/// <summary>Store purchases: the billing stand-in answers unpaid; only these tests set it to paid.</summary>
 	public class BillingJobTests
 	{
 		private static void ClearTalks()
@@ -24,8 +24,7 @@ namespace tests
 			Play.ToFactory();
 			Play.Do("key SOFT1");
 			Play.Do("wait 3");
-			Play.Do("tap 150 200");
-			Play.Do("tap 150 200");
+			Play.Tap("宝物商店");
 			Play.Do("wait 10");
 			ClearTalks();
 		}
