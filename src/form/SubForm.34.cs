@@ -387,7 +387,7 @@ namespace form
                 count = 0;
                 for (int k = 0; k < apdat_.carData_.Length; k++)
                 {
-                    if (apdat_.carData_[k] != null && apdat_.carData_[k].acquired_)
+                    if (apdat_.carData_[k].acquired_)
                     {
                         count++;
                     }

@@ -636,7 +636,7 @@ namespace form
 			for (int j = 0; j < this.apdat_.carData_.Length; j++)
 			{
 				CarData carData = this.apdat_.carData_[j];
-				if (carData != null && carData.state_ == 1)
+				if (carData.state_ == 1)
 				{
 					array[5] += 1L;
 					for (int k = 0; k < carData.tuneCount_.Length; k++)

@@ -163,7 +163,7 @@ namespace form
             java.util.Vector v = new java.util.Vector();
             for (int i = 0; i < apdat_.carData_.Length; i++)
             {
-                if (apdat_.carData_[i] != null && apdat_.carData_[i].tunePossible_)
+                if (apdat_.carData_[i].tunePossible_)
                 {
                     v.AddElement(new java.lang.JInteger(i));
                 }
