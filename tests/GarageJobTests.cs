@@ -442,9 +442,9 @@ namespace tests
 		{
 			Play.ToFactory();
 			AppData apdat = AppData.GetInstance();
-			// one car, already on the other row: nothing to choose
+			// one car, already on the first row: nothing to choose for the second
 			OpenEntry();
-			Play.Do("tap 124 95");
+			Play.Do("tap 124 162");
 			Play.Do("wait 10");
 			Assert.Contains("没有能参赛的赛车。", Play.Frame);
 			Page(1);
@@ -453,23 +453,33 @@ namespace tests
 				Play.Do("key SOFT2");
 				Play.Do("wait 5");
 			}
-			// a second car in the garage is offered for the first row
+			// a second car in the garage is proposed for the second row
 			Car second = new Car(0, apdat.NewCarId(), 0);
 			second.name_ = "二号车";
 			apdat.garage_.Add(second);
 			EntryFromList();
-			Play.Do("tap 124 95");
+			Assert.Contains("text 124 95 樱花GT", Play.Frame);
+			Assert.Contains("text 124 162 二号车", Play.Frame);
+			// the row's car: its first command takes it off the row; then the row offers it again
+			TapEntryCar();
+			Assert.Contains("text 124 95 樱花GT", Play.Frame);
+			Assert.DoesNotContain("text 124 162 二号车", Play.Frame);
+			TapEntryCar();
+			Assert.Contains("text 124 162 二号车", Play.Frame);
+		}
+
+		/// <summary>On the entry screen: the second row's car, then the first command of the car screen.</summary>
+		private static void TapEntryCar()
+		{
+			Play.Do("tap 124 162");
 			Play.Do("wait 10");
 			Assert.Contains("出场的赛车", Play.Frame);
 			Assert.Contains("二号车", Play.Frame);
-			// its first command takes this car for the row
 			Play.Do("tap 25 251");
 			Play.Do("wait 3");
 			Play.Do("tap 25 251");
 			Play.Do("wait 10");
 			Assert.Contains("登录出场者", Play.Frame);
-			Assert.Contains("text 124 95 二号车", Play.Frame);
-			Assert.Contains("text 124 162 樱花GT", Play.Frame);
 		}
 	}
 }

@@ -21,8 +21,8 @@ namespace tests
 		{
 			Play.Do("key SOFT1");
 			Play.Do("wait 3");
-			Play.Tap("比赛");
-			Play.Tap("比赛");
+			for (int i = 0; i < 2 && !Play.Frame.Contains("比赛一览"); i++)	// the menu may come back on the race list
+				Play.Tap("比赛");
 			Play.Do("wait 5");
 			for (int i = 0; i < 5 && Play.Frame.Contains("对话窗口"); i++)
 			{
@@ -121,6 +121,102 @@ namespace tests
 			Assert.Equal(rank, apdat.entryData_[0].highRank_);
 			Assert.Equal(1, apdat.entryData_[0].entryCount_);
 			Assert.Equal(kept, apdat.save_.lngs[0]);
+		}
+
+		/// <summary>From 比赛一览: 樱町新人赛 > 参加比赛, to the entry screen (登录出场者).</summary>
+		private static void OpenEntry()
+		{
+			Open("樱町新人赛");
+			for (int i = 0; i < 5 && !Play.Frame.Contains("登录出场者"); i++)
+			{
+				Play.Do("key 1048576");	// 参加, then the talks before the entry
+				Play.Do("wait 10");
+			}
+			Assert.Contains("登录出场者", Play.Frame);
+		}
+
+		[Fact]
+		public void EntryOffersEachCarOnceAndProposesTheCarsLastRaced()
+		{
+			Play.ToFactory();
+			AppData apdat = AppData.GetInstance();
+			OpenEntryList();
+			OpenEntry();
+			// one car, two drivers: the first driver's row has the car, the second's none
+			Assert.Contains("text 124 95 樱花GT", Play.Frame);
+			Assert.DoesNotContain("text 124 162 樱花GT", Play.Frame);
+			Start();
+			RunRace();
+
+			// a faster car bought after the race: the next entry still proposes the car last raced first
+			game.Car second = new game.Car(0, apdat.NewCarId(), 1);
+			second.name_ = "二号车";
+			apdat.garage_.Add(second);
+			OpenEntryList();
+			OpenEntry();
+			Assert.Contains("text 124 95 樱花GT", Play.Frame);
+			Assert.Contains("text 124 162 二号车", Play.Frame);
+		}
+
+		[Fact]
+		public void RaceWearsTheCarAndTheGarageRepairsOnlyTheLossForItsShownCost()
+		{
+			Play.ToFactory();
+			AppData apdat = AppData.GetInstance();
+			game.Car car = apdat.garage_[0];
+			int max = car.GetSpeck(data.CarData.SPECK_DURABILITY, true, true);
+			int points = apdat.save_.ints[21];
+			foreach (game.Group g in apdat.groups_)
+			{
+				g.mecLastTime_ -= 10 * 60 * 1000;	// ten idle minutes in the factory before the race
+			}
+			OpenEntryList();
+			OpenEntry();
+			Start();
+			RunRace();
+			Play.Do("wait 60");
+			Assert.True(car.durability_ < max);
+
+			// the garage list's car (TYPE_GARAGE), its repair command (the third) with research data
+			GarageJobTests.GarageList();
+			for (int i = 0; i < 2 && !Play.Frame.Contains("潜力"); i++)
+			{
+				Play.Do("tap 100 40");
+				Play.Do("wait 5");
+			}
+			TapRepair();
+			System.Text.RegularExpressions.Match cost = System.Text.RegularExpressions.Regex.Match(Play.Frame, @" (\d+)P\r?\n");
+			Assert.True(cost.Success, Play.Frame);
+			Assert.Contains("回复耐久度。", Play.Frame);
+			for (int i = 0; i < 2 && Play.Frame.Contains("回复耐久度"); i++)
+			{
+				Play.Tap("是");
+				Play.Do("wait 10");
+			}
+			Assert.Equal(max, car.durability_);
+			points -= int.Parse(cost.Groups[1].Value);
+			Assert.Equal(points, apdat.save_.ints[21]);
+			Assert.Contains("樱花GT的修理完成了！", Play.Frame);
+
+			// a whole car: the command offers no repair and takes nothing
+			for (int i = 0; i < 4 && !Play.Frame.Contains("潜力"); i++)
+			{
+				Play.Do("key 1048576");
+				Play.Do("wait 10");
+			}
+			Assert.Contains("潜力", Play.Frame);
+			TapRepair();
+			Assert.DoesNotContain("回复耐久度", Play.Frame);
+			Assert.Equal(points, apdat.save_.ints[21]);
+		}
+
+		/// <summary>On the garage's car (TYPE_GARAGE): its third command, repair (the first tap selects it).</summary>
+		private static void TapRepair()
+		{
+			Play.Do("tap 109 251");
+			Play.Do("wait 3");
+			Play.Do("tap 109 251");
+			Play.Do("wait 10");
 		}
 
 		[Fact]

@@ -310,7 +310,10 @@ namespace form
 		public bool ProgressGroupWork(Group group, bool tick)
 		{
 			if (group.mecWork_ == 0)
+			{
+				group.mecLastTime_ = AppData.GetTimeMillis();	// 手の空いていた時間で修理 (ProgressRepair) は進まない
 				return true;
+			}
 			if (group.mecWork_ == 3)	// 修理は ProgressRepair が進める
 				return false;
 			long now = AppData.GetTimeMillis();
@@ -386,7 +389,7 @@ namespace form
 			}
 		}
 
-		/// 起動した日数を数える（日付が変わって最初の起動で 1 増える）
+		/// 連続して起動した日数を数える（日付が変わって最初の起動で）
 		public void UpdateBootDays()
 		{
 			long now = AppData.GetTimeMillis();
@@ -407,7 +410,6 @@ namespace form
 			else
 				apdat_.save_.ints[77] = 1;
 			apdat_.save_.lngs[19] = now;
-			apdat_.save_.ints[95]++;
 			apdat_.AutoSave();
 			// ログインボーナス (日付が変わった)
 			if (!first)

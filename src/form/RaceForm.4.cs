@@ -194,6 +194,8 @@ namespace form
 			racers_ = new java.util.Vector();
 			List<Human> mine = new List<Human>();
 			int[][] entries = { new int[] { apdat_.save_.ints[25], apdat_.save_.ints[26] }, new int[] { apdat_.save_.ints[27], apdat_.save_.ints[28] } };
+			// 前回エントリー (save_.ints 29,30,31,32：1p駆動,1p車,2p駆動,2p車、-1 は空き)
+			apdat_.save_.ints[29] = apdat_.save_.ints[30] = apdat_.save_.ints[31] = apdat_.save_.ints[32] = -1;
 			foreach (int[] e in entries)
 			{
 				if (e[0] == -1 || e[1] == -1)
@@ -207,6 +209,8 @@ namespace form
 				h.driver_ = apdat_.characters_[group.driver_];
 				h.team_ = 0;
 				h.color_ = car.color_;
+				apdat_.save_.ints[29 + mine.Count * 2] = group.driver_;
+				apdat_.save_.ints[30 + mine.Count * 2] = car.id_;
 				mine.Add(h);
 				racers_.AddElement(h);
 			}
@@ -569,6 +573,10 @@ namespace form
 				h.car_.analyze_ += AppData.ClampMin(exp, 1) * h.car_.GetSpeck(CarData.SPECK_ANALYSIS, true, true) * 10;
 				// 分析のタッチガイド（イベント 219、41,7 が調べる）はこの車を指す
 				apdat_.save_.ints[90] = h.car_.id_;
+				// 走った距離だけ耐久が減り、0 で壊れる (工場でイベント 381/382)
+				h.car_.durability_ = AppData.ClampMin(h.car_.durability_ - AppData.ClampMin(entry_.GetDistance(-1) / 1000, 1), 0);
+				if (h.car_.durability_ <= 0)
+					h.car_.ChangeState(Car.STATE_BROKEN);
 			}
 			experience_ = exps.ToArray();
 			lvupList_ = new int[experience_.Length];

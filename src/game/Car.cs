@@ -502,7 +502,7 @@ namespace game
 		{
 			int damage = this.GetSpeck(CarData.SPECK_DURABILITY, true, true) - this.durability_;
 			int point = damage * (this.GetData().GetValue() + this.grade_) / 10;
-			return AppData.ClampMin(Util.GetRoundValue(point), 1);
+			return damage <= 0 ? 0 : AppData.ClampMin(Util.GetRoundValue(point), 1);
 		}
 
 		// 壊れたクルマを GP メダルで直す枚数
