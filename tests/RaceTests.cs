@@ -498,6 +498,8 @@ namespace tests
 			for (int i = 0; i < 15 && apdat.save_.ints[53] < 2; i++)
 			{
 				apdat.AddFuel(apdat.GetFuelMax());	// what the fuel tank yields between races
+				apdat.save_.lngs[3] += 60 * 60 * 1000;	// an hour: a free group repairs the raced car
+				Play.Do("wait 5");
 				OpenEntryList();
 				Open("樱町新人赛");
 				for (int k = 0; k < 3 && !Play.Frame.Contains("登录出场者"); k++)
