@@ -60,6 +60,12 @@ namespace tests
 			Play.Do("tap 46 149");
 			Play.Do("wait 3");
 			Play.Do("tap 46 149");
+			DevelopFromTheDrive();
+		}
+
+		/// <summary>From the drive choice: the first drive, the first team and designer; the design show's end.</summary>
+		private static void DevelopFromTheDrive()
+		{
 			PageUntil("选择驱动方式");
 			Play.Do("tap 39 149");
 			Play.Do("wait 3");
@@ -302,20 +308,7 @@ namespace tests
 			Play.Do("wait 10");
 			Play.Do("key 1048576");
 			Play.Do("wait 10");
-			PageUntil("选择驱动方式");
-			Play.Do("tap 39 149");
-			Play.Do("wait 3");
-			Play.Do("tap 39 149");
-			PageUntil("开发团队 1/4");
-			Play.Tap("交给这个团队");
-			PageUntil("委托设计车体的人");
-			Play.Tap("开始设计");
-			PageUntil("车体设计中");
-			for (int i = 0; i < 40 && !Play.Frame.Contains("完成"); i++)
-			{
-				Play.Do("wait 30");
-			}
-			PageUntil("开发中 : 樱花GT");
+			DevelopFromTheDrive();
 			game.Car car = apdat.garage_[cars];
 			Assert.True(car.IsDevelop());
 			Assert.Same(kit, car.devKit_);

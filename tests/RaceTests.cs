@@ -501,12 +501,7 @@ namespace tests
 				apdat.save_.lngs[3] += 60 * 60 * 1000;	// an hour: a free group repairs the raced car
 				Play.Do("wait 5");
 				OpenEntryList();
-				Open("樱町新人赛");
-				for (int k = 0; k < 3 && !Play.Frame.Contains("登录出场者"); k++)
-				{
-					Play.Do("key 1048576");	// the first may close a notice (new fans)
-					Play.Do("wait 5");
-				}
+				OpenEntry();
 				Start();
 				RunRace();
 				Play.Do("wait 30");
