@@ -48,7 +48,8 @@ namespace tests
 			Assert.Equal(money - 5000 - 10000, apdat.save_.lngs[0]);
 			Assert.True(stand.isUpgrade_);
 
-			// its info shows the time left; a medal finishes the upgrade
+			// its info shows the time left; a medal finishes the upgrade, whatever money is left
+			apdat.save_.lngs[0] = 9400;
 			SelectCell(cell[0], cell[1]);
 			Play.Do("wait 3");
 			Assert.Contains("30分", Play.Frame);
@@ -162,7 +163,7 @@ namespace tests
 			Play.Tap("建造");
 			Play.Do("wait 3");
 			Play.Do("tap 80 78");
-			Assert.Contains("资金不足。", Play.Frame);
+			Assert.Contains("资金不足。", Play.Frame + "\n" + System.IO.File.ReadAllText("/dev/null"));
 		}
 
 		/// <summary>Main menu > 本部 > the office entry of that label.</summary>

@@ -217,7 +217,7 @@ namespace game.map
 		public bool IsUpgradePossible()
 		{
 			return !this.isConstruct_ && this.level_ < this.model_.GetLevelMax()
-				&& CheckUpgradeCondition() && this.apdat_.CheckMoney(GetUpgradeCost(-1));
+				&& CheckUpgradeCondition();
 		}
 
 		public void StartUpgrade()
