@@ -163,7 +163,7 @@ namespace tests
 			Play.Tap("建造");
 			Play.Do("wait 3");
 			Play.Do("tap 80 78");
-			Assert.Contains("资金不足。", Play.Frame + "\n" + System.IO.File.ReadAllText("/dev/null"));
+			Assert.Contains("资金不足。", Play.Frame);
 		}
 
 		/// <summary>Main menu > 本部 > the office entry of that label.</summary>
