@@ -495,6 +495,7 @@ namespace tests
 		{
 			Play.ToFactory();
 			AppData apdat = AppData.GetInstance();
+			string ranks = "";	// each rank-up screen: "+" when it shows the rank before and after
 			for (int i = 0; i < 15 && apdat.save_.ints[53] < 2; i++)
 			{
 				apdat.AddFuel(apdat.GetFuelMax());	// what the fuel tank yields between races
@@ -505,9 +506,12 @@ namespace tests
 				Start();
 				RunRace();
 				Play.Do("wait 30");
+				if (Play.Frame.Contains("队伍的等级提升了!!"))
+					ranks += Play.Frame.Contains("text 104 169 " + apdat.save_.ints[53] + "\ntext 152 169 " + (apdat.save_.ints[53] + 1)) ? "+" : "?";
 				Quiet();	// the rank-up screen and its gift
 			}
 			Assert.Equal(2, apdat.save_.ints[53]);
+			Assert.Equal("++", ranks);
 			OpenEntryList();
 			Assert.Contains("对战(", Play.Frame);
 		}

@@ -724,11 +724,14 @@ namespace main
 		/// </summary>
 		public void RankUp(int count)
 		{
+			form.SubForm f = new form.SubForm(form.SubForm.TYPE_RANKUP);
+			f.value1_ = save_.ints[53] + 1;
 			for (int i = 0; i < count; i++)
 			{
 				save_.ints[53]++;
 			}
-			Push(new form.SubForm(form.SubForm.TYPE_RANKUP));
+			f.value2_ = save_.ints[53] + 1;
+			Push(f);
 		}
 
 		public void ExecuteRankupBonus(bool popup)
