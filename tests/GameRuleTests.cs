@@ -22,6 +22,14 @@ namespace tests
 		}
 
 		[Fact]
+		public void TextPlaceholdersWithoutAnArgumentVanish()
+		{
+			// a gift's text, as TYPE_WAIRO_GIFT formats it with its one label
+			Assert.Equal("[<co=3c64c8>研究数据19个</co>]获得啦!!", MyFormBase.LT("[<co=3c64c8><0></co><1>]获得啦!!", "研究数据19个"));
+			Assert.Equal("进度 %", MyFormBase.LT("进度 {0}%"));
+		}
+
+		[Fact]
 		public void CarReportsItsDataWithLevelGradeAndParts()
 		{
 			AppData apdat = NewGame();

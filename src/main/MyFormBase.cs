@@ -152,7 +152,7 @@ namespace main
 		}
 
 		/// <summary>
-		/// テキストを変換します。&lt;0&gt;…はタブ区切りの引数で置き換えます
+		/// テキストを変換します。&lt;0&gt;…はタブ区切りの引数で置き換え、引数のないものは消します
 		/// </summary>
 		public static string LT(string text)
 		{
@@ -170,16 +170,12 @@ namespace main
 			{
 				return null;
 			}
-			if (args == null)
+			string[] ary = args == null ? new string[0] : args.Split('\t');
+			return System.Text.RegularExpressions.Regex.Replace(text, @"<(\d+)>|\{(\d+)\}", m =>
 			{
-				return text;
-			}
-			string[] ary = args.Split('\t');
-			for (int i = 0; i < ary.Length; i++)
-			{
-				text = text.Replace("<" + i + ">", ary[i]).Replace("{" + i + "}", ary[i]);
-			}
-			return text;
+				int i = int.Parse(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value);
+				return i < ary.Length ? ary[i] : string.Empty;
+			});
 		}
 
 		/// <summary>
