@@ -171,6 +171,9 @@ namespace tests
 				System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
 			}
 			Assert.DoesNotContain("单挑赛 报名", Play.Frame);
+			Play.Tap("明白。");	// Play.Do fails on an exception printed on the way
+			Play.Do("wait 5");
+			Assert.Contains("比赛一览", Play.Frame);
 		}
 
 		[Fact]

@@ -14,7 +14,8 @@ namespace kairo.unity.form
 		private FormBase nextCurrent_;
 		private bool drawAll_;
 		private bool ended_;
-		// a form uncovered by a Pop during the top form's Update resumes after that Update has returned.
+		// a form uncovered by a Pop during the top form's Update resumes after that Update has returned, and is drawn
+		// again once its own Update has run.
 		private bool updating_;
 		private FormBase resumePending_;
 		// the form whose Init runs: forms pushed from it go above it.
@@ -200,6 +201,7 @@ namespace kairo.unity.form
 				view.DispatchTouch(GetTopForm());
 				canvas.DecideKeyState();
 				FormBase top = GetTopForm();
+				FormBase resume = null;
 				if (top != null)
 				{
 					updating_ = true;
@@ -212,7 +214,7 @@ namespace kairo.unity.form
 					{
 						updating_ = false;
 					}
-					FormBase resume = resumePending_;
+					resume = resumePending_;
 					resumePending_ = null;
 					if (resume != null && resume == GetTopForm())
 					{
@@ -239,6 +241,10 @@ namespace kairo.unity.form
 				System.Runtime.ExceptionServices.ExceptionDispatchInfo failure = null;
 				for (int i = first; i < forms_.Count; i++)
 				{
+					if (forms_[i] == resume)
+					{
+						continue;
+					}
 					view.SetTouchRegistEnable(i == forms_.Count - 1);
 					try
 					{
