@@ -157,6 +157,31 @@ namespace tests
 			Assert.Equal(research, analysis.value1_);
 		}
 
+		/// <summary>The factory's background pass (ProgressGroupWork, tick false) gives a work its time gone by and
+		/// completes it only when 10 seconds or less are left: a research takes its time however often the pass runs.</summary>
+		[Fact]
+		public void ResearchTakesItsTimeHoweverOftenTheBackgroundPassRuns()
+		{
+			AppData apdat = Play.Factory();
+			Group group = apdat.groups_[0];
+			ItemData item = apdat.itemData_[301];
+			form.GameForm factory = apdat.frmGame_;
+			foreach (long step in new long[] { 30 * 1000, 61 * 1000, 10 * 60 * 1000 })
+			{
+				item.ChangeState(ItemData.STATE_RESEARCH);
+				group.SetMechanicWork(Group.WORK_RESEARCH, 0, true);
+				group.mecResearchItem_ = item.id_;
+				long start = AppData.GetTimeMillis(), total = group.GetMecWorkRemainTime();
+				do
+				{
+					apdat.save_.lngs[3] += step;
+				}
+				while (!factory.ProgressGroupWork(group, false) && AppData.GetTimeMillis() - start < 2 * total);
+				Assert.Equal(ItemData.STATE_COMPLETE, item.state_);
+				Assert.InRange(AppData.GetTimeMillis() - start, total - 10 * 1000, total + step);
+			}
+		}
+
 		[Fact]
 		public void FactoryRepairsADamagedCarWithAFreeGroupOverTime()
 		{

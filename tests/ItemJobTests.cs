@@ -61,6 +61,7 @@ namespace tests
 			OpenEvolutionWindow();
 			Assert.Contains("樱花GT+", Play.Frame);
 			Assert.Contains("GT车进化", Play.Frame);	// 素材
+			apdat.save_.lngs[3] += 42 * 60 * 1000;	// a long stay in the garage's menus
 			Play.Do("key 1048576");
 			Play.Do("wait 10");
 			Assert.Contains("进化团队 1/4", Play.Frame);	// TYPE_EVOLUTION_GROUP
@@ -70,9 +71,24 @@ namespace tests
 			Assert.Equal(Group.WORK_EVOLUTION, group.mecWork_);
 			Assert.Equal(6, car.state_);
 			Assert.Equal(points - car.GetEvolutionCost(), apdat.GetPoint());	// the cost the window showed
+			Assert.Contains("樱花GT的进化开始了。", Play.Frame);
 			ClearTalks();
+			long total = group.GetMecWorkRemainTime();
 
-			Assert.True(group.ProgressWork(group.GetMecWorkRemainTime()));	// the work's time passes
+			// half a minute on, the garage shows it just begun; it ends after its whole time
+			apdat.save_.lngs[3] += 30 * 1000;
+			Play.Do("wait 5");
+			Play.Tap("车库");
+			Play.Do("wait 5");
+			Play.Do("key 1048576");
+			Play.Do("wait 10");
+			Assert.Matches(@"进化中\.\.\.[0-2]%", Play.Frame);
+			Play.Tap("返回");
+			Play.Do("wait 5");
+			apdat.save_.lngs[3] += total - 150 * 1000;
+			Play.Do("wait 30");
+			Assert.Equal(Group.WORK_EVOLUTION, group.mecWork_);
+			apdat.save_.lngs[3] += 3 * 60 * 1000;
 			Play.Do("wait 100");
 			Assert.Contains("进化完毕", Play.Frame);	// TYPE_EVOLUTION
 			Assert.Contains("G2+", Play.Frame);

@@ -317,7 +317,7 @@ namespace form
 				return false;
 			long now = AppData.GetTimeMillis();
 			long time = group.mecLastTime_ > 0 ? AppData.ClampMin(now - group.mecLastTime_, 0) : 0;
-			if (!tick)
+			if (!tick && group.GetMecWorkRemainTime() <= time + 10 * 1000)
 				time += 10 * 1000;
 			group.mecLastTime_ = now;
 			int phase = group.mecWork_ == 1 && group.mecMaxTime_ > 0 ? group.mecTime_ * 3 / group.mecMaxTime_ : 2;

@@ -451,14 +451,15 @@ namespace game
 			this.car_	=	car;
 		}
 
+		// 作業を始める (作業の時間は始めた時から数える。resetTime なら経過秒 mecTime_ も 0 に戻す)
 		public void SetMechanicWork(int work, int progress, bool resetTime)
 		{
 			this.mecWork_		=	work;
 			this.mecProgress_	=	progress;
-			this.mecTime_		=	0;
+			this.mecLastTime_	=	AppData.GetTimeMillis();
 			if (resetTime)
 			{
-				this.mecLastTime_	=	AppData.GetTimeMillis();
+				this.mecTime_		=	0;
 			}
 			if (work == WORK_DEVELOP && this.car_ != null)
 			{
