@@ -116,6 +116,33 @@ namespace tests
 		}
 
 		[Fact]
+		public void MatchWindowShowsItsEntrysWinRateWhileAGroupHoldsACarForRepair()
+		{
+			Play.ToFactory();
+			AppData apdat = AppData.GetInstance();
+			apdat.On(4096);
+			game.Group group = apdat.groups_[1];	// a repair ordered (TYPE_REPAIR_CAR): the group holds the car
+			group.repair_ = apdat.garage_[0];
+			group.SetCar(apdat.garage_[0]);
+			group.SetMechanicWork(3, 0, true);
+			OpenEntryList();
+			Play.Tap("对战(1)");
+			Play.Do("key 1048576");
+			Play.WaitFor("单挑赛 报名");
+			Play.Do("wait 30");	// the gauge counts up to the rate
+			int rate = ((form.SubForm)kairo.unity.form.FormManager.GetInstance().GetTopForm()).value1_;
+			Assert.InRange(rate, 1, 99);
+			Assert.Contains("胜 率", Play.Frame);
+			Assert.Contains(" " + rate + ":", Play.Frame);
+
+			// 挑战: the entry screen of the match shows the same rate for the car it proposes
+			Play.Do("tap 68 227");
+			Play.Do("tap 68 227");
+			Play.WaitFor("登录出场者");
+			Assert.Contains("胜率 " + rate + "%", Play.Frame);
+		}
+
+		[Fact]
 		public void RivalRaceWonGivesTheMatchGiftAndClosesTheRivalry()
 		{
 			Play.ToFactory();

@@ -158,6 +158,28 @@ namespace tests
 			Assert.Contains("text 124 162 二号车", Play.Frame);
 		}
 
+		/// <summary>The win rate the race list asks for (no car: the entry screen's proposal) is the entry screen's for the
+		/// car it proposes, worked out from the race's own lap figures: the first race reads high and is won; 港町杯 with
+		/// the starting car, slowed on a new game's tank like every race that needs more fuel than it holds, reads low.</summary>
+		[Fact]
+		public void WinRateOfTheRaceListIsTheEntryScreensAndAgreesWithTheRace()
+		{
+			Play.ToFactory();
+			AppData apdat = AppData.GetInstance();
+			data.EntryData first = apdat.entryData_[0];
+			OpenEntryList();
+			int listed = apdat.GetWinningPercentage(first, null, null);
+			int harbour = apdat.GetWinningPercentage(apdat.entryData_[1], null, null);
+			OpenEntry();
+			int[][] proposed = ((form.SubForm)kairo.unity.form.FormManager.GetInstance().GetTopForm()).qlist1_;
+			Assert.Equal(listed, apdat.GetWinningPercentage(first, apdat.groups_[proposed[0][0]], apdat.SearchGarage(proposed[0][1])));
+			Assert.InRange(listed, 70, 99);
+			Assert.InRange(harbour, 1, 30);
+			Start();
+			RunRace();
+			Assert.Equal(0, first.highRank_);
+		}
+
 		[Fact]
 		public void RaceWearsTheCarAndTheGarageRepairsOnlyTheLossForItsShownCost()
 		{

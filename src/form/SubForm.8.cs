@@ -737,7 +737,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable{
 		switch1_ = false;
 		return true;
 	}
-	int[][] GetAutoEntryRacers(data.EntryData entry)
+	internal int[][] GetAutoEntryRacers(data.EntryData entry)
 	{
 		int mecNum = 1;
 		if (apdat_.groups_.Length >= 2)

@@ -991,35 +991,95 @@ namespace main
 		}
 
 		/// <summary>
-		/// 予想勝率 (%)
+		/// 予想勝率 (%): レースを決めるのと同じ一周のタイム (CircuitData.GetPreliminary) とそのぶれ (970～1030/1000 倍) で、
+		/// 車とドライバーが相手 (ライバル戦はライバルのチーム、対戦は渡された相手、ほかは出場する全員) より先に着く割合。
+		/// 車が渡されなければ、出場の画面が勧める組と車で
 		/// </summary>
-		public int GetWinningPercentage(EntryData entry, params object[] args)
+		public int GetWinningPercentage(EntryData entry, Group group, Car car)
 		{
-			Car car = null;
-			foreach (object o in args)
+			return GetWinningPercentage(entry, null, group, car);
+		}
+
+		/// <summary>
+		/// 対戦の窓 (entry なし): その相手を並べている窓のコースで、参加したときと同じ対戦のエントリーを作って
+		/// </summary>
+		public int GetWinningPercentage(EntryData entry, OnlineTeam team, int road, int weather, int temperature, int timezone)
+		{
+			kairo.unity.form.FormManager forms = kairo.unity.form.FormManager.GetInstance();
+			for (int i = 0; entry == null && i < forms.GetFormsNum(); i++)
 			{
-				if (o is Car)
+				SubForm f = forms.GetForm(i) as SubForm;
+				int page = f != null && f.matchRaceTeams_ != null ? f.matchRaceTeams_.IndexOf(team) : -1;
+				if (page != -1)
 				{
-					car = (Car)o;
+					entry = new EntryData(new TeamData(teamData_.Length, team), f.matchRaceCircuits_[page], 0, null);
 				}
 			}
+			return GetWinningPercentage(entry, team, null, null);
+		}
+
+		/// <summary>
+		/// 対戦の出場の画面
+		/// </summary>
+		public int GetWinningPercentage(EntryData entry, Car rivalCar, OnlineTeam team, int road, int weather, int temperature, int timezone, Group group, Car car)
+		{
+			return GetWinningPercentage(entry, team, group, car);
+		}
+
+		private int GetWinningPercentage(EntryData entry, OnlineTeam rival, Group group, Car car)
+		{
 			if (car == null)
 			{
-				foreach (Group g in groups_)
+				int[] proposal = new SubForm().GetAutoEntryRacers(entry)[0];
+				group = proposal[0] != -1 ? groups_[proposal[0]] : null;
+				car = SearchGarage(proposal[1]);
+			}
+			if (group == null || car == null)
+			{
+				return 0;	// 出場できる組か車がない
+			}
+			CircuitData circuit = entry.GetCircuit(-1);
+			// 燃料が足りなければ、レースと同じく最高速度が落ちる (足りた割合、半分まで)
+			int fuel = entry.GetFuelCost(-1, car);
+			int fuelRate = fuel <= 0 ? 100 : Clamp(GetFuel() * 100 / fuel, 50, 100);
+			int mine = circuit.GetPreliminary(entry, 0, car.GetSpeck(CarData.SPECK_SPEED, true, true) * fuelRate / 100,
+				car.GetSpeck(CarData.SPECK_ACCEL, true, true), car.GetSpeck(CarData.SPECK_CURVE, true, true), car, group.GetDriver());
+			List<int> laps = new List<int>();
+			if (rival != null)
+			{
+				// 相手がレースで乗るのは走りの三つだけを写した車 (EntryData.MakeCar) なので、路面の相性は見ない
+				laps.Add(circuit.GetPreliminary(entry, -1, rival.carSpeck_[CarData.SPECK_SPEED], rival.carSpeck_[CarData.SPECK_ACCEL], rival.carSpeck_[CarData.SPECK_CURVE], null, rival.driver_));
+			}
+			int[][] racers = rival == null ? entry.GetRacers() : new int[0][];
+			for (int i = 0; i < racers.Length; i++)
+			{
+				int[] r = racers[i];
+				if (r[EntryData.RACER_TEAM] >= 0 && r[EntryData.RACER_CHARA] >= 0
+					&& (entry.type_ != EntryData.TYPE_RIVAL || r[EntryData.RACER_TEAM] == racers[0][EntryData.RACER_TEAM]))
 				{
-					if (g.car_ != null)
+					laps.Add(circuit.GetPreliminary(entry, r[EntryData.RACER_TEAM], entry.MakeCar(i, carData_[0]), true, new Human { driver_ = characters_[r[EntryData.RACER_CHARA]] }));
+				}
+			}
+			// 自分のぶれ 61 通りのそれぞれで、どの相手もそれより遅い (同着は先に並ぶ自分の勝ち) 割合
+			double rate = 0;
+			for (int u = 0; u <= 60; u++)
+			{
+				double p = 100.0 / 61;
+				foreach (int lap in laps)
+				{
+					int slower = 0;
+					for (int v = 0; v <= 60; v++)
 					{
-						car = g.car_;
-						break;
+						if ((long)mine * (970 + u) <= (long)lap * (970 + v))
+						{
+							slower++;
+						}
 					}
+					p = p * slower / 61;
 				}
+				rate += p;
 			}
-			if (car == null)
-			{
-				return 0;
-			}
-			int power = car.GetSpeck(0, true, true) + car.level_ * 10;
-			return Clamp(power * 100 / ClampMin(entry.GetRankPoint(0) + 100, 1), 1, 99);
+			return Clamp((int)rate, 1, 99);
 		}
 
 		public int GetPerformancePoint(object online, TeamData team, Car car, Character driver, int road, int weather, int temperature, int timezone)
