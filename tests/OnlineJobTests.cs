@@ -52,8 +52,7 @@ namespace tests
 		[Fact]
 		public void MatchRaceFindsAnOpponentOnTheServerStandInAndIsRacedAndLogged()
 		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
+			AppData apdat = Play.Factory();
 			apdat.On(4096);	// rank 2's bonus opens 对战 (rankbonus.txt script1 7,4096)
 			OpenEntryList();
 			Play.Tap("对战(1)");
@@ -118,8 +117,7 @@ namespace tests
 		[Fact]
 		public void MatchWindowShowsItsEntrysWinRateWhileAGroupHoldsACarForRepair()
 		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
+			AppData apdat = Play.Factory();
 			apdat.On(4096);
 			game.Group group = apdat.groups_[1];	// a repair ordered (TYPE_REPAIR_CAR): the group holds the car
 			group.repair_ = apdat.garage_[0];
@@ -145,8 +143,7 @@ namespace tests
 		[Fact]
 		public void RivalRaceWonGivesTheMatchGiftAndClosesTheRivalry()
 		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
+			AppData apdat = Play.Factory();
 			data.EntryData rival = apdat.entryData_[3];	// 对决 against 黑泽 (type 6)
 			rival.Find(true);
 			Play.Do("wait 5");
@@ -181,8 +178,7 @@ namespace tests
 		[Fact]
 		public void ServerUnreachableShowsTheCommunicationError()
 		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
+			AppData apdat = Play.Factory();
 			apdat.On(4096);
 			OpenEntryList();
 			Play.Tap("对战(1)");
@@ -206,8 +202,7 @@ namespace tests
 		[Fact]
 		public void AnotherOpponentCostsMoneyAndTooLittleGetsTheCodesAnswer()
 		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
+			AppData apdat = Play.Factory();
 			apdat.On(4096);
 			OpenEntryList();
 			Play.Tap("对战(1)");

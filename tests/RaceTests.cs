@@ -78,8 +78,7 @@ namespace tests
 		[Fact]
 		public void RaceFromTheEntryListPaysItsPrizeAndIsKeptInASave()
 		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
+			AppData apdat = Play.Factory();
 			long money = apdat.save_.lngs[0];
 			data.EntryData entry = apdat.entryData_[0];
 			Assert.Equal(0, entry.entryCount_);
@@ -138,8 +137,7 @@ namespace tests
 		[Fact]
 		public void EntryOffersEachCarOnceAndProposesTheCarsLastRaced()
 		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
+			AppData apdat = Play.Factory();
 			OpenEntryList();
 			OpenEntry();
 			// one car, two drivers: the first driver's row has the car, the second's none
@@ -164,8 +162,7 @@ namespace tests
 		[Fact]
 		public void WinRateOfTheRaceListIsTheEntryScreensAndAgreesWithTheRace()
 		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
+			AppData apdat = Play.Factory();
 			data.EntryData first = apdat.entryData_[0];
 			OpenEntryList();
 			int listed = apdat.GetWinningPercentage(first, null, null);
@@ -183,8 +180,7 @@ namespace tests
 		[Fact]
 		public void RaceWearsTheCarAndTheGarageRepairsOnlyTheLossForItsShownCost()
 		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
+			AppData apdat = Play.Factory();
 			game.Car car = apdat.garage_[0];
 			int max = car.GetSpeck(data.CarData.SPECK_DURABILITY, true, true);
 			int points = apdat.save_.ints[21];
@@ -244,8 +240,7 @@ namespace tests
 		[Fact]
 		public void EnoughRankPointsRaiseTheRankWithItsScreenAndAFullTank()
 		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
+			AppData apdat = Play.Factory();
 			Assert.Equal(0, apdat.save_.ints[53]);
 			apdat.save_.ints[61] = apdat.GetNextRankPoint(-1);	// the points a few races would give
 			Play.Do("wait 30");
@@ -263,8 +258,7 @@ namespace tests
 		[Fact]
 		public void GrandPrixEntryThenItsNextRoundStartsFromTheProgramme()
 		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
+			AppData apdat = Play.Factory();
 			apdat.licenseData_[0].ChangeState(data.LicenseData.STATE_ACQUIRE);	// opens 地区大奖赛
 			apdat.AddFuel(apdat.GetFuelMax());
 			Play.Do("wait 10");
@@ -312,8 +306,7 @@ namespace tests
 		[Fact]
 		public void ParadeComesBackOnBootWalksItsTrackAndTalksWhenTapped()
 		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
+			AppData apdat = Play.Factory();
 			apdat.save_.ints[137] = 1;	// the troupe was in town when the game was saved
 			Assert.True(apdat.SaveGame());
 			Play.Start(keepSaves: true);
@@ -350,8 +343,7 @@ namespace tests
 		[Fact]
 		public void ParadeTurnsAtTheRoadsEndAndLeavesOnceItsAdvertIsDone()
 		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
+			AppData apdat = Play.Factory();
 			Assert.True(apdat.frmGame_.AppearChindon());
 			Assert.False(apdat.frmGame_.AppearChindon());	// one troupe at a time
 			game.Human leader = (game.Human)apdat.humans_[4].ElementAt(0);
@@ -384,8 +376,7 @@ namespace tests
 		[Fact]
 		public void LevelUpTicketRaisesAWonRaceFromTheStore()
 		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
+			AppData apdat = Play.Factory();
 			data.EntryData entry = apdat.entryData_[0];
 			apdat.itemData_[150].AddStock(1);	// 比赛升级券 (item shop)
 			entry.levelupPossible_ = true;	// won once
@@ -411,8 +402,7 @@ namespace tests
 		[Fact]
 		public void StrongerCarAndDriverMakeAFasterLap()
 		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
+			AppData apdat = Play.Factory();
 			data.EntryData entry = apdat.entryData_[0];
 			data.CircuitData circuit = entry.GetCircuit(-1);
 			int slow = circuit.GetPreliminary(entry, 0, 50, 50, 50, null, null);
@@ -427,8 +417,7 @@ namespace tests
 		[Fact]
 		public void LicenceExamWithinThePassTimeWinsTheLicenceAndItsRaces()
 		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
+			AppData apdat = Play.Factory();
 			data.LicenseData license = apdat.licenseData_[0];
 			Assert.Equal(data.LicenseData.STATE_FINDED, license.state_);
 			Assert.Equal(0, apdat.entryData_[22].state_);
@@ -460,8 +449,7 @@ namespace tests
 		[Fact]
 		public void LicenceExamSlowerThanThePassTimeKeepsTheLicenceOpen()
 		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
+			AppData apdat = Play.Factory();
 			data.LicenseData license = apdat.licenseData_[0];
 			OpenEntryList();
 			Play.Tap("取得新的资格证");	// the selected row opens at the first tap
@@ -479,8 +467,7 @@ namespace tests
 		[Fact]
 		public void HighScoreScreenShowsTheKeptScores()
 		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
+			AppData apdat = Play.Factory();
 			apdat.AddMoney(70000, false);	// 100,000: a new money high score
 			Assert.Equal(100000, apdat.GetMoneyHighScore());
 			Play.Do("key SOFT1");
@@ -515,8 +502,7 @@ namespace tests
 		[Fact]
 		public void RacingFromTheStartReachesRankTwoAndItsMatches()
 		{
-			Play.ToFactory();
-			AppData apdat = AppData.GetInstance();
+			AppData apdat = Play.Factory();
 			string ranks = "";	// each rank-up screen: "+" when it shows the rank before and after
 			for (int i = 0; i < 15 && apdat.save_.ints[53] < 2; i++)
 			{
