@@ -234,7 +234,7 @@ namespace form
 			int fuelNeeded = 0;
 			foreach (Human h in players_)
 				fuelNeeded += entry_.GetFuelCost(-1, h.car_);
-			int fuelRate = fuelNeeded <= 0 ? 100 : AppData.Clamp(apdat_.GetFuel() * 100 / fuelNeeded, 50, 100);
+			int fuelRate = apdat_.GetFuelSpeedRate(fuelNeeded);
 			apdat_.AddFuel(-fuelNeeded);
 
 			// 予選：一周のタイム（少しのぶれ）で並べる

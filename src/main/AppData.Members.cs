@@ -588,6 +588,14 @@ namespace main
 			return save_.ints[POINT_FUEL];
 		}
 
+		/// <summary>
+		/// レースで出せる最高速度の割合 (%)：燃料が足りなければ足りた割合、半分まで
+		/// </summary>
+		public int GetFuelSpeedRate(int fuelNeeded)
+		{
+			return fuelNeeded <= 0 ? 100 : Clamp(GetFuel() * 100 / fuelNeeded, 50, 100);
+		}
+
 		public int GetFuelMax()
 		{
 			return 100 + GetStorageBonus(0);

@@ -1039,9 +1039,8 @@ namespace main
 				return 0;	// 出場できる組か車がない
 			}
 			CircuitData circuit = entry.GetCircuit(-1);
-			// 燃料が足りなければ、レースと同じく最高速度が落ちる (足りた割合、半分まで)
-			int fuel = entry.GetFuelCost(-1, car);
-			int fuelRate = fuel <= 0 ? 100 : Clamp(GetFuel() * 100 / fuel, 50, 100);
+			// 燃料が足りなければ、レースと同じく最高速度が落ちる
+			int fuelRate = GetFuelSpeedRate(entry.GetFuelCost(-1, car));
 			int mine = circuit.GetPreliminary(entry, 0, car.GetSpeck(CarData.SPECK_SPEED, true, true) * fuelRate / 100,
 				car.GetSpeck(CarData.SPECK_ACCEL, true, true), car.GetSpeck(CarData.SPECK_CURVE, true, true), car, group.GetDriver());
 			List<int> laps = new List<int>();
