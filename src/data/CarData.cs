@@ -463,6 +463,7 @@ namespace data{
 				this.acquired_	=	true;
 				this.acquireDate_[0] = AppData.GetTimeMillis();
 				
+				this.state_	=	state;
 				this.UpdateShopSale(true);
 			}
 			
@@ -892,6 +893,8 @@ namespace data{
 				return SPECK_ONROAD;
 			} else if (roadType == 1) {
 				return SPECK_OFFROAD;
+			} else if (roadType == 2) {
+				return SPECK_WET;
 			} else {
 				return SPECK_FROZEN;
 			}
