@@ -1024,6 +1024,10 @@ namespace data
                     if (skillLevels_[firstSkillId] == -1)
                     {
                         skillLevels_[firstSkillId] = 0;
+                        if (apdat_.skillData_[firstSkillId].type_ == 1)
+                        {
+                            asl++;
+                        }
                     }
                 }
             }
@@ -1819,9 +1823,9 @@ namespace data
 
         public  void DeserializeUpload(InputStream stream)
         {
-            NewGame();
             type_ = TYPE_CREATE;
             flag_ = FLAG_DRIVER;
+            NewGame();
             int eVer = StreamUtil.ReadShort(stream);
             int uploadCode = StreamUtil.ReadByte(stream);
             if (uploadCode != UPLOAD_CODE)

@@ -85,9 +85,9 @@ namespace game.multiplay
 				driver.name_ = table[id].name_;
 				driver.statusInit_ = table[id].statusInit_;
 			}
-			driver.NewGame();
 			driver.type_ = Character.TYPE_CREATE;
 			driver.flag_ = Character.FLAG_DRIVER;
+			driver.NewGame();
 			return driver;
 		}
 
