@@ -258,7 +258,7 @@ namespace data
 			{
 				ChangeState(STATE_FINDED);
 
-				if (!isShop_)
+				if (isShop_)
 				{
 					StartShopSale(false, 0);
 				}
