@@ -1830,9 +1830,9 @@ namespace form
 							apdat_.AddFuel(apdat_.GetFuelMax());
 							for (int gi = 0; gi < apdat_.garage_.Count; gi++)
 							{
-								car = apdat_.garage_[gi];
-								car.nitro_ = car.GetNitroMax();
-								car.durability_ = car.GetSpeck(0, true, true);
+								game.Car gcar = apdat_.garage_[gi];
+								gcar.nitro_ = gcar.GetNitroMax();
+								gcar.durability_ = gcar.GetSpeck(0, true, true);
 							}
 
 							entry.nextCircuit_ = 0;
