@@ -451,7 +451,7 @@ namespace form
 						int nextPoint = apdat_.GetNextRankPoint(-1);
 						int addPoint = apdat_.save_.ints[62];
 						if (nextPoint != -1)
-							addPoint = AppData.Clamp(nextPoint / 30, 1, nextPoint - apdat_.save_.ints[61]);
+							addPoint = AppData.Clamp(nextPoint / 30, 1, AppData.ClampMax(nextPoint - apdat_.save_.ints[61], apdat_.save_.ints[62]));
 
 						apdat_.save_.ints[61] += addPoint;
 						apdat_.save_.ints[62] -= addPoint;
@@ -687,6 +687,7 @@ namespace form
 							else
 							{
 								BuildBefore();
+								apdat_.SubMoney(cost, true);
 								apdat_.mapFactory_.update_ = false;
 								java.util.Vector roads = GetBuildRoadList();
 								for (int i = 0; i < roads.Size(); i++)
