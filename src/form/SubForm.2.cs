@@ -590,7 +590,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable {
 		form.textLay_.SetSpeed(3000);
 		form.textLay_.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(7, 7, 7));
 		form.textLay_.SetLineSpace(4);
-		form.textLay_.SetText(text);
+		form.textLay_.SetText(form.textAry_[form.textIdx_]);
 		
 		return form;
 	}
