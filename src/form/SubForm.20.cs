@@ -122,6 +122,7 @@ namespace form
 					if (aubBonus.setup_[j]) {
 						apdat_.resCom_.DrawSeb(g, tx, tty, TYPE_END, aubBonus.aubs_[j]);
 					}else{
+						g.PushBlendMode(3, 0);
 						apdat_.resCom_.DrawSeb(g, tx, tty, TYPE_END, aubBonus.aubs_[j]+3);
 					}
 					g.PopMatrix();
