@@ -465,7 +465,7 @@ namespace form
 			g.DrawString("实施内容", qix, qiqx);
 			String text = training_ == null ? "--------" : training_.name_;
 			g.SetColor(30, 30, 30);
-			if (training_ == null)
+			if (text != null)
 			{
 				g.DrawString(training_ == null ? "--------" : training_.name_, qib_[7] - 10, qiqx, 4);
 			}
