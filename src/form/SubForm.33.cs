@@ -509,7 +509,7 @@ namespace form
             }
             num2 = d[2] - 32 - 1;
             int[] array2 = null;
-            if (mode_ == 0 && type_ == TYPE_TRAINING && list1_[select_] != -1)
+            if (mode_ == 0 && type_ == TYPE_TRAINING && select_ < list1_.Length && list1_[select_] != -1)
             {
                 data.TrainingData trainingData9 = apdat_.trainingData_[list1_[select_]];
                 array2 = apdat_.GetTrainingUpStatusTest(trainingData9, chara_);
