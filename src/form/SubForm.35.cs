@@ -811,7 +811,6 @@ namespace form
 				specks[i][0] = i;
 				specks[i][1] = carData.GetSpeck(i, null, true, true);
 			}
-			int tuneStatus = CarData.TUNESTATUS[arg3_];
 			carData.tuneCount_[arg3_]++;
 			int[] diffs = new int[28];
 			for (int j = 0; j < 28; j++)
@@ -825,7 +824,7 @@ namespace form
 				{
 					for (int l = 0; l < diffs.Length; l++)
 					{
-						car.speck_[tuneStatus] += diffs[l];
+						car.speck_[l] += diffs[l];
 					}
 				}
 			}
