@@ -272,6 +272,16 @@ namespace form
 							candidates = rareCandidates;
 						}
 					}
+					if (candidates.Count==0)
+					{
+						foreach (CircuitData circuit in apdat_.circuitData_)
+						{
+							if (circuit!=null && circuit.rank_<=rank)
+							{
+								candidates.Add(new int[]{circuit.id_, 0, 100});
+							}
+						}
+					}
 					int total = 0;
 					for (int i = 0; i<candidates.Count; i++)
 					{
