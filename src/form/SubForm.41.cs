@@ -849,12 +849,15 @@ namespace form
 
 			List<DataPack> list = dataTable_[mode_].List;
 			int sel = -1;
-			// With arg1_ 1 in mode 0 the first kit is chosen without input. Otherwise a swipe
-			// decision beats a hover selection, which beats the arrow keys; the keys wrap around
-			// list.Count.
+			// With arg1_ 1 in mode 0 the first kit is chosen once, without input, after the intro
+			// frame. Otherwise a swipe decision beats a hover selection, which beats the arrow
+			// keys; the keys wrap around list.Count.
 			if (mode_ == 0 && arg1_ == 1)
 			{
-				sel = 0;
+				if (!switch1_ && frame_++ == 0)
+				{
+					sel = 0;
+				}
 			}
 			else if (!switch1_)
 			{
