@@ -996,7 +996,6 @@ namespace form
                 }
                 this.dialog_ = null;
             }
-            game.Group group = this.apdat_.groups_[this.page_];
             if (this.canvas_.CheckKeyRepeat(65536))
             {
                 this.page_ = (this.page_ - 1 + this.apdat_.groups_.Length) % this.apdat_.groups_.Length;
@@ -1005,6 +1004,7 @@ namespace form
             {
                 this.page_ = (this.page_ + 1 + this.apdat_.groups_.Length) % this.apdat_.groups_.Length;
             }
+            game.Group group = this.apdat_.groups_[this.page_];
             if (this.canvas_.CheckKeyPulse(1048576))
             {
                 if (group.GetMemberNum() == 0)
