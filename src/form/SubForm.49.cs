@@ -521,8 +521,10 @@ namespace form {
                 }
                 if (this.canvas_.CheckKeyPulse(0x2000000)) {
                     DataPack pack2 = (DataPack) this.ary1_.ElementAt(this.select_);
-                    this.dialog_ = new SubForm(0x4f) { parts_ = pack2.Get<Parts>() };
-                    return Push(this.dialog_);
+                    if (pack2 != null) {
+                        this.dialog_ = new SubForm(0x4f) { parts_ = pack2.Get<Parts>() };
+                        return Push(this.dialog_);
+                    }
                 }
             }
             if (this.apdat_.IsPushSoftLabel(30)) {
