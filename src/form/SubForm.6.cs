@@ -559,7 +559,7 @@ public partial class SubForm
 				if (main.Util.Random(2) == 0) {
 					effectX = effectX - 1 - main.Util.Random(3);
 				}else {
-					effectX = effectX + 1 - main.Util.Random(3);
+					effectX = effectX + 1 + main.Util.Random(3);
 				}
 				int effectY = y + ropeY;
 				bool tooClose = false;
