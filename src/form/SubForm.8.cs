@@ -505,7 +505,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable{
 		}
 		if (driver.useAuraType_ == 2)
 		{
-			num = AppData.ClampMin(num++, 2);
+			num = AppData.ClampMin(num + 1, 2);
 		}
 		for (int i = 0; i < 100; i++)
 		{
