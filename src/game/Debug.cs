@@ -782,7 +782,10 @@ namespace game
 			}
 
 			string text = string.Empty;
-			int highest = builds[0].levelMax_;
+			int highest = 0;
+			foreach(ChipModel b in builds) {
+				highest = Math.Max(highest, b.levelMax_);
+			}
 
 			for(int t=0; t<=highest; t++) {
 				if(t == 0) {
