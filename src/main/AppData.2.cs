@@ -826,7 +826,7 @@ namespace main
 			if (delayId != -1)
 			{
 				int iId = delayId % 1000;
-				int part = delayId / 10000 * 10000;
+				int part = delayId / 1000 * 1000;
 
 				if (script != null)
 				{
