@@ -167,7 +167,7 @@ namespace main
         //--
         public long IntsToLong(int hi, int lo)
         {
-            return hi | lo;
+            return ((long)hi << 32) | (lo & 0xFFFFFFFFL);
         }
         //--
         public long GetHighScore()
@@ -349,12 +349,14 @@ namespace main
                         {
                             if (type == 1) // scratchpad
                             {
-                                text += "\nscratchpad";
+                                if (!flag) text += "\nscratchpad";
+                                flag = true;
                                 array = ScratchPad.ReadByteArray(0, 0, ScratchPad.GetSPSize(0));
                             }
                             else if (type == 2) // scratchpad + 通常データ
                             {
-                                text += "\nall-scratchpad";
+                                if (!flag) text += "\nall-scratchpad";
+                                flag = true;
                                 byte[] array2 = ScratchPad.ReadByteArray(0, 0, ScratchPad.GetSPSize(0));
                                 byte[] array3 = ScratchPad.ReadByteArray(1, 0, ScratchPad.GetSPSize(1));
                                 array = new byte[array2.Length + array3.Length];
@@ -363,14 +365,19 @@ namespace main
                             }
                             else if (type == 0) // 通常データ
                             {
+                                RecordStore rs = null;
                                 try 
                                 {
-                                    RecordStore rs = RecordStore.OpenRecordStore(0);
+                                    rs = RecordStore.OpenRecordStore(0);
                                     array = RecordStore.ReadRecord(0, 1);
                                     rs.CloseRecordStore();
                                 } 
                                 catch (Exception e)
                                 {
+                                    if (rs != null)
+                                    {
+                                        try { rs.CloseRecordStore(); } catch (Exception) { }
+                                    }
                                     if(!flag) text += "\nRecordStore[" + e + "]";
                                     array = ScratchPad.ReadByteArray(0, 0, ScratchPad.GetSPSize(0));  
                                     flag = true;
@@ -387,6 +394,7 @@ namespace main
                             } 
                             catch (Exception)
                             {
+                                array = new byte[0];
                                 flag = true;
                             }  
                         }
