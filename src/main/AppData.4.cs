@@ -452,7 +452,7 @@ public partial class AppData : kairo.unity.ui.SaveRecorder {
 					if(save_.ints[17] != -1 && entry.id_ == save_.ints[24])
 						next++;
 					if(next < entry.circuits_.Length)
-						remCircuit = ClampMin(entry.circuits_[entry.nextCircuit_][4] - (GetTimeMillis()-entry.lastRaceTime_), 0L);
+						remCircuit = ClampMin(entry.circuits_[next][4] - (GetTimeMillis()-entry.lastRaceTime_), 0L);
 				}
 				if(remCircuit >= 0){
 					int x = gameObject[5]-24, y = gameObject[6]-53+gameObject[4], w = 42, h = 24;
