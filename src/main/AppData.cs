@@ -80,15 +80,15 @@ namespace main
                 }
 
                 float imageWidth = x + sprite[6] + drawWidth;
-                if (drawSeb_tmp[0] < imageWidth)
+                if (drawSeb_tmp[0] + drawSeb_tmp[2] < imageWidth)
                 {
-                    drawSeb_tmp[0] = imageWidth;
+                    drawSeb_tmp[2] = imageWidth - drawSeb_tmp[0];
                 }
 
                 float imageHeight = y + sprite[7] + drawHeight;
-                if (drawSeb_tmp[1] < imageHeight)
+                if (drawSeb_tmp[1] + drawSeb_tmp[3] < imageHeight)
                 {
-                    drawSeb_tmp[1] = imageHeight;
+                    drawSeb_tmp[3] = imageHeight - drawSeb_tmp[1];
                 }
 
                 float left = x + sprite[6];
@@ -104,11 +104,13 @@ namespace main
                 {
                     if (left < drawSeb_tmp[0])
                     {
+                        drawSeb_tmp[2] += drawSeb_tmp[0] - left;
                         drawSeb_tmp[0] = left;
                     }
 
                     if (top < drawSeb_tmp[1])
                     {
+                        drawSeb_tmp[3] += drawSeb_tmp[1] - top;
                         drawSeb_tmp[1] = top;
                     }
 
