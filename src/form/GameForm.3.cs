@@ -867,12 +867,13 @@ namespace form
 			if (modelId < 0)
 				return 0;
 			int num = 0;
+			int factoryY = apdat_.mapFactory_.GetFactoryChip().mapchips_[0][0].GetYi();
 			java.util.Vector roads = GetBuildRoadList();
 			for (int i = 0; i < roads.Size(); i++)
 			{
 				int[] pos = (int[])roads.ElementAt(i);
 				ChipModel model = apdat_.mapFactory_.mapchips_[pos[1]][pos[0]][0].GetModel();
-				if (model != null && model.id_ == modelId)
+				if (model != null && model.id_ == modelId && pos[1] < factoryY - 1)
 					num++;
 			}
 			return num * apdat_.chipModels_[modelId].removalCost_;
