@@ -156,6 +156,24 @@ namespace tests
 			Assert.Equal(money - apdat.chipModels_[6].removalCost_, apdat.save_.lngs[0]);
 			Play.Do("key SOFT1");
 
+			// a range of roads goes for the removal cost of each
+			for (int x = 3; x <= 5; x++)
+			{
+				apdat.mapFactory_.Build(0, x, 5, null, false);
+			}
+			money = apdat.save_.lngs[0];
+			Play.Do("key SOFT1");
+			Play.Do("wait 8");
+			Play.Tap("建造");
+			Play.Do("wait 3");
+			Play.Do("tap 157 78");
+			Play.Do("tap 157 78");
+			SelectCell(3, 5);
+			SelectCell(5, 5);
+			Assert.Equal(Map.MODEL_TERRAIN, apdat.mapFactory_.mapchips_[5][4][0].GetModelId());
+			Assert.Equal(money - 3 * apdat.chipModels_[0].removalCost_, apdat.save_.lngs[0]);
+			Play.Do("key SOFT1");
+
 			// with too little money the build list says so
 			apdat.save_.lngs[0] = 50;
 			Play.Do("key SOFT1");
