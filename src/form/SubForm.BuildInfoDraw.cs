@@ -472,7 +472,7 @@ namespace form {
 							int[] checkrect = apdat_.resGame_.seb[TYPE_ENTRY_RACE].GetSprite(1, 0);
 							int[] checkct = Graphics.GetAnchorPosition(time_x_, ty1, checkrect[4] / 2, checkrect[5] / 2, 4);
 							if (up_poss__) {
-								GameView.AddTouch(g, 33, checkct[0] + uprect[0], checkct[1] + uprect[1], uprect[2] / 2, uprect[3] / 2, 0, TouchOption.Create(1024).Keys(33554432));
+								GameView.AddTouch(g, 33, checkct[0] + uprect[0], checkct[1] + uprect[1], uprect[2] / 2, uprect[3] / 2, 0, TouchOption.Create(1024).Keys(Key.SELECT));
 							}
 							g.BeginLocalCoordination(ref checkct[0], ref checkct[1]);
 							g.PushMatrix(Matrix.ScaleTemporary(0.5f, 0.5f, 0, 0));
@@ -555,7 +555,7 @@ namespace form {
 								g.DrawString(mon_, time_x_, ty1);
 								
 								if (up_poss__) {
-									GameView.AddTouch(g, 33, x + uprect[0] - uprect[2] / 2, y3 + uprect[1], uprect[2], uprect[3], 0, TouchOption.Create(1024).Keys(33554432));
+									GameView.AddTouch(g, 33, x + uprect[0] - uprect[2] / 2, y3 + uprect[1], uprect[2], uprect[3], 0, TouchOption.Create(1024).Keys(Key.SELECT));
 								}
 								
 								if (touch_) {

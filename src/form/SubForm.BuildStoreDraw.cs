@@ -198,7 +198,7 @@ namespace form {
 			for(int i = 0; i < 3; i++) {
 				int buttonX = x + 66 + 53 * i;
 
-				surface.GameView.AddTouch(g, 3, buttonX, y + 20 + 6, 54, 25, (20 << 14) | i, kairo.unity.surface.TouchOption.Create().Margin(0, 0, 30, 0).Keys(67108864));
+				surface.GameView.AddTouch(g, 3, buttonX, y + 20 + 6, 54, 25, (20 << 14) | i, kairo.unity.surface.TouchOption.Create().Margin(0, 0, 30, 0).Keys(kairo.unity.ui.Key.PLUS));
 			}
 
 			// 矢印
@@ -378,7 +378,7 @@ namespace form {
 							apdat_.resCom_.DrawSeb(g, useX, useY, TYPE_RIVALRACE_RESULT);
 							if(opened) g.PopBlendMode();
 
-							surface.GameView.AddTouch(g, 3, useX, useY, width, height, 131072 | i, kairo.unity.surface.TouchOption.Create().Keys(33554432).Margin(10, 10, 3, 3));
+							surface.GameView.AddTouch(g, 3, useX, useY, width, height, 131072 | i, kairo.unity.surface.TouchOption.Create().Keys(kairo.unity.ui.Key.SELECT).Margin(10, 10, 3, 3));
 						}
 						g.SetColor(color);
 						g.DrawString(item.GetNumText(pack.num_), x1 - 10, y + 1, 4);

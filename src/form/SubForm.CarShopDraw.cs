@@ -406,7 +406,7 @@ namespace form
 				g.SetColor(0, 0, 0);
 				g.DrawString(LT("<pic=medal>徽章的购买记录"), x+w/2, fy, 2);			
 				surface.GameView.AddTouch(g, 2, x+3, y + 3, w -6, h -6, 1310720, 
-				                          TouchOption.Create(256).Keys(67108864));
+				                          TouchOption.Create(256).Keys(Key.PLUS));
 
 				x += w-1;
 				w = pos[1] - x;
@@ -414,7 +414,7 @@ namespace form
 				g.SetColor(60, 60, 0);
 				g.DrawString(LT("无法收到请点击这里"), x+w/2, fy, 2);			
 				surface.GameView.AddTouch(g, 2, x+3, y + 3, w -6, h -6, 1310721, 
-				                          TouchOption.Create(256).Keys(134217728));
+				                          TouchOption.Create(256).Keys(Key.MINUS));
 
 				g.PopFont();
 				

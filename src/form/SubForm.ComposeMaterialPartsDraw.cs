@@ -370,11 +370,11 @@ namespace form
                 {
                     if (data.opt_[0] < data.opt_[1])
                     {
-                        GameView.AddTouch(g, 31, wnd[7] - 40 - 30, baseY - 6, 30, 24, 131072 | i, TouchOption.Create().Keys(67108864).ExtendValues(1441792));
+                        GameView.AddTouch(g, 31, wnd[7] - 40 - 30, baseY - 6, 30, 24, 131072 | i, TouchOption.Create().Keys(Key.PLUS).ExtendValues(1441792));
                     }
                     if (data.opt_[0] > 0)
                     {
-                        GameView.AddTouch(g, 32, wnd[7] - 40, baseY - 6, 30, 24, 131072 | i, TouchOption.Create().Keys(134217728).ExtendValues(1441792));
+                        GameView.AddTouch(g, 32, wnd[7] - 40, baseY - 6, 30, 24, 131072 | i, TouchOption.Create().Keys(Key.MINUS).ExtendValues(1441792));
                     }
                 }
                 if (fNew)
@@ -520,7 +520,7 @@ namespace form
             int[] button = DrawCommand(g, LT("开始合成"), buttonX, baseY + 3, 2, focus_ == 1, 10, focus_ == 1);
             if (cost > 0)
             {
-                GameView.AddTouch(g, 2, button[0], button[1], button[2], button[3], 1441793, TouchOption.Create(258).Keys(33554432));
+                GameView.AddTouch(g, 2, button[0], button[1], button[2], button[3], 1441793, TouchOption.Create(258).Keys(Key.SELECT));
             }
         }
 

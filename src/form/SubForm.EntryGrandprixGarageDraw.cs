@@ -167,7 +167,7 @@ namespace form
 				else
 				{
 					int[] r = DrawSelect( g, car.name_, tw, y, selWidth, 2, true, false );
-					surface.GameView.AddTouch( g, 3, r[0], r[1], r[2], r[3], 0, TouchOption.Create( 2048 ).Keys( 67108864 ) );
+					surface.GameView.AddTouch( g, 3, r[0], r[1], r[2], r[3], 0, TouchOption.Create( 2048 ).Keys( Key.PLUS ) );
 					apdat_.DrawSebLevel( g, pos[7] - 15 - 20, y + 1, car.GetRare(), 4 );
 					apdat_.DrawLevel( g, pos[7] - 15, y + 1, car, -1, 4 );
 					apdat_.resCom_.DrawSebAnchor( g, pos[7], y + 1, 34, car.GetRank(), 4 );
@@ -541,7 +541,7 @@ namespace form
 						if( usable || car.parts_[i] != null )
 						{
 							surface.GameView.AddTouch( g, 3, wolx, woly, parw, parw, 0x150000 | i, 
-								TouchOption.Create( 2048 ).Keys( 33554432 ) );
+								TouchOption.Create( 2048 ).Keys( Key.SELECT ) );
 						}
 					}
 				}

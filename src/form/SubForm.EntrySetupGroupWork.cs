@@ -650,7 +650,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable{
 		}
 		if (possible && touch)
 		{
-			surface.GameView.AddTouch(g, 48, x - 10, y - 10, 20, 20, (int)popup, kairo.unity.surface.TouchOption.Create(4).Keys(0x04000000).Margin(8, 8, 8, 8));
+			surface.GameView.AddTouch(g, 48, x - 10, y - 10, 20, 20, (int)popup, kairo.unity.surface.TouchOption.Create(4).Keys(kairo.unity.ui.Key.PLUS).Margin(8, 8, 8, 8));
 		}
 	}
 	public bool Push(string text, int itemId, long num)

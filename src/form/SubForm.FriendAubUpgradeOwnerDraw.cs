@@ -683,7 +683,7 @@ namespace form
 				if (sel) {
 					g.PopBlendMode();
 				}
-				surface.GameView.AddTouch(g, 3, xx - 10, yy, pw*3+10, TYPE_TRAINING, 0, TouchOption.Create(2).Keys(33554432));
+				surface.GameView.AddTouch(g, 3, xx - 10, yy, pw*3+10, TYPE_TRAINING, 0, TouchOption.Create(2).Keys(Key.SELECT));
 			}else{
 				int fontWidth = 8;
 				// Seven ruled lines are spaced fontWidth + 3 = 11 px apart, and the block ends 4

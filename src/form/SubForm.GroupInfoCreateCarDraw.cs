@@ -123,7 +123,7 @@ namespace form
                         int chara = ((java.lang.JInteger)group.mechanic_.ElementAt(i - 1)).IntValue();
                         this.apdat_.DrawChara(g, viewX, viewY, imgType, bodyFrame, this.apdat_.characters_[chara], 8, -1);
                     }
-                    surface.GameView.AddTouch(g, 3, viewX - 15, viewY - 0x23, 30, 40, 0x1b0000 | i, kairo.unity.surface.TouchOption.Create(0x802).Keys(0x2000000));
+                    surface.GameView.AddTouch(g, 3, viewX - 15, viewY - 0x23, 30, 40, 0x1b0000 | i, kairo.unity.surface.TouchOption.Create(0x802).Keys(kairo.unity.ui.Key.SELECT));
                 }
                 boxHeaderY += 0x21;
                 g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0x99, 0x99, 0x99));

@@ -90,7 +90,7 @@ namespace form
                     {
                         popupPanel_.SetBottom(view_.GetGameHeight() - 3);
                         popupPanel_.Draw(g);
-                        surface.GameView.AddTouch(g, 3, 0, view_.GetGameHeight() - TYPE_TRAINING, view_.GetGameWidth(), TYPE_TRAINING, 0, TouchOption.Create(2).Keys(4194304));
+                        surface.GameView.AddTouch(g, 3, 0, view_.GetGameHeight() - TYPE_TRAINING, view_.GetGameWidth(), TYPE_TRAINING, 0, TouchOption.Create(2).Keys(KEY_SOFT2));
                     }
                 }
             }
@@ -827,19 +827,19 @@ namespace form
             }
             this.apdat_.UpdatePlayTime();
             int num = 0;
-            if (this.canvas_.CheckKeyState(131072))
+            if (this.canvas_.CheckKeyState(KEY_UP))
             {
                 num++;
             }
-            if (this.canvas_.CheckKeyState(524288))
+            if (this.canvas_.CheckKeyState(KEY_DOWN))
             {
                 num++;
             }
-            if (this.canvas_.CheckKeyState(65536))
+            if (this.canvas_.CheckKeyState(KEY_LEFT))
             {
                 num++;
             }
-            if (this.canvas_.CheckKeyState(262144))
+            if (this.canvas_.CheckKeyState(KEY_RIGHT))
             {
                 num++;
             }

@@ -511,7 +511,7 @@ namespace form {
 			apdat_.DrawResident(g, bx, by, 1, 1, chara_);
 			if(overButton) g.PopBlendMode();
 			
-			Surface.AddTouch(g, 3, bx-10, by-20, 20, 20, WINDOW_ID, touch.Create().Keys(1<<25).Margin(15, 15, 15, 15));
+			Surface.AddTouch(g, 3, bx-10, by-20, 20, 20, WINDOW_ID, touch.Create().Keys(Key.SELECT).Margin(15, 15, 15, 15));
 			
 			g.SetColor(60, 100, 200);
 			g.DrawString(LT("启动的人数"), win[7] - 50, y+2, 4);

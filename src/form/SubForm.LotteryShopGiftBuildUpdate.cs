@@ -45,7 +45,7 @@ namespace form
 			bool flag = false;
 			if(mode_ == 1)
 			{
-				if(canvas_.CheckKeyPulse(0x100000))
+				if(canvas_.CheckKeyPulse(KEY_SELECT))
 				{
 				}
 				else if(apdat_.IsPushSoftLabel(3))
@@ -99,7 +99,7 @@ namespace form
 			else if(mode_ == 4)
 			{
 				frame_++;
-				if(canvas_.CheckKeyPulse(0x100000))
+				if(canvas_.CheckKeyPulse(KEY_SELECT))
 				{
 					apdat_.PlaySe(TYPE_RACE_MACHINE);
 					lotteryRun();
@@ -128,7 +128,7 @@ namespace form
 			else if(mode_ == 5)
 			{
 				int num2 = 1;
-				if(canvas_.CheckKeyState(0x100000))
+				if(canvas_.CheckKeyState(KEY_SELECT))
 				{
 					num2 = 5;
 				}
@@ -278,7 +278,7 @@ namespace form
 				{
 					apdat_.PlayJingle(TYPE_EMPROY_GROUP, 20);
 				}
-				if(switch1_ && canvas_.CheckKeyPulse(0x100000))
+				if(switch1_ && canvas_.CheckKeyPulse(KEY_SELECT))
 				{
 					flag = true;
 				}
@@ -382,7 +382,7 @@ namespace form
 				}
 			}
 
-			if(canvas_.CheckKeyPulse(0x100000))
+			if(canvas_.CheckKeyPulse(KEY_SELECT))
 			{
 				apdat_.ExecEvent(276, null, null);
 				value1_ = 1;
@@ -391,7 +391,7 @@ namespace form
 			{
 				return base.Pop();
 			}
-			else if(canvas_.CheckKeyPulse(33554432))
+			else if(canvas_.CheckKeyPulse(Key.SELECT))
 			{
 				apdat_.save_.ints[8] = chara_.id_;
 				apdat_.ExecEvent(274, null, null);
@@ -521,11 +521,11 @@ namespace form
 				}
 				frame_ = (frame_ + 1) % 20;
 				int num = page_;
-				if(canvas_.CheckKeyRepeat(0x10000))
+				if(canvas_.CheckKeyRepeat(KEY_LEFT))
 				{
 					page_ = (page_ - 1 + dataTable_.Count) % dataTable_.Count;
 				}
-				else if(canvas_.CheckKeyRepeat(0x40000))
+				else if(canvas_.CheckKeyRepeat(KEY_RIGHT))
 				{
 					page_ = (page_ + 1 + dataTable_.Count) % dataTable_.Count;
 				}
@@ -538,7 +538,7 @@ namespace form
 				if(list.Count > 0)
 				{
 					ScrollControl(list.Count, scrollMax_);
-					if(canvas_.CheckKeyPulse(0x100000))
+					if(canvas_.CheckKeyPulse(KEY_SELECT))
 					{
 						game.DataPack dataPack = System.Linq.Enumerable.ElementAt(list, select_);
 						if(dataPack.type_ == 6 && dataPack.Get<int>() == 0)
@@ -672,12 +672,12 @@ namespace form
 					return base.Pop();
 				}
 				//購入履歴
-				if(canvas_.CheckKeyPulse(0x4000000))
+				if(canvas_.CheckKeyPulse(Key.PLUS))
 				{
 					return base.Push(new SubForm(TYPE_MARKET_RIREKI));
 				}
 				//課金についての特定商取引法ページへ
-				else if(canvas_.CheckKeyPulse(0x8000000))
+				else if(canvas_.CheckKeyPulse(Key.MINUS))
                 {
 					string url = Config.DEBUG ? "http://test.gamesite.example/" : "http://gamesite.example/";
 					if (main.AppData.GetPlatform() == 3)
@@ -726,7 +726,7 @@ namespace form
 			if(frame_ >= 17)
 			{
 				apdat_.resCom_.seb[4].Frame();
-				if(canvas_.CheckKeyPulse(0x100000) || (Config.DEBUG_CMD && canvas_.CheckKeyState(64)))
+				if(canvas_.CheckKeyPulse(KEY_SELECT) || (Config.DEBUG_CMD && canvas_.CheckKeyState(64)))
 				{
 					if(type_ == TYPE_GIFT || type_ == TYPE_WAIRO_GIFT || type_ == TYPE_SPONSOR_REWARDS || type_ == TYPE_MATCH_GIFT || type_ == TYPE_FRIEND_GIFT)
 					{
@@ -815,7 +815,7 @@ namespace form
 				int num2 = buildCategory_;
 				int num3 = select_;
 				int num4 = 0;
-				if(canvas_.CheckKeyRepeat(0x20000))
+				if(canvas_.CheckKeyRepeat(KEY_UP))
 				{
 					if(select_ - 2 >= 0)
 					{
@@ -831,7 +831,7 @@ namespace form
 						}
 					}
 				}
-				if(canvas_.CheckKeyRepeat(0x80000))
+				if(canvas_.CheckKeyRepeat(KEY_DOWN))
 				{
 					if(select_ + 2 <= num)
 					{
@@ -847,7 +847,7 @@ namespace form
 						}
 					}
 				}
-				if(canvas_.CheckKeyRepeat(0x10000))
+				if(canvas_.CheckKeyRepeat(KEY_LEFT))
 				{
 					if(select_ % 2 == 1)
 					{
@@ -858,7 +858,7 @@ namespace form
 						num4 = -1;
 					}
 				}
-				if(canvas_.CheckKeyRepeat(0x40000))
+				if(canvas_.CheckKeyRepeat(KEY_RIGHT))
 				{
 					if(select_ % 2 == 0)
 					{
@@ -899,7 +899,7 @@ namespace form
 				{
 					scrollValue_ = num7;
 				}
-				if(canvas_.CheckKeyPulse(0x100000))
+				if(canvas_.CheckKeyPulse(KEY_SELECT))
 				{
 					if(select_ < buildList_[buildCategory_].Length)
 					{
