@@ -385,7 +385,7 @@ namespace form
 				slide = Graph.Easing(-80, 0, 10, this.frame_, -80);
 			}
 			g.SetClip(117f, (float)y, 100f, 16f);
-			if (this.type_ == 163)
+			if (this.type_ == TYPE_RECEIVED_MARKET)
 			{
 				string[] nameParts = StringUtil.Split(kairo.unity.util.SecureString.ToString(this.applyTask_.name_), "|");
 				if (nameParts.Length == 1)

@@ -116,7 +116,7 @@ namespace form
             {
                 int[] dimTxt = DrawWindow(g, 210, 110, "信息", 8, 9, 27, 4);
                 TextLayout.Draw(g, text_, dimTxt[9] + 4, dimTxt[6] + 4, dimTxt[10] - 9, dimTxt[11] - 9, Graphics.GetColorOfRGB(6, 6, 6), 6, 34);
-                if (!(type_ == 11 && saveState_ != 2))
+                if (!(type_ == TYPE_SAVE && saveState_ != 2))
                 {
                     int maxWidth = 0;
                     for (int ctr = 0; ctr < selectButtons_.Length; ctr++)

@@ -774,11 +774,11 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable
 		list1_[7] = 0;
 		list1_[17] = 0;
 		data.SkillData.Script skillId = data.SkillData.Script.None;
-		if (type_ == 100)
+		if (type_ == TYPE_DESIGN)
 			skillId = data.SkillData.Script.Design;
-		if (type_ == 102)
+		if (type_ == TYPE_EXPERIMENT)
 			skillId = data.SkillData.Script.Experimenter;
-		if (type_ == 104)
+		if (type_ == TYPE_TEST)
 			skillId = data.SkillData.Script.TestDriver;
 		
 		if (skillId != data.SkillData.Script.None)
@@ -837,11 +837,11 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable
 		//建物のボーナス
 		//建物リスト作る
 		data.ChipModel modelData = null;
-		if (type_ == 100)
+		if (type_ == TYPE_DESIGN)
 			modelData = apdat_.chipModels_[225]; //設計所
-		if (type_ == 102)
+		if (type_ == TYPE_EXPERIMENT)
 			modelData = apdat_.chipModels_[226]; //研究施設
-		if (type_ == 104)
+		if (type_ == TYPE_TEST)
 			modelData = apdat_.chipModels_[227]; //研修施設
 		
 		int[] ary = new int[ apdat_.mapFactory_.modelBuildings_[modelData.id_].Count ];
@@ -872,11 +872,11 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable
 		// of three consecutive events using skillNum, and passes the car name and drive name
 		// separated by a tab.
 		apdat_.save_.ints[8] = chara_.id_;
-		if (type_ == 100)
+		if (type_ == TYPE_DESIGN)
 			apdat_.ExecEvent( 300 + skillNum, this.car_.GetData().name_ + "\t" + apdat_.driveData_[this.car_.drive_].name_, null );
-		if (type_ == 102)
+		if (type_ == TYPE_EXPERIMENT)
 			apdat_.ExecEvent( 303 + skillNum, this.car_.GetData().name_ + "\t" + apdat_.driveData_[this.car_.drive_].name_, null );
-		if (type_ == 104)
+		if (type_ == TYPE_TEST)
 			apdat_.ExecEvent( 306 + skillNum, this.car_.GetData().name_ + "\t" + apdat_.driveData_[this.car_.drive_].name_, null );
 	
 	frame_ = -4;
@@ -887,9 +887,9 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable
 {
 	if (type_ == SubForm.TYPE_DESIGNER_SELECT)
 		apdat_.ExecEvent( 297, null, null );
-	else if (type_ == 101)
+	else if (type_ == TYPE_EXPERIMENTER_SELECT)
 		apdat_.ExecEvent( 298, null, null );
-	else if (type_ == 103)
+	else if (type_ == TYPE_TESTER_SELECT)
 		apdat_.ExecEvent( 299, null, null );
 	
 	java.util.Vector v = new java.util.Vector();

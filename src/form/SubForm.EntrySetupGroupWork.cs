@@ -127,7 +127,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable{
 	int GetEntryFuelCost()
 	{
 		int nextCircuit = -1;
-		if (type_ == 20 || type_ == 132)
+		if (type_ == TYPE_RACE_READY || type_ == TYPE_RACE_READY_RETRY)
 		{
 			nextCircuit = entry_.nextCircuit_;
 		}
@@ -156,7 +156,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable{
 		game.ServerData server = game.ServerData.GetInstance();
 		if (!force)
 		{
-			if (type_ == 20 || type_ == 111)
+			if (type_ == TYPE_RACE_READY || type_ == TYPE_ENTRY_MACHINE)
 			{
 				if (server.IsSendRequired())
 				{
@@ -219,7 +219,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable{
 		{
 			candidtateList.Add(new object[]{ car2_, group2_ });
 		}
-		if (type_ == 20 && candidtateList.Count > 0)
+		if (type_ == TYPE_RACE_READY && candidtateList.Count > 0)
 		{
 			int rndIndex = Util.Random(candidtateList.Count);
 			apdat_.ExecRaceEstimationEvent(entry_, circuit_, (game.Car)candidtateList[rndIndex][0], (game.Group)candidtateList[rndIndex][1]);

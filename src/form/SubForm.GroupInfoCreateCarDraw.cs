@@ -22,7 +22,7 @@ namespace form
                     str = str + " - " + apdat_.characters_[group.driver_].name_;
                 }
             }
-            else if (type_ == 50)
+            else if (type_ == TYPE_RACE_GROUP)
             {
                 @params = list1_.Length;
                 valueA = page_;
@@ -64,7 +64,7 @@ namespace form
             {
                 num5 -= 0x12;
             }
-            if (type_ == 50)
+            if (type_ == TYPE_RACE_GROUP)
             {
                 num5 -= 0x12;
             }
@@ -112,7 +112,7 @@ namespace form
                         if (driver != -1)
                         {
                             this.apdat_.DrawChara(g, viewX, viewY, 1, this.apdat_.GetBodyFrame(1, this.loopCounter_), this.apdat_.characters_[driver], 8, -1);
-                            if (type_ == 50)
+                            if (type_ == TYPE_RACE_GROUP)
                             {
                                 this.DrawEntryEstimate(g, viewX, viewY - 0x19, this.entry_, this.team_, group, this.car_, true, false);
                             }
@@ -340,7 +340,7 @@ namespace form
                         }
                     }
                 }
-                else if (type_ == 50)
+                else if (type_ == TYPE_RACE_GROUP)
                 {
                     g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
                     int[] numArray9 = base.DrawCommand(g, "设定", (int)TYPE_PARTS_INFO, boxHeaderY, 2, true, 10, true);
@@ -412,7 +412,7 @@ namespace form
                         {
                             valueC = this.apdat_.characters_[num20].GetDrivePower();
                         }
-                        if (type_ == 50)
+                        if (type_ == TYPE_RACE_GROUP)
                         {
                             flag5 = true;
                         }
@@ -422,7 +422,7 @@ namespace form
                         value6 = "魅力";
                         valueC = group.GetCharm(-1);
                         frame = true;
-                        if (type_ == 50)
+                        if (type_ == TYPE_RACE_GROUP)
                         {
                             flag5 = true;
                         }

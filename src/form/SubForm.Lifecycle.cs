@@ -30,7 +30,7 @@ namespace form
                 }
                 FormBase form = formMan_.GetForm(0);
                 int id = form.GetId();
-                if (!((id == 2 || id == 3) && IsMenu()) && type_ != TYPE_LOTTERY && type_ != 110)
+                if (!((id == 2 || id == 3) && IsMenu()) && type_ != TYPE_LOTTERY && type_ != TYPE_PRESENT)
                 {
                     if (type_ == TYPE_BUILD)
                     {
@@ -47,10 +47,10 @@ namespace form
                 {
                     num2 -= 19;
                 }
-                if (IsMenu() && type_ != 5)
+                if (IsMenu() && type_ != TYPE_RACE_MENU)
                 {
                     apdat_.frmGame_.shopPanel_.Draw(g);
-                    if (type_ == 2)
+                    if (type_ == TYPE_MAIN_MENU)
                     {
                         int[] sprite = apdat_.resGame_.seb[2].GetSprite(0, 0);
                         int num3 = frame_ * sprite[4] / 3;
@@ -167,23 +167,23 @@ namespace form
                 this.apdat_.DrawConnecting(g, TYPE_PARTS_INFO, TYPE_PARTS_INFO);
                 return;
             }
-            if (this.type_ == 1 || this.type_ == 11 || this.type_ == 16)
+            if (this.type_ == TYPE_DIALOG || this.type_ == TYPE_SAVE || this.type_ == TYPE_NO_MYMENU)
             {
                 this.TYPE_DIALOG_Draw(g, font);
             }
-            else if (this.type_ == 2)
+            else if (this.type_ == TYPE_MAIN_MENU)
             {
                 this.TYPE_MAIN_MENU_Draw(g);
             }
-            else if (this.type_ == 5)
+            else if (this.type_ == TYPE_RACE_MENU)
             {
                 this.TYPE_RACE_MENU_Draw(g);
             }
-            else if (this.type_ == 6)
+            else if (this.type_ == TYPE_OFFICE_MENU)
             {
                 this.TYPE_OFFICE_MENU_Draw(g);
             }
-            else if (this.type_ == 7)
+            else if (this.type_ == TYPE_GRANDPRIX_MENU)
             {
                 this.TYPE_GRANDPRIX_MENU_Draw(g);
             }
@@ -191,11 +191,11 @@ namespace form
             {
                 this.TYPE_MEMBER_MENU_Draw(g);
             }
-            else if (this.type_ == 3)
+            else if (this.type_ == TYPE_INFO_MENU)
             {
                 this.TYPE_INFO_MENU_Draw(g);
             }
-            else if (this.type_ == 4)
+            else if (this.type_ == TYPE_SYSTEM_MENU)
             {
                 this.TYPE_SYSTEM_MENU_Draw(g);
             }
@@ -207,15 +207,15 @@ namespace form
             {
                 this.TYPE_TALENT_MENU_Draw(g);
             }
-            else if (this.type_ == 17)
+            else if (this.type_ == TYPE_SAVE_MENU)
             {
                 this.TYPE_SAVE_MENU_Draw(g);
             }
-            else if (this.type_ == 0)
+            else if (this.type_ == TYPE_TALK)
             {
                 this.TYPE_TALK_Draw(g);
             }
-            else if (this.type_ == 8)
+            else if (this.type_ == TYPE_EVENT)
             {
                 this.TYPE_EVENT_Draw(g);
             }
@@ -223,33 +223,33 @@ namespace form
             {
                 this.TYPE_GETITEM_Draw(g);
             }
-            else if (this.type_ == 9)
+            else if (this.type_ == TYPE_CONFIG)
             {
                 this.TYPE_CONFIG_Draw(g);
             }
-            else if (this.type_ == 10)
+            else if (this.type_ == TYPE_MANUAL)
             {
                 this.TYPE_MANUAL_Draw(g);
             }
-            else if (this.type_ == 12)
+            else if (this.type_ == TYPE_NEWS)
             {
                 this.TYPE_NEWS_Draw(g);
             }
-            else if (this.type_ != 13 && this.type_ != 15)
+            else if (this.type_ != TYPE_WAIT && this.type_ != TYPE_ENDING)
             {
-                if (this.type_ == 14)
+                if (this.type_ == TYPE_CLEARPOINT)
                 {
                     this.TYPE_CLEARPOINT_Draw(g);
                 }
-                else if (this.type_ == 18)
+                else if (this.type_ == TYPE_MAKE_TEAM)
                 {
                     this.TYPE_MAKE_TEAM_Draw(g);
                 }
-                else if (this.type_ == 19)
+                else if (this.type_ == TYPE_CIRCUIT_INFO)
                 {
                     this.TYPE_CIRCUIT_INFO_Draw(g);
                 }
-                else if (this.type_ == 20 || this.type_ == 111 || this.type_ == TYPE_RACE_READY_RETRY)
+                else if (this.type_ == TYPE_RACE_READY || this.type_ == TYPE_ENTRY_MACHINE || this.type_ == TYPE_RACE_READY_RETRY)
                 {
                     this.TYPE_RACE_READY_Draw(g);
                 }
@@ -261,11 +261,11 @@ namespace form
                 {
                     this.TYPE_ENTRY_RACE_Draw(g);
                 }
-                else if (this.type_ == 30)
+                else if (this.type_ == TYPE_CREATE_CAR)
                 {
                     this.TYPE_CREATE_CAR_Draw(g);
                 }
-                else if ((this.type_ == TYPE_GROUPINFO && this.scrollValue_ == 0) || this.type_ == TYPE_RESEARCH_GROUP || this.type_ == TYPE_DEVCAR_GROUP || this.type_ == TYPE_TUNEUP_GROUP || this.type_ == 50 || this.type_ == TYPE_EMPROY_GROUP || this.type_ == TYPE_EVOLUTION_GROUP || this.type_ == TYPE_ANALYSIS_GROUP)
+                else if ((this.type_ == TYPE_GROUPINFO && this.scrollValue_ == 0) || this.type_ == TYPE_RESEARCH_GROUP || this.type_ == TYPE_DEVCAR_GROUP || this.type_ == TYPE_TUNEUP_GROUP || this.type_ == TYPE_RACE_GROUP || this.type_ == TYPE_EMPROY_GROUP || this.type_ == TYPE_EVOLUTION_GROUP || this.type_ == TYPE_ANALYSIS_GROUP)
                 {
                     this.TYPE_GROUPINFO_Draw(g);
                 }
@@ -277,7 +277,7 @@ namespace form
                 {
                     this.TYPE_MEMBERLIST_Draw(g);
                 }
-                else if (this.type_ == TYPE_OFFER || this.type_ == TYPE_LAYOFF || this.type_ == TYPE_MEMBER || this.type_ == TYPE_RECONTRACT || this.type_ == TYPE_DESIGNER_SELECT || this.type_ == 101 || this.type_ == 103 || this.type_ == TYPE_USE_TOOL_CHARA || this.type_ == TYPE_USE_CHARA_TOOL)
+                else if (this.type_ == TYPE_OFFER || this.type_ == TYPE_LAYOFF || this.type_ == TYPE_MEMBER || this.type_ == TYPE_RECONTRACT || this.type_ == TYPE_DESIGNER_SELECT || this.type_ == TYPE_EXPERIMENTER_SELECT || this.type_ == TYPE_TESTER_SELECT || this.type_ == TYPE_USE_TOOL_CHARA || this.type_ == TYPE_USE_CHARA_TOOL)
                 {
                     this.TYPE_OFFER_Draw(g);
                 }
@@ -285,7 +285,7 @@ namespace form
                 {
                     this.TYPE_REPORT_Draw(g);
                 }
-                else if (this.type_ == 64)
+                else if (this.type_ == TYPE_SETUP)
                 {
                     this.TYPE_SETUP_Draw(g);
                 }
@@ -309,19 +309,19 @@ namespace form
                 {
                     this.TYPE_PAINT_Draw(g);
                 }
-                else if (this.type_ == 22)
+                else if (this.type_ == TYPE_TEAMINFO)
                 {
                     this.TYPE_TEAMINFO_Draw(g);
                 }
-                else if (this.type_ == 26)
+                else if (this.type_ == TYPE_SPONSOR_SPACE)
                 {
                     this.TYPE_SPONSOR_SPACE_Draw(g);
                 }
-                else if (this.type_ == 27 || this.type_ == 28 || this.type_ == TYPE_SPONSOR_INTRODUCTION)
+                else if (this.type_ == TYPE_SPONSOR_CONTRACT || this.type_ == TYPE_SPONSOR_INFO || this.type_ == TYPE_SPONSOR_INTRODUCTION)
                 {
                     this.TYPE_SPONSOR_CONTRACT_Draw(g);
                 }
-                else if (this.type_ == 29)
+                else if (this.type_ == TYPE_LABORATORY)
                 {
                     this.TYPE_LABORATORY_Draw(g);
                 }
@@ -382,23 +382,23 @@ namespace form
             {
                 this.TYPE_GARAGE_LIST_Draw(g);
             }
-            else if (this.type_ == 100 || this.type_ == 102 || this.type_ == 104)
+            else if (this.type_ == TYPE_DESIGN || this.type_ == TYPE_EXPERIMENT || this.type_ == TYPE_TEST)
             {
                 this.TYPE_DESIGN_Draw(g);
             }
-            else if (this.type_ == 105)
+            else if (this.type_ == TYPE_NITRO_CHARGE)
             {
                 this.TYPE_NITRO_CHARGE_Draw(g);
             }
-            else if (this.type_ == 107)
+            else if (this.type_ == TYPE_TECHNOLOGY)
             {
                 this.TYPE_TECHNOLOGY_Draw(g);
             }
-            else if (this.type_ == 109)
+            else if (this.type_ == TYPE_TECHNOLOGY_LVUP)
             {
                 this.TYPE_TECHNOLOGY_LVUP_Draw(g);
             }
-            else if (this.type_ == 110)
+            else if (this.type_ == TYPE_PRESENT)
             {
                 this.TYPE_PRESENT_Draw(g);
             }
@@ -562,7 +562,7 @@ namespace form
                     this.apdat_.garage_[i].EndEquip();
                 }
             }
-            if (this.type_ == 2)
+            if (this.type_ == TYPE_MAIN_MENU)
             {
                 this.apdat_.frmGame_.shopPanel_.Close(false);
             }
@@ -674,7 +674,7 @@ namespace form
                 }
                 this.apdat_.UpdateResource(vector);
             }
-            if (this.type_ == 10 && this.ary3_ != null)
+            if (this.type_ == TYPE_MANUAL && this.ary3_ != null)
             {
                 this.apdat_.UpdateResource(this.ary3_);
             }

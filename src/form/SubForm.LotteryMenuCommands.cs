@@ -1026,15 +1026,15 @@ namespace form
 		/// </summary>
 		private int GetDevCarPhase()
 		{
-			if (this.type_ == 99 || this.type_ == 100)
+			if (this.type_ == TYPE_DESIGNER_SELECT || this.type_ == TYPE_DESIGN)
 			{
 				return 0;
 			}
-			if (this.type_ == 101 || this.type_ == 102)
+			if (this.type_ == TYPE_EXPERIMENTER_SELECT || this.type_ == TYPE_EXPERIMENT)
 			{
 				return 1;
 			}
-			if (this.type_ == 103 || this.type_ == 104)
+			if (this.type_ == TYPE_TESTER_SELECT || this.type_ == TYPE_TEST)
 			{
 				return 2;
 			}

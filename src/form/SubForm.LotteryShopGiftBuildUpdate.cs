@@ -423,7 +423,7 @@ namespace form
 						apdat_.ExecEvent(list5_[4], null, null);
 					}
 				}
-				else if(dialog_.type_ == 1)
+				else if(dialog_.type_ == TYPE_DIALOG)
 				{
 					if(dialog_.result_ == 0)
 					{
