@@ -418,7 +418,7 @@ namespace form
 
 				g.PopFont();
 				
-				if(thState_!=0){
+				if(thState_!=THSTATE_NONE){
 					apdat_.DrawConnecting(g, form.SubForm.TYPE_PARTS_INFO, form.SubForm.TYPE_PARTS_INFO);
 				}
 			}

@@ -924,7 +924,7 @@ namespace form
 		private void TYPE_MATCHRACE_ENTRY_Init()
 		{
 			select_ = 0;
-			ThreadStart(2, null);
+			ThreadStart(THMODE_MATCHRACE_SEARCH, null);
 			apdat_.ClearTouchGuide(21);
 		}
 	}

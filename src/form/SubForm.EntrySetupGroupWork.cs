@@ -150,7 +150,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable{
 	{
 		if (!force && entry_.type_ == 2)
 		{
-			ThreadStart(4);
+			ThreadStart(THMODE_MATCHRACE_START);
 			return false;
 		}
 		game.ServerData server = game.ServerData.GetInstance();
@@ -160,7 +160,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable{
 			{
 				if (server.IsSendRequired())
 				{
-					ThreadStart(6);
+					ThreadStart(THMODE_SERVER_UPDATE);
 					return false;
 				}
 			}

@@ -157,12 +157,12 @@ namespace form
                 }
             }
             Font font = g.GetFont(null);
-            if (this.thState_ != 0 && THMODEPARAMS[this.thMode_][0] == 1)
+            if (this.thState_ != THSTATE_NONE && THMODEPARAMS[this.thMode_][0] == 1)
             {
                 this.apdat_.DrawConnecting(g, TYPE_PARTS_INFO, TYPE_PARTS_INFO);
                 return;
             }
-            if (this.thState_ != 0 && this.type_ != TYPE_LOTTERY)
+            if (this.thState_ != THSTATE_NONE && this.type_ != TYPE_LOTTERY)
             {
                 this.apdat_.DrawConnecting(g, TYPE_PARTS_INFO, TYPE_PARTS_INFO);
                 return;
@@ -541,7 +541,7 @@ namespace form
                     this.process_.draw_(g);
                 }
             }
-            if (this.thState_ != 0 && THMODEPARAMS[this.thMode_][0] == 0)
+            if (this.thState_ != THSTATE_NONE && THMODEPARAMS[this.thMode_][0] == 0)
             {
                 this.apdat_.DrawConnecting(g, TYPE_PARTS_INFO, TYPE_PARTS_INFO);
             }
@@ -848,7 +848,7 @@ namespace form
                 this.canvas_.ClearKeyBuffer();
             }
             this.loopCounter_ = (this.loopCounter_ + 1) % 2147483647;
-            if (this.thState_ == 1 && this.apdat_.IsPushSoftLabel(23))
+            if (this.thState_ == THSTATE_RUN && this.apdat_.IsPushSoftLabel(23))
             {
                 try
                 {
@@ -858,11 +858,11 @@ namespace form
                 {
                 }
             }
-            if (this.thState_ != 0)
+            if (this.thState_ != THSTATE_NONE)
             {
-                if (this.thState_ == 1)
+                if (this.thState_ == THSTATE_RUN)
                 {
-                    if (this.thMode_ == 0)
+                    if (this.thMode_ == THMODE_TEAM_REGIST)
                     {
                         this.apdat_.frmTitle_.Frame();
                     }
@@ -871,14 +871,14 @@ namespace form
                 KairoService instance2 = KairoService.GetInstance();
                 try
                 {
-                    if (this.thState_ == 2)
+                    if (this.thState_ == THSTATE_OK)
                     {
-                        if (this.thMode_ == 0)
+                        if (this.thMode_ == THMODE_TEAM_REGIST)
                         {
                             this.apdat_.history_.Start(this.owner_);
                             return this.Pop(1);
                         }
-                        if (this.thMode_ == 1)
+                        if (this.thMode_ == THMODE_COMPENSATION)
                         {
                             BillingManager instance3 = BillingManager.GetInstance();
                             for (int i = this.compensation_.Length - 1; i >= 0; i--)
@@ -894,7 +894,7 @@ namespace form
                             this.PushReceivedMarket();
                             return true;
                         }
-                        if (this.thMode_ == 2)
+                        if (this.thMode_ == THMODE_MATCHRACE_SEARCH)
                         {
                             if (this.matchRaceTeams_ != null)
                             {
@@ -911,32 +911,32 @@ namespace form
                             this.page_ = 0;
                             this.value1_ = -1;
                         }
-                        else if (this.thMode_ == 3)
+                        else if (this.thMode_ == THMODE_MATCHRACE_RANKING)
                         {
                             this.matchRanking_ = this.matchRankingNew_;
                             this.matchRankingSucceed_ = true;
                         }
                         else
                         {
-                            if (this.thMode_ == 4)
+                            if (this.thMode_ == THMODE_MATCHRACE_START)
                             {
                                 this.apdat_.save_.ints[TYPE_BUILD_INFO] = 1;
                                 this.apdat_.save_.ints[17] = this.entry_.racers_.Length;
                                 this.DecideRaceEntry(true);
                                 return base.Pop();
                             }
-                            if (this.thMode_ == 5)
+                            if (this.thMode_ == THMODE_MATCHRACE_RESULT)
                             {
                                 this.apdat_.AutoSave();
                                 return base.Pop();
                             }
-                            if (this.thMode_ == 6)
+                            if (this.thMode_ == THMODE_SERVER_UPDATE)
                             {
                                 this.apdat_.AutoSave();
                                 this.DecideRaceEntry(true);
                                 return base.Pop();
                             }
-                            if (this.thMode_ == 7)
+                            if (this.thMode_ == THMODE_BILLING_LIST)
                             {
                                 if (this.type_ == TYPE_TREASURE_SHOP)
                                 {
@@ -945,16 +945,16 @@ namespace form
                                     this.frame_ = 0;
                                 }
                             }
-                            else if (this.thMode_ == 8)
+                            else if (this.thMode_ == THMODE_BILLING_PURCHASE)
                             {
                                 this.PushReceivedMarket();
                                 return base.Pop();
                             }
                         }
                     }
-                    else if (this.thState_ == 3)
+                    else if (this.thState_ == THSTATE_NG)
                     {
-                        if (this.thMode_ == 7 && this.type_ == TYPE_TREASURE_SHOP && !instance2.Check(65536))
+                        if (this.thMode_ == THMODE_BILLING_LIST && this.type_ == TYPE_TREASURE_SHOP && !instance2.Check(65536))
                         {
                             base.Push(MakeTalkForm(this.chara_.id_, KairoText.LT("哎呀，<br>与本部的<co=60,100,200>通信</co>失败了。"), string.Empty));
                             base.Push(MakeTalkForm(this.chara_.id_, KairoText.LT("请确认电波与通信的状态后，<br>再到店里来吧……"), string.Empty));
@@ -967,17 +967,17 @@ namespace form
                             }
                             return base.Pop();
                         }
-                        else if (this.thMode_ == 1 && Http.PopErrorCode() == 210)
+                        else if (this.thMode_ == THMODE_COMPENSATION && Http.PopErrorCode() == 210)
                         {
                             return base.Push(MakeDialog(Http.PopErrorText()));
                         }
-                        else if (this.thMode_ == 7 && this.type_ != TYPE_TREASURE_SHOP)
+                        else if (this.thMode_ == THMODE_BILLING_LIST && this.type_ != TYPE_TREASURE_SHOP)
                         {
                             return base.Pop();
                         }
                         else
                         {
-                            if (this.thMode_ == 8)
+                            if (this.thMode_ == THMODE_BILLING_PURCHASE)
                             {
                                 return base.Pop();
                             }
@@ -1003,10 +1003,10 @@ namespace form
                 }
                 finally
                 {
-                    if (this.thState_ != 1)
+                    if (this.thState_ != THSTATE_RUN)
                     {
                         this.thResult_ = null;
-                        this.thState_ = 0;
+                        this.thState_ = THSTATE_NONE;
                     }
                 }
             }

@@ -388,7 +388,7 @@ namespace form {
 			
 			g.PopClip();
 			
-			if(thState_ == 0) {
+			if(thState_ == THSTATE_NONE) {
 				if(mode_ == 1 || mode_ == 2) {
 					if(enable) {
 						apdat_.DrawTopBar(g, this.Active(), -1, 1);

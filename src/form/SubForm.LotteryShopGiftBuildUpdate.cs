@@ -705,7 +705,7 @@ namespace form
 						password_ = password;
 						if(password_ != null && java.lang.StringEx.Length(password_) > 0)
 						{
-							ThreadStart(1, null);
+							ThreadStart(THMODE_COMPENSATION, null);
 						}
 					});
 					return true;
