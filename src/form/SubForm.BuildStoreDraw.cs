@@ -349,7 +349,7 @@ namespace form {
 				}
 
 				kairo.unity.surface.TouchOption touchOption = null;
-				if(pack.type_ == 1 || type_ == TYPE_EVOLUTION_SELECT) {
+				if(pack.type_ == game.DataPack.TYPE_PARTS || type_ == TYPE_EVOLUTION_SELECT) {
 					touchOption = kairo.unity.surface.TouchOption.Create(16);
 				}
 				surface.GameView.AddTouch(g, 11, x + 20 - 1, y - 1, rx - (x + 20) + 2, 7 * 2, 131072 | i, touchOption);
@@ -509,23 +509,23 @@ namespace form {
 				// 情報描画
 				string explain = null;
 				if(0 <= select_ && select_ < dataTablePackList.Count) {
-					if(dataTablePackList[select_].type_ == 4) {
+					if(dataTablePackList[select_].type_ == game.DataPack.TYPE_ITEM) {
 						data.ItemData data2 = dataTablePackList[select_].Get<data.ItemData>();
 						DrawItemInfo(g, pos[9] + 5, y, pos[10] - (5 * 2), data2);
 						explain = data2.GetExplain();
 					}
-					else if(dataTablePackList[select_].type_ == 1) {
+					else if(dataTablePackList[select_].type_ == game.DataPack.TYPE_PARTS) {
 						game.Parts item2 = dataTablePackList[select_].Get<game.Parts>();
 						// アイテム情報の部品表示なので、選択無し扱いで
 						DrawPartsInfo(g, pos[9] + 5, y, pos[10] - (5 * 2), item2, null, false, 10);
 						explain = item2.GetExplain();
 					}
-					else if(dataTablePackList[select_].type_ == 9) {
+					else if(dataTablePackList[select_].type_ == game.DataPack.TYPE_KIT) {
 						game.CarKit item2 = dataTablePackList[select_].Get<game.CarKit>();
 						DrawCarKitInfo(g, pos[9] + 5, y, pos[10] - (5 * 2), item2, 5);
 						explain = "使用零件制作新车";
 					}
-					else if(dataTablePackList[select_].type_ == 3) {
+					else if(dataTablePackList[select_].type_ == game.DataPack.TYPE_CAR) {
 						game.Car item2 = dataTablePackList[select_].Get<game.Car>();
 						DrawCarInfo(g, pos[9] + 5, y, pos[10] - (5 * 2), item2, 5);
 					}
@@ -542,10 +542,10 @@ namespace form {
 						x1 = pos[9];
 						g.PushFont(10);
 						g.SetColor(60, 100, 200);
-						if(pack.type_ == 3 || pack.type_ == 9) {
+						if(pack.type_ == game.DataPack.TYPE_CAR || pack.type_ == game.DataPack.TYPE_KIT) {
 							// 車体名を表示
 							data.BodyStyleData bd = null;
-							if(pack.type_ == 3) {
+							if(pack.type_ == game.DataPack.TYPE_CAR) {
 								bd = pack.Get<game.Car>().GetBodyStyle();
 							}
 							else {
@@ -571,7 +571,7 @@ namespace form {
 							g.SetColor(30, 30, 30);
 							g.DrawString("--", x1, y + 1, 2);
 						}
-						else if(pack.type_ == 1) {
+						else if(pack.type_ == game.DataPack.TYPE_PARTS) {
 							apdat_.DrawNumImage(g, 178, ":", amount, string.Empty, x1, y, 0, 2);
 						}
 						else {

@@ -114,13 +114,13 @@ namespace form
 					g.FillRect(left - 1, dy - 1, right - left + 2, 14);
 				}
 				bool click = true;
-				if(comm.type_==4){
+				if(comm.type_==DataPack.TYPE_ITEM){
 					ItemData item = comm.Get<ItemData>();
 					if(item.productId_!=-1 && !Config.PTW){
 						click = false;
 					}
 				}
-				if(comm.type_==6 && comm.Get<int>()==0){
+				if(comm.type_==DataPack.TYPE_INT && comm.Get<int>()==0){
 					click = false;
 				}
 				
@@ -141,7 +141,7 @@ namespace form
 
 				money = GetPrice(comm, out price, out medal);
 				bool noNew = false;
-				if(comm.type_==6 && comm.Get<int>()==0){
+				if(comm.type_==DataPack.TYPE_INT && comm.Get<int>()==0){
 					//持ち物売却.
 					apdat_.resGame_.DrawSeb(g, drawY - 4, dy - 1, form.SubForm.TYPE_COMPOSE_EXECUTE);
 
@@ -149,13 +149,13 @@ namespace form
 					g.DrawString(LT("出售持有物"), drawY + 20, dy);
 					g.DrawString(LT("<0>/<1>个", apdat_.store_.GetTotal()+"\t"+apdat_.store_.GetMax()), pos[7]-10, dy, 4);
 
-				}else if(comm.type_ == 6 && comm.Get<int>()==1){
+				}else if(comm.type_ == DataPack.TYPE_INT && comm.Get<int>()==1){
 					apdat_.resCom_.DrawSeb(g, drawY, dy - 1, 8, form.SubForm.TYPE_SPONSOR_PAY);
 					
 					g.SetColor(fontColor);
 					g.DrawString(LT("阅读用户守则"), drawY + 20, dy);
 
-				}else if(comm.type_==4){
+				}else if(comm.type_==DataPack.TYPE_ITEM){
 					ItemData item = comm.Get<ItemData>();
 					
 
@@ -240,7 +240,7 @@ namespace form
 						noNew = item.shopNew_;
 					}
 					
-				}else if(comm.type_==1){
+				}else if(comm.type_==DataPack.TYPE_PARTS){
 					Parts part = comm.Get<Parts>();
 					
 					isLock = part.lock_;
@@ -256,7 +256,7 @@ namespace form
 						part.read_ = true;
 						noNew = part.new_;
 					}
-				}else if(comm.type_==9){
+				}else if(comm.type_==DataPack.TYPE_KIT){
 					// 車キット.
 					CarKit carKit = comm.Get<CarKit>();
 					
@@ -278,7 +278,7 @@ namespace form
 					}
 				}
 								
-				if(type_ != TYPE_PAWN_SHOP && comm.type_==1){
+				if(type_ != TYPE_PAWN_SHOP && comm.type_==DataPack.TYPE_PARTS){
 					// 持ち物数.
 
 					// 所持数.
@@ -286,7 +286,7 @@ namespace form
 					
 					int i=0;
 					for(int r=0;r<apdat_.store_.stock_.Count;r++){
-						if(apdat_.store_.stock_[r].type_==1){
+						if(apdat_.store_.stock_[r].type_==DataPack.TYPE_PARTS){
 							Parts parts2 = apdat_.store_.stock_[r].Get<Parts>();
 							if(parts1.modelId_ == parts2.modelId_ && parts1.grade_==parts2.grade_){
 								i++;
@@ -366,14 +366,14 @@ namespace form
 			
 			if(0 <= select_ && select_ < commList.Count)
 			{
-				if(commList[select_].type_ == 4){
+				if(commList[select_].type_ == DataPack.TYPE_ITEM){
 					// アイテム.
 					ItemData data = commList[select_].Get<ItemData>();
 					DrawItemInfo(g, pos[9] + 5, dy, pos[10] - 10, data);
 					g.SetColor(60, 100, 200);
 					g.DrawString2(kairo.unity.ui.TextLayout.RemovePositionTag(data.GetExplain()), 120, GetBoxFooterY(pos[8]), 2);
 					
-				}else if(commList[select_].type_ == 1){
+				}else if(commList[select_].type_ == DataPack.TYPE_PARTS){
 					//パーツ.
 					Parts parts = commList[select_].Get<Parts>();
 					
@@ -382,7 +382,7 @@ namespace form
 					g.SetColor(60, 100, 200);
 					g.DrawString2(parts.GetExplain(), 120, GetBoxFooterY(pos[8]), 2);
 					
-				}else if(commList[select_].type_ == 9){
+				}else if(commList[select_].type_ == DataPack.TYPE_KIT){
 					//車キット.
 					CarKit carKit = commList[select_].Get<CarKit>();
 					

@@ -127,25 +127,25 @@ namespace form
                     listX2 -= 16;
                     apdat_.DrawIcon(g, listX2, baseY - 3, (Parts)null, true, true, 50);
                 }
-                else if (data.type_ == 3) {
+                else if (data.type_ == DataPack.TYPE_CAR) {
                     listX2 -= 16;
                     g.PushMatrix(Matrix.ScaleTemporary(0.5f, 0.5f, 0, 0));
                     apdat_.resCom_.DrawSeb(g, listX2, baseY - 3, 69, 1);
                     g.PopMatrix();
                     apdat_.DrawIcon(g, listX2, baseY - 3, data.Get<Car>(), true);
                 }
-                else if (data.type_ == 9) {
+                else if (data.type_ == DataPack.TYPE_KIT) {
                     listX2 -= 16;
                     g.PushMatrix(Matrix.ScaleTemporary(0.5f, 0.5f, 0, 0));
                     apdat_.resCom_.DrawSeb(g, listX2, baseY - 3, 69, 1);
                     g.PopMatrix();
                     apdat_.DrawIcon(g, listX2, baseY - 3, data.Get<CarKit>(), true);
                 }
-                else if (data.type_ == 1) {
+                else if (data.type_ == DataPack.TYPE_PARTS) {
                     listX2 -= 16;
                     apdat_.DrawIcon(g, listX2, baseY - 3, data.Get<Parts>(), true, true, 50);
                 }
-                else if (data.type_ == 4) {
+                else if (data.type_ == DataPack.TYPE_ITEM) {
                     listX2 -= 16;
                     apdat_.DrawIcon(g, listX2, baseY - 3, data.Get<ItemData>(), true);
                 }
@@ -295,7 +295,7 @@ namespace form
                     fNew = parts_.GetData().new_;
                     fLock = parts_.lock_;
                 }
-                else if (data.type_ == 3)
+                else if (data.type_ == DataPack.TYPE_CAR)
                 {
                     Car car_ = data.Get<Car>();
                     int listX3 = listX - 6;
@@ -311,7 +311,7 @@ namespace form
                     fNew = car_.GetData().new_;
                     fLock = car_.lock_;
                 }
-                else if (data.type_ == 9)
+                else if (data.type_ == DataPack.TYPE_KIT)
                 {
                     CarKit kit_ = data.Get<CarKit>();
                     apdat_.DrawIcon(g, (float)tabY, (float)(baseY - 2), kit_, true);
@@ -326,7 +326,7 @@ namespace form
                     fNew = kit_.car_.new_;
                     fLock = kit_.lock_;
                 }
-                else if (data.type_ == 4)
+                else if (data.type_ == DataPack.TYPE_ITEM)
                 {
                     ItemData item = data.Get<ItemData>();
                     apdat_.DrawIcon(g, (float)tabY, (float)(baseY - 2), item, true);

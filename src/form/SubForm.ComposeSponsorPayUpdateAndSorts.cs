@@ -153,9 +153,9 @@ namespace form {
 				}
 
 				bool flg = false;
-				if (pack.type_ == 1) { flg = pack.Get<Parts>().lock_; }
-				if (pack.type_ == 3) { flg = pack.Get<Car>().lock_; }
-				if (pack.type_ == 9) { flg = pack.Get<CarKit>().lock_; }
+				if (pack.type_ == DataPack.TYPE_PARTS) { flg = pack.Get<Parts>().lock_; }
+				if (pack.type_ == DataPack.TYPE_CAR) { flg = pack.Get<Car>().lock_; }
+				if (pack.type_ == DataPack.TYPE_KIT) { flg = pack.Get<CarKit>().lock_; }
 
 				if (!flg) {
 					//たす
@@ -166,7 +166,7 @@ namespace form {
 
 //装備中の部品が使われているか調べる。
 //使われていたら、装備から外すか確認する
-if (pack.type_ == 3) {
+if (pack.type_ == DataPack.TYPE_CAR) {
 	Car car = pack.Get<Car>();
 	bool b = false;
 	for (int i = 0; i < car.parts_.Length; i++) {
@@ -195,10 +195,10 @@ if (dialog_ != null) {
 						for (int i = 0; i < ary1_.Size(); i++) {
 							DataPack t = (DataPack)ary1_.ElementAt(i);
 							if (t == null) { continue; }
-							if (pack.type_ == 3 && pack.Get<Car>() == t.Get<Car>()) { x = i; }
-							if (pack.type_ == 9 && pack.Get<CarKit>() == t.Get<CarKit>()) { x = i; }
-							if (pack.type_ == 1 && pack.Get<Parts>() == t.Get<Parts>()) { x = i; }
-							if (pack.type_ == 4 && pack.Get<ItemData>() == t.Get<ItemData>()) { x = i; }
+							if (pack.type_ == DataPack.TYPE_CAR && pack.Get<Car>() == t.Get<Car>()) { x = i; }
+							if (pack.type_ == DataPack.TYPE_KIT && pack.Get<CarKit>() == t.Get<CarKit>()) { x = i; }
+							if (pack.type_ == DataPack.TYPE_PARTS && pack.Get<Parts>() == t.Get<Parts>()) { x = i; }
+							if (pack.type_ == DataPack.TYPE_ITEM && pack.Get<ItemData>() == t.Get<ItemData>()) { x = i; }
 						}
 						if (x != -1) {
 							ary1_.Set(null, x);
@@ -218,8 +218,8 @@ if (dialog_ != null) {
 					pack = (DataPack)ary1_.ElementAt(i);
 					if (pack != null) {
 						//A級以上の素材がある
-						if (pack.type_ == 3 && pack.Get<Car>().GetRank() >= 8) { count[0]++; }
-						if (pack.type_ == 9 && pack.Get<CarKit>().GetRank() >= 8) { count[0]++; }
+						if (pack.type_ == DataPack.TYPE_CAR && pack.Get<Car>().GetRank() >= 8) { count[0]++; }
+						if (pack.type_ == DataPack.TYPE_KIT && pack.Get<CarKit>().GetRank() >= 8) { count[0]++; }
 					}
 					cost += apdat_.GetComposeCost(composeTargetCar, composeTargetParts, pack);
 				}

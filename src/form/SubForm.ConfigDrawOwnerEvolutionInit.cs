@@ -717,18 +717,18 @@ namespace form
 					}
 				}
 			}
-			if (data_.type_ == 3)
+			if (data_.type_ == DataPack.TYPE_CAR)
 			{
 				text_ = data_.Get<Car>().name_;
 				value1_ = data_.Get<Car>().grade_;
 				data_.Get<Car>().ChangeState(0);
 			}
-			if (data_.type_ == 9)
+			if (data_.type_ == DataPack.TYPE_KIT)
 			{
 				text_ = data_.Get<CarKit>().GetName(true);
 				value1_ = data_.Get<CarKit>().grade_;
 			}
-			if (data_.type_ == 1)
+			if (data_.type_ == DataPack.TYPE_PARTS)
 			{
 				text_ = data_.Get<Parts>().GetName();
 				value1_ = data_.Get<Parts>().grade_;

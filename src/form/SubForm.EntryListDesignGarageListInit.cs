@@ -429,7 +429,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable
 		game.Store store = game.Store.GetInstance();
 		foreach (game.DataPack pack in store.stock_)
 		{
-			if (pack.type_ != 1) continue;
+			if (pack.type_ != game.DataPack.TYPE_PARTS) continue;
 			game.Parts parts = pack.Get<game.Parts>();
 			
 			// With a car set, only stock parts of the same data type as parts_ are offered.
@@ -645,7 +645,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable
 			// Gifts of type 4 from the same audience index with the same item are merged into one
 			// row by adding their opt_[0] counts. The merged count is written into the pack object
 			// that was stored first, which is the same object held in audienceGifts_.
-			if ((int)ary_[0] == idx_ && pack.type_ == 4
+			if ((int)ary_[0] == idx_ && pack.type_ == game.DataPack.TYPE_ITEM
 				&& pack.Get<data.ItemData>() == pack2.Get<data.ItemData>())
 			{
 				pack2.opt_[0] += pack.opt_[0];
@@ -948,7 +948,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable
 	for (int i = 0; i < drugStore.kits_.Count; i++)
 	{
 		game.DataPack pack = drugStore.kits_[i];
-		if (pack.type_ != 9) continue;
+		if (pack.type_ != game.DataPack.TYPE_KIT) continue;
 		
 		game.CarKit kit = (game.CarKit)pack.Get<game.CarKit>();
 		bool found = false;
@@ -990,7 +990,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable
 	for (int i = 0; i < drugStore.stock_.Count; i++)
 	{
 		game.DataPack pack = drugStore.stock_[i];
-		if (pack.type_ == 1)
+		if (pack.type_ == game.DataPack.TYPE_PARTS)
 		{
 			this.dataTable_[1].List.Add( new game.DataPack(pack.Get<game.Parts>()) );
 		}

@@ -333,7 +333,7 @@ namespace form
 			                DataPack pItem = entry.GetPrizeItem(0);
 			                g.SetColor(60, 100, 200);
 			                g.DrawString("奖品", leftX, CURSOR_Y);
-			                if (pItem.type_ == 4 && !pItem.Get<ItemData>().IsIconOmitable())
+			                if (pItem.type_ == DataPack.TYPE_ITEM && !pItem.Get<ItemData>().IsIconOmitable())
 			                {
 			                    int[] ia1 = apdat_.GetEvenlyDivisionArea(leftX, rightDivW, 6, 1, 2);
 			                    ia1[0] -= 7;

@@ -68,7 +68,7 @@ namespace form
 				g.PopRenderMode();
 			}
 
-			if (data_.type_ == 3) {
+			if (data_.type_ == DataPack.TYPE_CAR) {
 				var pc = new PaintCar(data_.Get<Car>(), 4, 0, 0, 0);
 
 				if (frame_ >= 70) {
@@ -76,11 +76,11 @@ namespace form
 				}
 				apdat_.DrawCar(g, (float)drawX, (float)drawY, pc, 0, -1);
 			}
-			else if (data_.type_ == 1) {
+			else if (data_.type_ == DataPack.TYPE_PARTS) {
 				apdat_.DrawParts(g, (float)drawX, (float)drawY, data_.Get<Parts>(), 100,
 				                 apdat_.GetDrawParts(false, true, true, false, true), true, false);
 			}
-			else if (data_.type_ == 9) {
+			else if (data_.type_ == DataPack.TYPE_KIT) {
 				apdat_.DrawKit(g, drawX, drawY, data_.Get<CarKit>(), 1.0f, true, true);
 			}
 
@@ -94,13 +94,13 @@ namespace form
 			step = frame_ - 70;
 			if (step > 0) {
 				int grade = 0;
-				if (data_.type_ == 3) {
+				if (data_.type_ == DataPack.TYPE_CAR) {
 					grade = data_.Get<Car>().grade_;
 				}
-				else if (data_.type_ == 1) {
+				else if (data_.type_ == DataPack.TYPE_PARTS) {
 					grade = data_.Get<Parts>().grade_;
 				}
-				else if (data_.type_ == 9) {
+				else if (data_.type_ == DataPack.TYPE_KIT) {
 					grade = data_.Get<CarKit>().grade_;
 				}
 				
@@ -175,7 +175,7 @@ namespace form
 
 				string str = string.Empty;
 				
-				if (data_.type_ == 1) {
+				if (data_.type_ == DataPack.TYPE_PARTS) {
 					str = "<pic=grade_num,10><pic=grade_num," + (value1_ + 1) + ">";
 				} else {
 					str = "<pic=grade," + (value1_ + 1) + ">";
@@ -355,10 +355,10 @@ namespace form
 
 			if (maxed) {
 				ItemData[] evolItems = null;
-				if (this.data_.type_ == 3 || this.data_.type_ == 9) {
+				if (this.data_.type_ == DataPack.TYPE_CAR || this.data_.type_ == DataPack.TYPE_KIT) {
 					evolItems = this.data_.Get<CarData>().evolItems_;
 				}
-				else if (this.data_.type_ == 1) {
+				else if (this.data_.type_ == DataPack.TYPE_PARTS) {
 					evolItems = this.data_.Get<Parts>().GetData().evolItems_;
 				}
 				
@@ -401,13 +401,13 @@ namespace form
 	                DataPack pack = this.dataList_[this.select_];
 	                string name = pack.GetName();
 	                int iconX = colX;
-	                if (pack.type_ == 3) {
+	                if (pack.type_ == DataPack.TYPE_CAR) {
 	                    this.apdat_.DrawIcon(g, (float)iconX, (float)(y - 4), pack.Get<Car>(), true);
 	                }
-	                if (pack.type_ == 9) {
+	                if (pack.type_ == DataPack.TYPE_KIT) {
 	                    this.apdat_.DrawIcon(g, (float)iconX, (float)(y - 4), pack.Get<CarKit>(), true);
 	                }
-	                if (pack.type_ == 1) {
+	                if (pack.type_ == DataPack.TYPE_PARTS) {
 	                    Parts parts = pack.Get<Parts>();
 	                    this.apdat_.DrawIcon(g, (float)iconX, (float)(y - 4), pack.Get<Parts>(), false, true, 50);
 	                    Car equipCar = parts.GetEquipCar();

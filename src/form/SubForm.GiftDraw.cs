@@ -105,7 +105,7 @@ namespace form
 				if ( type_ == TYPE_MATCH_GIFT ) {
 					cnt = ary1_.Size();
 				}
-				if ( data_ != null && data_.type_ == 4 && data_.Get<ItemData>().category_ == 12 ) {
+				if ( data_ != null && data_.type_ == DataPack.TYPE_ITEM && data_.Get<ItemData>().category_ == 12 ) {
 					ItemData iidat = data_.Get<ItemData>();
 					ChipModel md = apdat_.chipModels_[iidat.execsScript_[0][1]];
 					int[] rect = resEvents_[event_idx].seb[1].GetBoundingRect();
@@ -161,7 +161,7 @@ namespace form
 							}
 						}
 					}
-					if ( data.type_ == 4 ) {
+					if ( data.type_ == DataPack.TYPE_ITEM ) {
 						ItemData item = data.Get<ItemData>();
 						int ix = n_offset-8+1;
 						int iy = cy-15;
@@ -177,18 +177,18 @@ namespace form
 							}
 						}
 					}
-					else if ( data.type_ == 1 ) {
+					else if ( data.type_ == DataPack.TYPE_PARTS ) {
 						///パーツ
 						apdat_.DrawIcon( g, n_offset-8, cy-16,data.Get<Parts>(), true, true, 50 );
 					}
-					else if ( data.type_ == 9 ) {
+					else if ( data.type_ == DataPack.TYPE_KIT ) {
 						///クルマのキット
 						apdat_.DrawIcon( g, n_offset-8, cy-16,data.Get<CarKit>(), true );
 					}
 					if ( data.opt_ != null && 0 < data.opt_.Length && data.opt_[0] > 1 ) {
 						bool isDraw = true;
 						string prefix = "<";
-						if ( data.type_ == 4 ) {
+						if ( data.type_ == DataPack.TYPE_ITEM ) {
 							ItemData itemData = data.Get<ItemData>();
 							if ( itemData.id_ == 0 ) {
 								isDraw = false;
@@ -248,20 +248,20 @@ namespace form
 				}
 				apdat_.DrawOwner( g, px-35, cy+1, 28, apdat_.GetBodyFrame( 28, loopCounter_ ), apdat_.owner_ );
 				apdat_.resGame_.DrawSeb( g, px-60, cy+1, 126, (loopCounter_/4) % 2 );
-				if ( data_.type_ == 4 ) {
+				if ( data_.type_ == DataPack.TYPE_ITEM ) {
 					apdat_.DrawIcon( g, px-8-9, cy-15, data_.Get<ItemData>(), false );
 				}
-				else if ( data_.type_ == 1 ) {
+				else if ( data_.type_ == DataPack.TYPE_PARTS ) {
 					///パーツ
 					apdat_.DrawIcon( g, px-8-10, cy-16, data_.Get<Parts>(), true, true, 50 );
 				}
-				else if ( data_.type_ == 9 ) {
+				else if ( data_.type_ == DataPack.TYPE_KIT ) {
 					///クルマのキット
 					apdat_.DrawIcon( g, px-8-10, cy-16, data_.Get<CarKit>(), true );
 				}
 				if ( data_.opt_ != null && 0 < data_.opt_.Length && data_.opt_[0] > 1 ) {
 					bool drawText = true;
-					if ( data_.type_ == 4 && data_.Get<ItemData>().id_ == 0 ) {
+					if ( data_.type_ == DataPack.TYPE_ITEM && data_.Get<ItemData>().id_ == 0 ) {
 						drawText = false;
 					}
 					if ( drawText ) {
@@ -476,7 +476,7 @@ namespace form
 						}
 						frame3_++;
 					}
-					else if ( dt.type_ == 6 ) {
+					else if ( dt.type_ == DataPack.TYPE_INT ) {
 						int name = -1;
 						if ( skill_.id_ == 0 ) {
 							name = 62;
@@ -568,7 +568,7 @@ namespace form
 
 				string num = string.Empty;
 				if ( data_.opt_ != null && data_.opt_[0] > 4 ) {
-					if ( data_.type_ == 4 ) {
+					if ( data_.type_ == DataPack.TYPE_ITEM ) {
 						num = data_.Get<data.ItemData>().GetNumText( data_.opt_[0] );
 					}
 					else {
@@ -601,7 +601,7 @@ namespace form
 				for ( int i = 0; i < ary1_.Size(); i++ ) {
 					DataPack dat = (DataPack)ary1_.ElementAt(i);
 					string num = string.Empty;
-					if ( dat.type_ == 4 ) {
+					if ( dat.type_ == DataPack.TYPE_ITEM ) {
 						num = dat.Get<data.ItemData>().GetNumText( dat.opt_[0] );
 					}
 					else {

@@ -343,7 +343,7 @@ namespace form
 			if (dataPack != null && focus_ == 1)
 			{
 				// A pack of type 1 takes its text from Parts; any other type is read as PartsData.
-				string str = (dataPack.type_ == 1) ? dataPack.Get<Parts>().GetExplain() : dataPack.Get<data.PartsData>().explain_;
+				string str = (dataPack.type_ == game.DataPack.TYPE_PARTS) ? dataPack.Get<Parts>().GetExplain() : dataPack.Get<data.PartsData>().explain_;
 				g.SetColor(60, 100, 200);
 				g.DrawString(str, 120f, (float)num2, 2);
 			}
@@ -431,7 +431,7 @@ namespace form
 							g.PushBlendMode(1, 255, 255, 255, blendParam);
 							flag = true;
 						}
-						if (data.type_ == 3)
+						if (data.type_ == game.DataPack.TYPE_CAR)
 						{
 							apdat_.DrawCar(g, (float)((int)current.x), (float)((int)current.y + num9 - (int)current.h), new PaintCar(data.Get<Car>(), 1, 0, 0, num10), 0, -1);
 						}
@@ -498,19 +498,19 @@ namespace form
 						g.PopMatrix();
 						g.PushMatrix(kairo.unity.ui.Matrix.Scale(num13, num13, 0f, 0f));
 						g.PushMatrix(kairo.unity.ui.Matrix.Translate(-8f, -8f));
-						if (data2.type_ == 3)
+						if (data2.type_ == game.DataPack.TYPE_CAR)
 						{
 							apdat_.DrawIcon(g, (float)num11, (float)num12, data2.Get<Car>(), false);
 						}
-						else if (data2.type_ == 9)
+						else if (data2.type_ == game.DataPack.TYPE_KIT)
 						{
 							apdat_.DrawIcon(g, (float)num11, (float)num12, data2.Get<CarKit>(), false);
 						}
-						else if (data2.type_ == 1)
+						else if (data2.type_ == game.DataPack.TYPE_PARTS)
 						{
 							apdat_.DrawIcon(g, (float)num11, (float)num12, data2.Get<Parts>(), false, false, 50);
 						}
-						else if (data2.type_ == 4)
+						else if (data2.type_ == game.DataPack.TYPE_ITEM)
 						{
 							apdat_.DrawIcon(g, (float)num11, (float)num12, data2.Get<ItemData>(), false);
 						}

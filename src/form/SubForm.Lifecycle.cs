@@ -620,7 +620,7 @@ namespace form
                         {
                             group2 = group4;
                         }
-                        if (group4.mecWork_ == 0 || group4.mecWork_ == 2 || group4.mecWork_ == 4 || (group4.mecWork_ == 7 && group4.mecData_.type_ == 1))
+                        if (group4.mecWork_ == 0 || group4.mecWork_ == 2 || group4.mecWork_ == 4 || (group4.mecWork_ == 7 && group4.mecData_.type_ == DataPack.TYPE_PARTS))
                         {
                             group3 = group4;
                         }

@@ -700,7 +700,7 @@ namespace form
                         prizeText = prizePack.GetName();
                         if (prizePack.opt_[0] > 1)
                         {
-                            if (prizePack.type_ == 4)
+                            if (prizePack.type_ == game.DataPack.TYPE_ITEM)
                             {
                                 prizeText = (prizeText + " " + prizePack.Get<data.ItemData>().GetNumText(prizePack.opt_[0]));
                             }

@@ -243,11 +243,11 @@ namespace form {
 							int oy = 0;
 							int gr = 0;
 							
-							if(obj.data_.type_ == 4) {
+							if(obj.data_.type_ == DataPack.TYPE_ITEM) {
 								oy = 14;
 								apdat_.DrawIcon(g, px - oy, py - md - oy, obj.data_.Get<ItemData>(), false);
 							}
-							else if(obj.data_.type_ == 1) {
+							else if(obj.data_.type_ == DataPack.TYPE_PARTS) {
 								oy = 16;
 								md += 3;
 								
@@ -267,7 +267,7 @@ namespace form {
 								
 								gr = obj.data_.Get<Parts>().grade_;
 							}
-							else if(obj.data_.type_ == 9) {
+							else if(obj.data_.type_ == DataPack.TYPE_KIT) {
 								apdat_.DrawKit(g, (int)px - 10, (int)py - 9, obj.data_.Get<CarKit>(), 1f, false, false);
 								gr = obj.data_.Get<CarKit>().grade_;
 							}
@@ -281,7 +281,7 @@ namespace form {
 								scissorFrame = obj.frame_ - 20;
 								sx1 = (int)px - 10;
 								sy1 = (int)py - 9;
-								if(obj.data_.type_ != 9) sx1 += 3;
+								if(obj.data_.type_ != DataPack.TYPE_KIT) sx1 += 3;
 								if(obj.frame_ == 21) apdat_.PlaySe(14); //ハサミ音
 								if(obj.frame_ == 65) apdat_.PlaySe(31); //アイテム取得音
 							}
@@ -293,15 +293,15 @@ namespace form {
 									wy = py - md;
 									wtype = zr;
 									
-									if(obj.data_.type_ == 4) {
+									if(obj.data_.type_ == DataPack.TYPE_ITEM) {
 										wx -= 6;
 										wy -= 6;
 									}
-									else if(obj.data_.type_ == 1) {
+									else if(obj.data_.type_ == DataPack.TYPE_PARTS) {
 										wx -= 8;
 										wy -= 12;
 									}
-									else if(obj.data_.type_ == 9) {
+									else if(obj.data_.type_ == DataPack.TYPE_KIT) {
 										wx -= 13;
 										wy -= 15;
 									}

@@ -45,15 +45,15 @@ namespace form
 			// rare stays 0 for types other than 4, 1 and 9, and then the rarity mark at the end is
 			// skipped.
 			int rare = 0;
-			if (data.type_ == 4)
+			if (data.type_ == game.DataPack.TYPE_ITEM)
 			{
 				rare = data.Get<data.ItemData>().rare_;
 			}
-			else if (data.type_ == 1)
+			else if (data.type_ == game.DataPack.TYPE_PARTS)
 			{
 				rare = data.Get<game.Parts>().GetData().rare_;
 			}
-			else if (data.type_ == 9)
+			else if (data.type_ == game.DataPack.TYPE_KIT)
 			{
 				rare = data.Get<game.CarKit>().car_.rare_;
 			}
@@ -72,7 +72,7 @@ namespace form
 			}
 			string name = data.GetName();
 			g.SetColor(0, 0, 0);
-			if (data.type_ == 4)
+			if (data.type_ == game.DataPack.TYPE_ITEM)
 			{
 				data.ItemData itemData = data.Get<data.ItemData>();
 				if (obj != null)
@@ -90,7 +90,7 @@ namespace form
 				this.apdat_.resGame_.DrawSeb(g, (float)x, (float)(y - 1), 137, 0);
 				this.apdat_.DrawIcon(g, (float)(x + iconWidth / 2 - 7 + iconOffsetX), (float)(iconY + iconOffsetY - 4), itemData, true);
 			}
-			else if (data.type_ == 1)
+			else if (data.type_ == game.DataPack.TYPE_PARTS)
 			{
 				game.Parts parts = data.Get<game.Parts>();
 				if (obj != null)
@@ -104,7 +104,7 @@ namespace form
 				this.apdat_.resGame_.DrawSeb(g, (float)x, (float)(y - 1), 137, 1);
 				this.apdat_.DrawIcon(g, (float)(x + iconWidth / 2 - 8 + iconOffsetX), (float)(iconY + iconOffsetY - 5), parts, true, true, 50);
 			}
-			else if (data.type_ == 9)
+			else if (data.type_ == game.DataPack.TYPE_KIT)
 			{
 				game.CarKit carKit = data.Get<game.CarKit>();
 				if (obj != null)
@@ -156,7 +156,7 @@ namespace form
 			}
 			// Outside the lottery, an item pack with opt_[0] above 1 gets its count text appended;
 			// for example, 3 appends " " + GetNumText(3).
-			if (!lottery && data.type_ == 4)
+			if (!lottery && data.type_ == game.DataPack.TYPE_ITEM)
 			{
 				data.ItemData itemData = data.Get<data.ItemData>();
 				if (data.opt_[0] > 1)
@@ -168,7 +168,7 @@ namespace form
 			g.DrawString(name, (float)textX, (float)textY);
 			// A car kit adds its body-style name, right-aligned, plus frame GetRank() of sprite 34
 			// for its rank.
-			if (data.type_ == 9)
+			if (data.type_ == game.DataPack.TYPE_KIT)
 			{
 				game.CarKit kit = data.Get<game.CarKit>();
 				g.SetColor(0x3c, 100, 200);
@@ -302,7 +302,7 @@ namespace form
 				lotObject.premium_ = this.lotMan_.lotRopes_[rope].premium_;
 				// A first acquisition is flagged on both the data and the box, so DrawGetItemBox
 				// shows the acquired mark. Items that IsNeedStoreNew approves also get storeNew_.
-				if (data.type_ == 4 && !data.Get<data.ItemData>().acquired_)
+				if (data.type_ == game.DataPack.TYPE_ITEM && !data.Get<data.ItemData>().acquired_)
 				{
 					data.ItemData itemData = data.Get<data.ItemData>();
 					itemData.acquired_ = (lotObject.acquire_ = true);
@@ -311,11 +311,11 @@ namespace form
 						itemData.storeNew_ = true;
 					}
 				}
-				if (data.type_ == 1 && !data.Get<game.Parts>().GetData().acquired_)
+				if (data.type_ == game.DataPack.TYPE_PARTS && !data.Get<game.Parts>().GetData().acquired_)
 				{
 					data.Get<game.Parts>().GetData().acquired_ = (lotObject.acquire_ = true);
 				}
-				if (data.type_ == 9 && !data.Get<game.CarKit>().car_.acquired_)
+				if (data.type_ == game.DataPack.TYPE_KIT && !data.Get<game.CarKit>().car_.acquired_)
 				{
 					data.Get<game.CarKit>().car_.acquired_ = (lotObject.acquire_ = true);
 				}
@@ -402,19 +402,19 @@ namespace form
 			{
 				game.ui.LotObject box = (game.ui.LotObject)items.ElementAt(i);
 				game.DataPack pack = box.data_;
-				if (pack.type_ == 4)
+				if (pack.type_ == game.DataPack.TYPE_ITEM)
 				{
 					data.ItemData itemData = pack.Get<data.ItemData>();
 					instance.Add(itemData, 1);
 					itemData.new_ = false;
 				}
-				else if (pack.type_ == 1)
+				else if (pack.type_ == game.DataPack.TYPE_PARTS)
 				{
 					game.Parts parts = pack.Get<game.Parts>();
 					instance.Add(parts, true);
 					parts.GetData().new_ = false;
 				}
-				else if (pack.type_ == 9)
+				else if (pack.type_ == game.DataPack.TYPE_KIT)
 				{
 					game.CarKit carKit = pack.Get<game.CarKit>();
 					instance.Add(carKit);
@@ -898,7 +898,7 @@ namespace form
 				int count = cars.Count - 1 + instance.kits_.Count;
 				foreach (game.DataPack dataPack in instance.stock_)
 				{
-					if (dataPack.type_ == 4 && dataPack.Get<data.ItemData>().Check(4))
+					if (dataPack.type_ == game.DataPack.TYPE_ITEM && dataPack.Get<data.ItemData>().Check(4))
 					{
 						count++;
 					}
@@ -916,7 +916,7 @@ namespace form
 						}
 						foreach (game.DataPack stock in instance.stock_)
 						{
-							if (stock.type_ == 1)
+							if (stock.type_ == game.DataPack.TYPE_PARTS)
 							{
 								return 1;
 							}
@@ -978,11 +978,11 @@ namespace form
 				int count = 0;
 				foreach (game.DataPack dataPack in instance.stock_)
 				{
-					if (dataPack.type_ == 1)
+					if (dataPack.type_ == game.DataPack.TYPE_PARTS)
 					{
 						count++;
 					}
-					else if (dataPack.type_ == 4 && dataPack.Get<data.ItemData>().Check(4))
+					else if (dataPack.type_ == game.DataPack.TYPE_ITEM && dataPack.Get<data.ItemData>().Check(4))
 					{
 						count++;
 					}

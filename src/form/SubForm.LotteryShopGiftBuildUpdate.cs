@@ -448,7 +448,7 @@ namespace form
 						for(int i = table.List.Count - 1; i >= 0; i--)
 						{
 							game.DataPack pack = table.List[i];
-							if(pack.type_ != 4)
+							if(pack.type_ != game.DataPack.TYPE_ITEM)
 							{
 								continue;
 							}
@@ -541,7 +541,7 @@ namespace form
 					if(canvas_.CheckKeyPulse(KEY_SELECT))
 					{
 						game.DataPack dataPack = System.Linq.Enumerable.ElementAt(list, select_);
-						if(dataPack.type_ == 6 && dataPack.Get<int>() == 0)
+						if(dataPack.type_ == game.DataPack.TYPE_INT && dataPack.Get<int>() == 0)
 						{
 							if(apdat_.store_.stock_.Count == 0)
 							{
@@ -551,7 +551,7 @@ namespace form
 							dialog_.chara_ = chara_;
 							return base.Push(dialog_);
 						}
-						else if(dataPack.type_ == 6 && dataPack.Get<int>() == 1)
+						else if(dataPack.type_ == game.DataPack.TYPE_INT && dataPack.Get<int>() == 1)
 						{
 							return base.Push(new SubForm(TYPE_MARKET_NOTES));
 						}
@@ -562,7 +562,7 @@ namespace form
 							long price = GetPrice(dataPack, out num2, out num3);
 							if(type_ == TYPE_PAWN_SHOP)
 							{
-								if(dataPack.type_ == 4)
+								if(dataPack.type_ == game.DataPack.TYPE_ITEM)
 								{
 									if(dataPack.Get<data.ItemData>().Check(512))
 									{
@@ -575,11 +575,11 @@ namespace form
 									ShopPurchaseGoods(dataPack);
 									switch1_ = true;
 								}
-								else if(dataPack.type_ == 1)
+								else if(dataPack.type_ == game.DataPack.TYPE_PARTS)
 								{
 									ShopProcess(false);
 								}
-								else if(dataPack.type_ == 9)
+								else if(dataPack.type_ == game.DataPack.TYPE_KIT)
 								{
 									ShopProcess(false);
 								}
@@ -604,7 +604,7 @@ namespace form
 								{
 									return Push("资金不足。", 0, price);
 								}
-								if(dataPack.type_ == 4)
+								if(dataPack.type_ == game.DataPack.TYPE_ITEM)
 								{
 									data.ItemData itemData = dataPack.Get<data.ItemData>();
 									if(itemData.productId_ != -1)
@@ -647,11 +647,11 @@ namespace form
 									}
 									switch1_ = true;
 								}
-								else if(dataPack.type_ == 1 || dataPack.type_ == 0)
+								else if(dataPack.type_ == game.DataPack.TYPE_PARTS || dataPack.type_ == game.DataPack.TYPE_PARTSDATA)
 								{
 									ShopProcess(false);
 								}
-								else if(dataPack.type_ == 9)
+								else if(dataPack.type_ == game.DataPack.TYPE_KIT)
 								{
 									ShopProcess(false);
 								}
@@ -744,7 +744,7 @@ namespace form
 							{
 								dataPack = (game.DataPack)ary1_.ElementAt(k);
 							}
-							if(dataPack.type_ == 4)
+							if(dataPack.type_ == game.DataPack.TYPE_ITEM)
 							{
 								data.ItemData itemData = dataPack.Get<data.ItemData>();
 								int num2 = 1;
@@ -777,12 +777,12 @@ namespace form
 									itemData.AddStock(num2);
 								}
 							}
-							else if(dataPack.type_ == 1)
+							else if(dataPack.type_ == game.DataPack.TYPE_PARTS)
 							{
 								game.Parts parts = dataPack.Get<game.Parts>();
 								store.Add(parts, true);
 							}
-							else if(dataPack.type_ == 9)
+							else if(dataPack.type_ == game.DataPack.TYPE_KIT)
 							{
 								game.CarKit carKit = dataPack.Get<game.CarKit>();
 								store.Add(carKit);
