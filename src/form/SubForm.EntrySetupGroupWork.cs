@@ -416,7 +416,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable{
 			return Push("GP徽章不足。", 2, medal);
 		}
 		dialog_ = MakeDialog("使用徽章后，\n就能马上结束。", "是\t否");
-		dialog_.dialogId_ = 104;
+		dialog_.dialogId_ = DLGID_TIMESKIP;
 		return base.Push(dialog_);
 	}
 	public void GroupWorkDecideSkip(game.Group group)
@@ -465,7 +465,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable{
 			text = "中止进化，\n将使用的<pic=pt>研究数据复原。";
 		}
 		dialog_ = MakeDialog(text, "是\t否", 1);
-		dialog_.dialogId_ = 109;
+		dialog_.dialogId_ = DLGID_CANCEL;
 		return base.Push(dialog_);
 	}
 	public void GroupWorkDecideCancel(game.Group group)
@@ -669,7 +669,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable{
 			form = MakeDialog(text + "\n要购买GP徽章吗？");
 		}
 		form.dialogExtension_ = new int[]{ itemId, (int)num };
-		form.dialogId_ = 111;
+		form.dialogId_ = DLGID_MEDAL;
 		return form;
 	}
 	void DrawTechnologyBar(kairo.unity.ui.Graphics g, int x, int y, data.TechnologyData tech, bool focus, int anchor = 0)
