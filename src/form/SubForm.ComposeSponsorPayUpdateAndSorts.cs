@@ -582,11 +582,11 @@ if (dialog_ != null) {
 
 		//基本ソート
 
-		private static long dw(int[] x, int[] y) { return x[2] - y[2]; }
-		private static long dz(object[] x, object[] y) { return ((int)x[2]) - ((int)y[2]); }
-		private static long ea(int x, int y) { return y - x; }
+		private static long CompareIntsByElement2(int[] x, int[] y) { return x[2] - y[2]; }
+		private static long CompareObjectsByElement2(object[] x, object[] y) { return ((int)x[2]) - ((int)y[2]); }
+		private static long CompareDescending(int x, int y) { return y - x; }
 
-		private long ef(int x, int y) {
+		private long CompareLicenseByWinDate(int x, int y) {
 			int v1 = int.MaxValue;
 			int v2 = int.MaxValue;
 			if (apdat_.licenseData_[x].state_ == 2) {
@@ -602,9 +602,9 @@ if (dialog_ != null) {
 			return v1 - v2;
 		}
 		//歴史記録 日付け新しい順
-		private static long eg(History.Record x,  History.Record y) { return y.date_ - x.date_; }
+		private static long CompareHistoryNewestFirst(History.Record x,  History.Record y) { return y.date_ - x.date_; }
 		//練習場 価格順
-		private long eh(int x, int y) { return apdat_.trainingData_[y].cost_ - apdat_.trainingData_[x].cost_; }
+		private long CompareTrainingByCostDescending(int x, int y) { return apdat_.trainingData_[y].cost_ - apdat_.trainingData_[x].cost_; }
 
 		private class MatchRankingRecord {
 			public int rank_;

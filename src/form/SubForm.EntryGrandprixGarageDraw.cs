@@ -482,10 +482,10 @@ namespace form
 				int com = 8,
 					parw = 32 * TYPE_PAINT / 100,
 					marg = parw + 1,
-					wol = parw + (marg) * (com - 1);
-				int wolx, woly,
-					worx = pos[9] + pos[10] / 2 - wol / 2 - 1,
-					worly = pos[8] - 6 - parw;
+					rowWidth = parw + (marg) * (com - 1);
+				int slotX, slotY,
+					rowX = pos[9] + pos[10] / 2 - rowWidth / 2 - 1,
+					rowY = pos[8] - 6 - parw;
 				if( car != null )
 				{
 					int[] cate = car.GetEquipCategory();
@@ -493,19 +493,19 @@ namespace form
 					bool usable = car.state_ != 5 && !car.IsDevelop();
 					for( int i = 0; i < com; ++i )
 					{
-						wolx = worx + i * marg;
-						woly = worly;
+						slotX = rowX + i * marg;
+						slotY = rowY;
 						bool cancom = i < car.GetPartsMax(); // placement fixe de parties
 						if( cancom )
 						{
 							if( !usable ) { g.PushBlendMode( 3, 0 ); }
-							apdat_.DrawIcon( g, wolx, woly, car.parts_[i], true, false, TYPE_PAINT );
+							apdat_.DrawIcon( g, slotX, slotY, car.parts_[i], true, false, TYPE_PAINT );
 							if( car.parts_[i] != null && car.parts_[i].HasLevel() )
 							{
 								float zoom = TYPE_PAINT / 50.0f;
 								g.PushMatrix( Matrix.Scale( 0.67f, 0.67f, 0, 0 ) );
-								apdat_.DrawSebIconLevel( g, wolx, woly + 16 * zoom - 6 - 1, car.parts_[i].GetRare(), 0 );
-								apdat_.DrawNumImage( g, TYPE_EQUIP_PARTS, car.parts_[i].level_, wolx + 7, woly + 16 * zoom - 6, 0, 0 );
+								apdat_.DrawSebIconLevel( g, slotX, slotY + 16 * zoom - 6 - 1, car.parts_[i].GetRare(), 0 );
+								apdat_.DrawNumImage( g, TYPE_EQUIP_PARTS, car.parts_[i].level_, slotX + 7, slotY + 16 * zoom - 6, 0, 0 );
 								g.PopMatrix();
 							}
 							if( !usable ) { g.PopBlendMode(); }
@@ -513,7 +513,7 @@ namespace form
 						else
 						{
 							g.PushMatrix( Matrix.ScaleTemporary( TYPE_PAINT / 100.0f, TYPE_PAINT / 100.0f, 0, 0 ) );
-							apdat_.resCom_.DrawSeb( g, wolx, woly, 69, 2 );
+							apdat_.resCom_.DrawSeb( g, slotX, slotY, 69, 2 );
 							g.PopMatrix();
 						}
 						if( !cancom || DevelopMode ) { continue; }
@@ -523,24 +523,24 @@ namespace form
 							if( cate[i] == 1 ) { seb = 0; }
 							if( cate[i] == 2 ) { seb = 2; }
 							if( cate[i] == 0 ) { seb = 1; }
-							apdat_.resGame_.DrawSeb( g, wolx, woly, 87, seb );
+							apdat_.resGame_.DrawSeb( g, slotX, slotY, 87, seb );
 						}
 						if( car.parts_[i] == null && usable )
 						{
 							bool canSeb = car.IsPartsChangePossible( i );
 							if( canSeb )
 							{
-								apdat_.resGame_.DrawSeb( g, wolx+1, woly + 21 + (loopCounter_ / 20) % 2, TYPE_BUILD );
+								apdat_.resGame_.DrawSeb( g, slotX+1, slotY + 21 + (loopCounter_ / 20) % 2, TYPE_BUILD );
 								if( qk == 0 && apdat_.IsTouchGuideVisible( 16 ) )
 								{
-									apdat_.DrawTouchGuide( g, wolx + parw / 2, woly+5, 2 );
+									apdat_.DrawTouchGuide( g, slotX + parw / 2, slotY+5, 2 );
 								}
 								qk++;
 							}
 						}
 						if( usable || car.parts_[i] != null )
 						{
-							surface.GameView.AddTouch( g, 3, wolx, woly, parw, parw, 0x150000 | i, 
+							surface.GameView.AddTouch( g, 3, slotX, slotY, parw, parw, 0x150000 | i, 
 								TouchOption.Create( 2048 ).Keys( Key.SELECT ) );
 						}
 					}

@@ -7,8 +7,6 @@ using main;
 using game;
 using data;
 
-using DrawPaint = game.paint.PaintCar;
-
 namespace form
 {
 	public partial class SubForm : MyFormBase, JRunnable
@@ -145,36 +143,36 @@ namespace form
 			    else
 			        circuitArray = entry.circuits_[0];
 			    data.CircuitData circuitData = apdat_.circuitData_[circuitArray[0]];
-			    int ___stage = circuitData.stage_;
+			    int stage = circuitData.stage_;
 			    int ___distance_level = circuitArray[5];
 
-			    int ___road; int ___weather; int ___temperature;
+			    int road; int weather; int temperature;
 			    if (matchRace)
 			    {
-			        ___weather = circuitArray[2];
-			        ___temperature = circuitArray[3];
-			        ___road = circuitData.GetRoad(___weather);
+			        weather = circuitArray[2];
+			        temperature = circuitArray[3];
+			        road = circuitData.GetRoad(weather);
 			    }
 			    else
 			    {
-			        ___weather = entry.weathers_[0];
-			        ___temperature = entry.temperatures_[0];
-			        ___road = entry.GetRoad(-1);
+			        weather = entry.weathers_[0];
+			        temperature = entry.temperatures_[0];
+			        road = entry.GetRoad(-1);
 			    }
 			    #region バーの上2行
-			    int o_getBarX; int o_getBarY; int o_getBarWidth; int o_getBarHeight;
-			    int o_getBarAvailableWidth = box[7] - 10 - TYPE_PARTS_INFO;
-			    int o_getBarHeight2 = TYPE_OFFER;
-			    o_getBarX = TYPE_PARTS_INFO;
-			    o_getBarY = box[6] + 10;
+			    int barX; int barY;
+			    int barWidth = box[7] - 10 - TYPE_PARTS_INFO;
+			    int barHeight = TYPE_OFFER;
+			    barX = TYPE_PARTS_INFO;
+			    barY = box[6] + 10;
 			    if (matchRace || rivalrace)
 			    {
 			        g.SetColor(60, 255, 100);
-			        Util.DrawStringShadow(g, circuitData.name_, o_getBarX + (o_getBarAvailableWidth / 2) - 5, o_getBarY, Graphics.GetColorOfRGB(30, 30, 30), 2);
+			        Util.DrawStringShadow(g, circuitData.name_, barX + (barWidth / 2) - 5, barY, Graphics.GetColorOfRGB(30, 30, 30), 2);
 
-			        o_getBarX += 10;
-			        o_getBarAvailableWidth -= 10;
-			        o_getBarY += 16;
+			        barX += 10;
+			        barWidth -= 10;
+			        barY += 16;
 			    }
 			    if (matchRace)
 			    {
@@ -184,11 +182,11 @@ namespace form
 			    #endregion
 			    #region バーの本体
 			    Image chart = circuitData.GetChart(false);
-			    int[] course = apdat_.mapInfo_[circuitData.course_][___stage];
+			    int[] course = apdat_.mapInfo_[circuitData.course_][stage];
 
 			    // 画像がないと見れないよ
 			    if (course != null && chart != null)
-			        g.DrawScaledImage(chart, o_getBarX + (o_getBarAvailableWidth - course[3] / 2) / 2, o_getBarY + (o_getBarHeight2 - course[4] / 2) / 2, course[3] / 2, course[4] / 2, course[1], course[2], course[3], course[4]);
+			        g.DrawScaledImage(chart, barX + (barWidth - course[3] / 2) / 2, barY + (barHeight - course[4] / 2) / 2, course[3] / 2, course[4] / 2, course[1], course[2], course[3], course[4]);
 			    #endregion
 			    int rightX = TYPE_MEC_TRAINING_SELECT;
 			    int rightDivW = rightX - 10;
@@ -281,7 +279,7 @@ namespace form
 			        if (type_ == TYPE_RIVALRACE_ENTRY)
 			            PAINT_DEPEND_Y += 10;
 
-			        apdat_.DrawCar(g, xCenter - 10, PAINT_DEPEND_Y, new DrawPaint(driverCar, 4, 0, 0, 0).SetLoop(loopCounter_), new game.paint.PaintChara(driverData), 0, -1);
+			        apdat_.DrawCar(g, xCenter - 10, PAINT_DEPEND_Y, new game.paint.PaintCar(driverCar, 4, 0, 0, 0).SetLoop(loopCounter_), new game.paint.PaintChara(driverData), 0, -1);
 			        g.SetColor(255, 100, 60);
 			        Util.DrawStringShadow(g, matchRace ? coverTeam.name_ : driverData.name_, xCenter, CURSOR_Y, Graphics.GetColorOfRGB(30, 30, 30), 2);
 
@@ -384,12 +382,12 @@ namespace form
 			        }
 			    }
 			    g.PushMatrix(Matrix.ScaleTemporary(0.78f, 0.78f, 0, 0));
-			    apdat_.resCom_.DrawSeb(g, rightX + 2, finalY, TYPE_ANALYSIS_GROUP, ___road);
+			    apdat_.resCom_.DrawSeb(g, rightX + 2, finalY, TYPE_ANALYSIS_GROUP, road);
 			    g.PopMatrix();
 			    {
-			        if (___weather == 0)
+			        if (weather == 0)
 			        {
-			            int distanceLevel = circuitData.stageRoads_[___road];
+			            int distanceLevel = circuitData.stageRoads_[road];
 			            if (distanceLevel <= 80)
 			            {
 			                g.PushMatrix(Matrix.ScaleTemporary(0.5f, 0.5f, 0, 0));
@@ -398,14 +396,14 @@ namespace form
 			            }
 			        }
 			    }
-			    g.SetColor(ChipModel.ROADTYPECOLORS[___road]);
-			    g.DrawString(CarData.SPECKNAMES[22 + ___road], rightX + 17, finalY);
+			    g.SetColor(ChipModel.ROADTYPECOLORS[road]);
+			    g.DrawString(CarData.SPECKNAMES[22 + road], rightX + 17, finalY);
 
 			    g.DrawString(circuitData.GetCourseKm(___distance_level, 1) + "Km", box[7] - 10, finalY, 4);
 			    finalY += 18;
 
 			    g.SetColor(30, 30, 30);
-			    int tempType = EntryData.GetTemperaturesLevel(___temperature);
+			    int tempType = EntryData.GetTemperaturesLevel(temperature);
 			    if (tempType == -1)		// 低温
 			        g.SetColor(0, 128, 255);
 			    if (tempType == +1)		// 高温
@@ -414,14 +412,14 @@ namespace form
 			    apdat_.DrawCircuitIcon(g, rightX, finalY, entry, circuitData, false);
 			    g.DrawString(circuitData.place_, rightX + 17, finalY);
 
-			    int overlayImg = EntryData.WEATHERICONS[___weather];
+			    int overlayImg = EntryData.WEATHERICONS[weather];
 			    if (overlayImg != -1)
 			    {
 			        g.PushMatrix(Matrix.ScaleTemporary(0.78f, 0.78f, 0, 0));
 			        apdat_.resCom_.DrawSeb(g, box[7] - TYPE_DEVCAR_GROUP, finalY, TYPE_STATUS_HINT, overlayImg);
 			        g.PopMatrix();
 			    }
-			    g.DrawString(___temperature + "℃", box[7] - 10, finalY, 4);
+			    g.DrawString(temperature + "℃", box[7] - 10, finalY, 4);
 
 			    if (matchRace)
 			    {
@@ -689,7 +687,7 @@ namespace form
 			        if (value1_ == -1)
 			        {
 			            if (matchRace)
-			                value1_ = apdat_.GetWinningPercentage(entry, matchRaceTeams_[page_], ___road, ___weather, ___temperature, circuitArray[1]);
+			                value1_ = apdat_.GetWinningPercentage(entry, matchRaceTeams_[page_], road, weather, temperature, circuitArray[1]);
 			            else
 			                value1_ = entry.winningPercent_;
 

@@ -407,12 +407,12 @@ namespace form {
 						}
 						
 						for(int i = 0;i < lotMan_.categories_.Length;i++) {
-							bool dscent = (mode_ == 2 && lotMan_.category_ != lotMan_.categories_[i].category_);
+							bool dark = (mode_ == 2 && lotMan_.category_ != lotMan_.categories_[i].category_);
 							
-							int aloha = 0;
+							int jump = 0;
 							
-							int[] ratio = lotMan_.DrawCategory(g, TYPE_PARTS_INFO - (lotMan_.categories_.Length - 1) * 80/2 + i * 80, baseY2, lotMan_.categories_[i], aloha, dscent, view_.CheckTouch(TYPE_EVOLUTION_GROUP, i), mode_ == 1);
-							Surface.AddTouch(g, TYPE_EVOLUTION_GROUP, ratio[0], ratio[1], ratio[2], ratio[3], i);
+							int[] rect = lotMan_.DrawCategory(g, TYPE_PARTS_INFO - (lotMan_.categories_.Length - 1) * 80/2 + i * 80, baseY2, lotMan_.categories_[i], jump, dark, view_.CheckTouch(TYPE_EVOLUTION_GROUP, i), mode_ == 1);
+							Surface.AddTouch(g, TYPE_EVOLUTION_GROUP, rect[0], rect[1], rect[2], rect[3], i);
 						}
 						
 						lotMan_.scroll_++;
