@@ -455,13 +455,13 @@ namespace data
                     int maxStatus = 0;
                     int ni = 0;
                     int[] pbuf = new int[statusInit_.Length];
-                    int tmp197 = Util.Random(100);
+                    int roll = Util.Random(100);
                     int typeChoice = 0;
-                    if (tmp197 < 30)
+                    if (roll < 30)
                     {
                         typeChoice = 1;
                     }
-                    else if (tmp197 > 85)
+                    else if (roll > 85)
                     {
                         typeChoice = 2;
                     }

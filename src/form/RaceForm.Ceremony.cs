@@ -86,7 +86,7 @@ namespace form
 			if(winner == 2) count = positions.Count * 50 / 100;
 			while(celemonyAudience_.Count < count)
 			{
-				int index = Util.RandomChoice(positions, cz ?? (cz = new Util.RandomWeightMeyhod<int[]>(dd)));
+				int index = Util.RandomChoice(positions, audiencePositionWeight_ ?? (audiencePositionWeight_ = new Util.RandomWeightMeyhod<int[]>(AudiencePositionWeight)));
 				if(0 <= index - 1)
 				{
 					positions[index - 1][1] = main.AppData.ClampMin(positions[index - 1][1] / 2, 1);
@@ -98,7 +98,7 @@ namespace form
 				celemonyAudience_.Add(new int[] {positions[index][0], Util.Random(24)});
 				positions.RemoveAt(index);
 			}
-			ArrayUtil.Sort(celemonyAudience_, da ?? (da = new ArrayUtil.CompareMethod<int[]>(de)), null);
+			ArrayUtil.Sort(celemonyAudience_, compareAudienceDepth_ ?? (compareAudienceDepth_ = new ArrayUtil.CompareMethod<int[]>(CompareAudienceDepth)), null);
 
 			//演出の BGM を再生
 			apdat_.PlayBgm(-1);

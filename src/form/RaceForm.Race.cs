@@ -115,17 +115,17 @@ namespace form
 		private int fadeType_;
 		private int fadeFrame_;
 
-		private static Util.RandomWeightMeyhod<int[]> cz;
-		private static kairo.unity.util.ArrayUtil.CompareMethod<int[]> da;
+		private static Util.RandomWeightMeyhod<int[]> audiencePositionWeight_;
+		private static kairo.unity.util.ArrayUtil.CompareMethod<int[]> compareAudienceDepth_;
 
 		/// 観客の場所を選ぶ重み
-		private static int dd(int[] position)
+		private static int AudiencePositionWeight(int[] position)
 		{
 			return position[1];
 		}
 
 		/// 観客を奥から並べる
-		private static long de(int[] x, int[] y)
+		private static long CompareAudienceDepth(int[] x, int[] y)
 		{
 			return x[0] - y[0];
 		}

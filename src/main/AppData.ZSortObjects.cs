@@ -531,9 +531,9 @@ public partial class AppData : kairo.unity.ui.SaveRecorder {
 				texpoint4.Draw(g, gameObject[5], gameObject[6]);
 				break;
 			case 38:
-				int n57 = 0;
-				if(gameObject[3] >= 5) n57 = -2;
-				float itemX2 = gameObject[5]-13, itemY2 = gameObject[6]-25+n57;
+				int iconOffsetY = 0;
+				if(gameObject[3] >= 5) iconOffsetY = -2;
+				float itemX2 = gameObject[5]-13, itemY2 = gameObject[6]-25+iconOffsetY;
 				if(gameObject[3] == 0){
 					data.ItemData item = itemData_[5];
 					kairo.unity.ui.Balloon texpoint5 = new kairo.unity.ui.Balloon("不足", kairo.unity.ui.Graphics.GetColorOfRGB(EVENT_FIRST_RACE_CHAMP,0,0));
@@ -563,11 +563,11 @@ public partial class AppData : kairo.unity.ui.SaveRecorder {
 					int aX = FUKIDASHIPARAM[mode][0];
 					int realY = GetFukidashiY(bY, mode, counter);
 					int bnum = buildDetail.drawFukidashiArg_;
-					int wwww = 9
+					int numberWidth = 9
 						+ Util.GetNumFigures(System.Math.Abs(bnum))*8
 						+ 10;
 					kairo.unity.ui.Balloon texpoint6 = new kairo.unity.ui.Balloon(buildDetail.model_.effOmit_, -15972869);
-					texpoint6.SetSpace(0, wwww, 0, 0, delegate(kairo.unity.ui.Graphics bg, float by, kairo.unity.graphics.RectangleF bleft, kairo.unity.graphics.RectangleF bright){
+					texpoint6.SetSpace(0, numberWidth, 0, 0, delegate(kairo.unity.ui.Graphics bg, float by, kairo.unity.graphics.RectangleF bleft, kairo.unity.graphics.RectangleF bright){
 						int p = bnum >= 0 ? 24 : 25;
 						resCom_.DrawSebAnchor(bg, bright.right, bright.top-1, p, 13, 4);
 						DrawNumImage(bg, p, ";",
