@@ -1418,8 +1418,7 @@ namespace data
                 tmpTotalGift = 40 + (tmpTotalGift - 40) / 2;
             }
             tmpTotalGift = AppData.ClampMax(tmpTotalGift, 60);
-            int hope = audienceHope_ * (100 + (tmpTotalGift)) / 100;
-            return hope;
+            return audienceHope_ * (100 + (tmpTotalGift)) / 100;
         }
 
         public  int FanUp()
@@ -1558,8 +1557,7 @@ namespace data
                 return AppData.nextExpTable_[nextLv];
             }
             int d = AppData.nextExpTable_[AppData.nextExpTable_.Length - 1] - AppData.nextExpTable_[AppData.nextExpTable_.Length - 2];
-            int ex = AppData.nextExpTable_[AppData.nextExpTable_.Length - 1] + (nextLv - AppData.nextExpTable_.Length + 1) * d;
-            return ex;
+            return AppData.nextExpTable_[AppData.nextExpTable_.Length - 1] + (nextLv - AppData.nextExpTable_.Length + 1) * d;
         }
         
         public  int GetLevelMax()

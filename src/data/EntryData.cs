@@ -1928,8 +1928,7 @@ namespace data
 
         public int GetAudiencePointRatio()
         {
-            int point_ratio = levelupCount_ * 10;
-            return point_ratio;
+            return levelupCount_ * 10;
         }
 
         private int CalcLevel()
@@ -1948,8 +1947,7 @@ namespace data
         public static int CalcLevel(int speed, int accel, int curve)
         {
             int sp = (speed + accel + curve) / 3;
-            int level = sp / 70;
-            return level;
+            return sp / 70;
         }
 
         public LicenseData GetLicense()

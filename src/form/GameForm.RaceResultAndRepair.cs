@@ -709,8 +709,7 @@ namespace form
 		
 		public int GetFactoryInfoHeight()
 		{
-			int height 							= Graph.Easing(20, BOTTOM_INFO_BAR_MAX, 3, pullFactoryInfoFrame_, 0);
-			return height;
+			return Graph.Easing(20, BOTTOM_INFO_BAR_MAX, 3, pullFactoryInfoFrame_, 0);
 		}
 		
 		public bool Push(string text, int itemId, long num)
