@@ -512,7 +512,7 @@ namespace form
 				if (chip == null || buildEffectWait_ > 0 && (chip.GetXi() != buildEffectX_ || chip.GetYi() != buildEffectY_))
 					buildEffectWait_ = 0;
 
-				if (canvas_.CheckKeyPulse(1048576) && chip != null)
+				if (canvas_.CheckKeyPulse(KEY_SELECT) && chip != null)
 				{
 					ChipModel model = apdat_.chipModels_[buildNo_];
 					if (IsBuildPossible(buildNo_, chip.GetXi(), chip.GetYi()))
@@ -561,7 +561,7 @@ namespace form
 					AutoRotateBuilde();
 
 				MapChipF chip = GetCursorChip();
-				if (canvas_.CheckKeyPulse(1048576) && chip != null)
+				if (canvas_.CheckKeyPulse(KEY_SELECT) && chip != null)
 				{
 					if (buildNo_ != -1)
 					{
@@ -617,7 +617,7 @@ namespace form
 			{
 				MoveCursor();
 				int[] cell = GetCurCellLocation();
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(KEY_SELECT))
 				{
 					bool outside = cell[1] < 0 || apdat_.mapFactory_.GetHeightNum() <= cell[1]
 							|| cell[0] < 0 || apdat_.mapFactory_.GetWidthNum() <= cell[0];
@@ -672,7 +672,7 @@ namespace form
 				if (chip == null || buildEffectWait_ > 0 && (chip.GetXi() != buildEffectX_ || chip.GetYi() != buildEffectY_))
 					buildEffectWait_ = 0;
 
-				if (canvas_.CheckKeyPulse(1048576) && chip != null)
+				if (canvas_.CheckKeyPulse(KEY_SELECT) && chip != null)
 				{
 					bool shortMoney = false;
 					int cost = 0;

@@ -373,7 +373,7 @@ namespace form
 
 				celemonyFrame_++;
 
-				if(canvas_.CheckKeyPulse(1048576))
+				if(canvas_.CheckKeyPulse(KEY_SELECT))
 				{
 					if(entry_.type_ == 1 && entry_.nextCircuit_ + 1 >= entry_.circuits_.Length && entry_.record_.temas_[0][0] == 0)
 					{
@@ -402,7 +402,7 @@ namespace form
 				if(celemonyProcess_ == 0)
 				{
 
-					if(celemonyFrame_ > MODE_RESULT_RIVAL && canvas_.CheckKeyPulse(1048576))
+					if(celemonyFrame_ > MODE_RESULT_RIVAL && canvas_.CheckKeyPulse(KEY_SELECT))
 					{
 
 						//優勝決定

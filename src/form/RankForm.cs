@@ -81,11 +81,11 @@ namespace form
 			frame_ = (frame_ + 1) % int.MaxValue;
 			if (state_ == STATE_TOP)
 			{
-				if( canvas_.CheckKeyRepeat(65536) )
+				if( canvas_.CheckKeyRepeat(KEY_LEFT) )
 				{
 					page_ = (page_ - 1 + 2 ) % 2;
 				}
-				else if( canvas_.CheckKeyRepeat(262144) )
+				else if( canvas_.CheckKeyRepeat(KEY_RIGHT) )
 				{
 					page_ = (page_ + 1 ) % 2;
 				}
