@@ -997,7 +997,7 @@ namespace data{
 				return	false;
 			}
 			var instance	=	AppData.GetInstance();
-			if(appearRank >= 0 && appearRank > instance.save_.ints[53])
+			if(appearRank >= 0 && appearRank > instance.save_.ints[(int)ISV.TEAM_RANK])
 			{
 				return	false;
 			}

@@ -2029,7 +2029,7 @@ namespace data
             }
             if (Check(FLAG_MECHANIC))
             {
-                int envRc = apdat_.save_.ints[53];
+                int envRc = apdat_.save_.ints[(int)ISV.TEAM_RANK];
                 if (envRc < recruitEnv_)
                 {
                     return false;
@@ -2037,7 +2037,7 @@ namespace data
             }
             else
             {
-                int eChr = apdat_.save_.ints[53];
+                int eChr = apdat_.save_.ints[(int)ISV.TEAM_RANK];
                 if (eChr < recruitEnv_)
                 {
                     return false;

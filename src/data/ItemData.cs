@@ -1100,7 +1100,7 @@ public class ItemData : BaseData {
 		}
 		
 		AppData apdat_ = AppData.GetInstance();
-		if(appearRank >= 0 && appearRank > apdat_.save_.ints[53]) {
+		if(appearRank >= 0 && appearRank > apdat_.save_.ints[(int)ISV.TEAM_RANK]) {
 			return false;
 		}
 		if(appearTechnology != null) {

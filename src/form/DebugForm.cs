@@ -117,7 +117,7 @@ namespace form
 				new string[]{"徽章", apdat_.GetMedal() + " 枚"},
 				new string[]{"年", (apdat_.save_.ints[0] + 1) + " 年"},
 				new string[]{"月", (apdat_.save_.ints[1] + 1) + " 月"},
-				new string[]{"等级", "" + (apdat_.save_.ints[53] + addRank_)},
+				new string[]{"等级", "" + (apdat_.save_.ints[(int)data.ISV.TEAM_RANK] + addRank_)},
 				new string[]{"等级奖励", "" + MyFormBase.Format(rankBonusIndex_ + 1, 2) + "/" + rankBonusList_.Length + " ID[" + MyFormBase.Format(rankBonusList_[rankBonusIndex_].id_, 2) + "] " + (rankBonusList_[rankBonusIndex_].state_ == 1 ? "○" : "－")},
 				new string[]{"地图Lv", "" + offscreenModeStr[apdat_.save_.ints[113]]},
 				new string[]{"帧滞后", "" + apdat_.save_.ints[116]},

@@ -459,7 +459,7 @@ namespace form
 							apdat_.save_.ints[61] = 0;
 					}
 
-					int oldRank = apdat_.save_.ints[53];
+					int oldRank = apdat_.save_.ints[(int)ISV.TEAM_RANK];
 					while (true)
 					{
 						int needPoint = apdat_.GetNextRankPoint(-1);
@@ -467,13 +467,13 @@ namespace form
 							break;
 
 						apdat_.save_.ints[61] -= needPoint;
-						apdat_.save_.ints[53]++;
+						apdat_.save_.ints[(int)ISV.TEAM_RANK]++;
 					}
 
-					if (oldRank < apdat_.save_.ints[53])
+					if (oldRank < apdat_.save_.ints[(int)ISV.TEAM_RANK])
 					{
-						int upCount = apdat_.save_.ints[53] - oldRank;
-						apdat_.save_.ints[53] = oldRank;
+						int upCount = apdat_.save_.ints[(int)ISV.TEAM_RANK] - oldRank;
+						apdat_.save_.ints[(int)ISV.TEAM_RANK] = oldRank;
 						apdat_.RankUp(upCount);
 						return true;
 					}
@@ -483,9 +483,9 @@ namespace form
 				if (lastCheckTechnology_ == null)
 					lastCheckTechnology_ = new int[apdat_.technologyData_.Length];
 
-				if (lastCheckRank_ != apdat_.save_.ints[53])
+				if (lastCheckRank_ != apdat_.save_.ints[(int)ISV.TEAM_RANK])
 				{
-					lastCheckRank_ = apdat_.save_.ints[53];
+					lastCheckRank_ = apdat_.save_.ints[(int)ISV.TEAM_RANK];
 					changed = true;
 				}
 

@@ -717,7 +717,7 @@ namespace main
 		{
 			if (rank == -1)
 			{
-				rank = save_.ints[53];
+				rank = save_.ints[(int)ISV.TEAM_RANK];
 			}
 			return 15 * (rank + 1) * (rank + 2) / 2;
 		}
@@ -733,12 +733,12 @@ namespace main
 		public void RankUp(int count)
 		{
 			form.SubForm f = new form.SubForm(form.SubForm.TYPE_RANKUP);
-			f.value1_ = save_.ints[53] + 1;
+			f.value1_ = save_.ints[(int)ISV.TEAM_RANK] + 1;
 			for (int i = 0; i < count; i++)
 			{
-				save_.ints[53]++;
+				save_.ints[(int)ISV.TEAM_RANK]++;
 			}
-			f.value2_ = save_.ints[53] + 1;
+			f.value2_ = save_.ints[(int)ISV.TEAM_RANK] + 1;
 			Push(f);
 		}
 
@@ -746,7 +746,7 @@ namespace main
 		{
 			foreach (RankBonusData d in rankBonusData_)
 			{
-				if (d == null || d.state_ != RankBonusData.STATE_NONE || d.id_ > save_.ints[53])
+				if (d == null || d.state_ != RankBonusData.STATE_NONE || d.id_ > save_.ints[(int)ISV.TEAM_RANK])
 				{
 					continue;
 				}
@@ -756,14 +756,14 @@ namespace main
 
 		public bool StartUpdateRankOrTechnology()
 		{
-			return save_.ints[53] > save_.ints[54];
+			return save_.ints[(int)ISV.TEAM_RANK] > save_.ints[54];
 		}
 
 		public void UpdateRankOrTechnology(bool popup)
 		{
-			if (save_.ints[53] > save_.ints[54])
+			if (save_.ints[(int)ISV.TEAM_RANK] > save_.ints[54])
 			{
-				save_.ints[54] = save_.ints[53];
+				save_.ints[54] = save_.ints[(int)ISV.TEAM_RANK];
 				ExecuteRankupBonus(popup);
 			}
 		}

@@ -1070,7 +1070,7 @@ namespace main
 				}
 				case 18:
 				{
-					cur = save_.ints[53];
+					cur = save_.ints[(int)ISV.TEAM_RANK];
 					break;
 				}
 				case 19:

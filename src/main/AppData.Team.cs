@@ -268,7 +268,7 @@ namespace main
 
 		public int GetCarMax()
 		{
-			return 5 + save_.ints[53];
+			return 5 + save_.ints[(int)ISV.TEAM_RANK];
 		}
 
 		public Car SearchGarage(int carId)
@@ -466,7 +466,7 @@ namespace main
 
 		public int GetMechanicMax()
 		{
-			return 2 + ClampMax(save_.ints[53] / 3, 3);
+			return 2 + ClampMax(save_.ints[(int)ISV.TEAM_RANK] / 3, 3);
 		}
 
 		/// <summary>
@@ -474,7 +474,7 @@ namespace main
 		/// </summary>
 		public int GetIdleCarpenters()
 		{
-			int n = 1 + save_.ints[53] / 5;
+			int n = 1 + save_.ints[(int)ISV.TEAM_RANK] / 5;
 			if (mapFactory_ != null)
 			{
 				for (int i = 0; i < mapFactory_.buildings_.Size(); i++)
@@ -670,7 +670,7 @@ namespace main
 
 		public int GetSponsorSpace()
 		{
-			return ClampMin(2 + save_.ints[53] / 2 - GetContractSponsors().Length, 0);
+			return ClampMin(2 + save_.ints[(int)ISV.TEAM_RANK] / 2 - GetContractSponsors().Length, 0);
 		}
 
 		public void SponsorContract(SponsorData sponsor, game.map.Building building)
