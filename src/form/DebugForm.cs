@@ -1133,7 +1133,7 @@ namespace form
 								{
 									if ((license != null) && (license.state_ != 2))
 									{
-										SubForm frm = new SubForm(148);
+										SubForm frm = new SubForm(SubForm.TYPE_LICENSE_ACQUIRE);
 										frm.license_ = license;
 										return base.Push(frm);
 									}

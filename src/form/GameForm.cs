@@ -189,7 +189,7 @@ namespace form
 				else
 				{
 					if (apdat_.compensations_.Count > 0)
-						apdat_.Push(new SubForm(159));
+						apdat_.Push(new SubForm(SubForm.TYPE_COMPENSATION));
 
 					ChangeState(1); // 工場へ戻る
 				}
@@ -227,7 +227,7 @@ namespace form
 							// 初回起動もしくは、一日経過をチェック
 							if (apdat_.save_.ints[93] > 0)
 							{
-								SubForm sub = new SubForm(126);
+								SubForm sub = new SubForm(SubForm.TYPE_LOGIN_NEWS);
 								sub.list1_ = utl_.ArrayCopy(cal);
 								base.Push(sub);
 							}
@@ -397,7 +397,7 @@ namespace form
 				}
 
 				if (apdat_.save_.ints[22] == -1)
-					base.Push(new SubForm(122)); // レースタイプ
+					base.Push(new SubForm(SubForm.TYPE_ENTRY_LIST)); // レースタイプ
 				else
 					// プログラムモード
 					apdat_.frmGame_.ProgramMode();

@@ -197,7 +197,7 @@ namespace main
 
 					if (2 < scr.Length && scr[2] == 1)
 					{
-						newForm = new SubForm(52);
+						newForm = new SubForm(SubForm.TYPE_GETITEM);
 						newForm.list1_ = new int[] { 2, scr[1] };
 						Push(newForm);
 					}
@@ -229,7 +229,7 @@ namespace main
 
 					if (2 < scr.Length && scr[2] == 1)
 					{
-						newForm = new SubForm(52);
+						newForm = new SubForm(SubForm.TYPE_GETITEM);
 						newForm.list1_ = new int[] { 0, scr[1] };
 						Push(newForm);
 					}
@@ -330,7 +330,7 @@ namespace main
 						break;
 					}
 
-					newForm = new SubForm(74);
+					newForm = new SubForm(SubForm.TYPE_SPONSOR_INTRODUCTION);
 					newForm.list1_ = IntegerVectorToIntAry(aryUes);
 					Push(newForm);
 
@@ -368,10 +368,10 @@ namespace main
 					SubForm chara = null;
 
 					if (label == 19)
-						chara = new SubForm(90);
+						chara = new SubForm(SubForm.TYPE_GIFT);
 					else
 					if (label == 20)
-						chara = new SubForm(91);
+						chara = new SubForm(SubForm.TYPE_WAIRO_GIFT);
 					chara.data_ = pack;
 					if (2 < scr.Length){
 						chara.data_.SetOption(scr[2]);
@@ -398,7 +398,7 @@ namespace main
 
 					DataPack pack = new DataPack(itemData_ [sp.rewards_ [scr [2]] [0]]);
 
-					SubForm s = new SubForm(147);
+					SubForm s = new SubForm(SubForm.TYPE_SPONSOR_REWARDS);
 					s.data_ = pack;
 					s.data_.SetOption(sp.rewards_ [scr [2]] [1]);
 					s.sponsor_ = sp;
@@ -498,7 +498,7 @@ namespace main
 				{
 					TechnologyData d = technologyData_[scr[1]];
 					d.level_ += 1;
-					newForm = new SubForm(109);
+					newForm = new SubForm(SubForm.TYPE_TECHNOLOGY_LVUP);
 					newForm.technology_ = d;
 					Push(newForm);
 
@@ -507,7 +507,7 @@ namespace main
 
 				case 26:
 				{
-					newForm = new SubForm(110);
+					newForm = new SubForm(SubForm.TYPE_PRESENT);
 					Push(newForm);
 
 					break;
@@ -534,7 +534,7 @@ namespace main
 					{
 						if (approach)
 						{
-							newForm = new SubForm(52);
+							newForm = new SubForm(SubForm.TYPE_GETITEM);
 							newForm.list1_ = new int[] { 4, c.id_ };
 							Push(newForm);
 						}
@@ -545,7 +545,7 @@ namespace main
 					{
 						if (approach)
 						{
-							newForm = new SubForm(52);
+							newForm = new SubForm(SubForm.TYPE_GETITEM);
 							newForm.list1_ = new int[] { 4, c.id_ };
 							newForm.arg1_ = 1;
 							Push(newForm);
