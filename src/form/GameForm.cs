@@ -57,7 +57,7 @@ namespace form
 					if (dialog_.result_ == 0)
 						BuildRun();
 				}
-				else if (dialog_.dialogId_ == 8002)
+				else if (dialog_.dialogId_ == SubForm.DLGID_REVIEW)
 				{ // レビューをうながす
 					if (dialog_.result_ == 0)
 						apdat_.save_.ints[75] = 2; // 評価する
@@ -76,7 +76,7 @@ namespace form
 						Canvas.OpenBrowser("market://details?id=" + urlPath + "&referrer=utm_source%3Dappli%26utm_medium%3Dhouse_ad%26utm_content%3D" + urlPath + "_lite%26utm_campaign%3Dbanner");
 					}
 				}
-				else if (dialog_.dialogId_ == 8004)
+				else if (dialog_.dialogId_ == SubForm.DLGID_PROMOTER)
 				{ // アイドル採用
 					int cost = dialog_.value1_;
 					if (dialog_.result_ == 0)
@@ -108,7 +108,7 @@ namespace form
 
 					apdat_.AutoSave();
 				}
-				else if (dialog_.dialogId_ == 8005)
+				else if (dialog_.dialogId_ == SubForm.DLGID_MOVING)
 				{ // アイドル引き抜き
 					int index = apdat_.save_.ints[16];
 					int cost = dialog_.value1_;
@@ -330,7 +330,7 @@ namespace form
 
 				dialog_ = SubForm.MakeDialog(LT("要评论吗？\n马上获得研究数据100PGET!!"),
 						LT("好的\t之后再说"));
-				dialog_.dialogId_ = 8002;
+				dialog_.dialogId_ = SubForm.DLGID_REVIEW;
 				base.Push(dialog_);
 
 				return true;

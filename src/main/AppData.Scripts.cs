@@ -776,7 +776,7 @@ namespace main
 
 					if (scr[1] == 10) {
 						newForm = SubForm.MakeDialog (LT("レビューをお願いします!!\n今なら研究ﾃﾞｰﾀ<co=60,100,200>100P</co>GET!!"), LT("好的\t之后再说"));
-						newForm.dialogId_ = 8002;
+						newForm.dialogId_ = SubForm.DLGID_REVIEW;
 						Push (newForm);
 						this.frmRace_.dialog_ = newForm;
 					}
@@ -794,7 +794,7 @@ namespace main
 			SubForm subForm = SubForm.MakeDialog ("要和投资方签约吗？\n"+
 			                                      "契约金:"+MyFormBase.YEN(AppData.PROMOTER_COST)
 			                                      , "是\t否");
-			subForm.dialogId_ = 8004;
+			subForm.dialogId_ = SubForm.DLGID_PROMOTER;
 			subForm.value1_ = AppData.PROMOTER_COST;
 			this.Push (subForm);
 			frmGame_.dialog_ = subForm;
@@ -810,7 +810,7 @@ namespace main
 			SubForm subForm = SubForm.MakeDialog ("要接受邀请吗？\n"+
 				"费用:"+MyFormBase.YEN(cost)
 				, "是\t否");
-			subForm.dialogId_ = 8005;
+			subForm.dialogId_ = SubForm.DLGID_MOVING;
 			subForm.value1_ = cost;
 			this.Push (subForm);
 			frmGame_.dialog_ = subForm;
