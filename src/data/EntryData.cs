@@ -559,7 +559,7 @@ namespace data
             if (prizeParticFirst_.Length > 0)
             {
                 DataPack dp = apdat_.UnpackElements(prizeParticFirst_[0][0]);
-                if (dp != null && dp.type_ == 4 && dp.Get<ItemData>().id_ == 0 && prizeParticFirst_[0][1] <= 0)
+                if (dp != null && dp.type_ == DataPack.TYPE_ITEM && dp.Get<ItemData>().id_ == 0 && prizeParticFirst_[0][1] <= 0)
                 {
                     prizeParticFirst_[0][1] = Util.GetRoundValue(600 + GetBasePrize(racers_[0][RACER_SPEED], racers_[0][RACER_ACCEL], racers_[0][RACER_CURVE]) * 30 / 100);
                 }
@@ -1908,7 +1908,7 @@ namespace data
                 {
                     DataPack dp = GetPrizeItem(i);
                     // ペットボトルセットだけはそのまま行く
-                    if (dp != null && dp.type_ == 4 && dp.Get<ItemData>().id_ == 2)
+                    if (dp != null && dp.type_ == DataPack.TYPE_ITEM && dp.Get<ItemData>().id_ == 2)
                     {
                         prizes_[i][1] = 5;
                     }

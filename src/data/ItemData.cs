@@ -1162,28 +1162,28 @@ public class ItemData : BaseData {
 	 * 汎用換装著換で取得した時の展開情報を取得する
 	 */
 	public PartsData GetPartsData() {
-		if (datapack_ != null && datapack_.type_ == 1) {
+		if (datapack_ != null && datapack_.type_ == DataPack.TYPE_PARTS) {
 			return datapack_.Get<PartsData>();
 		}
 		return null;
 	}
 	
 	public Parts GetParts() {
-		if (datapack_ != null && datapack_.type_ == 1) {
+		if (datapack_ != null && datapack_.type_ == DataPack.TYPE_PARTS) {
 			return datapack_.Get<Parts>();
 		}
 		return null;
 	}
 	
 	public CarData GetCarData() {
-		if (datapack_ != null && datapack_.type_ == 3) {
+		if (datapack_ != null && datapack_.type_ == DataPack.TYPE_CAR) {
 			return datapack_.Get<CarData>();
 		}
 		return null;
 	}
 	
 	public Car GetCar() {
-		if (datapack_ != null && datapack_.type_ == 3) {
+		if (datapack_ != null && datapack_.type_ == DataPack.TYPE_CAR) {
 			return datapack_.Get<Car>();
 		}
 		return null;

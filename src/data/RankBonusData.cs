@@ -105,17 +105,17 @@ namespace data
 			foreach (int[] sale in sales_)
 			{
 				DataPack pack = apdat_.UnpackElements(sale[0]);
-				if (pack.type_ == 4)
+				if (pack.type_ == DataPack.TYPE_ITEM)
 				{
 					ItemData item = pack.Get<ItemData>();
 					item.rankBonusSales_ += sale[1];
 					item.AddShopSale(popup, sale[1]);
 				}
-				else if (pack.type_ == 1)
+				else if (pack.type_ == DataPack.TYPE_PARTS)
 				{
 					pack.Get<game.Parts>().GetData().StartShopSale(popup, pack.Get<game.Parts>().grade_);
 				}
-				else if (pack.type_ == 3)
+				else if (pack.type_ == DataPack.TYPE_CAR)
 				{
 					pack.Get<game.Car>().GetData().StartShopSale(popup);
 				}
@@ -137,7 +137,7 @@ namespace data
 				foreach (int[] sale in data.sales_)
 				{
 					DataPack pack = app.UnpackElements(sale[0]);
-					if (pack != null && pack.type_ == 4)
+					if (pack != null && pack.type_ == DataPack.TYPE_ITEM)
 					{
 						sales[pack.Get<ItemData>().id_] += sale[1];
 					}

@@ -1099,7 +1099,7 @@ namespace form
 							{
 								foreach (game.DataPack dp in apdat_.store_.stock_)
 								{
-									if ((dp != null) && (dp.type_ == 1))
+									if ((dp != null) && (dp.type_ == game.DataPack.TYPE_PARTS))
 									{
 										game.Parts parts = dp.Get<game.Parts>();
 										if (parts != null && (parts.grade_ < 5))
@@ -1201,7 +1201,7 @@ namespace form
 								System.Collections.Generic.List<game.Parts> sourceStocks = new System.Collections.Generic.List<game.Parts>();
 								foreach (game.DataPack dp in game.Store.GetInstance().stock_)
 								{
-									if (dp != null && dp.type_ == 1)
+									if (dp != null && dp.type_ == game.DataPack.TYPE_PARTS)
 									{
 										sourceStocks.Add(dp.Get<game.Parts>());
 									}

@@ -794,7 +794,7 @@ namespace form
 				bool rareParts = false;
 				foreach (DataPack data in apdat_.store_.stock_)
 				{
-					if (data.type_ != 1)
+					if (data.type_ != DataPack.TYPE_PARTS)
 						continue;
 
 					rareParts = true;
@@ -810,7 +810,7 @@ namespace form
 				Store store = Store.GetInstance();
 				foreach (DataPack data in store.stock_)
 				{
-					if (data.type_ == 4
+					if (data.type_ == DataPack.TYPE_ITEM
 							&& data.Get<ItemData>().Check(4))
 					{
 						apdat_.ExecEvent(326);

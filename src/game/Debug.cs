@@ -58,7 +58,7 @@ namespace game
 					continue;
 				}
 
-				if(pack.type_ != 4) {
+				if(pack.type_ != DataPack.TYPE_ITEM) {
 					continue;
 				}
 

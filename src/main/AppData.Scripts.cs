@@ -441,17 +441,17 @@ namespace main
 					if (2 < scr.Length)
 						activate = scr[2];
 
-					if (pack.type_ == 4)
+					if (pack.type_ == DataPack.TYPE_ITEM)
 					{
 						pack.Get<ItemData>().AddShopSale(popup, activate);
 					}
 					else 
-					if (pack.type_ == 1)
+					if (pack.type_ == DataPack.TYPE_PARTS)
 					{
 						pack.Get<Parts>().GetData().StartShopSale(popup, pack.Get<Parts>().grade_);
 					}
 					else
-					if (pack.type_ == 3)
+					if (pack.type_ == DataPack.TYPE_CAR)
 					{
 						pack.Get<Car>().GetData().StartShopSale(popup);
 					}

@@ -431,11 +431,11 @@ public partial class AppData : kairo.unity.ui.SaveRecorder {
 				}else if(gameObject[3] < 30000){ //パーツPU
 					game.Group group = groups_[gameObject[3]%10000];
 					game.DataPack pack = group.mecData_;
-					if(pack.type_ == 1) {
+					if(pack.type_ == game.DataPack.TYPE_PARTS) {
 						data.PartsTypeData ptd = pack.Get<game.Parts>().GetPartsType();
 						resCom_.DrawSeb(g, gameObject[5], gameObject[6]+ptd.offset_+2, 8, pack.Get<game.Parts>().GetData().GetTypeIcon());
 					}
-					if(pack.type_ == 9) {
+					if(pack.type_ == game.DataPack.TYPE_KIT) {
 						resCom_.DrawSeb(g, gameObject[5]+1, gameObject[6]+3, 8, 64);
 					}
 				}

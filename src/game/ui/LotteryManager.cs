@@ -467,7 +467,7 @@ namespace game.ui
                     for (int i = 0; i < selected.Count; i++)
                     {
                         int r = 100;
-                        if (selected[i].Data.type_ == 2)
+                        if (selected[i].Data.type_ == DataPack.TYPE_CARDATA)
                         {
                             r = selected[i].Data.Get<data.CarData>().lotRatio_;
                             Log.Info("A:" + selected[i].Data.Get<data.CarData>().name_ + "," + r + "%");
@@ -481,14 +481,14 @@ namespace game.ui
 
                     int setindex = Util.RandomChoice(setrs);
                     DataPack pack = selected[setindex].Data;
-                    if (pack.type_ == 2)
+                    if (pack.type_ == DataPack.TYPE_CARDATA)
                     {
                         Car car = new Car(0, 0, pack.Get<data.CarData>().id_);
                         car.durability_ = car.GetSpeck(0, true, true);
                         car.isLots_ = true;
                         return new DataPack(new CarKit(car));
                     }
-                    if (pack.type_ == 0)
+                    if (pack.type_ == DataPack.TYPE_PARTSDATA)
                     {
                         Parts parts = new Parts(pack.Get<data.PartsData>(), null);
                         parts.SetRandomFeature();
@@ -507,7 +507,7 @@ namespace game.ui
                         }
                         return new DataPack(parts);
                     }
-                    if (pack.type_ == 4)
+                    if (pack.type_ == DataPack.TYPE_ITEM)
                     {
                         return pack;
                     }
