@@ -455,13 +455,13 @@ namespace data
                     int maxStatus = 0;
                     int ni = 0;
                     int[] pbuf = new int[statusInit_.Length];
-                    int tmp197 = Util.Random(100);
+                    int roll = Util.Random(100);
                     int typeChoice = 0;
-                    if (tmp197 < 30)
+                    if (roll < 30)
                     {
                         typeChoice = 1;
                     }
-                    else if (tmp197 > 85)
+                    else if (roll > 85)
                     {
                         typeChoice = 2;
                     }
@@ -1418,8 +1418,7 @@ namespace data
                 tmpTotalGift = 40 + (tmpTotalGift - 40) / 2;
             }
             tmpTotalGift = AppData.ClampMax(tmpTotalGift, 60);
-            int hope = audienceHope_ * (100 + (tmpTotalGift)) / 100;
-            return hope;
+            return audienceHope_ * (100 + (tmpTotalGift)) / 100;
         }
 
         public  int FanUp()
@@ -1558,8 +1557,7 @@ namespace data
                 return AppData.nextExpTable_[nextLv];
             }
             int d = AppData.nextExpTable_[AppData.nextExpTable_.Length - 1] - AppData.nextExpTable_[AppData.nextExpTable_.Length - 2];
-            int ex = AppData.nextExpTable_[AppData.nextExpTable_.Length - 1] + (nextLv - AppData.nextExpTable_.Length + 1) * d;
-            return ex;
+            return AppData.nextExpTable_[AppData.nextExpTable_.Length - 1] + (nextLv - AppData.nextExpTable_.Length + 1) * d;
         }
         
         public  int GetLevelMax()
@@ -2031,7 +2029,7 @@ namespace data
             }
             if (Check(FLAG_MECHANIC))
             {
-                int envRc = apdat_.save_.ints[53];
+                int envRc = apdat_.save_.ints[(int)ISV.TEAM_RANK];
                 if (envRc < recruitEnv_)
                 {
                     return false;
@@ -2039,7 +2037,7 @@ namespace data
             }
             else
             {
-                int eChr = apdat_.save_.ints[53];
+                int eChr = apdat_.save_.ints[(int)ISV.TEAM_RANK];
                 if (eChr < recruitEnv_)
                 {
                     return false;

@@ -117,7 +117,7 @@ namespace form
 				new string[]{"徽章", apdat_.GetMedal() + " 枚"},
 				new string[]{"年", (apdat_.save_.ints[0] + 1) + " 年"},
 				new string[]{"月", (apdat_.save_.ints[1] + 1) + " 月"},
-				new string[]{"等级", "" + (apdat_.save_.ints[53] + addRank_)},
+				new string[]{"等级", "" + (apdat_.save_.ints[(int)data.ISV.TEAM_RANK] + addRank_)},
 				new string[]{"等级奖励", "" + MyFormBase.Format(rankBonusIndex_ + 1, 2) + "/" + rankBonusList_.Length + " ID[" + MyFormBase.Format(rankBonusList_[rankBonusIndex_].id_, 2) + "] " + (rankBonusList_[rankBonusIndex_].state_ == 1 ? "○" : "－")},
 				new string[]{"地图Lv", "" + offscreenModeStr[apdat_.save_.ints[113]]},
 				new string[]{"帧滞后", "" + apdat_.save_.ints[116]},
@@ -1099,7 +1099,7 @@ namespace form
 							{
 								foreach (game.DataPack dp in apdat_.store_.stock_)
 								{
-									if ((dp != null) && (dp.type_ == 1))
+									if ((dp != null) && (dp.type_ == game.DataPack.TYPE_PARTS))
 									{
 										game.Parts parts = dp.Get<game.Parts>();
 										if (parts != null && (parts.grade_ < 5))
@@ -1133,7 +1133,7 @@ namespace form
 								{
 									if ((license != null) && (license.state_ != 2))
 									{
-										SubForm frm = new SubForm(148);
+										SubForm frm = new SubForm(SubForm.TYPE_LICENSE_ACQUIRE);
 										frm.license_ = license;
 										return base.Push(frm);
 									}
@@ -1201,7 +1201,7 @@ namespace form
 								System.Collections.Generic.List<game.Parts> sourceStocks = new System.Collections.Generic.List<game.Parts>();
 								foreach (game.DataPack dp in game.Store.GetInstance().stock_)
 								{
-									if (dp != null && dp.type_ == 1)
+									if (dp != null && dp.type_ == game.DataPack.TYPE_PARTS)
 									{
 										sourceStocks.Add(dp.Get<game.Parts>());
 									}

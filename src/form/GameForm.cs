@@ -57,7 +57,7 @@ namespace form
 					if (dialog_.result_ == 0)
 						BuildRun();
 				}
-				else if (dialog_.dialogId_ == 8002)
+				else if (dialog_.dialogId_ == SubForm.DLGID_REVIEW)
 				{ // レビューをうながす
 					if (dialog_.result_ == 0)
 						apdat_.save_.ints[75] = 2; // 評価する
@@ -76,7 +76,7 @@ namespace form
 						Canvas.OpenBrowser("market://details?id=" + urlPath + "&referrer=utm_source%3Dappli%26utm_medium%3Dhouse_ad%26utm_content%3D" + urlPath + "_lite%26utm_campaign%3Dbanner");
 					}
 				}
-				else if (dialog_.dialogId_ == 8004)
+				else if (dialog_.dialogId_ == SubForm.DLGID_PROMOTER)
 				{ // アイドル採用
 					int cost = dialog_.value1_;
 					if (dialog_.result_ == 0)
@@ -108,7 +108,7 @@ namespace form
 
 					apdat_.AutoSave();
 				}
-				else if (dialog_.dialogId_ == 8005)
+				else if (dialog_.dialogId_ == SubForm.DLGID_MOVING)
 				{ // アイドル引き抜き
 					int index = apdat_.save_.ints[16];
 					int cost = dialog_.value1_;
@@ -189,7 +189,7 @@ namespace form
 				else
 				{
 					if (apdat_.compensations_.Count > 0)
-						apdat_.Push(new SubForm(159));
+						apdat_.Push(new SubForm(SubForm.TYPE_COMPENSATION));
 
 					ChangeState(1); // 工場へ戻る
 				}
@@ -227,7 +227,7 @@ namespace form
 							// 初回起動もしくは、一日経過をチェック
 							if (apdat_.save_.ints[93] > 0)
 							{
-								SubForm sub = new SubForm(126);
+								SubForm sub = new SubForm(SubForm.TYPE_LOGIN_NEWS);
 								sub.list1_ = utl_.ArrayCopy(cal);
 								base.Push(sub);
 							}
@@ -330,7 +330,7 @@ namespace form
 
 				dialog_ = SubForm.MakeDialog(LT("要评论吗？\n马上获得研究数据100PGET!!"),
 						LT("好的\t之后再说"));
-				dialog_.dialogId_ = 8002;
+				dialog_.dialogId_ = SubForm.DLGID_REVIEW;
 				base.Push(dialog_);
 
 				return true;
@@ -397,7 +397,7 @@ namespace form
 				}
 
 				if (apdat_.save_.ints[22] == -1)
-					base.Push(new SubForm(122)); // レースタイプ
+					base.Push(new SubForm(SubForm.TYPE_ENTRY_LIST)); // レースタイプ
 				else
 					// プログラムモード
 					apdat_.frmGame_.ProgramMode();
@@ -459,7 +459,7 @@ namespace form
 							apdat_.save_.ints[61] = 0;
 					}
 
-					int oldRank = apdat_.save_.ints[53];
+					int oldRank = apdat_.save_.ints[(int)ISV.TEAM_RANK];
 					while (true)
 					{
 						int needPoint = apdat_.GetNextRankPoint(-1);
@@ -467,13 +467,13 @@ namespace form
 							break;
 
 						apdat_.save_.ints[61] -= needPoint;
-						apdat_.save_.ints[53]++;
+						apdat_.save_.ints[(int)ISV.TEAM_RANK]++;
 					}
 
-					if (oldRank < apdat_.save_.ints[53])
+					if (oldRank < apdat_.save_.ints[(int)ISV.TEAM_RANK])
 					{
-						int upCount = apdat_.save_.ints[53] - oldRank;
-						apdat_.save_.ints[53] = oldRank;
+						int upCount = apdat_.save_.ints[(int)ISV.TEAM_RANK] - oldRank;
+						apdat_.save_.ints[(int)ISV.TEAM_RANK] = oldRank;
 						apdat_.RankUp(upCount);
 						return true;
 					}
@@ -483,9 +483,9 @@ namespace form
 				if (lastCheckTechnology_ == null)
 					lastCheckTechnology_ = new int[apdat_.technologyData_.Length];
 
-				if (lastCheckRank_ != apdat_.save_.ints[53])
+				if (lastCheckRank_ != apdat_.save_.ints[(int)ISV.TEAM_RANK])
 				{
-					lastCheckRank_ = apdat_.save_.ints[53];
+					lastCheckRank_ = apdat_.save_.ints[(int)ISV.TEAM_RANK];
 					changed = true;
 				}
 
@@ -512,7 +512,7 @@ namespace form
 				if (chip == null || buildEffectWait_ > 0 && (chip.GetXi() != buildEffectX_ || chip.GetYi() != buildEffectY_))
 					buildEffectWait_ = 0;
 
-				if (canvas_.CheckKeyPulse(1048576) && chip != null)
+				if (canvas_.CheckKeyPulse(KEY_SELECT) && chip != null)
 				{
 					ChipModel model = apdat_.chipModels_[buildNo_];
 					if (IsBuildPossible(buildNo_, chip.GetXi(), chip.GetYi()))
@@ -561,7 +561,7 @@ namespace form
 					AutoRotateBuilde();
 
 				MapChipF chip = GetCursorChip();
-				if (canvas_.CheckKeyPulse(1048576) && chip != null)
+				if (canvas_.CheckKeyPulse(KEY_SELECT) && chip != null)
 				{
 					if (buildNo_ != -1)
 					{
@@ -617,7 +617,7 @@ namespace form
 			{
 				MoveCursor();
 				int[] cell = GetCurCellLocation();
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(KEY_SELECT))
 				{
 					bool outside = cell[1] < 0 || apdat_.mapFactory_.GetHeightNum() <= cell[1]
 							|| cell[0] < 0 || apdat_.mapFactory_.GetWidthNum() <= cell[0];
@@ -672,7 +672,7 @@ namespace form
 				if (chip == null || buildEffectWait_ > 0 && (chip.GetXi() != buildEffectX_ || chip.GetYi() != buildEffectY_))
 					buildEffectWait_ = 0;
 
-				if (canvas_.CheckKeyPulse(1048576) && chip != null)
+				if (canvas_.CheckKeyPulse(KEY_SELECT) && chip != null)
 				{
 					bool shortMoney = false;
 					int cost = 0;
@@ -794,7 +794,7 @@ namespace form
 				bool rareParts = false;
 				foreach (DataPack data in apdat_.store_.stock_)
 				{
-					if (data.type_ != 1)
+					if (data.type_ != DataPack.TYPE_PARTS)
 						continue;
 
 					rareParts = true;
@@ -810,7 +810,7 @@ namespace form
 				Store store = Store.GetInstance();
 				foreach (DataPack data in store.stock_)
 				{
-					if (data.type_ == 4
+					if (data.type_ == DataPack.TYPE_ITEM
 							&& data.Get<ItemData>().Check(4))
 					{
 						apdat_.ExecEvent(326);

@@ -86,7 +86,7 @@ namespace form
 			if(winner == 2) count = positions.Count * 50 / 100;
 			while(celemonyAudience_.Count < count)
 			{
-				int index = Util.RandomChoice(positions, cz ?? (cz = new Util.RandomWeightMeyhod<int[]>(dd)));
+				int index = Util.RandomChoice(positions, audiencePositionWeight_ ?? (audiencePositionWeight_ = new Util.RandomWeightMeyhod<int[]>(AudiencePositionWeight)));
 				if(0 <= index - 1)
 				{
 					positions[index - 1][1] = main.AppData.ClampMin(positions[index - 1][1] / 2, 1);
@@ -98,7 +98,7 @@ namespace form
 				celemonyAudience_.Add(new int[] {positions[index][0], Util.Random(24)});
 				positions.RemoveAt(index);
 			}
-			ArrayUtil.Sort(celemonyAudience_, da ?? (da = new ArrayUtil.CompareMethod<int[]>(de)), null);
+			ArrayUtil.Sort(celemonyAudience_, compareAudienceDepth_ ?? (compareAudienceDepth_ = new ArrayUtil.CompareMethod<int[]>(CompareAudienceDepth)), null);
 
 			//演出の BGM を再生
 			apdat_.PlayBgm(-1);
@@ -373,7 +373,7 @@ namespace form
 
 				celemonyFrame_++;
 
-				if(canvas_.CheckKeyPulse(1048576))
+				if(canvas_.CheckKeyPulse(KEY_SELECT))
 				{
 					if(entry_.type_ == 1 && entry_.nextCircuit_ + 1 >= entry_.circuits_.Length && entry_.record_.temas_[0][0] == 0)
 					{
@@ -402,7 +402,7 @@ namespace form
 				if(celemonyProcess_ == 0)
 				{
 
-					if(celemonyFrame_ > MODE_RESULT_RIVAL && canvas_.CheckKeyPulse(1048576))
+					if(celemonyFrame_ > MODE_RESULT_RIVAL && canvas_.CheckKeyPulse(KEY_SELECT))
 					{
 
 						//優勝決定

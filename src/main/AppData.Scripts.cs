@@ -197,7 +197,7 @@ namespace main
 
 					if (2 < scr.Length && scr[2] == 1)
 					{
-						newForm = new SubForm(52);
+						newForm = new SubForm(SubForm.TYPE_GETITEM);
 						newForm.list1_ = new int[] { 2, scr[1] };
 						Push(newForm);
 					}
@@ -229,7 +229,7 @@ namespace main
 
 					if (2 < scr.Length && scr[2] == 1)
 					{
-						newForm = new SubForm(52);
+						newForm = new SubForm(SubForm.TYPE_GETITEM);
 						newForm.list1_ = new int[] { 0, scr[1] };
 						Push(newForm);
 					}
@@ -330,7 +330,7 @@ namespace main
 						break;
 					}
 
-					newForm = new SubForm(74);
+					newForm = new SubForm(SubForm.TYPE_SPONSOR_INTRODUCTION);
 					newForm.list1_ = IntegerVectorToIntAry(aryUes);
 					Push(newForm);
 
@@ -368,10 +368,10 @@ namespace main
 					SubForm chara = null;
 
 					if (label == 19)
-						chara = new SubForm(90);
+						chara = new SubForm(SubForm.TYPE_GIFT);
 					else
 					if (label == 20)
-						chara = new SubForm(91);
+						chara = new SubForm(SubForm.TYPE_WAIRO_GIFT);
 					chara.data_ = pack;
 					if (2 < scr.Length){
 						chara.data_.SetOption(scr[2]);
@@ -398,7 +398,7 @@ namespace main
 
 					DataPack pack = new DataPack(itemData_ [sp.rewards_ [scr [2]] [0]]);
 
-					SubForm s = new SubForm(147);
+					SubForm s = new SubForm(SubForm.TYPE_SPONSOR_REWARDS);
 					s.data_ = pack;
 					s.data_.SetOption(sp.rewards_ [scr [2]] [1]);
 					s.sponsor_ = sp;
@@ -441,17 +441,17 @@ namespace main
 					if (2 < scr.Length)
 						activate = scr[2];
 
-					if (pack.type_ == 4)
+					if (pack.type_ == DataPack.TYPE_ITEM)
 					{
 						pack.Get<ItemData>().AddShopSale(popup, activate);
 					}
 					else 
-					if (pack.type_ == 1)
+					if (pack.type_ == DataPack.TYPE_PARTS)
 					{
 						pack.Get<Parts>().GetData().StartShopSale(popup, pack.Get<Parts>().grade_);
 					}
 					else
-					if (pack.type_ == 3)
+					if (pack.type_ == DataPack.TYPE_CAR)
 					{
 						pack.Get<Car>().GetData().StartShopSale(popup);
 					}
@@ -498,7 +498,7 @@ namespace main
 				{
 					TechnologyData d = technologyData_[scr[1]];
 					d.level_ += 1;
-					newForm = new SubForm(109);
+					newForm = new SubForm(SubForm.TYPE_TECHNOLOGY_LVUP);
 					newForm.technology_ = d;
 					Push(newForm);
 
@@ -507,7 +507,7 @@ namespace main
 
 				case 26:
 				{
-					newForm = new SubForm(110);
+					newForm = new SubForm(SubForm.TYPE_PRESENT);
 					Push(newForm);
 
 					break;
@@ -534,7 +534,7 @@ namespace main
 					{
 						if (approach)
 						{
-							newForm = new SubForm(52);
+							newForm = new SubForm(SubForm.TYPE_GETITEM);
 							newForm.list1_ = new int[] { 4, c.id_ };
 							Push(newForm);
 						}
@@ -545,7 +545,7 @@ namespace main
 					{
 						if (approach)
 						{
-							newForm = new SubForm(52);
+							newForm = new SubForm(SubForm.TYPE_GETITEM);
 							newForm.list1_ = new int[] { 4, c.id_ };
 							newForm.arg1_ = 1;
 							Push(newForm);
@@ -776,7 +776,7 @@ namespace main
 
 					if (scr[1] == 10) {
 						newForm = SubForm.MakeDialog (LT("レビューをお願いします!!\n今なら研究ﾃﾞｰﾀ<co=60,100,200>100P</co>GET!!"), LT("好的\t之后再说"));
-						newForm.dialogId_ = 8002;
+						newForm.dialogId_ = SubForm.DLGID_REVIEW;
 						Push (newForm);
 						this.frmRace_.dialog_ = newForm;
 					}
@@ -794,7 +794,7 @@ namespace main
 			SubForm subForm = SubForm.MakeDialog ("要和投资方签约吗？\n"+
 			                                      "契约金:"+MyFormBase.YEN(AppData.PROMOTER_COST)
 			                                      , "是\t否");
-			subForm.dialogId_ = 8004;
+			subForm.dialogId_ = SubForm.DLGID_PROMOTER;
 			subForm.value1_ = AppData.PROMOTER_COST;
 			this.Push (subForm);
 			frmGame_.dialog_ = subForm;
@@ -810,7 +810,7 @@ namespace main
 			SubForm subForm = SubForm.MakeDialog ("要接受邀请吗？\n"+
 				"费用:"+MyFormBase.YEN(cost)
 				, "是\t否");
-			subForm.dialogId_ = 8005;
+			subForm.dialogId_ = SubForm.DLGID_MOVING;
 			subForm.value1_ = cost;
 			this.Push (subForm);
 			frmGame_.dialog_ = subForm;
@@ -1070,7 +1070,7 @@ namespace main
 				}
 				case 18:
 				{
-					cur = save_.ints[53];
+					cur = save_.ints[(int)ISV.TEAM_RANK];
 					break;
 				}
 				case 19:
