@@ -43,15 +43,15 @@ namespace form
 				dialog_ = null;
 			}
 			
-			if(canvas_.CheckKeyRepeat(65536))
+			if(canvas_.CheckKeyRepeat(KEY_LEFT))
 			{
 				select_ = (select_ + 2 - 1) % 2;
-			}else if(canvas_.CheckKeyRepeat(262144))
+			}else if(canvas_.CheckKeyRepeat(KEY_RIGHT))
 			{
 				select_ = (select_ + 1) % 2;
 			}
 			
-			if(canvas_.CheckKeyPulse(1048576))
+			if(canvas_.CheckKeyPulse(KEY_SELECT))
 			{
 				if(select_ == 0)
 				{
@@ -76,7 +76,7 @@ namespace form
 					dialog_ = MakeDialog("确定要解约吗？", "是\t否", 1);
 					return Push(dialog_);
 				}
-			}else if(canvas_.CheckKeyPulse(33554432))
+			}else if(canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT))
 			{
 				SubForm subForm = new SubForm(SubForm.TYPE_SKILL_INFO);
 				subForm.chara_ = character;
@@ -102,10 +102,10 @@ namespace form
 		{
 			int oldPage = page_;
 
-			if(canvas_.CheckKeyRepeat(65536))
+			if(canvas_.CheckKeyRepeat(KEY_LEFT))
 			{
 				page_ = (page_+2-1) % 2;
-			}else if(canvas_.CheckKeyRepeat(262144))
+			}else if(canvas_.CheckKeyRepeat(KEY_RIGHT))
 			{
 				page_ = (page_+1) % 2;
 			}
@@ -142,7 +142,7 @@ namespace form
 		{
 			frame_ = (frame_ + 1) % int.MaxValue;
 
-			if(canvas_.CheckKeyPulse(1048576))
+			if(canvas_.CheckKeyPulse(KEY_SELECT))
 			{
 				if(select_ == 100)
 				{
@@ -255,15 +255,15 @@ namespace form
 				return true;
 			}
 			
-			if(canvas_.CheckKeyRepeat(131072))
+			if(canvas_.CheckKeyRepeat(KEY_UP))
 			{
 				select_ = (select_ + 2 - 1) % 2;
-			}else if(canvas_.CheckKeyRepeat(524288))
+			}else if(canvas_.CheckKeyRepeat(KEY_DOWN))
 			{
 				select_ = (select_ + 1) % 2;
 			}
 			
-			if(canvas_.CheckKeyPulse(1048576))
+			if(canvas_.CheckKeyPulse(KEY_SELECT))
 			{
 				if(select_ == 0)
 				{
@@ -286,7 +286,7 @@ namespace form
 		// 購入エラー
 		private bool TYPE_BILLING_ERR_Update()
 		{
-			if(canvas_.CheckKeyPulse(1048576) || apdat_.IsPushSoftLabel(3))
+			if(canvas_.CheckKeyPulse(KEY_SELECT) || apdat_.IsPushSoftLabel(3))
 			{
 				return Pop();
 			}
@@ -301,11 +301,11 @@ namespace form
 
 			int oldPage = page_;
 
-			if(canvas_.CheckKeyPulse(1048576) || canvas_.CheckKeyRepeat(262144))
+			if(canvas_.CheckKeyPulse(KEY_SELECT) || canvas_.CheckKeyRepeat(KEY_RIGHT))
 			{
 				page_ = (page_+1) % marketNotes_.Length;
 			}
-			if(canvas_.CheckKeyRepeat(65536))
+			if(canvas_.CheckKeyRepeat(KEY_LEFT))
 			{
 				page_ = (page_+marketNotes_.Length-1) % marketNotes_.Length;
 			}
@@ -392,7 +392,7 @@ namespace form
 		{
 			frame_++;
 
-			if(canvas_.CheckKeyPulse(1048576))
+			if(canvas_.CheckKeyPulse(KEY_SELECT))
 			{
 				Store store = Store.GetInstance();
 				for(int i = 0; i < ary1_.Size(); i++)
@@ -432,7 +432,7 @@ namespace form
 				}
 			}
 
-			if(canvas_.CheckKeyPulse(1048576))
+			if(canvas_.CheckKeyPulse(KEY_SELECT))
 			{
 				AubBonusData aubBonusData = apdat_.aubBonusData_[selects_[0]];
 				int slotIndex = selects_[1];
@@ -484,7 +484,7 @@ namespace form
 				switch1_ = true;
 			}
 
-			if(switch1_ && canvas_.CheckKeyPulse(1048576))
+			if(switch1_ && canvas_.CheckKeyPulse(KEY_SELECT))
 			{
 				if(!apdat_.CheckAlreadyEvent(417))
 				{
@@ -513,7 +513,7 @@ namespace form
 			
 			++frame_;
 			
-			if(frame_ >= 10 && canvas_.CheckKeyPulse(1048576))
+			if(frame_ >= 10 && canvas_.CheckKeyPulse(KEY_SELECT))
 			{
 				license_.ChangeState(2);
 				apdat_.save_.ints[122] = license_.id_;
@@ -534,11 +534,11 @@ namespace form
 
 			ItemData item = apdat_.itemData_[200];
 
-			if(canvas_.CheckKeyRepeat(65536))
+			if(canvas_.CheckKeyRepeat(KEY_LEFT))
 			{
 				page_ = (page_+list1_.Length-1) % list1_.Length;
 			}
-			else if(canvas_.CheckKeyRepeat(262144))
+			else if(canvas_.CheckKeyRepeat(KEY_RIGHT))
 			{
 				page_ = (page_+1) % list1_.Length;
 			}
@@ -636,7 +636,7 @@ namespace form
 				}
 			}
 			
-			if(canvas_.CheckKeyPulse(1048576))
+			if(canvas_.CheckKeyPulse(KEY_SELECT))
 			{
 				if(building_ == null)
 				{
@@ -670,7 +670,7 @@ namespace form
 				ScrollControl(ary1_.Size(), 3);
 			}
 
-			if(canvas_.CheckKeyPulse(1048576))
+			if(canvas_.CheckKeyPulse(KEY_SELECT))
 			{
 				if(!apdat_.CheckMoney(building_.GetUpgradeCost(-1)))
 				{
@@ -950,7 +950,7 @@ namespace form
 			if(switch1_)
 			{
 				apdat_.resCom_.seb[4].Frame();
-				if(canvas_.CheckKeyPulse(1048576))
+				if(canvas_.CheckKeyPulse(KEY_SELECT))
 				{
 					// レベルアップフォームを作る
 					if(skill_.id_ == 0)
@@ -1002,7 +1002,7 @@ namespace form
 
 			owner_.UpdateSkillGague();
 
-			if(canvas_.CheckKeyPulse(1048576))
+			if(canvas_.CheckKeyPulse(KEY_SELECT))
 			{
 				if(select_ == 0)
 				{
@@ -1086,7 +1086,7 @@ namespace form
 					return Pop();
 				}
 			}
-			else if(canvas_.CheckKeyPulse(33554432))
+			else if(canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT))
 			{
 				return Push(new SubForm(TYPE_FRIENDAUB_EDIT));
 			}
@@ -1106,11 +1106,11 @@ namespace form
 		// ミニカー情報
 		private bool TYPE_MODELCAR_INFO_Update()
 		{
-			if(canvas_.CheckKeyRepeat(65536))
+			if(canvas_.CheckKeyRepeat(KEY_LEFT))
 			{
 				page_ = (page_+list1_.Length-1) % list1_.Length;
 			}
-			else if(canvas_.CheckKeyRepeat(262144))
+			else if(canvas_.CheckKeyRepeat(KEY_RIGHT))
 			{
 				page_ = (page_+1) % list1_.Length;
 			}
@@ -1179,7 +1179,7 @@ namespace form
 			{
 				mode_ = 1;
 				apdat_.resCom_.seb[4].Frame();
-				if(canvas_.CheckKeyPulse(1048576))
+				if(canvas_.CheckKeyPulse(KEY_SELECT))
 				{
 					apdat_.AutoSave();
 

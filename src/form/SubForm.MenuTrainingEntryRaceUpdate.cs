@@ -235,11 +235,11 @@ namespace form {
 				if (textLay_!=null) textLay_.Frame();
 				ItemData itemPoint = apdat_.itemData_[2];
 				ItemData itemInout = apdat_.itemData_[index];
-				if (canvas_.CheckKeyRepeat(262144)) {
+				if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 					select_ = (select_ + 1) % 2;
-				} else if (canvas_.CheckKeyRepeat(65536)) {
+				} else if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 					select_ = (select_ + 2 - 1) % 2;
-				} else if (canvas_.CheckKeyPulse(1048576)) {
+				} else if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 					if (value2_ == 0) {
 						if (select_ == 0) {
 							SubForm f = new SubForm(TYPE_TREASURE_SHOP);
@@ -263,11 +263,11 @@ namespace form {
 				} else if (apdat_.IsPushSoftLabel(3)) {
 					return Pop();
 				}
-			} else if (canvas_.CheckKeyRepeat(262144)) {
+			} else if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 				select_ = (select_ + 1) % selectButtons_.Length;
-			} else if (canvas_.CheckKeyRepeat(65536)) {
+			} else if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 				select_ = (select_ + selectButtons_.Length-1) % selectButtons_.Length;
-			} else if (canvas_.CheckKeyPulse(1048576) || Config.DEBUG_CMD && canvas_.CheckKeyState(64)) {
+			} else if (canvas_.CheckKeyPulse(KEY_SELECT) || Config.DEBUG_CMD && canvas_.CheckKeyState(64)) {
 				result_ = select_;
 				formMan_.Pop();
 				if (type_ == 16 && result_ == 0) {
@@ -293,9 +293,9 @@ namespace form {
 			if (mode_ == 0) {
 				if (type_ == TYPE_TRAINING) {
 					ScrollControl(list1_.Length, 5);
-					if (canvas_.CheckKeyRepeat(65536)) {
+					if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 						page_ = (page_ + list3_.Length-1) % list3_.Length;
-					} else if (canvas_.CheckKeyRepeat(262144)) {
+					} else if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 						page_ = (page_ + list3_.Length+1) % list3_.Length;
 					}
 					if (chara_ != apdat_.characters_[list3_[page_]]) {
@@ -311,7 +311,7 @@ namespace form {
 							apdat_.ExecEvent(442, entryData.GetName(false));
 						}
 					}
-					if (canvas_.CheckKeyPulse(1048576)) {
+					if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 						if (list1_[select_] != -1) {
 							TrainingData data = apdat_.trainingData_[list1_[select_]];
 							if (!apdat_.CheckMoney(data.GetCost(chara_))) return Push("资金不足。",0,data.GetCost(chara_));
@@ -412,7 +412,7 @@ namespace form {
 						return Pop();
 					} else if (apdat_.IsPushSoftLabel(32)) {
 						return Push(new SubForm(TYPE_STATUS_HINT));
-					} else if (canvas_.CheckKeyPulse(33554432)) {
+					} else if (canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT)) {
 						long time = (chara_.GetEnergyMax() - chara_.energy_) * chara_.GetEnergyHealTime();
 						if (0 < time) {
 							int medal = AppData.ClampMin(TimeManager.GetSkipTimeMedal(time), 1);
@@ -431,10 +431,10 @@ namespace form {
 				}
 			} else {
 				frame_++;
-				if (mode_ == 1 && frame_ < 50 && canvas_.CheckKeyPulse(1048576)) {
+				if (mode_ == 1 && frame_ < 50 && canvas_.CheckKeyPulse(KEY_SELECT)) {
 					frame_ = 50;
 				}
-				if (mode_ == 2 && frame_ < TYPE_TUNEUPD_PARTS && canvas_.CheckKeyPulse(1048576)) {
+				if (mode_ == 2 && frame_ < TYPE_TUNEUPD_PARTS && canvas_.CheckKeyPulse(KEY_SELECT)) {
 					frame_ = TYPE_TUNEUPD_PARTS;
 				}
 				if (mode_ == 1 && 34 <= frame_ && chara_.useAuraType_ == 0) {
@@ -463,7 +463,7 @@ namespace form {
 					}
 				}
 
-				if (mode_ == 2 && TYPE_TUNEUPD_PARTS < frame_ && canvas_.CheckKeyPulse(1048576)) {
+				if (mode_ == 2 && TYPE_TUNEUPD_PARTS < frame_ && canvas_.CheckKeyPulse(KEY_SELECT)) {
 					if (type_ == TYPE_TRAINING) {
 						TrainingData trainingData = apdat_.trainingData_[list1_[select_]];
 						apdat_.ProcessReserveTask();
@@ -490,16 +490,16 @@ namespace form {
 		}
 		private bool TYPE_REPAIR_CAR_Update() {
 			Group group = apdat_.groups_[arg1_];
-			if (canvas_.CheckKeyRepeat(65536)) {
+			if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 				page_ = (page_ + list1_.Length-1) % list1_.Length;
-			} else if (canvas_.CheckKeyRepeat(262144)) {
+			} else if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 				page_ = (page_ + list1_.Length+1) % list1_.Length;
 			}
 			if (apdat_.IsPushSoftLabel(13)) {
 				result_ = -99;
 				group.repair_ = null;
 				return Pop();
-			} else if (canvas_.CheckKeyPulse(1048576)) {
+			} else if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 				Car car = apdat_.garage_[list1_[page_]];
 				for (int i = 0;i < apdat_.groups_.Length;i++) {
 					if (apdat_.groups_[i].repair_ == car) apdat_.groups_[i].repair_ = null;
@@ -621,7 +621,7 @@ namespace form {
 					mode_ = 0;
 					frame_ = 0;
 				}
-				if (canvas_.CheckKeyPulse(1048576)) {
+				if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 					if (type_ == TYPE_MATCHRACE_ENTRY && select_ == 1) {
 						if (!apdat_.CheckMoney(100)) {
 							return Push("资金不足。",0,100);
@@ -645,9 +645,9 @@ namespace form {
 					return Pop();
 				}
 			} else {
-				if (canvas_.CheckKeyRepeat(65536)) {
+				if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 					page_ = (page_ + list1_.Length-1) % list1_.Length;
-				} else if (canvas_.CheckKeyRepeat(262144)) {
+				} else if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 					page_ = (page_ + list1_.Length+1) % list1_.Length;
 				}
 				EntryData newData = apdat_.entryData_[list1_[page_]];
@@ -686,7 +686,7 @@ namespace form {
 					swipeBox_.CancelDecide();
 					return true;
 				}
-				if (canvas_.CheckKeyPulse(1048576)) {
+				if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 					if (list1_.Length==0) return Pop();
 					if (type_ == TYPE_ENTRY_GRANDPRIX) {
 						dialog_ = MakeDialog(LT("确定要\n报名参加<0>吗？",newData.name_),"是\t否");

@@ -271,7 +271,7 @@ private void TYPE_OFFER_Draw(Graphics g){
 	g.DrawRect2(cL2-2,y-2,tbl[7]-10+2-(cL2-2)+1,sH3+4+1);
 	
 	y+=sH3+2;
-	GameView.AddTouch(g,3, cL2-2-2,sL1-2-2,tbl[7]-10+2-(cL2-2)+4,y-(sL1-2)+4,0x140001,TouchOption.Create(2048).Keys(33554432));
+	GameView.AddTouch(g,3, cL2-2-2,sL1-2-2,tbl[7]-10+2-(cL2-2)+4,y-(sL1-2)+4,0x140001,TouchOption.Create(2048).Keys(Key.SELECT));
 	
 	//Hint
 	if(type_==TYPE_OFFER && apdat_.save_.ints[87]==0){
@@ -576,7 +576,7 @@ private void TYPE_OFFER_Draw(Graphics g){
 			},tbl2[2],cy1-4,apdat_.resGame_.seb[38],d==0?1:3
 			,60,view_.CheckTouch(3,0x1b0000+d),2);
 			GameView.AddTouch(g,3,btn[0],btn[1],btn[2],btn[3],0x1b0000+d
-							,TouchOption.Create(1024).Keys(67108864));
+							,TouchOption.Create(1024).Keys(Key.PLUS));
 		}
 		
 		//画像

@@ -137,12 +137,12 @@ public partial class SubForm
 	private Parts ControlPartsTable()
 	{
 		int previousPage = page_;
-		if (canvas_.CheckKeyRepeat(65536)) {
+		if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 			// Adding Size() before the modulo keeps the index non-negative, so page 0 wraps to the
 			// last page.
 			page_ = (page_ - 1 + ary1_.Size()) % ary1_.Size();
 		}
-		if (canvas_.CheckKeyRepeat(262144)) {
+		if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 			page_ = (page_ + 1 + ary1_.Size()) % ary1_.Size();
 		}
 		// Switching pages restarts scroll and cursor. When value4_ is 1 the cursor starts on the
@@ -158,9 +158,9 @@ public partial class SubForm
 		Vector items = (Vector)page[1];
 		Parts result = null;
 		int direction = 0;
-		if (canvas_.CheckKeyRepeat(131072)) {
+		if (canvas_.CheckKeyRepeat(KEY_UP)) {
 			direction = -1;
-		}else if (canvas_.CheckKeyRepeat(524288)) {
+		}else if (canvas_.CheckKeyRepeat(KEY_DOWN)) {
 			direction = 1;
 		}
 		if (direction != 0) {

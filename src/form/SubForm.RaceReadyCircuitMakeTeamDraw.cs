@@ -111,7 +111,7 @@ namespace form
 						apdat_.DrawChara(g, centerX, y + TYPE_EMPROY_GROUP + 8, 1, apdat_.GetBodyFrame(1, loopCounter_), apdat_.characters_[driverId], 8, -1);
 					}
 				}
-				surface.GameView.AddTouch(g, 3, left - 7, y + 15, specLeft - left + 5, TYPE_TRAINING, 1376256 | row, TouchOption.Create(2048).Keys(67108864).Margin(5, 5, 5, 5));
+				surface.GameView.AddTouch(g, 3, left - 7, y + 15, specLeft - left + 5, TYPE_TRAINING, 1376256 | row, TouchOption.Create(2048).Keys(Key.PLUS).Margin(5, 5, 5, 5));
 				if (car == null && driverId == -1) {
 					g.SetColor(Graphics.GetColorOfRGB(TYPE_OFFER, 100, 200));
 					g.DrawString(LT("<0>台的出场位置", row + 1), specLeft + (win[7] - specLeft) / 2, y, 2);
@@ -225,7 +225,7 @@ namespace form
 				if (touched) {
 					g.PopBlendMode();
 				}
-				surface.GameView.AddTouch(g, 3, residentX - 10, residentY - 20, 20, 20, residentTouch, TouchOption.Create().Keys(33554432).Margin(15, 15, 15, 15));
+				surface.GameView.AddTouch(g, 3, residentX - 10, residentY - 20, 20, 20, residentTouch, TouchOption.Create().Keys(Key.SELECT).Margin(15, 15, 15, 15));
 				if (!touched) {
 					int bubbleX = residentX;
 					int bubbleY = residentY - 16 - loopCounter_ / 10 % 2;

@@ -107,11 +107,11 @@ namespace form
             }
             int num3 = this.list1_[1];
             int num4 = this.qlist1_.Length * 2 + 1;
-            if (this.canvas_.CheckKeyRepeat(131072))
+            if (this.canvas_.CheckKeyRepeat(KEY_UP))
             {
                 this.list1_[1] = (this.list1_[1] - 1 + num4) % num4;
             }
-            else if (this.canvas_.CheckKeyRepeat(524288))
+            else if (this.canvas_.CheckKeyRepeat(KEY_DOWN))
             {
                 this.list1_[1] = (this.list1_[1] + 1 + num4) % num4;
             }
@@ -131,16 +131,16 @@ namespace form
             {
                 num5 = 2;
             }
-            if (this.canvas_.CheckKeyRepeat(65536))
+            if (this.canvas_.CheckKeyRepeat(KEY_LEFT))
             {
                 this.list1_[0] = (this.list1_[0] - 1 + num5) % num5;
             }
-            else if (this.canvas_.CheckKeyRepeat(262144))
+            else if (this.canvas_.CheckKeyRepeat(KEY_RIGHT))
             {
                 this.list1_[0] = (this.list1_[0] + 1 + num5) % num5;
             }
             int num6 = -1;
-            if (this.canvas_.CheckKeyPulse(1048576))
+            if (this.canvas_.CheckKeyPulse(KEY_SELECT))
             {
                 int num7 = this.list1_[0];
                 int num8 = this.list1_[1];
@@ -259,7 +259,7 @@ namespace form
             }
             else
             {
-                if (this.canvas_.CheckKeyPulse(33554432))
+                if (this.canvas_.CheckKeyPulse(Key.SELECT))
                 {
                     if (this.type_ == 20 || this.type_ == TYPE_RACE_READY_RETRY)
                     {
@@ -284,7 +284,7 @@ namespace form
                     this.dialog_.dialogId_ = DLGID_ITEMSHOP;
                     return base.Push(this.dialog_);
                 }
-                if (this.canvas_.CheckKeyPulse(67108864))
+                if (this.canvas_.CheckKeyPulse(Key.PLUS))
                 {
                     num6 = this.select2_;
                 }
@@ -378,26 +378,26 @@ namespace form
                 int num2 = 1;
                 int num3 = 2;
                 int num4 = 3;
-                if (this.canvas_.CheckKeyRepeat(131072))
+                if (this.canvas_.CheckKeyRepeat(KEY_UP))
                 {
                     this.select_ = (this.select_ - 1 + num4) % num4;
                 }
-                if (this.canvas_.CheckKeyRepeat(524288))
+                if (this.canvas_.CheckKeyRepeat(KEY_DOWN))
                 {
                     this.select_ = (this.select_ + 1 + num4) % num4;
                 }
                 if (this.select_ == num2)
                 {
-                    if (this.canvas_.CheckKeyRepeat(65536))
+                    if (this.canvas_.CheckKeyRepeat(KEY_LEFT))
                     {
                         this.value1_ = (this.value1_ - 1 + this.ary1_.Size()) % this.ary1_.Size();
                     }
-                    if (this.canvas_.CheckKeyRepeat(262144))
+                    if (this.canvas_.CheckKeyRepeat(KEY_RIGHT))
                     {
                         this.value1_ = (this.value1_ + 1 + this.ary1_.Size()) % this.ary1_.Size();
                     }
                 }
-                if (this.canvas_.CheckKeyPulse(1048576))
+                if (this.canvas_.CheckKeyPulse(KEY_SELECT))
                 {
                     if (this.select_ == num)
                     {
@@ -448,26 +448,26 @@ namespace form
                 int num7 = 2;
                 int num8 = 3;
                 int num9 = 4;
-                if (this.canvas_.CheckKeyRepeat(131072))
+                if (this.canvas_.CheckKeyRepeat(KEY_UP))
                 {
                     this.select_ = (this.select_ - 1 + num9) % num9;
                 }
-                if (this.canvas_.CheckKeyRepeat(524288))
+                if (this.canvas_.CheckKeyRepeat(KEY_DOWN))
                 {
                     this.select_ = (this.select_ + 1 + num9) % num9;
                 }
                 if (this.select_ == num7)
                 {
-                    if (this.canvas_.CheckKeyRepeat(65536))
+                    if (this.canvas_.CheckKeyRepeat(KEY_LEFT))
                     {
                         this.owner_.career_ = (this.owner_.career_ - 1 + this.apdat_.careerData_.Length) % this.apdat_.careerData_.Length;
                     }
-                    if (this.canvas_.CheckKeyRepeat(262144))
+                    if (this.canvas_.CheckKeyRepeat(KEY_RIGHT))
                     {
                         this.owner_.career_ = (this.owner_.career_ + 1 + this.apdat_.careerData_.Length) % this.apdat_.careerData_.Length;
                     }
                 }
-                if (this.canvas_.CheckKeyPulse(1048576))
+                if (this.canvas_.CheckKeyPulse(KEY_SELECT))
                 {
                     if (this.select_ == num6)
                     {
@@ -692,11 +692,11 @@ namespace form
                 }
             }
             int num3 = this.page_;
-            if (this.canvas_.CheckKeyRepeat(65536))
+            if (this.canvas_.CheckKeyRepeat(KEY_LEFT))
             {
                 this.page_ = (this.page_ - 1 + this.list1_.Length) % this.list1_.Length;
             }
-            else if (this.canvas_.CheckKeyRepeat(262144))
+            else if (this.canvas_.CheckKeyRepeat(KEY_RIGHT))
             {
                 this.page_ = (this.page_ + 1 + this.list1_.Length) % this.list1_.Length;
             }
@@ -836,7 +836,7 @@ namespace form
                     this.swipeBox_.CancelDecide();
                 }
             }
-            if (this.canvas_.CheckKeyPulse(67108864) && car != null)
+            if (this.canvas_.CheckKeyPulse(Key.PLUS) && car != null)
             {
                 new system.panel.InputPanel("赛车的名字", car.name_, 12, 0, "赛车的名字").Show(this.canvas_, delegate (string name)
                 {
@@ -848,7 +848,7 @@ namespace form
             }
             else
             {
-                if (this.canvas_.CheckKeyPulse(1048576))
+                if (this.canvas_.CheckKeyPulse(KEY_SELECT))
                 {
                     int workCarGroup = this.apdat_.GetWorkCarGroup(car);
                     if (workCarGroup != -1)
@@ -866,7 +866,7 @@ namespace form
                 }
                 else
                 {
-                    if (this.canvas_.CheckKeyPulse(33554432))
+                    if (this.canvas_.CheckKeyPulse(Key.SELECT))
                     {
                         Parts parts = car.parts_[this.select2_];
                         if (parts == null && !car.IsPartsChangePossible(this.select2_))
@@ -894,14 +894,14 @@ namespace form
             if (this.select_ < POINT_PAGE[this.page_])
             {
                 this.edEffectPoints_[this.select_] = AppData.ClampMax(this.edEffectPoints_[this.select_] + POINT_ADD[this.select_], this.edPoints_[this.select_]);
-                if (this.edEffectPoints_[this.select_] >= this.edPoints_[this.select_] || this.canvas_.CheckKeyPulse(1048576))
+                if (this.edEffectPoints_[this.select_] >= this.edPoints_[this.select_] || this.canvas_.CheckKeyPulse(KEY_SELECT))
                 {
                     this.edEffectPoints_[this.select_] = this.edPoints_[this.select_];
                     this.select_++;
                     return true;
                 }
             }
-            else if (this.canvas_.CheckKeyPulse(1048576))
+            else if (this.canvas_.CheckKeyPulse(KEY_SELECT))
             {
                 this.page_++;
                 return true;
@@ -923,15 +923,15 @@ namespace form
         {
             this.frame_ = (this.frame_ + 1) % 20;
             bool flag = false;
-            if (this.canvas_.CheckKeyRepeat(65536))
+            if (this.canvas_.CheckKeyRepeat(KEY_LEFT))
             {
                 this.page_ = (this.page_ - 1 + this.pagesNum_) % this.pagesNum_;
             }
-            if (this.canvas_.CheckKeyRepeat(262144))
+            if (this.canvas_.CheckKeyRepeat(KEY_RIGHT))
             {
                 this.page_ = (this.page_ + 1 + this.pagesNum_) % this.pagesNum_;
             }
-            if (this.canvas_.CheckKeyPulse(1048576) || (kairo.common.cfg.Config.DEBUG_CMD && this.canvas_.CheckKeyState(64)))
+            if (this.canvas_.CheckKeyPulse(KEY_SELECT) || (kairo.common.cfg.Config.DEBUG_CMD && this.canvas_.CheckKeyState(64)))
             {
                 this.page_++;
                 if (this.page_ >= this.pagesNum_)
@@ -953,16 +953,16 @@ namespace form
 
         private bool TYPE_RACE_GROUP_Update()
         {
-            if (this.canvas_.CheckKeyRepeat(65536))
+            if (this.canvas_.CheckKeyRepeat(KEY_LEFT))
             {
                 this.page_ = (this.page_ - 1 + this.list1_.Length) % this.list1_.Length;
             }
-            else if (this.canvas_.CheckKeyRepeat(262144))
+            else if (this.canvas_.CheckKeyRepeat(KEY_RIGHT))
             {
                 this.page_ = (this.page_ + 1 + this.list1_.Length) % this.list1_.Length;
             }
             game.Group group = this.apdat_.groups_[this.list1_[this.page_]];
-            if (this.canvas_.CheckKeyPulse(1048576))
+            if (this.canvas_.CheckKeyPulse(KEY_SELECT))
             {
                 if (group.GetMemberNum() == 0)
                 {
@@ -996,16 +996,16 @@ namespace form
                 }
                 this.dialog_ = null;
             }
-            if (this.canvas_.CheckKeyRepeat(65536))
+            if (this.canvas_.CheckKeyRepeat(KEY_LEFT))
             {
                 this.page_ = (this.page_ - 1 + this.apdat_.groups_.Length) % this.apdat_.groups_.Length;
             }
-            else if (this.canvas_.CheckKeyRepeat(262144))
+            else if (this.canvas_.CheckKeyRepeat(KEY_RIGHT))
             {
                 this.page_ = (this.page_ + 1 + this.apdat_.groups_.Length) % this.apdat_.groups_.Length;
             }
             game.Group group = this.apdat_.groups_[this.page_];
-            if (this.canvas_.CheckKeyPulse(1048576))
+            if (this.canvas_.CheckKeyPulse(KEY_SELECT))
             {
                 if (group.GetMemberNum() == 0)
                 {

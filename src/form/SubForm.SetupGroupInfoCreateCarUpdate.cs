@@ -144,7 +144,7 @@ namespace form
 				// list5_.
 				if (page_ < 3 || page_ == 3 && frame_ < 10)
 				{
-					if (canvas_.CheckKeyPulse(33554432))
+					if (canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT))
 					{
 						apdat_.PlaySe(45);
 
@@ -210,7 +210,7 @@ namespace form
 			}
 
 			// The confirm key skips the wait on pages 0 to 2 and arms the current row at once.
-			if (page_ < 3 && canvas_.CheckKeyPulse(1048576))
+			if (page_ < 3 && canvas_.CheckKeyPulse(KEY_SELECT))
 			{
 				qlist3_[page_][1] = 1;
 				page_++;
@@ -318,7 +318,7 @@ namespace form
 				}
 				carSetup_[4] = carSetup_[4] * ratio / 100;
 			}
-			if (page_ == 4 && frame_ > 20 && canvas_.CheckKeyPulse(1048576))
+			if (page_ == 4 && frame_ > 20 && canvas_.CheckKeyPulse(KEY_SELECT))
 			{
 				// Best values per row are saved to save ints 41 and up, and a saved value is only
 				// ever raised. The racer's corner speed and target section are then reset before
@@ -409,12 +409,12 @@ namespace form
 			int menuSize = 1 + list1_.Length;
 			frame_++;
 			bool reset = false;
-			if (canvas_.CheckKeyRepeat(131072))
+			if (canvas_.CheckKeyRepeat(KEY_UP))
 			{
 				select_ = (select_ - 1 + menuSize) % menuSize;
 				reset = true;
 			}
-			else if (canvas_.CheckKeyRepeat(524288))
+			else if (canvas_.CheckKeyRepeat(KEY_DOWN))
 			{
 				select_ = (select_ + 1 + menuSize) % menuSize;
 				reset = true;
@@ -450,11 +450,11 @@ namespace form
 				menuSize2 = apdat_.groups_.Length;
 				selectValue = page_;
 			}
-			if (canvas_.CheckKeyRepeat(65536))
+			if (canvas_.CheckKeyRepeat(KEY_LEFT))
 			{
 				selectValue = (selectValue - 1 + menuSize2) % menuSize2;
 			}
-			if (canvas_.CheckKeyRepeat(262144))
+			if (canvas_.CheckKeyRepeat(KEY_RIGHT))
 			{
 				selectValue = (selectValue + 1 + menuSize2) % menuSize2;
 			}
@@ -494,7 +494,7 @@ namespace form
 
 			if (scrollValue_ == 0)
 			{
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(KEY_SELECT))
 				{
 					// While the group is on work 2, 4, 6 or 7, action 0 offers skip and action 1
 					// offers cancel. Otherwise 0 starts training, which needs a driver. Action 1
@@ -548,7 +548,7 @@ namespace form
 				{
 					return base.Pop();
 				}
-				else if (canvas_.CheckKeyPulse(33554432))
+				else if (canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT))
 				{
 					// select3_ 0 means the driver seat and n means mechanic n-1. An occupied seat
 					// opens the member screen over the driver and the mechanics that are not -1,
@@ -612,7 +612,7 @@ namespace form
 			}
 			else
 			{
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(KEY_SELECT))
 				{
 					int select2 = select_ - 1;
 					int i = list1_[select2];
@@ -699,16 +699,16 @@ namespace form
 			}
 
 			// Paging wraps by list1_.Length, so list1_ must not be empty here.
-			if (canvas_.CheckKeyRepeat(65536))
+			if (canvas_.CheckKeyRepeat(KEY_LEFT))
 			{
 				page_ = (page_ - 1 + list1_.Length) % list1_.Length;
 			}
-			else if (canvas_.CheckKeyRepeat(262144))
+			else if (canvas_.CheckKeyRepeat(KEY_RIGHT))
 			{
 				page_ = (page_ + 1 + list1_.Length) % list1_.Length;
 			}
 
-			if (canvas_.CheckKeyPulse(1048576))
+			if (canvas_.CheckKeyPulse(KEY_SELECT))
 			{
 				data.Character chara = apdat_.characters_[list1_[page_]];
 				game.Group group = apdat_.groups_[chara.GetGroup()];
@@ -754,7 +754,7 @@ namespace form
 			{
 				return base.Pop();
 			}
-			else if (canvas_.CheckKeyPulse(33554432))
+			else if (canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT))
 			{
 				SubForm f = new SubForm(TYPE_SKILL_INFO);
 				f.chara_ = apdat_.characters_[list1_[page_]];
@@ -776,7 +776,7 @@ namespace form
 			{
 				apdat_.resCom_.seb[4].Frame();
 				{
-					if (canvas_.CheckKeyPulse(1048576) || (Config.DEBUG_CMD == true && canvas_.CheckKeyState(64)))
+					if (canvas_.CheckKeyPulse(KEY_SELECT) || (Config.DEBUG_CMD == true && canvas_.CheckKeyState(64)))
 					{
 						// Each confirm moves to the next entry of eventIds_. If SetEvent throws,
 						// the error is logged when PRINT is on and the screen closes; running past
@@ -871,11 +871,11 @@ namespace form
 				{
 					list1_[mode_] = swipeBox_.GetSelect();
 				}
-				else if (canvas_.CheckKeyRepeat(65536))
+				else if (canvas_.CheckKeyRepeat(KEY_LEFT))
 				{
 					list1_[mode_] = (list1_[mode_] - 1 + list.Count) % list.Count;
 				}
-				else if (canvas_.CheckKeyRepeat(262144))
+				else if (canvas_.CheckKeyRepeat(KEY_RIGHT))
 				{
 					list1_[mode_] = (list1_[mode_] + 1 + list.Count) % list.Count;
 				}
@@ -1027,7 +1027,7 @@ namespace form
 
 			// Confirm while text is still laying out shows it all at once. Once the text has
 			// finished, confirm moves to the next line of textAry_.
-			if (canvas_.CheckKeyPulse(1048576) || (Config.DEBUG_CMD == true && canvas_.CheckKeyState(64)))
+			if (canvas_.CheckKeyPulse(KEY_SELECT) || (Config.DEBUG_CMD == true && canvas_.CheckKeyState(64)))
 			{
 				if (textLay_.IsEnd())
 				{
@@ -1151,11 +1151,11 @@ namespace form
 
 			// Four pages wrap left and right. A page change resets the cursor and the scroll.
 			int size = 4;
-			if (canvas_.CheckKeyRepeat(65536))
+			if (canvas_.CheckKeyRepeat(KEY_LEFT))
 			{
 				page_ = (page_ - 1 + size) % size;
 			}
-			if (canvas_.CheckKeyRepeat(262144))
+			if (canvas_.CheckKeyRepeat(KEY_RIGHT))
 			{
 				page_ = (page_ + 1 + size) % size;
 			}
@@ -1171,7 +1171,7 @@ namespace form
 			}
 			else if (page_ == 1)
 			{
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(KEY_SELECT))
 				{
 					// Confirm on an acquired car builds the list of every acquired car in grid
 					// order, skipping -1 cells. It then opens the model car view at that car's

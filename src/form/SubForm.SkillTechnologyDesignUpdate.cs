@@ -837,7 +837,7 @@ namespace form{
 				return Pop();
 			}
 			// This key pulse opens the skill info of the shown character.
-			if(canvas_.CheckKeyPulse(33554432)){
+			if(canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT)){
 				var  sub = new SubForm(TYPE_SKILL_INFO);
 				sub.chara_ = apdat_.characters_[list1_[page_]];
 				return Push(sub);

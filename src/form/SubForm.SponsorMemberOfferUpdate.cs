@@ -32,7 +32,7 @@ namespace form {
 				}
 			}
 			ScrollControl(list1_.Length, 6);
-			if (canvas_.CheckKeyPulse(1048576)) {
+			if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 				if (list1_.Length > 0) {
 					dialog_ = new SubForm(TYPE_TUNE_MACHINE);
 					dialog_.list1_ = list1_;
@@ -72,11 +72,11 @@ namespace form {
 			// list3_ keeps the selected row for each page, so every page remembers its own cursor.
 			list3_[page_] = ScrollControl(qlist1_[page_].Length, 6, list3_[page_]);
 			int prepage = page_;
-			if (canvas_.CheckKeyRepeat(65536)) {
+			if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 				// Adding qlist1_.Length before the modulo keeps the index non-negative, for
 				// example page 0 of 3 steps back to (0-1+3)%3 = 2.
 				page_ = (page_ - 1 + qlist1_.Length) % qlist1_.Length;
-			} else if (canvas_.CheckKeyRepeat(262144)) {
+			} else if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 				page_ = (page_ + 1 + qlist1_.Length) % qlist1_.Length;
 			}
 			// Each page keeps its own scroll offset in list4_: the old page's offset is saved
@@ -85,7 +85,7 @@ namespace form {
 				list4_[prepage] = scrollValue_;
 				scrollValue_ = list4_[page_];
 			}
-			if (canvas_.CheckKeyPulse(1048576)) {
+			if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 				if (qlist1_[page_].Length > 0) {
 					dialog_ = new SubForm(35);
 					dialog_.list1_ = qlist1_[page_];
@@ -136,7 +136,7 @@ namespace form {
 				}
 			}
 			ScrollControl(list1_.Length, 4);
-			if (canvas_.CheckKeyPulse(1048576)) {
+			if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 				ItemData itemData = apdat_.itemData_[list1_[select_]];
 				// The point check happens before the group picker opens, so a group is never asked
 				// for research the team cannot afford.
@@ -158,7 +158,7 @@ namespace form {
 			return true;
 		}
 		bool TYPE_CIRCUIT_INFO_Update () {
-			if (canvas_.CheckKeyPulse(1048576) || apdat_.IsPushSoftLabel(3)) {
+			if (canvas_.CheckKeyPulse(KEY_SELECT) || apdat_.IsPushSoftLabel(3)) {
 				return Pop();
 			}
 			return true;
@@ -176,13 +176,13 @@ namespace form {
 					dialog_ = null;
 				}
 			}
-			if (canvas_.CheckKeyRepeat(65536)) {
+			if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 				page_ = (page_ - 1 + list1_.Length) % list1_.Length;
 			}
-			if (canvas_.CheckKeyRepeat(262144)) {
+			if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 				page_ = (page_ + 1 + list1_.Length) % list1_.Length;
 			}
-			if (canvas_.CheckKeyPulse(1048576)) {
+			if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 				SponsorData sponsorData = apdat_.sponsorData_[list1_[page_]];
 				// When the building's own sponsor has cancelLock_ set, confirm does nothing. This
 				// check looks at building_ and not at the sponsor on the current page.
@@ -224,13 +224,13 @@ namespace form {
 					dialog_ = null;
 				}
 			}
-			if (canvas_.CheckKeyRepeat(65536)) {
+			if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 				page_ = (page_ - 1 + list1_.Length) % list1_.Length;
 			}
-			if (canvas_.CheckKeyRepeat(262144)) {
+			if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 				page_ = (page_ + 1 + list1_.Length) % list1_.Length;
 			}
-			if (canvas_.CheckKeyPulse(1048576)) {
+			if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 				SponsorData sponsorData = apdat_.sponsorData_[list1_[page_]];
 				if (building_.GetSponsor() != sponsorData) {
 					return Push(LT("与<0>签订了\n赞助商契约。", sponsorData.name_), "是\t否");
@@ -259,13 +259,13 @@ namespace form {
 					dialog_ = null;
 				}
 			}
-			if (canvas_.CheckKeyRepeat(65536)) {
+			if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 				page_ = (page_ - 1 + list1_.Length) % list1_.Length;
 			}
-			if (canvas_.CheckKeyRepeat(262144)) {
+			if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 				page_ = (page_ + 1 + list1_.Length) % list1_.Length;
 			}
-			if (canvas_.CheckKeyPulse(1048576)) {
+			if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 				SponsorData sponsorData = apdat_.sponsorData_[list1_[page_]];
 				dialog_ = MakeDialog(LT("介绍了<0>。", sponsorData.name_), "是\t否");
 				return Push(dialog_);
@@ -273,14 +273,14 @@ namespace form {
 			return true;
 		}
 		bool TYPE_SPONSOR_SPACE_Update () {
-			if (canvas_.CheckKeyRepeat(131072)) {
+			if (canvas_.CheckKeyRepeat(KEY_UP)) {
 				// Two options: select_ 1 lists sponsors that are enabled and have state_ 1, and
 				// select_ 0 lists sponsors already under contract.
 				select_ = (select_ - 1 + 2) % 2;
-			} else if (canvas_.CheckKeyRepeat(524288)) {
+			} else if (canvas_.CheckKeyRepeat(KEY_DOWN)) {
 				select_ = (select_ + 1 + 2) % 2;
 			}
-			if (canvas_.CheckKeyPulse(1048576)) {
+			if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 				if (select_ == 1) {
 					JVector ary = new JVector();
 					for (int i = 0; i < apdat_.sponsorData_.Length; i ++) {
@@ -331,15 +331,15 @@ namespace form {
 			// Seven is the visible row count passed to ScrollUpdate.
 			int sTempY = 7;
 			if (dialog_ == null) {
-				if (canvas_.CheckKeyRepeat(65536)) {
+				if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 					page_ = (page_ - 1 + tabs_.Length) % tabs_.Length;
-				} else if (canvas_.CheckKeyRepeat(262144)) {
+				} else if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 					page_ = (page_ + 1 + tabs_.Length) % tabs_.Length;
 				}
 				int addIndex = 0;
-				if (canvas_.CheckKeyRepeat(131072)) {
+				if (canvas_.CheckKeyRepeat(KEY_UP)) {
 					addIndex = -1;
-				} else if (canvas_.CheckKeyRepeat(524288)) {
+				} else if (canvas_.CheckKeyRepeat(KEY_DOWN)) {
 					addIndex = 1;
 				}
 				if (addIndex != 0) {
@@ -373,7 +373,7 @@ namespace form {
 						}
 					}
 				}
-				if (canvas_.CheckKeyPulse(1048576)) {
+				if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 					if (select2_ == 0) {
 						int fixId = list1_[select_];
 						if (fixId >= 0) {
@@ -458,7 +458,7 @@ namespace form {
 						dialog_ = null;
 					}
 				}
-				if (canvas_.CheckKeyPulse(1048576)) {
+				if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 					JVector ary2 = new JVector();
 					// The offer form pages only over real character ids, so the cursor row is
 					// turned into an index within that filtered array.
@@ -500,7 +500,7 @@ namespace form {
 					return Pop();
 				}
 			} else {
-				if (canvas_.CheckKeyPulse(1048576)) {
+				if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 					int chara = list1_[select_];
 					// Entries -1 and -2 open the offer list for arg1_ with mode 1 or 2. Push
 					// followed by Pop replaces this screen instead of stacking on top of it.
@@ -640,7 +640,7 @@ namespace form {
 						}
 					}
 				}
-				if (switch1_ && canvas_.CheckKeyPulse(1048576)) {
+				if (switch1_ && canvas_.CheckKeyPulse(KEY_SELECT)) {
 					apdat_.AutoSave();
 					if (type_ == TYPE_USE_TOOL_CHARA) {
 						return Pop();
@@ -650,9 +650,9 @@ namespace form {
 				}
 				return true;
 			}
-			if (canvas_.CheckKeyRepeat(65536)) {
+			if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 				page_ = (page_ - 1 + list1_.Length) % list1_.Length;
-			} else if (canvas_.CheckKeyRepeat(262144)) {
+			} else if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 				page_ = (page_ + 1 + list1_.Length) % list1_.Length;
 			}
 			// TYPE_USE_TOOL_CHARA pages through characters for one item. The other type pages
@@ -663,7 +663,7 @@ namespace form {
 				itemData_ = apdat_.itemData_[list1_[page_]];
 			}
 			chara_.UpdateEnergy();
-			if (canvas_.CheckKeyPulse(1048576)) {
+			if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 				if (itemData_.GetStock() <= 0) {
 					return true;
 				}
@@ -714,7 +714,7 @@ namespace form {
 					list2_[i] = chara_.GetStatus(i);
 				}
 				return true;
-			} else if (canvas_.CheckKeyPulse(33554432)) {
+			} else if (canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT)) {
 				SubForm sform = new SubForm(TYPE_LVUP_SKILL_SELECT);
 				sform.chara_ = chara_;
 				return Push(sform);
@@ -739,9 +739,9 @@ namespace form {
 				}
 				dialog_ = null;
 			}
-			if (canvas_.CheckKeyRepeat(65536)) {
+			if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 				page_ = (page_ - 1 + list1_.Length) % list1_.Length;
-			} else if (canvas_.CheckKeyRepeat(262144)) {
+			} else if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 				page_ = (page_ + 1 + list1_.Length) % list1_.Length;
 			}
 			Character chara = apdat_.characters_[list1_[page_]];
@@ -751,7 +751,7 @@ namespace form {
 				apdat_.ExecEvent(403, chara.name_, null);
 			}
 			chara.UpdateEnergy();
-			if (canvas_.CheckKeyPulse(1048576)) {
+			if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 				if (select_ == 0) {
 					SubForm sform = new SubForm(TYPE_TRAINING);
 					sform.chara_ = chara;
@@ -762,11 +762,11 @@ namespace form {
 					sform.chara_ = chara;
 					return Push(sform);
 				}
-			} else if (canvas_.CheckKeyPulse(33554432)) {
+			} else if (canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT)) {
 				SubForm sform = new SubForm(TYPE_LVUP_SKILL_SELECT);
 				sform.chara_ = apdat_.characters_[list1_[page_]];
 				return Push(sform);
-			} else if (canvas_.CheckKeyPulse(67108864)) {
+			} else if (canvas_.CheckKeyPulse(kairo.unity.ui.Key.PLUS)) {
 				Group group = apdat_.groups_[apdat_.characters_[list1_[page_]].GetGroup()];
 				// select3_ chooses between skipping and cancelling group work. Any other value
 				// falls through and the screen stays.
@@ -808,9 +808,9 @@ namespace form {
 				dialog_ = null;
 			}
 			if (fixGroup == -1 && fixId == -1) {
-				if (canvas_.CheckKeyRepeat(65536)) {
+				if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 					page_ = (page_ - 1 + list1_.Length) % list1_.Length;
-				} else if (canvas_.CheckKeyRepeat(262144)) {
+				} else if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 					page_ = (page_ + 1 + list1_.Length) % list1_.Length;
 				}
 				Character chara = apdat_.characters_[list1_[page_]];
@@ -822,7 +822,7 @@ namespace form {
 						return true;
 					}
 				}
-				if (canvas_.CheckKeyPulse(1048576)) {
+				if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 					// Only a positive cost is checked against the money in save_.lngs[0].
 					if (chara.GetContractCost() > 0 && apdat_.save_.lngs[0] < chara.GetContractCost()) {
 						return Push("资金不足。", 0, chara.GetContractCost());
@@ -845,7 +845,7 @@ namespace form {
 					}
 				} else if (apdat_.IsPushSoftLabel(3)) {
 					return Pop();
-				} else if (canvas_.CheckKeyPulse(33554432)) {
+				} else if (canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT)) {
 					apdat_.save_.ints[TYPE_GARBAGE] = 1;
 					SubForm sform = new SubForm(TYPE_SKILL_INFO);
 					sform.chara_ = chara;

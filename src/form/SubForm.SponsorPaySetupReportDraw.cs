@@ -346,7 +346,7 @@ namespace form
                         Util.DrawStringShadow(g, TXT_COUPON_AGAIN, 120f, y2 + 4, Graphics.GetColorOfRGB(0, 0, 0), 2);
                     }
                 }
-                GameView.AddTouch(g, 3, (int)x2, (int)y2, wText, seb[5], 1310720, TouchOption.Create(1024).Keys(0x02000000));
+                GameView.AddTouch(g, 3, (int)x2, (int)y2, wText, seb[5], 1310720, TouchOption.Create(1024).Keys(Key.SELECT));
             }
         }
 

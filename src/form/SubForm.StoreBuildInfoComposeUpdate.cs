@@ -139,7 +139,7 @@ namespace form {
 
             this.ScrollControl(this.dataTable_[this.page_].List.Count, 6);
 
-            if (this.canvas_.CheckKeyPulse(0x100000) && pack2 != null) {
+            if (this.canvas_.CheckKeyPulse(KEY_SELECT) && pack2 != null) {
                 if (this.type_ == TYPE_EVOLUTION_SELECT) {
                     this.dialog_ = new SubForm(TYPE_EVOLUTION_WINDOW);
                     this.dialog_.data_ = pack2;
@@ -178,7 +178,7 @@ namespace form {
                     return Pop();
                 }
 
-                if (this.canvas_.CheckKeyPulse(0x2000000) && pack2 != null && pack2.type_ == 4) {
+                if (this.canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT) && pack2 != null && pack2.type_ == 4) {
                     ItemData data = pack2.Get<ItemData>();
                     if (data.GetStock() > 0 && data.IsUsable()) {
                         long useTime_ = data.useTime_;
@@ -319,13 +319,13 @@ namespace form {
                 if (!this.Active()) {
                     return true;
                 }
-                if (this.canvas_.CheckKeyRepeat(0x10000)) {
+                if (this.canvas_.CheckKeyRepeat(KEY_LEFT)) {
                     this.page_ = ((this.page_ - 1) + this.list1_.Length) % this.list1_.Length;
-                } else if (this.canvas_.CheckKeyRepeat(0x40000)) {
+                } else if (this.canvas_.CheckKeyRepeat(KEY_RIGHT)) {
                     this.page_ = ((this.page_ + 1) + this.list1_.Length) % this.list1_.Length;
                 }
                 this.chipModel_ = this.apdat_.chipModels_[this.list1_[this.page_]];
-                if (this.canvas_.CheckKeyPulse(0x100000)) {
+                if (this.canvas_.CheckKeyPulse(KEY_SELECT)) {
                     if ((this.apdat_.GetIdleCarpenters() <= 0) && (chipModel.GetBuildTime() > 0L)) {
                         return Push(LT("全部<co=60,100,200><0></co>都在工作中", this.apdat_.chipModels_[0xf6].name_));
                     }
@@ -343,7 +343,7 @@ namespace form {
                     return true;
                 }
                 bool flag = ((building2 == null) || !building2.Check(0x800000)) || building2.linkedGate_;
-                if (this.canvas_.CheckKeyPulse(0x100000)) {
+                if (this.canvas_.CheckKeyPulse(KEY_SELECT)) {
                     if (building2.IsConstructing() || ((building2.laboTask_ != null) && (building2.laboTask_.type_ != -1))) {
                         int num11 = TimeManager.GetSkipTimeMedal(building2.model_.GetBuildTime() - building2.progressConstructTime_);
                         if ((building2.laboTask_ != null) && (building2.laboTask_.type_ != -1)) {
@@ -434,7 +434,7 @@ namespace form {
                         }
                     }
                 } else {
-                    if (this.canvas_.CheckKeyPulse(0x2000000)) {
+                    if (this.canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT)) {
                         if (building2.isUpgrade_) {
                             int num15 = TimeManager.GetSkipTimeMedal(building2.GetUpgradeTime(-1) - building2.progressUpgradeTime_);
                             if (!this.apdat_.CheckMedal(num15)) {
@@ -495,7 +495,7 @@ namespace form {
             }
             if (this.ary1_.Size() > 0) {
                 this.ScrollControl(this.ary1_.Size(), 5);
-                if (this.canvas_.CheckKeyPulse(0x100000)) {
+                if (this.canvas_.CheckKeyPulse(KEY_SELECT)) {
                     DataPack pack = (DataPack) this.ary1_.ElementAt(this.select_);
                     Parts parts = null;
                     if (pack != null) {
@@ -519,7 +519,7 @@ namespace form {
                     }
                     return Pop();
                 }
-                if (this.canvas_.CheckKeyPulse(0x2000000)) {
+                if (this.canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT)) {
                     DataPack pack2 = (DataPack) this.ary1_.ElementAt(this.select_);
                     if (pack2 != null) {
                         this.dialog_ = new SubForm(0x4f) { parts_ = pack2.Get<Parts>() };
@@ -733,7 +733,7 @@ namespace form {
                         }
                     }
                 }
-            } else if ((this.mode_ == 5) && (this.switch1_ && this.canvas_.CheckKeyPulse(0x100000))) {
+            } else if ((this.mode_ == 5) && (this.switch1_ && this.canvas_.CheckKeyPulse(KEY_SELECT))) {
                 return Pop();
             }
             for (int i = 0; i < this.qlist1_.Length; i++) {

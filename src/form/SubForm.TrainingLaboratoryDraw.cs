@@ -79,7 +79,7 @@ namespace form
                         g.SetColor(255, 255, 255, 128);
                         g.FillRect((float)num9, (float)num11, (float)num10, (float)num12);
                     }
-                    surface.GameView.AddTouch(g, 3, num9, num11, num10, num12, 1310720, kairo.unity.surface.TouchOption.Create().Keys(33554432));
+                    surface.GameView.AddTouch(g, 3, num9, num11, num10, num12, 1310720, kairo.unity.surface.TouchOption.Create().Keys(kairo.unity.ui.Key.SELECT));
                 }
                 g.SetColor(30, 30, 30);
                 g.DrawString(MyFormBase.LT("费用"), (float)num5, (float)num2, 4);

@@ -516,7 +516,7 @@ namespace form
                         g.SetColor(textColor);
                         g.DrawString(MyFormBase.LT("剩余 <0>", AppData.GetTimeText(revengeRemainTime)), (float)(boxX + boxW - 5), (float)(topY + 1), 4);
                         g.PopFont();
-                        GameView.AddTouch(g, 3, button[0], button[1], button[2], button[3], 1376256 | j, TouchOption.Create(4).Keys(33554432).Margin(16, 6, 8, 8));
+                        GameView.AddTouch(g, 3, button[0], button[1], button[2], button[3], 1376256 | j, TouchOption.Create(4).Keys(Key.SELECT).Margin(16, 6, 8, 8));
                     }
                     else
                     {

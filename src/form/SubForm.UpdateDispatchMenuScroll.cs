@@ -1069,13 +1069,13 @@ namespace form
                     }
                 }
             }
-            if (canvas_.CheckKeyPulse(KEY_CENTER) || (flag && canvas_.CheckKeyPulse(262144)))
+            if (canvas_.CheckKeyPulse(KEY_CENTER) || (flag && canvas_.CheckKeyPulse(KEY_RIGHT)))
             {
                 frame_ = 3;
                 formMan_.DrawAllForms();
                 return menus_[select_];
             }
-            if (apdat_.IsPushSoftLabel(3) || (flag && canvas_.CheckKeyPulse(65536)))
+            if (apdat_.IsPushSoftLabel(3) || (flag && canvas_.CheckKeyPulse(KEY_LEFT)))
             {
                 if (apdat_.frmGame_.popupPanel_.IsOpen())
                 {
