@@ -721,7 +721,7 @@ namespace form
 					}
 					num += num * main.Util.Random(20) / 100;
 					
-					int num2 = apdat_.save_.ints[53] - 1;
+					int num2 = apdat_.save_.ints[(int)ISV.TEAM_RANK] - 1;
 					num2 = main.AppData.ClampMax(num2, 99);
 					if(skill_.id_ == 1)
 					{

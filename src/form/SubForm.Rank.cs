@@ -24,7 +24,7 @@ namespace form
 				int next = apdat_.GetNextRankPoint(-1);
 				g.SetColor(AppData.COLOR_FONT_BLACK);
 				g.DrawString("等级", wnd[9], y, 0);
-				g.DrawString("" + (apdat_.save_.ints[53] + 1), wnd[7], y, 4);
+				g.DrawString("" + (apdat_.save_.ints[(int)data.ISV.TEAM_RANK] + 1), wnd[7], y, 4);
 				g.DrawString("等级点数", wnd[9], y + 18, 0);
 				g.DrawString(Comma(apdat_.save_.ints[61]) + (next == -1 ? "" : " / " + Comma(next)) + "P", wnd[7], y + 18, 4);
 			}
