@@ -1096,7 +1096,7 @@ namespace form
 			}
 			else if(apdat_.IsPushSoftLabel(37))
 			{
-				Push(new SubForm(22));
+				Push(new SubForm(TYPE_TEAMINFO));
 				return Pop();
 			}
 

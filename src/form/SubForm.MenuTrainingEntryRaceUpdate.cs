@@ -46,9 +46,9 @@ namespace form {
 				int id = res[0];
 				int pos = res[1];
 				if (id == 1) {
-					Push(new SubForm(11));	
+					Push(new SubForm(TYPE_SAVE));	
 				} else if (id == 2) {
-					Push(new SubForm(9));
+					Push(new SubForm(TYPE_CONFIG));
 				} else if (id == 3) {
 					Canvas.OpenBrowser("http://studio.example/"+ (AppData.GetPlatform() == 2?"android":"iphone")+"/howto/howto_gm"+Config.PID+".html");	
 				} else if (id == 4) {
@@ -84,7 +84,7 @@ namespace form {
 				if (id == 14) {
 					apdat_.frmGame_.ProgramMode();
 				} else if (id == 15) {
-					SubForm f = new SubForm(21);
+					SubForm f = new SubForm(TYPE_RANK);
 					Push(f);
 				}
 				return apdat_.RemoveAllMenuForms();
@@ -99,7 +99,7 @@ namespace form {
 				int id = res[0];
 				int pos = res[1];
 				if (id == 16) {
-					Push(new SubForm(26));
+					Push(new SubForm(TYPE_SPONSOR_SPACE));
 				} else if (id == 20) {
 					SubForm f = new SubForm(TYPE_MEMBERLIST);
 					f.arg1_ = -1;
@@ -108,9 +108,9 @@ namespace form {
 					SubForm f2 = new SubForm(TYPE_BUILD_LIST);
 					Push(f2);
 				} else if (id == 23) {
-					Push(new SubForm(22));
+					Push(new SubForm(TYPE_TEAMINFO));
 				} else if (id == 29) {
-					Push(new SubForm(107));
+					Push(new SubForm(TYPE_TECHNOLOGY));
 				} else if (id == 32) {
 					Push(new SubForm(TYPE_FRIENDAUB_EDIT));
 				}
@@ -132,7 +132,7 @@ namespace form {
 				int id = res[0];
 				int pos = res[1];
 				if (id == 2) {
-					Push(new SubForm(9));
+					Push(new SubForm(TYPE_CONFIG));
 				} else if (id == 3) {
 					Canvas.OpenBrowser("http://studio.example/"+ (AppData.GetPlatform() == 2?"android":"iphone")+"/howto/howto_gm"+Config.PID+".html");	
 				} else if (id == 22) {
@@ -165,10 +165,10 @@ namespace form {
 				} else if (id == 14) {
 					return Pop();
 				} else if (id == 15) {
-					SubForm f2 = new SubForm(21);
+					SubForm f2 = new SubForm(TYPE_RANK);
 					Push(f2);
 				} else if (id == 11) {
-					return Push(new SubForm(6, x_ + TYPE_SPONSOR_INTRODUCTION, y_ + 28 * select_));
+					return Push(new SubForm(TYPE_OFFICE_MENU, x_ + TYPE_SPONSOR_INTRODUCTION, y_ + 28 * select_));
 				} else if (id == 17) {
 					if (pos == 0) return Push(MakeDialog("没有要预定\n举办的比赛。"));
 					int entryTotal = 0;
@@ -197,7 +197,7 @@ namespace form {
 					}
 				} else if (id == 10) {
 					if (pos == 0) return Push(MakeDialog("没有可研究之物。"));
-					SubForm f = new SubForm(29);
+					SubForm f = new SubForm(TYPE_LABORATORY);
 					Push(f);
 				} else if (id == 18) {
 					SubForm f = new SubForm(TYPE_GARAGE_LIST);
@@ -205,11 +205,11 @@ namespace form {
 				} else if (id == 19) {
 					return Push(new SubForm(TYPE_TALENT_MENU, x_ + TYPE_SPONSOR_INTRODUCTION, y_ + 28 * select_));
 				} else if (id == 0) {
-					return Push(new SubForm(4, x_ + TYPE_SPONSOR_INTRODUCTION, y_ + 28 * select_));
+					return Push(new SubForm(TYPE_SYSTEM_MENU, x_ + TYPE_SPONSOR_INTRODUCTION, y_ + 28 * select_));
 				}
 				return apdat_.RemoveAllMenuForms();
 			} else if (apdat_.IsPushSoftLabel(7)) {
-				Push(new SubForm(11));
+				Push(new SubForm(TYPE_SAVE));
 				return apdat_.RemoveAllMenuForms();
 			} else {
 				return true;
@@ -270,7 +270,7 @@ namespace form {
 			} else if (canvas_.CheckKeyPulse(KEY_SELECT) || Config.DEBUG_CMD && canvas_.CheckKeyState(64)) {
 				result_ = select_;
 				formMan_.Pop();
-				if (type_ == 16 && result_ == 0) {
+				if (type_ == TYPE_NO_MYMENU && result_ == 0) {
 					Canvas.OpenBrowser(Config.URL_SITE);
 				}
 			} else if (apdat_.IsPushSoftLabel(3)) {
@@ -675,7 +675,7 @@ namespace form {
 				
 				if (type_ == TYPE_ENTRY_GRANDPRIX && swipeBox_.GetDecide() != -1) {
 					CircuitData circuit = apdat_.circuitData_[newData.circuits_[swipeBox_.GetDecide()][0]];
-					SubForm f = new SubForm(19);
+					SubForm f = new SubForm(TYPE_CIRCUIT_INFO);
 					f.arg1_ = newData.id_;
 					f.list1_ = new int[newData.circuits_.Length];
 					for (int i = 0;i < newData.circuits_.Length;i++) {
@@ -710,7 +710,7 @@ namespace form {
 					}
 					return Pop();
 				} else if (apdat_.IsPushSoftLabel(14)) {
-					SubForm f = new SubForm(19);
+					SubForm f = new SubForm(TYPE_CIRCUIT_INFO);
 					f.arg1_ = newData.id_;
 					f.page_ = 0;
 					f.list1_ = new int[newData.circuits_.Length];

@@ -85,7 +85,7 @@ namespace form
             {
                 apdat_.entryData_[list1_[k]].nextCircuit_ = 0;
             }
-            if (type_ == 39)
+            if (type_ == TYPE_ENTRY_GRANDPRIX)
             {
                 data.EntryData entryData = apdat_.entryData_[num];
                 swipeBox_ = new game.ui.SwipeBox();
@@ -94,7 +94,7 @@ namespace form
                 imgCircuits_ = new Image[1][];
                 imgCircuits_[0] = new Image[0];
             }
-            if (type_ == 149)
+            if (type_ == TYPE_RIVALRACE_ENTRY)
             {
                 value1_ = -1;
             }

@@ -259,7 +259,7 @@ namespace form
 				command = DrawCommand(g, "重新开始比赛", TYPE_PARTS_INFO, y + offsetY, 2, true, 10, false);
 				surface.GameView.AddTouch(g, 2, command[0], command[1], command[2], command[3], 851968 | qlist1_.Length * 2);
 			} else {
-				if (type_ == 20) {
+				if (type_ == TYPE_RACE_READY) {
 					command = DrawCommand(g, "出发", TYPE_PARTS_INFO, y + offsetY, 2, true, 10, false);
 					surface.GameView.AddTouch(g, 2, command[0], command[1], command[2], command[3], 851968 | qlist1_.Length * 2);
 				} else {

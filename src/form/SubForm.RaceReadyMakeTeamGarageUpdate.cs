@@ -70,7 +70,7 @@ namespace form
                             this.apdat_.save_.ints[TYPE_PAWN_SHOP + this.dialog_.arg1_] = 0;
                         }
                     }
-                    else if (this.dialog_.type_ == 50)
+                    else if (this.dialog_.type_ == TYPE_RACE_GROUP)
                     {
                         if (this.dialog_.result_ != -1)
                         {
@@ -179,7 +179,7 @@ namespace form
                         {
                             return base.Push(MakeDialog("没有车手。"));
                         }
-                        this.dialog_ = new SubForm(50);
+                        this.dialog_ = new SubForm(TYPE_RACE_GROUP);
                         this.dialog_.list1_ = this.apdat_.IntegerVectorToIntAry(vector);
                         this.dialog_.page_ = num11;
                         this.dialog_.arg1_ = num9;
@@ -261,7 +261,7 @@ namespace form
             {
                 if (this.canvas_.CheckKeyPulse(Key.SELECT))
                 {
-                    if (this.type_ == 20 || this.type_ == TYPE_RACE_READY_RETRY)
+                    if (this.type_ == TYPE_RACE_READY || this.type_ == TYPE_RACE_READY_RETRY)
                     {
                         if (this.apdat_.GetFuel() <= 0)
                         {
@@ -292,7 +292,7 @@ namespace form
                 {
                     if (this.apdat_.IsPushSoftLabel(17))
                     {
-                        SubForm subForm2 = new SubForm(19);
+                        SubForm subForm2 = new SubForm(TYPE_CIRCUIT_INFO);
                         subForm2.entry_ = entryData;
                         subForm2.circuit_ = this.circuit_;
                         return base.Push(subForm2);
@@ -342,7 +342,7 @@ namespace form
                 this.dialog_ = new SubForm(TYPE_RACE_MACHINE);
                 this.dialog_.list1_ = this.apdat_.IntegerVectorToIntAry(vector2);
                 this.dialog_.page_ = num15;
-                this.dialog_.arg1_ = ((this.type_ == 20 || this.type_ == TYPE_RACE_READY_RETRY) ? this.entry_.nextCircuit_ : -1);
+                this.dialog_.arg1_ = ((this.type_ == TYPE_RACE_READY || this.type_ == TYPE_RACE_READY_RETRY) ? this.entry_.nextCircuit_ : -1);
                 this.dialog_.entry_ = this.entry_;
                 this.dialog_.circuit_ = this.circuit_;
                 this.dialog_.car_ = this.apdat_.SearchGarage(this.qlist1_[num6][1]);
@@ -553,7 +553,7 @@ namespace form
                             return base.Pop();
                         }
                     }
-                    else if (this.dialog_.type_ == 105)
+                    else if (this.dialog_.type_ == TYPE_NITRO_CHARGE)
                     {
                         if (this.dialog_.result_ != 0)
                         {
@@ -732,7 +732,7 @@ namespace form
                         int num4 = this.commands_[decide];
                         if (num4 == 0)
                         {
-                            this.dialog_ = new SubForm(105);
+                            this.dialog_ = new SubForm(TYPE_NITRO_CHARGE);
                             this.dialog_.car_ = car;
                             return base.Push(this.dialog_);
                         }

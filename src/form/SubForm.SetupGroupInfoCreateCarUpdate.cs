@@ -440,7 +440,7 @@ namespace form
 				menuSize2 = apdat_.groups_.Length;
 				selectValue = value1_;
 			}
-			else if (type_ == 50)
+			else if (type_ == TYPE_RACE_GROUP)
 			{
 				menuSize2 = list1_.Length;
 				selectValue = page_;

@@ -917,7 +917,7 @@ namespace form{
 						select_ =  AppData.ClampMin(((SubForm)dialog_).page_, 0);
 						ScrollUpdate(list1_.Length, dy);
 					}
-				}else if(((SubForm)dialog_).type_ == 30){
+				}else if(((SubForm)dialog_).type_ == TYPE_CREATE_CAR){
 					if(((SubForm)dialog_).result_ != -1){
 						return Pop(((SubForm)dialog_).result_);
 					}
@@ -947,7 +947,7 @@ namespace form{
 							if(apdat_.GetCarMax() <= apdat_.GetCarTotal()){
 								return Push("车库中没有空位了。");
 							}
-							return Push(dialog_ = new SubForm(30));
+							return Push(dialog_ = new SubForm(TYPE_CREATE_CAR));
 						}else{
 							dialog_ = new SubForm(SubForm.TYPE_GARAGE);
 							((SubForm)dialog_).page_ = select_;
@@ -963,7 +963,7 @@ namespace form{
 							return Push("车库中没有空位了。");
 						}else{
 							game.CarKit  k = ary[select_].Get<game.CarKit>();
-							dialog_ = new SubForm(30);
+							dialog_ = new SubForm(TYPE_CREATE_CAR);
 							((SubForm)dialog_).kit_ = k;
 							((SubForm)dialog_).arg1_ = 1;
 							return Push(dialog_);

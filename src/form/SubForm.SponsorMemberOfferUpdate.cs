@@ -87,7 +87,7 @@ namespace form {
 			}
 			if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 				if (qlist1_[page_].Length > 0) {
-					dialog_ = new SubForm(35);
+					dialog_ = new SubForm(TYPE_TUNE_PARTS);
 					dialog_.list1_ = qlist1_[page_];
 					dialog_.page_ = list3_[page_];
 					dialog_.value1_ = value1_;
@@ -296,7 +296,7 @@ namespace form {
 						return true;
 					}
 					apdat_.ExecEvent(TYPE_MEC_TRAINING_MEMBER, JString.ValueOf(ary.Size()), null);
-					dialog_ = new SubForm(27);
+					dialog_ = new SubForm(TYPE_SPONSOR_CONTRACT);
 					dialog_.building_ = apdat_.mapFactory_.modelBuildings_[221].Find(b => b.sponsor_ == -1) ?? apdat_.mapFactory_.modelBuildings_[221][0];
 					dialog_.list1_ = apdat_.IntegerVectorToIntAry(ary);
 					return Push(dialog_);
@@ -305,7 +305,7 @@ namespace form {
 					if (sponsorDatas.Length == 0) {
 						return Push(MakeDialog("没有签约的赞助商。"));
 					}
-					dialog_ = new SubForm(28);
+					dialog_ = new SubForm(TYPE_SPONSOR_INFO);
 					dialog_.list1_ = new int[sponsorDatas.Length];
 					for (int i = 0; i < sponsorDatas.Length; i ++) {
 						dialog_.list1_[i] = sponsorDatas[i].id_;

@@ -16,11 +16,11 @@ namespace form
         private void TYPE_SPONSOR_CONTRACT_Draw(Graphics g)
         {
             string core = string.Empty;
-            if (type_ == 27)
+            if (type_ == TYPE_SPONSOR_CONTRACT)
             {
                 core = "与赞助商签约";
             }
-            else if (type_ == 28)
+            else if (type_ == TYPE_SPONSOR_INFO)
             {
                 core = "现在的赞助商";
             }
@@ -154,7 +154,7 @@ namespace form
                 3);
             g.PopFont();
             targetPath = GetBoxFooterY(ns[8]);
-            if (type_ == 27 && building_.GetSponsor() != null && building_.GetSponsor().cancelLock_)
+            if (type_ == TYPE_SPONSOR_CONTRACT && building_.GetSponsor() != null && building_.GetSponsor().cancelLock_)
             {
                 int[] calendar = apdat_.GetCalendar(null, false);
                 int weekday = -1;
@@ -173,7 +173,7 @@ namespace form
                 g.SetColor(TYPE_OFFER, 100, 200);
                 g.DrawString(LT("在<0>前无法变更。", AppData.WEEKS[weekday].Trim()), 120f, (float) targetPath, 2);
             }
-            else if (type_ == 27)
+            else if (type_ == TYPE_SPONSOR_CONTRACT)
             {
                 int[] calendar;
                 if (building_.GetSponsor() != sponsorData)

@@ -17,8 +17,8 @@ namespace form {
     public partial class SubForm : MyFormBase, JRunnable {
         private bool TYPE_STORE_Update() {
             if (this.dialog_ != null) {
-                if (this.dialog_.type_ == 136 || this.dialog_.type_ == 138 || this.dialog_.type_ == 140 || this.dialog_.type_ == 120 || this.dialog_.type_ == 155) {
-                    if (this.dialog_.type_ == 140) {
+                if (this.dialog_.type_ == TYPE_USE_TOOL_CHARA || this.dialog_.type_ == TYPE_USE_TOOL || this.dialog_.type_ == TYPE_EVOLUTION_WINDOW || this.dialog_.type_ == TYPE_PARTS_INFO || this.dialog_.type_ == TYPE_LVUP_RACE_LIST) {
+                    if (this.dialog_.type_ == TYPE_EVOLUTION_WINDOW) {
                         this.select_ = this.dialog_.page_;
                         if (this.dialog_.result_ == 1) {
                             return Pop(1);
@@ -35,7 +35,7 @@ namespace form {
                         }
                     }
 
-                    if (this.dialog_.type_ == 138) {
+                    if (this.dialog_.type_ == TYPE_USE_TOOL) {
                         List<game.map.DataTable> list = this.dataTable_;
                         this.ResetStoreWindow();
                         List<game.map.DataTable> list2 = this.dataTable_;
@@ -53,7 +53,7 @@ namespace form {
                         }
                     }
 
-                    if (this.dialog_.type_ == 120) {
+                    if (this.dialog_.type_ == TYPE_PARTS_INFO) {
                         if (this.dialog_.result_ != -1) {
                             return Pop(this.dialog_.result_);
                         }
@@ -107,7 +107,7 @@ namespace form {
                     this.select_ = AppData.ClampMin(this.select_, 0);
                     this.ScrollUpdate(this.dataTable_[this.page_].List.Count, 6);
 
-                    if (this.dialog_.type_ == 136) {
+                    if (this.dialog_.type_ == TYPE_USE_TOOL_CHARA) {
                         this.chara_ = this.dialog_.chara_;
                     }
 
@@ -291,10 +291,10 @@ namespace form {
                     this.apdat_.AddPopupMessage(0, LT("开始机械师的教育"));
                     return Pop(1);
                 }
-                if ((this.dialog_.type_ == 0x1b) && (this.dialog_.result_ != -1)) {
+                if ((this.dialog_.type_ == TYPE_SPONSOR_CONTRACT) && (this.dialog_.result_ != -1)) {
                     return Pop(this.dialog_.result_);
                 }
-                if ((((this.dialog_.type_ == 1) && (this.dialog_.result_ == 0)) && (this.building_ != null)) && this.building_.Check(0x2000000)) {
+                if ((((this.dialog_.type_ == TYPE_DIALOG) && (this.dialog_.result_ == 0)) && (this.building_ != null)) && this.building_.Check(0x2000000)) {
                     if (this.select2_ == 0) {
                         this.apdat_.SubPoint(this.building_.GetPowerUpLaboCost());
                         this.building_.SetToggle(true);
@@ -359,7 +359,7 @@ namespace form {
 
                     if (flag) {
                         if ((chipModel.id_ == 0xcc) && !building2.isUpgrade_) {
-                            SubForm form = new SubForm(0x6b) {
+                            SubForm form = new SubForm(TYPE_TECHNOLOGY) {
                                 building_ = building2
                             };
                             Push(form);
@@ -395,7 +395,7 @@ namespace form {
                                 if (sponsor == null) {
                                     this.apdat_.ExecEvent(0x74, JString.ValueOf(list2.Count), null);
                                 }
-                                this.dialog_ = new SubForm(0x1b) {
+                                this.dialog_ = new SubForm(TYPE_SPONSOR_CONTRACT) {
                                     list1_ = list2.ToArray(),
                                     building_ = building2
                                 };
@@ -423,9 +423,9 @@ namespace form {
                                 }
                             } else {
                                 if (chipModel.id_ == 0xd6) {
-                                    Push(new SubForm(0x56));
+                                    Push(new SubForm(TYPE_STORE));
                                 } else if (chipModel.id_ == 0xd7) {
-                                    Push(new SubForm(0x35));
+                                    Push(new SubForm(TYPE_GARAGE));
                                 } else {
                                     return Pop();
                                 }
@@ -522,7 +522,7 @@ namespace form {
                 if (this.canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT)) {
                     DataPack pack2 = (DataPack) this.ary1_.ElementAt(this.select_);
                     if (pack2 != null) {
-                        this.dialog_ = new SubForm(0x4f) { parts_ = pack2.Get<Parts>() };
+                        this.dialog_ = new SubForm(TYPE_COMPOSE_MATERIAL) { parts_ = pack2.Get<Parts>() };
                         return Push(this.dialog_);
                     }
                 }

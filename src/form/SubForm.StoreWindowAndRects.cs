@@ -333,7 +333,7 @@ namespace form
 			store_.Sort(null);
 			dataList_ = new List<DataPack>();
 			List<DataPack> list = apdat_.store_.stock_;
-			if (type_ == 87)
+			if (type_ == TYPE_GARBAGE)
 			{
 				list = apdat_.store_.GetGarbageStocks();
 			}
@@ -362,7 +362,7 @@ namespace form
 					}
 					// Type 139 never lists items. It also skips any part or kit for which
 					// CheckWorkEvolution returns true.
-					if (type_ == 139)
+					if (type_ == TYPE_EVOLUTION_SELECT)
 					{
 						continue;
 					}
@@ -390,7 +390,7 @@ namespace form
 						}
 					}
 					Parts parts = dataPack.Get<Parts>();
-					if (type_ == 139 && apdat_.CheckWorkEvolution(parts))
+					if (type_ == TYPE_EVOLUTION_SELECT && apdat_.CheckWorkEvolution(parts))
 					{
 						continue;
 					}
@@ -407,7 +407,7 @@ namespace form
 						}
 					}
 					CarKit carKit = dataPack.Get<CarKit>();
-					if (type_ == 139 && apdat_.CheckWorkEvolution(carKit))
+					if (type_ == TYPE_EVOLUTION_SELECT && apdat_.CheckWorkEvolution(carKit))
 					{
 						continue;
 					}
@@ -417,7 +417,7 @@ namespace form
 			}
 			// Type 86 also lists parts fitted to every garage car, unless the filter is items-only
 			// or kits-only.
-			if (type_ == 86)
+			if (type_ == TYPE_STORE)
 			{
 				if (arg1_ == 0 || arg1_ == 2)
 				{
@@ -438,7 +438,7 @@ namespace form
 			// the parts fitted to every state_ 0 car. Each car, kit or part is then tagged: option
 			// 1 when grade_ has reached GetGradeLimit, option 2 when it has no evolution targets,
 			// otherwise 0.
-			if (type_ == 139)
+			if (type_ == TYPE_EVOLUTION_SELECT)
 			{
 				foreach (Car car2 in apdat_.garage_)
 				{
@@ -465,7 +465,7 @@ namespace form
 						}
 					}
 				}
-				if (type_ == 139)
+				if (type_ == TYPE_EVOLUTION_SELECT)
 				{
 					foreach (DataPack dataPack2 in dataList_)
 					{
@@ -1063,7 +1063,7 @@ namespace form
 				}
 			}
 			// For type 94, each chosen item is wrapped in a DataPack with option -1.
-			if (type_ == 94)
+			if (type_ == TYPE_TREASURE_SHOP)
 			{
 				Vector vector2 = new Vector();
 				for (int n = 0; n < vector.Size(); n++)

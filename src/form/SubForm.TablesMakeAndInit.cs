@@ -475,7 +475,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable {
 	/// ウェイト作成
 	/// </summary>
 	public static SubForm MakeWait(int wait) {
-		SubForm form = new SubForm(13);
+		SubForm form = new SubForm(TYPE_WAIT);
 		
 		form.wait_ = wait;
 		return form;
@@ -662,33 +662,33 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable {
 			//メッセージ確認画面が開く時の自動セーブが有効化している場合、メッセージ確認画面で自動セーブを行う
 			apdat_.frmGame_.ReserveAutoSave = true;
 		}
-		if(type_ == 2) {
+		if(type_ == TYPE_MAIN_MENU) {
 			TYPE_MAIN_MENU_Init();
 		}
-		else if(type_ == 5) {
+		else if(type_ == TYPE_RACE_MENU) {
 			TYPE_RACE_MENU_Init();
 		}
-		else if(type_ == 6) {
+		else if(type_ == TYPE_OFFICE_MENU) {
 			TYPE_OFFICE_MENU_Init();
 		}
-		else if(type_ == 7) {
+		else if(type_ == TYPE_GRANDPRIX_MENU) {
 			TYPE_GRANDPRIX_MENU_Init();
 		}
 		else if(type_ == TYPE_MEMBER_MENU) {
 			TYPE_MEMBER_MENU_Init();
 		}
-		else if(type_ == 4) {
+		else if(type_ == TYPE_SYSTEM_MENU) {
 			TYPE_SYSTEM_MENU_Init();
 		}
 		else if(type_ == TYPE_TALENT_MENU) {
 		}
-		else if(type_ == 34) {
+		else if(type_ == TYPE_TUNE_PARTS_LIST) {
 			TYPE_TUNE_PARTS_LIST_Init();
 		}
 		else if(type_ == TYPE_TUNE_MACHINE_LIST) {
 			TYPE_TUNE_MACHINE_LIST_Init();
 		}
-		else if(type_ == 19) {
+		else if(type_ == TYPE_CIRCUIT_INFO) {
 		}
 		else if(type_ == TYPE_TRAINING) {
 			TYPE_TRAINING_Init();
@@ -706,44 +706,44 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable {
 		else if(type_ == TYPE_ANALYSIS) {
 			TYPE_ANALYSIS_Init();
 		}
-		else if(type_ == 10) {
+		else if(type_ == TYPE_MANUAL) {
 			TYPE_MANUAL_Init();
 		}
-		else if(type_ == 9) {
+		else if(type_ == TYPE_CONFIG) {
 			TYPE_CONFIG_Init();
 		}
-		else if(type_ == 11) {
+		else if(type_ == TYPE_SAVE) {
 			TYPE_SAVE_Init();
 		}
-		else if(type_ == 12) {
+		else if(type_ == TYPE_NEWS) {
 		}
 		else if(type_ == TYPE_PAINT) {
 			TYPE_PAINT_Init();
 		}
-		else if(type_ == 64) {
+		else if(type_ == TYPE_SETUP) {
 			TYPE_SETUP_Init();
 		}
-		else if(type_ == 14) {
+		else if(type_ == TYPE_CLEARPOINT) {
 			TYPE_CLEARPOINT_Init();
 		}
-		else if(type_ == 8) {
+		else if(type_ == TYPE_EVENT) {
 			TYPE_EVENT_Init();
 		}
-		else if(type_ == 17) {
+		else if(type_ == TYPE_SAVE_MENU) {
 			TYPE_SAVE_MENU_Init();
 		}
-		else if(type_ == 18) {
+		else if(type_ == TYPE_MAKE_TEAM) {
 			TYPE_MAKE_TEAM_Init();
 		}
 		else if(type_ == TYPE_REPAIR_CAR) {
 			TYPE_REPAIR_CAR_Init();
 		}
-		else if(type_ == 26) {
+		else if(type_ == TYPE_SPONSOR_SPACE) {
 			TYPE_SPONSOR_SPACE_Init();
 		}
 		else if(type_ == TYPE_SPONSOR_INTRODUCTION) {
 		}
-		else if(type_ == 20
+		else if(type_ == TYPE_RACE_READY
 		|| type_ == 111
 		|| type_ == TYPE_RACE_READY_RETRY
 		) {
@@ -755,16 +755,16 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable {
 		else if(type_ == TYPE_OFFERLIST) {
 			TYPE_OFFERLIST_Init();
 		}
-		else if(type_ == 22) {
+		else if(type_ == TYPE_TEAMINFO) {
 			TYPE_TEAMINFO_Init();
 		}
 		else if(type_ == TYPE_GROUPINFO) {
 			TYPE_GROUPINFO_Init();
 		}
-		else if(type_ == 30) {
+		else if(type_ == TYPE_CREATE_CAR) {
 			TYPE_CREATE_CAR_Init();
 		}
-		else if(type_ == 29) {
+		else if(type_ == TYPE_LABORATORY) {
 			TYPE_LABORATORY_Init();
 		}
 		else if(type_ == TYPE_GETITEM) {
@@ -775,7 +775,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable {
 		) {
 			TYPE_GARAGE_Init();
 		}
-		else if(type_ == 27) {
+		else if(type_ == TYPE_SPONSOR_CONTRACT) {
 			TYPE_SPONSOR_CONTRACT_Init();
 		}
 		else if(type_ == TYPE_DEVELOPED_MACHINE) {
@@ -852,16 +852,16 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable {
 		) {
 			TYPE_DESIGN_Init();
 		}
-		else if(type_ == 105) {
+		else if(type_ == TYPE_NITRO_CHARGE) {
 			TYPE_NITRO_CHARGE_Init();
 		}
-		else if(type_ == 107) {
+		else if(type_ == TYPE_TECHNOLOGY) {
 			TYPE_TECHNOLOGY_Init();
 		}
-		else if(type_ == 109) {
+		else if(type_ == TYPE_TECHNOLOGY_LVUP) {
 			TYPE_TECHNOLOGY_LVUP_Init();
 		}
-		else if(type_ == 110) {
+		else if(type_ == TYPE_PRESENT) {
 			TYPE_PRESENT_Init();
 		}
 		else if(type_ == TYPE_LEVELUP) {
@@ -940,7 +940,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable {
 		else if(type_ == TYPE_EVOLUTION) {
 			TYPE_EVOLUTION_Init();
 		}
-		else if(type_ == 1) {
+		else if(type_ == TYPE_DIALOG) {
 			TYPE_DIALOG_Init();
 		}
 		else if(type_ == TYPE_OWNER_INFO) {

@@ -496,7 +496,7 @@ namespace form
 
 		private void TYPE_RACE_READY_Init()
 		{
-			if (this.type_ == 20 || this.type_ == TYPE_RACE_READY_RETRY)
+			if (this.type_ == TYPE_RACE_READY || this.type_ == TYPE_RACE_READY_RETRY)
 			{
 				this.entry_ = this.apdat_.entryData_[this.apdat_.save_.ints[24]];
 			}

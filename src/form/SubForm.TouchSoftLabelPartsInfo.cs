@@ -77,7 +77,7 @@ namespace form
 					left = 32;
 				}
 			}
-			else if (this.type_ == 64)
+			else if (this.type_ == SubForm.TYPE_SETUP)
 			{
 				if (this.page_ == 4)
 				{
@@ -91,7 +91,7 @@ namespace form
 					right = 0;
 				}
 			}
-			else if (this.type_ == 30)
+			else if (this.type_ == SubForm.TYPE_CREATE_CAR)
 			{
 				if (this.mode_ == 0)
 				{
@@ -343,7 +343,7 @@ namespace form
 				this.scrollValue_ = value;
 				return;
 			case 786432:
-				if (this.type_ == 20 || this.type_ == SubForm.TYPE_RACE_READY_RETRY || this.type_ == 111)
+				if (this.type_ == SubForm.TYPE_RACE_READY || this.type_ == SubForm.TYPE_RACE_READY_RETRY || this.type_ == 111)
 				{
 					this.list1_[0] = ((value & 65280) >> 8);
 					this.list1_[1] = (value & 255);
@@ -362,7 +362,7 @@ namespace form
 				return;
 			case 1114112:
 				this.list3_[this.page_] = value;
-				if (this.type_ == 34)
+				if (this.type_ == SubForm.TYPE_TUNE_PARTS_LIST)
 				{
 					this.list3_[this.page_] = this.ScrollControl(this.qlist1_[this.page_].Length, 6, this.list3_[this.page_]);
 				}
@@ -451,7 +451,7 @@ namespace form
 				{
 					return false;
 				}
-				if (this.IsMenu() && this.type_ != 5)
+				if (this.IsMenu() && this.type_ != SubForm.TYPE_RACE_MENU)
 				{
 					if (!this.apdat_.frmGame_.OnTouchFactoryInfo(e))
 					{

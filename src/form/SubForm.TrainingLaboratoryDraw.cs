@@ -92,7 +92,7 @@ namespace form
 
             num3 = d[9] + 10 + 24;
             bool flag = false;
-            if (mode_ != 0 && type_ == 40 && apdat_.trainingData_[list1_[select_]].animation_ == 4)
+            if (mode_ != 0 && type_ == TYPE_TRAINING && apdat_.trainingData_[list1_[select_]].animation_ == 4)
             {
                 flag = true;
             }
@@ -101,7 +101,7 @@ namespace form
             if (mode_ == 1)
             {
                 data.TrainingData trainingData2 = null;
-                if (type_ == 40)
+                if (type_ == TYPE_TRAINING)
                 {
                     trainingData2 = apdat_.trainingData_[list1_[select_]];
                 }
@@ -146,12 +146,12 @@ namespace form
             if (mode_ == 2)
             {
                 data.TrainingData trainingData3 = null;
-                if (type_ == 40)
+                if (type_ == TYPE_TRAINING)
                 {
                     trainingData3 = apdat_.trainingData_[list1_[select_]];
                 }
                 int num17 = 0;
-                if (trainingBigBonus_ || type_ == 41)
+                if (trainingBigBonus_ || type_ == TYPE_LEVELUP)
                 {
                     num17 = 1;
                 }
@@ -190,7 +190,7 @@ namespace form
                             break;
                     }
                     num13 = 0;
-                    if (trainingBigBonus_ || type_ == 41)
+                    if (trainingBigBonus_ || type_ == TYPE_LEVELUP)
                     {
                         seb = 3;
                         switch (num21)
@@ -235,7 +235,7 @@ namespace form
             int num22 = num3;
             int num23 = num2 + 64 + 5;
             int num24 = 0;
-            if (mode_ != 0 && type_ == 40 && apdat_.trainingData_[list1_[select_]].animation_ == 12)
+            if (mode_ != 0 && type_ == TYPE_TRAINING && apdat_.trainingData_[list1_[select_]].animation_ == 12)
             {
                 num24 = 1;
             }
@@ -258,14 +258,14 @@ namespace form
                 apdat_.DrawChara(g, d[9] + 43, num23 - 5, num25, bodyFrame, trainingCheer_, 0, -1);
                 num22 -= 7;
             }
-            if (type_ == 40 && mode_ != 0)
+            if (type_ == TYPE_TRAINING && mode_ != 0)
             {
                 data.TrainingData trainingData5 = apdat_.trainingData_[list1_[select_]];
                 int[] offset = trainingData5.GetOffset();
                 num22 += offset[0];
                 num23 += offset[1] - offset[2];
             }
-            if (type_ == 40)
+            if (type_ == TYPE_TRAINING)
             {
                 int num26 = num2 + 64 + 5 - 37;
                 int num27 = chara_.energy_;
@@ -316,7 +316,7 @@ namespace form
             else
             {
                 data.TrainingData trainingData7 = null;
-                if (type_ == 40 && mode_ != 0)
+                if (type_ == TYPE_TRAINING && mode_ != 0)
                 {
                     trainingData7 = apdat_.trainingData_[list1_[select_]];
                 }
@@ -426,7 +426,7 @@ namespace form
             {
                 int num32 = num3 + (d[7] - 10 - num3) / 2;
                 string text = string.Empty;
-                if (type_ == 40)
+                if (type_ == TYPE_TRAINING)
                 {
                     text = MyFormBase.LT("<0>中", apdat_.trainingData_[list1_[select_]].name_);
                 }
@@ -445,12 +445,12 @@ namespace form
             else if (mode_ == 2)
             {
                 int num33 = num3 + (d[7] - 10 - num3) / 2;
-                if (type_ == 40)
+                if (type_ == TYPE_TRAINING)
                 {
                     g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(60, 100, 200));
                     g.DrawString(MyFormBase.LT("<0>中", apdat_.trainingData_[list1_[select_]].name_), (float)num33, (float)(num2 + 20), 2);
                 }
-                else if (type_ == 41)
+                else if (type_ == TYPE_LEVELUP)
                 {
                     if (frame_ < 40)
                     {
@@ -474,7 +474,7 @@ namespace form
                 }
                 surface.GameView.AddTouch(4);
             }
-            if (type_ == 40 && (mode_ == 2 || (mode_ == 1 && frame_ >= 43)))
+            if (type_ == TYPE_TRAINING && (mode_ == 2 || (mode_ == 1 && frame_ >= 43)))
             {
                 data.TrainingData trainingData9 = apdat_.trainingData_[list1_[select_]];
                 int num35 = num2 + 50;
@@ -536,7 +536,7 @@ namespace form
                 {
                     g.PopFont();
                 }
-                if (mode_ == 0 && type_ == 40)
+                if (mode_ == 0 && type_ == TYPE_TRAINING)
                 {
                     g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
                     apdat_.DrawNumImage(g, 60, (long)chara_.GetStatus(num39), (float)(evenlyDivisionArea[1] - 10 + num42), (float)(num40 + 2), 0, 4);

@@ -55,7 +55,7 @@ namespace form
             {
                 return TYPE_TEAMINFO_Update();
             }
-            else if (type_ == 17)
+            else if (type_ == TYPE_SAVE_MENU)
             {
                 return TYPE_SAVE_MENU_Update();
             }
@@ -915,7 +915,7 @@ namespace form
                 int num7 = num4 + 5 + ui * i;
                 int x = num6;
                 int num8 = num7 + 5;
-                if (type_ == 2)
+                if (type_ == TYPE_MAIN_MENU)
                 {
                     int ch2 = 0;
                     int num9 = array2[0];
@@ -966,7 +966,7 @@ namespace form
                 }
                 else
                 {
-                    if (type_ == 17)
+                    if (type_ == TYPE_SAVE_MENU)
                     {
                         x = num6 - 4;
                     }
@@ -995,7 +995,7 @@ namespace form
                 string text = MENU_STR[array2[0]];
                 Font font = g.GetFont(null);
                 int size = font.GetSize();
-                if (type_ == 2)
+                if (type_ == TYPE_MAIN_MENU)
                 {
                     g.DrawString(MENU_STR[array2[0]], (float)x, (float)num8, 2);
                 }
@@ -1053,7 +1053,7 @@ namespace form
                 select_ = (select_ + 1) % menus_.Length;
             }
             bool flag = false;
-            if (type_ == 2)
+            if (type_ == TYPE_MAIN_MENU)
             {
                 flag = true;
             }
@@ -1063,7 +1063,7 @@ namespace form
                 if (formIndex > 0)
                 {
                     kairo.unity.form.FormBase form = formMan_.GetForm(formIndex - 1);
-                    if (form.GetId() == 5 && ((SubForm)form).type_ == 2)
+                    if (form.GetId() == 5 && ((SubForm)form).type_ == TYPE_MAIN_MENU)
                     {
                         flag = true;
                     }
