@@ -35,56 +35,56 @@ namespace form
 			// Slot 0 falls by slot 2 (a copy of slot 4) each frame and slot 10 falls by slot 11.
 			// Slot 3 counts frames since the form started and later drives scroll speed and random
 			// tween gating.
-			carSetup_[2] = carSetup_[4];
-			carSetup_[0] = carSetup_[0] - carSetup_[2];
-			carSetup_[10] = carSetup_[10] - carSetup_[11];
-			carSetup_[3]++;
+			carSetup_[CARSETUP_SPEED] = carSetup_[CARSETUP_SPEED_MAX];
+			carSetup_[CARSETUP_POS] = carSetup_[CARSETUP_POS] - carSetup_[CARSETUP_SPEED];
+			carSetup_[CARSETUP_CAMERA] = carSetup_[CARSETUP_CAMERA] - carSetup_[CARSETUP_CAMERA_SPEED];
+			carSetup_[CARSETUP_FRAME]++;
 
 			// On the result page after frame 20, slot 11 decays by 10% a frame (50 becomes 45).
 			// Otherwise, once slot 0 has fallen more than 40 below slot 10, slot 11 closes half
 			// its gap to slot 2 (for example 3 toward 10 grows by 7/2=3).
 			if (page_ == 4 && frame_ >= 20)
 			{
-				carSetup_[11] = carSetup_[11] * 90 / 100;
+				carSetup_[CARSETUP_CAMERA_SPEED] = carSetup_[CARSETUP_CAMERA_SPEED] * 90 / 100;
 			}
-			else if (carSetup_[0] - carSetup_[10] < -40 && carSetup_[11] < carSetup_[2])
+			else if (carSetup_[CARSETUP_POS] - carSetup_[CARSETUP_CAMERA] < -40 && carSetup_[CARSETUP_CAMERA_SPEED] < carSetup_[CARSETUP_SPEED])
 			{
-				carSetup_[11] += AppData.ClampMin((carSetup_[2] - carSetup_[11]) / 2, 1);
+				carSetup_[CARSETUP_CAMERA_SPEED] += AppData.ClampMin((carSetup_[CARSETUP_SPEED] - carSetup_[CARSETUP_CAMERA_SPEED]) / 2, 1);
 			}
 
 			// A nonzero slot 5 is a running tween of slot 1 from slot 6 to slot 7 over slot 8
 			// frames. It eases to midpoint b for the first half and to slot 7 for the rest. For
 			// example, from 0 to 20 over 15 frames gives a=7 and b=10.
-			if (carSetup_[5] > 0)
+			if (carSetup_[CARSETUP_LINE_MOVE] > 0)
 			{
-				int a = carSetup_[8] / 2;
-				int b = carSetup_[6] + (carSetup_[7] - carSetup_[6]) / 2;
-				if (carSetup_[5] < a)
+				int a = carSetup_[CARSETUP_LINE_LEN] / 2;
+				int b = carSetup_[CARSETUP_LINE_BEGIN] + (carSetup_[CARSETUP_LINE_TO] - carSetup_[CARSETUP_LINE_BEGIN]) / 2;
+				if (carSetup_[CARSETUP_LINE_MOVE] < a)
 				{
-					carSetup_[1] = (int)Graph.Easing(carSetup_[6], b, a, carSetup_[5], -80);
+					carSetup_[CARSETUP_LINE] = (int)Graph.Easing(carSetup_[CARSETUP_LINE_BEGIN], b, a, carSetup_[CARSETUP_LINE_MOVE], -80);
 				}
-				else if (carSetup_[5] >= a)
+				else if (carSetup_[CARSETUP_LINE_MOVE] >= a)
 				{
-					carSetup_[1] = (int)Graph.Easing(b, carSetup_[7], carSetup_[8] - a, carSetup_[5] - a, 80);
+					carSetup_[CARSETUP_LINE] = (int)Graph.Easing(b, carSetup_[CARSETUP_LINE_TO], carSetup_[CARSETUP_LINE_LEN] - a, carSetup_[CARSETUP_LINE_MOVE] - a, 80);
 				}
-				carSetup_[5]++;
+				carSetup_[CARSETUP_LINE_MOVE]++;
 				// Passing slot 8 returns slot 5 to 0, so the idle branch below can start the next
 				// tween.
-				if (carSetup_[5] > carSetup_[8])
+				if (carSetup_[CARSETUP_LINE_MOVE] > carSetup_[CARSETUP_LINE_LEN])
 				{
-					carSetup_[5] = 0;
+					carSetup_[CARSETUP_LINE_MOVE] = 0;
 				}
 			}
-			else if (carSetup_[3] > 10 && Util.Random(20) == 0)
+			else if (carSetup_[CARSETUP_FRAME] > 10 && Util.Random(20) == 0)
 			{
 				for (;;)
 				{
 					int c = Util.Random(50) - 25;
-					if (System.Math.Abs(c - carSetup_[1]) < 10) continue;
-					carSetup_[6] = carSetup_[1];
-					carSetup_[7] = c;
-					carSetup_[5] = 1;
-					carSetup_[8] = 5 + System.Math.Abs(carSetup_[7] - carSetup_[6]) / 2;
+					if (System.Math.Abs(c - carSetup_[CARSETUP_LINE]) < 10) continue;
+					carSetup_[CARSETUP_LINE_BEGIN] = carSetup_[CARSETUP_LINE];
+					carSetup_[CARSETUP_LINE_TO] = c;
+					carSetup_[CARSETUP_LINE_MOVE] = 1;
+					carSetup_[CARSETUP_LINE_LEN] = 5 + System.Math.Abs(carSetup_[CARSETUP_LINE_TO] - carSetup_[CARSETUP_LINE_BEGIN]) / 2;
 					break;
 				}
 			}
@@ -160,7 +160,7 @@ namespace form
 
 						// Each retrigger raises slot 4 by 5 before the result page scales it by
 						// mode.
-						carSetup_[4] += 5;
+						carSetup_[CARSETUP_SPEED_MAX] += 5;
 
 						data.EntryData entryData = apdat_.entryData_[apdat_.save_.ints[24]];
 						data.Character chara_ = human_.driver_;
@@ -222,7 +222,7 @@ namespace form
 				// accumulator gains that much each frame, and every time it reaches 100 the strip
 				// shifts one slot left and the last slot is emptied to -1. At full speed that is
 				// one shift every two frames.
-				int a = (int)Graph.Easing(0, 50, 20, carSetup_[3], 0);
+				int a = (int)Graph.Easing(0, 50, 20, carSetup_[CARSETUP_FRAME], 0);
 				if (qlist3_[i][1] < 3)
 				{
 					qlist3_[i][0] += a;
@@ -298,7 +298,7 @@ namespace form
 			if (page_ == 4 && frame_ == 20)
 			{
 				driver.useAuraType_ = -1;
-				carSetup_[9] = carSetup_[1];
+				carSetup_[CARSETUP_DECIDE_LINE] = carSetup_[CARSETUP_LINE];
 				int ratio = 200;
 				if (mode_ == 0)
 				{
@@ -316,7 +316,7 @@ namespace form
 				{
 					ratio = 200;
 				}
-				carSetup_[4] = carSetup_[4] * ratio / 100;
+				carSetup_[CARSETUP_SPEED_MAX] = carSetup_[CARSETUP_SPEED_MAX] * ratio / 100;
 			}
 			if (page_ == 4 && frame_ > 20 && canvas_.CheckKeyPulse(KEY_SELECT))
 			{

@@ -154,17 +154,17 @@ namespace form
             int baseY = bw[8] - TYPE_EVOLUTION_WINDOW;
             int gamenX = baseY + 12;
 
-            int offsetY = gamenX + 30 + 15 + carSetup_[1];
+            int offsetY = gamenX + 30 + 15 + carSetup_[CARSETUP_LINE];
             int wayX;
 
-            wayX = bw[7] + carSetup_[0] - carSetup_[10];
+            wayX = bw[7] + carSetup_[CARSETUP_POS] - carSetup_[CARSETUP_CAMERA];
 
             int auraId = 0;
             if (driver.useAuraType_ != 2) {
                 auraId = 0x10;
             }
 
-            int zoom = carSetup_[10];
+            int zoom = carSetup_[CARSETUP_CAMERA];
             apdat_.mapRace_.DrawViewFactorBegin(g, bw[9], bw[6], bw[7], bw[8], zoom, 5, int.MinValue);
 
             human_.rapid_ = 0.0f;
@@ -242,7 +242,7 @@ namespace form
 
             if (entry_.type_ != 4) {
                 if ((page_ == 4) && (frame_ > 20)) {
-                    int setY = gamenX + 30 + 15 + carSetup_[9];
+                    int setY = gamenX + 30 + 15 + carSetup_[CARSETUP_DECIDE_LINE];
                     g.SetColor(Graphics.GetColorOfRGB(255, 255, 255));
                     g.DrawStringBold(apdat_.GetTimeString(result_), 120, setY - 23, Graphics.GetColorOfRGB(0, 0, 255), 2);
                 }

@@ -708,18 +708,18 @@ namespace form
 		{
 			data.Character driver_ = this.human_.driver_;
 			game.Car car_ = this.human_.car_;
-			this.carSetup_ = new int[14];
-			this.carSetup_[4] = (int)this.human_.GetMaxRapid();
-			this.carSetup_[2] = this.carSetup_[4];
-			this.carSetup_[11] = 0;
-			this.carSetup_[0] = 30;
+			this.carSetup_ = new int[CARSETUP_END];
+			this.carSetup_[CARSETUP_SPEED_MAX] = (int)this.human_.GetMaxRapid();
+			this.carSetup_[CARSETUP_SPEED] = this.carSetup_[CARSETUP_SPEED_MAX];
+			this.carSetup_[CARSETUP_CAMERA_SPEED] = 0;
+			this.carSetup_[CARSETUP_POS] = 30;
 			EntryData entryData = this.apdat_.entryData_[this.apdat_.save_.ints[24]];
 			data.CircuitData circuit = entryData.GetCircuit(-1);
 			game.map.Map mapRace_ = this.apdat_.mapRace_;
-			this.carSetup_[12] = (this.carSetup_[13] = this.apdat_.GetSetupBonus(car_, driver_, mapRace_.weather_, mapRace_.temperature_, mapRace_.timezone_));
+			this.carSetup_[CARSETUP_BONUS] = (this.carSetup_[CARSETUP_ESTIMATE] = this.apdat_.GetSetupBonus(car_, driver_, mapRace_.weather_, mapRace_.temperature_, mapRace_.timezone_));
 			if (entryData.type_ != 2)
 			{
-				this.carSetup_[12] = this.carSetup_[12] * Graph.Easing(TYPE_COMPOSE_EXECUTE, TYPE_PARTS_INFO, 5, driver_.circuitLearning_[circuit.id_], 0) / 100;
+				this.carSetup_[CARSETUP_BONUS] = this.carSetup_[CARSETUP_BONUS] * Graph.Easing(TYPE_COMPOSE_EXECUTE, TYPE_PARTS_INFO, 5, driver_.circuitLearning_[circuit.id_], 0) / 100;
 			}
 			int temperature = this.entry_.GetTemperature(-1);
 			int temperaturesLevel = EntryData.GetTemperaturesLevel(temperature);
@@ -810,11 +810,11 @@ namespace form
 			for (int i = 0; i < this.ary4_.Size(); i++)
 			{
 				object[] array = (object[])this.ary4_.ElementAt(i);
-				this.carSetup_[12] += (int)array[2];
-				this.carSetup_[13] += (int)array[2];
+				this.carSetup_[CARSETUP_BONUS] += (int)array[2];
+				this.carSetup_[CARSETUP_ESTIMATE] += (int)array[2];
 				this.value4_ += (int)array[2];
 			}
-			this.carSetup_[12] = AppData.ClampMin(this.carSetup_[12], 1);
+			this.carSetup_[CARSETUP_BONUS] = AppData.ClampMin(this.carSetup_[CARSETUP_BONUS], 1);
 			this.value4_ = AppData.ClampMin(this.value4_, 1);
 			this.arg2_ = TYPE_TRAINING;
 			this.page_ = 0;
@@ -828,7 +828,7 @@ namespace form
 				1,
 				2
 			};
-			this.qlist1_ = this.apdat_.GetSetupStatusRange(car_, driver_, this.carSetup_[12], this.apdat_.GetSimulatorPower(this.entry_, this.apdat_.GetSimulatorPowers()));
+			this.qlist1_ = this.apdat_.GetSetupStatusRange(car_, driver_, this.carSetup_[CARSETUP_BONUS], this.apdat_.GetSimulatorPower(this.entry_, this.apdat_.GetSimulatorPowers()));
 			this.list1_ = new int[3];
 			this.list5_ = new int[3];
 			this.DecideSetupSpeck();
