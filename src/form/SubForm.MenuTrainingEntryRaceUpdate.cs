@@ -632,7 +632,7 @@ namespace form {
 							frame_ = 5;
 							value1_ = -1;
 						} else {
-							ThreadStart(2);
+							ThreadStart(THMODE_MATCHRACE_SEARCH);
 						}
 					} else {
 						dialog_ = new SubForm(111);

@@ -328,7 +328,7 @@ namespace form
             thExp_ = null;
             thArgument_ = arg;
             thMode_ = thMode;
-            thState_ = 1;
+            thState_ = THSTATE_RUN;
             thInterrupt_ = false;
             th_ = new java.lang.JThread(this);
             th_.Start();

@@ -287,27 +287,27 @@ public partial class SubForm
 	/// </summary>
 	public int[] DrawSelect(Graphics g, string str, int x, int y, bool active, bool cursor)
 	{
-		return DrawSelect(g, str, x, y, 0, active, 1, (thState_ == 0) && cursor);
+		return DrawSelect(g, str, x, y, 0, active, 1, (thState_ == THSTATE_NONE) && cursor);
 	}
 	
 	public int[] DrawSelect(Graphics g, string str, int x, int y, int anchor, bool active, bool cursor)
 	{
-		return DrawSelect(g, str, x, y, anchor, active, 1, (thState_ == 0) && cursor);
+		return DrawSelect(g, str, x, y, anchor, active, 1, (thState_ == THSTATE_NONE) && cursor);
 	}
 	
 	public int[] DrawSelect(Graphics g, string str, int x, int y, int anchor, bool active, int margin, bool cursor)
 	{
-		return apdat_.DrawSelect(g, str, x, y, anchor, active, margin, (thState_ == 0) && cursor, this, loopCounter_);
+		return apdat_.DrawSelect(g, str, x, y, anchor, active, margin, (thState_ == THSTATE_NONE) && cursor, this, loopCounter_);
 	}
 	
 	public int[] DrawSelect(Graphics g, string str, int x, int y, int anchor, bool active, int margin, bool cursor, int color)
 	{
-		return apdat_.DrawSelect(g, str, x, y, anchor, active, margin, (thState_ == 0) && cursor, this, loopCounter_, color);
+		return apdat_.DrawSelect(g, str, x, y, anchor, active, margin, (thState_ == THSTATE_NONE) && cursor, this, loopCounter_, color);
 	}
 	
 	public int[] DrawSelect(Graphics g, string str, int x, int y, int w, int anchor, bool active, bool cursor)
 	{
-		return apdat_.DrawSelect(g, str, x, y, w, anchor, active, (thState_ == 0) && cursor, this, loopCounter_);
+		return apdat_.DrawSelect(g, str, x, y, w, anchor, active, (thState_ == THSTATE_NONE) && cursor, this, loopCounter_);
 	}
 	
 	/// <summary>

@@ -480,7 +480,7 @@ namespace form
                     if (this.select_ == num8)
                     {
                         this.owner_.head_ = SubForm.OWNER_HEADS[this.owner_.gender_][this.list2_[this.owner_.gender_]];
-                        this.ThreadStart(0, null);
+                        this.ThreadStart(THMODE_TEAM_REGIST, null);
                         return true;
                     }
                     if (this.select_ == num5)

@@ -31,7 +31,7 @@ namespace form
 			KairoBase.ExecuteAsyncConnects();
 			// 新規登録
 			//
-			if (thMode_==0)
+			if (thMode_==THMODE_TEAM_REGIST)
 			{
 				KairoService service = KairoService.GetInstance();
 				ServerData server = ServerData.GetInstance();
@@ -75,7 +75,7 @@ namespace form
 			}
 			// プレゼントコード
 			//
-			else if (thMode_==1)
+			else if (thMode_==THMODE_COMPENSATION)
 			{
 				KairoService service = KairoService.GetInstance();
 				compensation_ = service.ConnectGift(password_);
@@ -106,7 +106,7 @@ namespace form
 			}
 			// 対戦相手の検索
 			//
-			else if (thMode_==2)
+			else if (thMode_==THMODE_MATCHRACE_SEARCH)
 			{
 				KairoService service = KairoService.GetInstance();
 				List<OnlineTeam> teams = new List<OnlineTeam>();
@@ -406,7 +406,7 @@ namespace form
 			}
 			// ランキングの取得
 			//
-			else if (thMode_==3)
+			else if (thMode_==THMODE_MATCHRACE_RANKING)
 			{
 				KairoService service = KairoService.GetInstance();
 				string columns = "friendid, number, v0, t_user.name, s_info";
@@ -434,7 +434,7 @@ namespace form
 			}
 			// 対戦開始
 			//
-			else if (thMode_==4)
+			else if (thMode_==THMODE_MATCHRACE_START)
 			{
 				KairoService service = KairoService.GetInstance();
 				ServerData server = ServerData.GetInstance();
@@ -553,7 +553,7 @@ namespace form
 			}
 			// 対戦結果の送信
 			//
-			else if (thMode_==5)
+			else if (thMode_==THMODE_MATCHRACE_RESULT)
 			{
 				apdat_.UpdateMatchLog();
 				for (int retry = 0; retry<3; retry++)
@@ -572,7 +572,7 @@ namespace form
 			}
 			// サーバーデータの送信
 			//
-			else if (thMode_==6)
+			else if (thMode_==THMODE_SERVER_UPDATE)
 			{
 				ServerData server = ServerData.GetInstance();
 				if (server.IsSendRequired())
@@ -580,13 +580,13 @@ namespace form
 					server.Send();
 				}
 			}
-			thState_ = 2;
+			thState_ = THSTATE_OK;
 		}
 		catch (Exception e)
 		{
 			if (Config.PRINT) {Log.Info(e);}
 			thExp_ = e;
-			thState_ = 3;
+			thState_ = THSTATE_NG;
 		}
 		finally
 		{

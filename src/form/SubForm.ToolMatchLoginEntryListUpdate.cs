@@ -571,7 +571,7 @@ namespace form
 
 				if(requestMatchRanking_)
 				{
-					ThreadStart(3, null);
+					ThreadStart(THMODE_MATCHRACE_RANKING, null);
 					requestMatchRanking_ = false;
 				}
 				else if(matchRanking_[0].Length>0)

@@ -408,13 +408,13 @@ namespace form
                     g.SetColor(150, 150, 150);
                 }
                 g.DrawString(label, (float)(tabX + tabW / 2), (float)(tabY + tabH / 2 + 1), 34);
-                if (this.thState_ == 0 && !this.view_.CheckTouch(11) && !this.view_.CheckTouch(13))
+                if (this.thState_ == THSTATE_NONE && !this.view_.CheckTouch(11) && !this.view_.CheckTouch(13))
                 {
                     GameView.AddTouch(g, 44, tabX, tabY, tabW, tabH, 1835008 | i, TouchOption.Create(4));
                 }
             }
             int arrowX = win[9] + this.page_ * tabStep;
-            if (this.apdat_.IsTopForm(this) && this.thState_ == 0)
+            if (this.apdat_.IsTopForm(this) && this.thState_ == THSTATE_NONE)
             {
                 this.apdat_.resCom_.seb[17].DrawFrame(g, (float)(arrowX + 4 - this.draw_ % 20 / 5 + 3), (float)(y + 7), this.apdat_.resCom_.img, 0, -1);
                 this.apdat_.resCom_.seb[17].DrawFrame(g, (float)(arrowX + tabWidth - 4 + this.draw_ % 20 / 5 - 3), (float)(y + 7), this.apdat_.resCom_.img, 1, -1);
@@ -626,7 +626,7 @@ namespace form
                     g.SetColor(0, 0, 0);
                     g.DrawString2(MyFormBase.LT("<0>位", (long)myRank), 120.0f, (float)y, 2);
                 }
-                if (this.thState_ == 1)
+                if (this.thState_ == THSTATE_RUN)
                 {
                     this.apdat_.DrawConnecting(g, win[9] + win[10] / 2, win[6] + win[11] / 2);
                 }
