@@ -399,15 +399,15 @@ namespace form
 				{
 					object[] result = (object[])ary1_.ElementAt(i);
 					DataPack pack = (DataPack)result[1];
-					if(pack.type_ == 4)
+					if(pack.type_ == DataPack.TYPE_ITEM)
 					{
 						store.Add(pack.Get<ItemData>(), pack.opt_[0]);
 					}
-					else if(pack.type_ == 1)
+					else if(pack.type_ == DataPack.TYPE_PARTS)
 					{
 						store.Add(pack.Get<game.Parts>(), true);
 					}
-					else if(pack.type_ == 9)
+					else if(pack.type_ == DataPack.TYPE_KIT)
 					{
 						store.Add(pack.Get<game.CarKit>());
 					}
@@ -604,14 +604,14 @@ namespace form
 							{
 								DataPack bonusPack = apdat_.UnpackElements(sales[0]);
 								string name = null;
-								if(bonusPack.type_ == 3)
+								if(bonusPack.type_ == DataPack.TYPE_CAR)
 								{
 									name = bonusPack.Get<CarData>().name_;
-								}else if(bonusPack.type_ == 1)
+								}else if(bonusPack.type_ == DataPack.TYPE_PARTS)
 								{
 									name = bonusPack.Get<Parts>().GetName();
 								}
-								else if(bonusPack.type_ == 4)
+								else if(bonusPack.type_ == DataPack.TYPE_ITEM)
 								{
 									ItemData itemDataTmp = bonusPack.Get<ItemData>();
 									if(itemDataTmp.state_ == 2)
@@ -969,7 +969,7 @@ namespace form
 					for(int i = 0; i < ary1_.Size(); i++)
 					{
 						DataPack dataPack = (DataPack)ary1_.ElementAt(i);
-						if(dataPack.type_ == 4)
+						if(dataPack.type_ == DataPack.TYPE_ITEM)
 						{
 							dataPack.Get<ItemData>().AddStock(dataPack.opt_[0]);
 						}
@@ -1130,7 +1130,7 @@ namespace form
 			
 			if(frame_ == TYPE_ENTRY_MENU)
 			{
-				if(data_.type_ == 3)
+				if(data_.type_ == DataPack.TYPE_CAR)
 				{
 					Car car = data_.Get<Car>();
 					car.SetGrade(car.grade_+1);
@@ -1138,14 +1138,14 @@ namespace form
 					car.name_ = Car.GetEvolutionName(car.GetData(), car.name_, car.grade_);
 					car.GetData().UpdateAcquireDate(car.grade_);
 				}
-				if(data_.type_ == 1)
+				if(data_.type_ == DataPack.TYPE_PARTS)
 				{
 					Parts parts = data_.Get<Parts>();
 					parts.SetGrade(parts.grade_+1);
 					parts.level_ = main.AppData.ClampMin(parts.level_ * 90 / 100, 1);
 					parts.GetData().UpdateAcquireDate(parts.grade_);
 				}
-				if(data_.type_ == 9)
+				if(data_.type_ == DataPack.TYPE_KIT)
 				{
 					CarKit carKit = data_.Get<CarKit>();
 					carKit.grade_++;

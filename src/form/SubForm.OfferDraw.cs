@@ -588,7 +588,7 @@ private void TYPE_OFFER_Draw(Graphics g){
 			
 			int drawDir = 3;//←
 			
-			bool dif = group.mecWork_==2 || group.mecWork_==4 || (group.mecWork_==7 && !(group.mecData_.type_==3));
+			bool dif = group.mecWork_==2 || group.mecWork_==4 || (group.mecWork_==7 && !(group.mecData_.type_==DataPack.TYPE_CAR));
 			
 			if(dif){
 				int px = wx1-8 + main.AppData.DIRECT4[drawDir][0]*11;
@@ -605,12 +605,12 @@ private void TYPE_OFFER_Draw(Graphics g){
 				}
 				if(group.mecWork_==7){
 					DataPack allocation = group.mecData_;
-					if(allocation.type_ == 1){
+					if(allocation.type_ == DataPack.TYPE_PARTS){
 						PartsTypeData pt = allocation.Get<Parts>().GetPartsType();
 						apdat_.resCom_.DrawSeb(g,px,py+pt.offset_+2,8,allocation.Get<Parts>().GetData().GetTypeIcon());
 						
 					}
-					if(allocation.type_ == 9)
+					if(allocation.type_ == DataPack.TYPE_KIT)
 						apdat_.resCom_.DrawSeb(g,px+1,py+3,8,64);
 				}
 			}

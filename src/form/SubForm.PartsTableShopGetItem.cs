@@ -170,7 +170,7 @@ public partial class SubForm
 			for (int j = 0; j < items.Size(); j++) {
 				select_ = (select_ + direction + items.Size()) % items.Size();
 				DataPack dataPack = (DataPack)items.ElementAt(select_);
-				if (dataPack.type_ == 1) {
+				if (dataPack.type_ == DataPack.TYPE_PARTS) {
 					break;
 				}
 			}
@@ -194,7 +194,7 @@ public partial class SubForm
 		object[] page = (object[])ary1_.ElementAt(page_);
 		Vector items = (Vector)page[1];
 		ScrollUpdate(items.Size(), 5);
-		if (scrollValue_ == 1 && select_ == 1 && ((DataPack)items.FirstElement()).type_ == 3) {
+		if (scrollValue_ == 1 && select_ == 1 && ((DataPack)items.FirstElement()).type_ == DataPack.TYPE_CAR) {
 			scrollValue_ = 0;
 		}
 	}
@@ -331,13 +331,13 @@ public partial class SubForm
 			kitLists[k] = new List<DataPack>();
 		}
 		foreach (DataPack pack in dataList) {
-			if (pack.type_ == 4) {
+			if (pack.type_ == DataPack.TYPE_ITEM) {
 				data.ItemData itemData = pack.Get<data.ItemData>();
 				itemLists[itemData.category_].Add(pack);
-			} else if (pack.type_ == 1) {
+			} else if (pack.type_ == DataPack.TYPE_PARTS) {
 				Parts parts = pack.Get<Parts>();
 				partsLists[parts.GetData().type_].Add(pack);
-			} else if (pack.type_ == 9) {
+			} else if (pack.type_ == DataPack.TYPE_KIT) {
 				kitLists[0].Add(pack);
 			}
 		}
@@ -459,14 +459,14 @@ public partial class SubForm
 		// gets the name and the YEN price separated by a tab.
 		if (type_ == TYPE_PAWN_SHOP) {
 			long price = 0L;
-			if (dataPack.type_ == 4) {
+			if (dataPack.type_ == DataPack.TYPE_ITEM) {
 				price = dataPack.Get<data.ItemData>().GetPurchasePrice();
-			}else if (dataPack.type_ == 1) {
+			}else if (dataPack.type_ == DataPack.TYPE_PARTS) {
 				if (dataPack.Get<game.Parts>().lock_) {
 					return;
 				}
 				price = dataPack.Get<game.Parts>().GetPurchasePrice();
-			}else if (dataPack.type_ == 9) {
+			}else if (dataPack.type_ == DataPack.TYPE_KIT) {
 				if (dataPack.Get<game.CarKit>().lock_) {
 					return;
 				}
@@ -504,7 +504,7 @@ public partial class SubForm
 		long price = 0L;
 		point = 0;
 		medal = 0;
-		if (goods.type_ == 4) {
+		if (goods.type_ == DataPack.TYPE_ITEM) {
 			data.ItemData itemData = goods.Get<data.ItemData>();
 			if (type_ == TYPE_PAWN_SHOP) {
 				price = itemData.GetPurchasePrice();
@@ -513,7 +513,7 @@ public partial class SubForm
 				point = itemData.GetPoint();
 				medal = itemData.GetMedal();
 			}
-		}else if (goods.type_ == 9) {
+		}else if (goods.type_ == DataPack.TYPE_KIT) {
 			CarKit carKit = goods.Get<CarKit>();
 			if (type_ == TYPE_PAWN_SHOP) {
 				price = carKit.GetPurchasePrice();
@@ -522,7 +522,7 @@ public partial class SubForm
 				point = carKit.GetPoint();
 				medal = carKit.GetMedal();
 			}
-		}else if (goods.type_ == 1 || goods.type_ == 0) {
+		}else if (goods.type_ == DataPack.TYPE_PARTS || goods.type_ == DataPack.TYPE_PARTSDATA) {
 			Parts parts = goods.Get<Parts>();
 			if (type_ == TYPE_PAWN_SHOP) {
 				price = parts.GetPurchasePrice();

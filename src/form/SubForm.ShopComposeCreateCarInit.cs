@@ -47,7 +47,7 @@ namespace form
 					DataPack d = unstored[i];
 					// Only types 4, 1 and 9 are listed. Every listed entry adds exactly one key,
 					// so sorts stays index-aligned with dataList_.
-					if (d.type_ == 4)
+					if (d.type_ == DataPack.TYPE_ITEM)
 					{
 						ItemData dd = d.Get<ItemData>();
 						if (pawnItems[dd.id_] != null)
@@ -65,7 +65,7 @@ namespace form
 						if (dd.new_) sort -= 100000;
 						sorts.Add(sort);
 					}
-					if (d.type_ == 1)
+					if (d.type_ == DataPack.TYPE_PARTS)
 					{
 						PartsData gameData = ((Parts)d.Get<Parts>()).GetData();
 						dataList_.Add(new DataPack((Parts)d.Get<Parts>()));
@@ -73,7 +73,7 @@ namespace form
 						if (gameData.new_) sort -= 100000;
 						sorts.Add(sort);
 					}
-					if (d.type_ == 9)
+					if (d.type_ == DataPack.TYPE_KIT)
 					{
 						CarData gameData = ((CarKit)d.Get<CarKit>()).GetData();
 						dataList_.Add(new DataPack((CarKit)d.Get<CarKit>()));
@@ -117,7 +117,7 @@ namespace form
 			{
 				foreach (DataPack p in dataList_)
 				{
-					if (p != null && p.type_ == 4 && ((ItemData)p.Get<ItemData>()).category_ == (int)ItemData.CATEGORY.SALE_PARTS)
+					if (p != null && p.type_ == DataPack.TYPE_ITEM && ((ItemData)p.Get<ItemData>()).category_ == (int)ItemData.CATEGORY.SALE_PARTS)
 					{
 						sub.Add(p);
 					}
@@ -130,7 +130,7 @@ namespace form
 			{
 				foreach (DataPack p in dataList_)
 				{
-					if (p != null && p.type_ == 4)
+					if (p != null && p.type_ == DataPack.TYPE_ITEM)
 					{
 						ItemData g = ((ItemData)p.Get<ItemData>());
 						
@@ -371,7 +371,7 @@ namespace form
 					PartsData gdata = null;
 					DataPack d = null;
 					d = store_.stock_[ary1];
-					if (d.type_ != 1)
+					if (d.type_ != DataPack.TYPE_PARTS)
 					{
 						continue;
 					}
@@ -892,7 +892,7 @@ namespace form
 				for (int i = 0; i < sort.Length; i++)
 				{
 					DataPack dp = p.List[i];
-					if (dp.type_ == 9)
+					if (dp.type_ == DataPack.TYPE_KIT)
 					{
 						CarKit k = dp.Get<CarKit>();
 						// Keys: kits sort_*10 + grade_, car data 10000 + sort_*10, drives 20000 +
@@ -900,12 +900,12 @@ namespace form
 						// data with sort_ 3 gives 10030.
 						sort[i] = 0 + k.GetData().sort_ * 10 + k.grade_;
 					}
-					else if (dp.type_ == 2)
+					else if (dp.type_ == DataPack.TYPE_CARDATA)
 					{
 						CarData k = dp.Get<CarData>();
 						sort[i] = 10000 + k.sort_ * 10;
 					}
-					else if (dp.type_ == 10)
+					else if (dp.type_ == DataPack.TYPE_DRIVE)
 					{
 						DriveData k = dp.Get<DriveData>();
 						sort[i] = 20000 + k.id_ * 10;

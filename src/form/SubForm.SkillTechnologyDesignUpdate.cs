@@ -883,7 +883,7 @@ namespace form{
 							}
 						}
 						foreach(var pack in store_.stock_){
-							if(pack != null && pack.type_ == 1){
+							if(pack != null && pack.type_ == game.DataPack.TYPE_PARTS){
 								all.Add(pack.Get<game.Parts>());
 							}
 						}

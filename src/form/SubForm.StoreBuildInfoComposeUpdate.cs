@@ -29,7 +29,7 @@ namespace form {
 
                     foreach (game.map.DataTable table2 in this.dataTable_) {
                         for (int i = table2.List.Count - 1; i >= 0; i--) {
-                            if (table2.List[i].type_ == 4) {
+                            if (table2.List[i].type_ == DataPack.TYPE_ITEM) {
                                 table2.List[i].num_ = table2.List[i].Get<ItemData>().GetStock();
                             }
                         }
@@ -60,7 +60,7 @@ namespace form {
 
                         List<Parts> list3 = new List<Parts>();
                         foreach (DataPack pack in this.store_.stock_) {
-                            if (pack != null && pack.type_ == 1) {
+                            if (pack != null && pack.type_ == DataPack.TYPE_PARTS) {
                                 list3.Add(pack.Get<Parts>());
                             }
                         }
@@ -152,11 +152,11 @@ namespace form {
                     return Push(this.dialog_);
                 }
 
-                if (pack2.type_ == 1) {
+                if (pack2.type_ == DataPack.TYPE_PARTS) {
                     int num8 = 0;
                     Vector vector = new Vector();
                     foreach (DataPack pack3 in list4) {
-                        if (pack3.type_ != 1) {
+                        if (pack3.type_ != DataPack.TYPE_PARTS) {
                             continue;
                         }
 
@@ -178,7 +178,7 @@ namespace form {
                     return Pop();
                 }
 
-                if (this.canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT) && pack2 != null && pack2.type_ == 4) {
+                if (this.canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT) && pack2 != null && pack2.type_ == DataPack.TYPE_ITEM) {
                     ItemData data = pack2.Get<ItemData>();
                     if (data.GetStock() > 0 && data.IsUsable()) {
                         long useTime_ = data.useTime_;
@@ -628,7 +628,7 @@ namespace form {
                     for (int num6 = 0; num6 < this.ary1_.Size(); num6++) {
                         DataPack pack = (DataPack) this.ary1_.ElementAt(num6);
                         switch (pack.type_) {
-                            case 3: {
+                            case DataPack.TYPE_CAR: {
                                     Car car = pack.Get<Car>();
                                     for (int num7 = 0; num7 < car.parts_.Length; num7++) {
                                         if (car.parts_[num7] != null) {
@@ -638,15 +638,15 @@ namespace form {
                                     this.apdat_.RemoveGarageCar(car);
                                     break;
                                 }
-                            case 9:
+                            case DataPack.TYPE_KIT:
                                 this.store_.Sub(pack.Get<CarKit>());
                                 break;
 
-                            case 1:
+                            case DataPack.TYPE_PARTS:
                                 this.store_.Sub(pack.Get<Parts>());
                                 break;
 
-                            case 4:
+                            case DataPack.TYPE_ITEM:
                                 this.store_.Sub(pack.Get<ItemData>(), 1);
                                 break;
                         }

@@ -157,7 +157,7 @@ namespace form
 					}
 				}
 			}
-			if (target.type_ == 3)
+			if (target.type_ == DataPack.TYPE_CAR)
 			{
 				List<Car> cars = apdat_.GetCars();
 				for (int j = 0; j < cars.Count; j++)
@@ -257,7 +257,7 @@ namespace form
 			car_ = null;
 			kit_ = null;
 			parts_ = null;
-			if (data_.type_ == 3)
+			if (data_.type_ == DataPack.TYPE_CAR)
 			{
 				dataList_ = data_.Get<Car>().GetEvolutionCars();
 				car_ = new Car(data_.Get<Car>());
@@ -278,7 +278,7 @@ namespace form
 					car_.name_
 				};
 			}
-			if (data_.type_ == 9)
+			if (data_.type_ == DataPack.TYPE_KIT)
 			{
 				dataList_ = data_.Get<CarKit>().GetEvolutionCars();
 				kit_ = new CarKit(data_.Get<CarKit>());
@@ -299,7 +299,7 @@ namespace form
 					kit_.name_
 				};
 			}
-			if (data_.type_ == 1)
+			if (data_.type_ == DataPack.TYPE_PARTS)
 			{
 				dataList_ = data_.Get<Parts>().GetEvolutionParts();
 				parts_ = new Parts(data_.Get<Parts>());
@@ -351,7 +351,7 @@ namespace form
 			for (int i = 0; i < list.Count; i++)
 			{
 				DataPack dataPack = list[i];
-				if (dataPack.type_ == 4)
+				if (dataPack.type_ == DataPack.TYPE_ITEM)
 				{
 					if (arg1_ != 0)
 					{
@@ -380,7 +380,7 @@ namespace form
 						dataList_.Add(array4[itemData.id_]);
 					}
 				}
-				else if (dataPack.type_ == 1)
+				else if (dataPack.type_ == DataPack.TYPE_PARTS)
 				{
 					if (arg1_ != 0)
 					{
@@ -397,7 +397,7 @@ namespace form
 					array2[parts.GetData().type_]++;
 					dataList_.Add(new DataPack(dataPack));
 				}
-				else if (dataPack.type_ == 9)
+				else if (dataPack.type_ == DataPack.TYPE_KIT)
 				{
 					if (arg1_ != 0)
 					{
@@ -469,7 +469,7 @@ namespace form
 				{
 					foreach (DataPack dataPack2 in dataList_)
 					{
-						if (dataPack2.type_ == 3)
+						if (dataPack2.type_ == DataPack.TYPE_CAR)
 						{
 							Car car4 = dataPack2.Get<Car>();
 							if (car4.grade_ >= car4.GetGradeLimit())
@@ -485,7 +485,7 @@ namespace form
 								dataPack2.SetOption(0);
 							}
 						}
-						else if (dataPack2.type_ == 9)
+						else if (dataPack2.type_ == DataPack.TYPE_KIT)
 						{
 							CarKit carKit2 = dataPack2.Get<CarKit>();
 							if (carKit2.grade_ >= carKit2.GetGradeLimit())
@@ -501,7 +501,7 @@ namespace form
 								dataPack2.SetOption(0);
 							}
 						}
-						else if (dataPack2.type_ == 1)
+						else if (dataPack2.type_ == DataPack.TYPE_PARTS)
 						{
 							Parts parts4 = dataPack2.Get<Parts>();
 							if (parts4.grade_ >= parts4.GetGradeLimit())
@@ -566,19 +566,19 @@ namespace form
 					bool flag = num == -1;
 					int num2 = num / 100;
 					int num3 = num % 100;
-					if (dataPack3.type_ == 4 && num2 == 0 && num3 == dataPack3.Get<data.ItemData>().category_)
+					if (dataPack3.type_ == DataPack.TYPE_ITEM && num2 == 0 && num3 == dataPack3.Get<data.ItemData>().category_)
 					{
 						flag = true;
 					}
-					if (dataPack3.type_ == 1 && num2 == 1 && num3 == dataPack3.Get<Parts>().GetData().type_)
+					if (dataPack3.type_ == DataPack.TYPE_PARTS && num2 == 1 && num3 == dataPack3.Get<Parts>().GetData().type_)
 					{
 						flag = true;
 					}
-					if (dataPack3.type_ == 9 && num2 == 2 && num3 == 1)
+					if (dataPack3.type_ == DataPack.TYPE_KIT && num2 == 2 && num3 == 1)
 					{
 						flag = true;
 					}
-					if (dataPack3.type_ == 3 && num2 == 2 && num3 == 0)
+					if (dataPack3.type_ == DataPack.TYPE_CAR && num2 == 2 && num3 == 0)
 					{
 						flag = true;
 					}
@@ -739,21 +739,21 @@ namespace form
 		/// </summary>
 		private int GetGrade(DataPack data, out int limit, out int cost)
 		{
-			if (data.type_ == 9)
+			if (data.type_ == DataPack.TYPE_KIT)
 			{
 				CarKit carKit = data.Get<CarKit>();
 				limit = carKit.GetGradeLimit();
 				cost = carKit.GetEvolutionCost();
 				return carKit.grade_;
 			}
-			if (data.type_ == 3)
+			if (data.type_ == DataPack.TYPE_CAR)
 			{
 				Car car = data.Get<Car>();
 				limit = car.GetGradeLimit();
 				cost = car.GetEvolutionCost();
 				return car.grade_;
 			}
-			if (data.type_ == 1)
+			if (data.type_ == DataPack.TYPE_PARTS)
 			{
 				Parts parts = data.Get<Parts>();
 				limit = parts.GetGradeLimit();

@@ -42,7 +42,7 @@ namespace form
 					group.evolMaterial_ = dataList_[select_];
 					group.mecCostPoint_ = (apdat_.
 							GetEvolutionCost(data_));
-					if(data_.type_==3) {
+					if(data_.type_==DataPack.TYPE_CAR) {
 						Car car = data_.Get<Car>();
 						car.ChangeState(6);
 						group.SetCar(car);
@@ -50,13 +50,13 @@ namespace form
 					
 					Store store = Store.GetInstance();
 					DataPack dataPack = dataList_[select_];
-					if(dataPack.type_==3) {
+					if(dataPack.type_==DataPack.TYPE_CAR) {
 						Car car = dataPack.Get<Car>();
 						car.RemoveAllParts();
 						apdat_.RemoveGarageCar(car);
-					} else if(dataPack.type_==9) {
+					} else if(dataPack.type_==DataPack.TYPE_KIT) {
 						store.Sub(dataPack.Get<CarKit>());
-					} else if(dataPack.type_==1) {
+					} else if(dataPack.type_==DataPack.TYPE_PARTS) {
 						Parts parts = dataPack.Get<Parts>();
 						Car car = parts.GetEquipCar();
 						if(car!=null) {

@@ -148,7 +148,7 @@ namespace form
 			{
 				foreach (DataPack dataPack in this.apdat_.store_.stock_)
 				{
-					if (dataPack.type_ == 4)
+					if (dataPack.type_ == DataPack.TYPE_ITEM)
 					{
 						ItemData itemData = dataPack.Get<ItemData>();
 						if (itemData.useType_ == 0 || (itemData.useType_ == 2 && this.apdat_.characters_[this.list1_[this.page_]].Check(4)))
@@ -163,7 +163,7 @@ namespace form
 				if (this.page_ < this.dataTable_.Count && this.dataTable_[this.page_].List.Count > 0)
 				{
 					DataPack selected = this.dataTable_[this.page_].List[this.select_];
-					if (selected != null && selected.type_ == 1)
+					if (selected != null && selected.type_ == DataPack.TYPE_PARTS)
 					{
 						left = 30;
 					}
@@ -519,7 +519,7 @@ namespace form
 					if (itemIndex < list.Count)
 					{
 						DataPack dataPack = list[itemIndex];
-						if (dataPack.type_ == 4)
+						if (dataPack.type_ == DataPack.TYPE_ITEM)
 						{
 							ItemData itemData = dataPack.Get<ItemData>();
 							if (itemData.category_ == 7 && !this.apdat_.CheckAlreadyEvent(436))

@@ -632,7 +632,7 @@ namespace form
             {
                 apdat_.SubMoney(price, true);
             }
-            if (goods.type_ == 4)
+            if (goods.type_ == game.DataPack.TYPE_ITEM)
             {
                 data.ItemData itemData = goods.Get<data.ItemData>();
                 int num = 0;
@@ -668,9 +668,9 @@ namespace form
                 itemData.buyNum_++;
                 dataPack = new game.DataPack(itemData);
             }
-            else if ((goods.type_ == 1) || (goods.type_ == 0))
+            else if ((goods.type_ == game.DataPack.TYPE_PARTS) || (goods.type_ == game.DataPack.TYPE_PARTSDATA))
             {
-                game.Parts parts = (goods.type_ != 1) ? null : goods.Get<game.Parts>();
+                game.Parts parts = (goods.type_ != game.DataPack.TYPE_PARTS) ? null : goods.Get<game.Parts>();
                 if (parts == null)
                 {
                     data.PartsData partsData = goods.Get<data.PartsData>();
@@ -684,7 +684,7 @@ namespace form
                 apdat_.store_.Add(parts, true);
                 dataPack = new game.DataPack(parts);
             }
-            else if (goods.type_ == 9)
+            else if (goods.type_ == game.DataPack.TYPE_KIT)
             {
                 game.CarKit carKit = new game.CarKit(goods.Get<game.CarKit>());
                 apdat_.store_.Add(carKit);
@@ -717,17 +717,17 @@ namespace form
         {
             long price = GetPrice(goods);
             apdat_.AddMoney(price, true);
-            if (goods.type_ == 4)
+            if (goods.type_ == game.DataPack.TYPE_ITEM)
             {
                 data.ItemData item = goods.Get<data.ItemData>();
                 apdat_.store_.Sub(item, 1);
             }
-            else if (goods.type_ == 1)
+            else if (goods.type_ == game.DataPack.TYPE_PARTS)
             {
                 game.Parts parts = goods.Get<game.Parts>();
                 apdat_.store_.Sub(parts);
             }
-            else if (goods.type_ == 9)
+            else if (goods.type_ == game.DataPack.TYPE_KIT)
             {
                 game.CarKit item2 = goods.Get<game.CarKit>();
                 apdat_.store_.Sub(item2);
