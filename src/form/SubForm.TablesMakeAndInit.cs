@@ -442,7 +442,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable {
 	/// </summary>
 	public static SubForm MakeDialog(string text, string buttons) {
 		SubForm form = new SubForm();
-		form.type_ = 1;
+		form.type_ = TYPE_DIALOG;
 		
 		form.InitDialog(text, buttons);
 		
@@ -468,7 +468,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable {
 	/// </summary>
 	public static SubForm MakeNoMymenu(string text) {
 		SubForm form = MakeDialog(text, "是\t否");
-		form.type_ = 16;
+		form.type_ = TYPE_NO_MYMENU;
 		return form;
 	}
 	/// <summary>
@@ -550,7 +550,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable {
 		SubForm form = new SubForm();
 		form.talkArg_ = arg;
 		
-		form.type_ = 0;
+		form.type_ = TYPE_TALK;
 		form.x_ = 0;
 		form.y_ = 0;
 		form.select_ = 0;
@@ -577,7 +577,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable {
 		SubForm form = new SubForm();
 		form.talkArg_ = arg;
 		
-		form.type_ = 0;
+		form.type_ = TYPE_TALK;
 		form.x_ = 0;
 		form.y_ = 0;
 		form.select_ = 0;
@@ -609,7 +609,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable {
 			form.eventTexts_[i] = value[1];
 		}
 		
-		form.type_ = 8;
+		form.type_ = TYPE_EVENT;
 		form.x_ = 0;
 		form.y_ = 0;
 		form.select_ = 0;
@@ -623,7 +623,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable {
 		
 		SubForm form = new SubForm();
 		
-		form.type_ = 12;
+		form.type_ = TYPE_NEWS;
 		form.x_ = 0;
 		form.y_ = 0;
 		form.select_ = 0;
