@@ -281,7 +281,7 @@ namespace form {
 		
 		private bool TYPE_TRAINING_Update() {
 			if (dialog_ != null) {
-				if (dialog_.dialogId_ == 112 && dialog_.result_==0) {
+				if (dialog_.dialogId_ == DLGID_HEAL && dialog_.result_==0) {
 					apdat_.SubMedal(dialog_.arg1_, 4);
 					chara_.energy_=chara_.GetEnergyMax();
 					apdat_.ExecEvent(434,chara_.name_);
@@ -420,7 +420,7 @@ namespace form {
 								return Push("",2,medal);
 							}
 							dialog_ = MakeDialog(LT("",medal),"是\t否");
-							dialog_.dialogId_ = 112;
+							dialog_.dialogId_ = DLGID_HEAL;
 							dialog_.arg1_ = medal;
 							return Push(dialog_);
 						}
@@ -582,7 +582,7 @@ namespace form {
 					}
 				} else if (dialog_.result_ == 0) {
 					EntryData data = apdat_.entryData_[list1_[page_]];
-					if (dialog_.dialogId_ == 110) {
+					if (dialog_.dialogId_ == DLGID_RACE_LEVELUP) {
 						int pri = data.GetPrize(0);
 						data.LevelUp();
 						apdat_.ExecEvent(357, data.GetName(false)+"\t"+YEN(pri)+"\t"+YEN(data.GetPrize(0)));
@@ -694,7 +694,7 @@ namespace form {
 						ItemData item = apdat_.itemData_[TYPE_RIVALRACE_RESULT];
 						if (newData.levelupPossible_ && 0 < item.GetStock()) {
 							dialog_ = MakeDialog(item.name_+"，要使用此道具\n挑战上位比赛吗？","是\t否");
-							dialog_.dialogId_ = 110;
+							dialog_.dialogId_ = DLGID_RACE_LEVELUP;
 							return Push(dialog_);
 						}
 					} else {

@@ -36,7 +36,7 @@ namespace form
             }
             if (this.dialog_ != null)
             {
-                if (this.dialog_.dialogId_ == 108)
+                if (this.dialog_.dialogId_ == DLGID_LACK_FUEL_RACE)
                 {
                     if (this.dialog_.result_ == 0)
                     {
@@ -247,7 +247,7 @@ namespace form
                             return this.Push("没有燃料。", 3, entryFuelCost);
                         }
                         this.dialog_ = MakeDialog("由于燃料不足，\n最高速度会降低。", "参赛\t返回", 1);
-                        this.dialog_.dialogId_ = 108;
+                        this.dialog_.dialogId_ = DLGID_LACK_FUEL_RACE;
                         return base.Push(this.dialog_);
                     }
                     else
@@ -608,7 +608,7 @@ namespace form
                             return this.Pop(1);
                         }
                     }
-                    else if (this.dialog_.dialogId_ == 104)
+                    else if (this.dialog_.dialogId_ == DLGID_TIMESKIP)
                     {
                         if (this.dialog_.result_ == 0)
                         {
@@ -626,7 +626,7 @@ namespace form
                             return true;
                         }
                     }
-                    else if (this.dialog_.dialogId_ == 109)
+                    else if (this.dialog_.dialogId_ == DLGID_CANCEL)
                     {
                         if (this.dialog_.result_ == 0)
                         {
@@ -644,7 +644,7 @@ namespace form
                     }
                     else if (this.dialog_.result_ == 0)
                     {
-                        if (this.dialog_.dialogId_ == 100)
+                        if (this.dialog_.dialogId_ == DLGID_SALE)
                         {
                             int salePrice = car.GetSalePrice();
                             this.apdat_.AddReport(0, 5, salePrice);
@@ -659,9 +659,9 @@ namespace form
                                 return base.Pop();
                             }
                         }
-                        else if (this.dialog_.dialogId_ != 102)
+                        else if (this.dialog_.dialogId_ != DLGID_PAINT)
                         {
-                            if (this.dialog_.dialogId_ == 105)
+                            if (this.dialog_.dialogId_ == DLGID_REPAIR)
                             {
                                 if (car.state_ == 5)
                                 {
@@ -756,7 +756,7 @@ namespace form
                                 }
                                 this.dialog_ = MakeDialog("<pic=pt>使用研究数据" + ("<co=60,100,200>" + repairPoint + "P</co>") + "\n回复耐久度。", "是\t否");
                             }
-                            this.dialog_.dialogId_ = 105;
+                            this.dialog_.dialogId_ = DLGID_REPAIR;
                             return base.Push(this.dialog_);
                         }
                         if (num4 == 2)
@@ -793,7 +793,7 @@ namespace form
                         if (num4 == 4)
                         {
                             this.dialog_ = MakeDialog(LT("将<0>分解为零件。", LT(car.name_)), "是\t否");
-                            this.dialog_.dialogId_ = 106;
+                            this.dialog_.dialogId_ = DLGID_KIT;
                             return base.Push(this.dialog_);
                         }
                         if (num4 == 5)
@@ -822,7 +822,7 @@ namespace form
                             {
                                 this.dialog_ = MakeDialog(LT("要将<0>在\n<1>中进行出售吗？", LT(car.name_) + "\t" + YEN((long)car.GetSalePrice())), "是\t否");
                             }
-                            this.dialog_.dialogId_ = 100;
+                            this.dialog_.dialogId_ = DLGID_SALE;
                             return base.Push(this.dialog_);
                         }
                         if (num4 == 7)

@@ -364,14 +364,14 @@ namespace form
 						return base.Pop();
 					}
 				}
-				else if (dialog_.dialogId_ == 104)
+				else if (dialog_.dialogId_ == DLGID_TIMESKIP)
 				{
 					if (dialog_.result_ == 0)
 					{
 						GroupWorkDecideSkip(group);
 					}
 				}
-				else if (dialog_.dialogId_ == 109)
+				else if (dialog_.dialogId_ == DLGID_CANCEL)
 				{
 					if (dialog_.result_ == 0)
 					{

@@ -728,11 +728,11 @@ namespace form {
 				// The child is a confirmation identified by dialogId_: 104 skips the group's
 				// current work and 109 cancels it, each only on result 0. Any other child is just
 				// discarded.
-				if (dialog_.dialogId_ == 104) {
+				if (dialog_.dialogId_ == DLGID_TIMESKIP) {
 					if (dialog_.result_ == 0) {
 						GroupWorkDecideSkip(apdat_.groups_[apdat_.characters_[list1_[page_]].GetGroup()]);
 					}
-				} else if (dialog_.dialogId_ == 109) {
+				} else if (dialog_.dialogId_ == DLGID_CANCEL) {
 					if (dialog_.result_ == 0) {
 						GroupWorkDecideCancel(apdat_.groups_[apdat_.characters_[list1_[page_]].GetGroup()]);
 					}

@@ -252,7 +252,7 @@ namespace form {
                     this.apdat_.AddPopupMessage(0, "<co=60,100,200>" + this.building_.GetName() + "</co>开始升级");
                     return Pop();
                 }
-                if ((this.dialog_.dialogId_ == 0x68) && (this.dialog_.result_ == 0)) {
+                if ((this.dialog_.dialogId_ == DLGID_TIMESKIP) && (this.dialog_.result_ == 0)) {
                     this.dialog_ = null;
                     if (this.building_.IsConstructing()) {
                         int skipTimeMedal = TimeManager.GetSkipTimeMedal(this.building_.model_.GetBuildTime() - this.building_.progressConstructTime_);
@@ -353,7 +353,7 @@ namespace form {
                             return Push(string.Empty, 2, num11);
                         }
                         this.dialog_ = MakeDialog("使用徽章后，\n就能马上结束。", "是\t否");
-                        this.dialog_.dialogId_ = 0x68;
+                        this.dialog_.dialogId_ = DLGID_TIMESKIP;
                         return Push(this.dialog_); 
                     }
 
@@ -441,7 +441,7 @@ namespace form {
                                 return Push(string.Empty, 2, num15);
                             }
                             this.dialog_ = MakeDialog("使用徽章后，\n就能马上结束。", "是\t否");
-                            this.dialog_.dialogId_ = 0x68;
+                            this.dialog_.dialogId_ = DLGID_TIMESKIP;
                             return Push(this.dialog_);
                         }
                         if (building2.level_ >= building2.model_.GetLevelMax()) {

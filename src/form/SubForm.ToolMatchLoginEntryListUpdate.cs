@@ -1038,7 +1038,7 @@ namespace form
 							!=  (-1)) {
 						return Pop(dialog_.result_);
 					}
-				} else if(dialog_.dialogId_ == 100
+				} else if(dialog_.dialogId_ == DLGID_SALE
 						&&dialog_.result_ ==  (0)) 
 				{
 					Parts parts = (Parts) ary1_.ElementAt(page_);
@@ -1143,7 +1143,7 @@ namespace form
 									LT(parts_.GetName())
 									+ "\t" + 
 									YEN(parts_.GetPurchasePrice())), "是\t否");
-							dialog_.dialogId_ = 100;
+							dialog_.dialogId_ = DLGID_SALE;
 							return Push(dialog_);
 						}
 					}
