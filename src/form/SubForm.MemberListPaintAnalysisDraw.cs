@@ -497,10 +497,10 @@ namespace form
 					else if (ary[0] == 1 || ary[0] == -1)
 					{
 						float[] c = KairoMath.GetNormalVector2D((float)ary[5], (float)ary[6], (float)ary[7], (float)ary[8]);
-						Vector3D a7 = new Vector3D(c[0], c[1], 0);
-						a7.Normalize();
-						int mx = ary[5] + (ary[7] - ary[5]) / 2 + (int)(-a7.GetX() * 10 * ary[4]);
-						int my = ary[6] + (ary[8] - ary[6]) / 2 + (int)(-a7.GetY() * 10 * ary[4]);
+						Vector3D normal = new Vector3D(c[0], c[1], 0);
+						normal.Normalize();
+						int mx = ary[5] + (ary[7] - ary[5]) / 2 + (int)(-normal.GetX() * 10 * ary[4]);
+						int my = ary[6] + (ary[8] - ary[6]) / 2 + (int)(-normal.GetY() * 10 * ary[4]);
 
 						int[] route = null;
 						if (ary[0] == -1)

@@ -77,12 +77,12 @@ namespace form
             surface.GameView.AddTouch(g, 41, y2 + 25, y - 6, y3 - y2 - 50, 24, 1703936, kairo.unity.surface.TouchOption.Drag(g.GetOriginX() + y2 + 25, g.GetOriginY(), y3 - y2 - 50, 0, car_.GetNitroMax() + 1, 0).Flag(4).ExtendValues(131072).Arg(new int[] { car_.nitro_, car_.GetNitroMax(), apdat_.GetNitro() }));
             y1 = window1[8] - 22;
             if (value1_ > 0) {
-                int val38;
-                val38 = main.AppData.ClampMax((value1_ * 100) / (car_.GetNitroTankCapacity()), 100);
+                int percent;
+                percent = main.AppData.ClampMax((value1_ * 100) / (car_.GetNitroTankCapacity()), 100);
                 g.SetColor(60, 100, 200);
                 g.DrawString("加速力", 120, y1, 4);
                 g.SetColor(30, 30, 30);
-                if (val38 < 100) g.DrawString(val38 + "%", 125, y1); else g.DrawString(val38 + "%!!", 125, y1);
+                if (percent < 100) g.DrawString(percent + "%", 125, y1); else g.DrawString(percent + "%!!", 125, y1);
             }
             y1 = GetBoxFooterY(window1[8]);
             g.SetColor(30, 30, 30);
@@ -444,18 +444,18 @@ namespace form
                         for (int j = 0; j < CarData.ROADSPECKS.Length; j++) {
                             int spec6;
                             spec6 = CarData.ROADSPECKS[j];
-                            int a7;
-                            a7 = 12;
+                            int iconSize;
+                            iconSize = 12;
                             int dx2;
-                            dx2 = a7 + 2;
+                            dx2 = iconSize + 2;
                             int x2;
-                            x2 = window2[7] - 5 - a7 - (CarData.ROADSPECKS.Length - 1) * dx2 + j * dx2;
+                            x2 = window2[7] - 5 - iconSize - (CarData.ROADSPECKS.Length - 1) * dx2 + j * dx2;
                             int value;
                             value = a.GetCar().GetSpeck(spec6, true, true);
                             if (value == 100) {
                                 g.PushRenderMode(1, 64, 0xbf);
                             }
-                            g.PushMatrix(kairo.unity.ui.Matrix.ScaleTemporary((float)(a7) / (float)(14), (float)(a7) / (float)(14), 0, 0));
+                            g.PushMatrix(kairo.unity.ui.Matrix.ScaleTemporary((float)(iconSize) / (float)(14), (float)(iconSize) / (float)(14), 0, 0));
                             apdat_.resCom_.DrawSeb(g, x2, y2 + 2, 131, j);
                             g.PopMatrix();
                             if (value == 100) {
@@ -465,7 +465,7 @@ namespace form
                                 int rank;
                                 rank = apdat_.GetCompatiRank(value);
                                 g.PushMatrix(kairo.unity.ui.Matrix.ScaleTemporary(0.5f, 0.5f, 0, 0));
-                                apdat_.resCom_.DrawSebAnchor(g, x2 + a7, y2 + 2, 43, rank, 4);
+                                apdat_.resCom_.DrawSebAnchor(g, x2 + iconSize, y2 + 2, 43, rank, 4);
                                 g.PopMatrix();
                             }
                         }
@@ -547,18 +547,18 @@ namespace form
                         for (int j = 0; j < CarData.ROADSPECKS.Length; j++) {
                             int spec6;
                             spec6 = CarData.ROADSPECKS[j];
-                            int a7;
-                            a7 = 12;
+                            int iconSize;
+                            iconSize = 12;
                             int dx2;
-                            dx2 = a7 + 2;
+                            dx2 = iconSize + 2;
                             int x2;
-                            x2 = window2[7] - 5 - a7 - (CarData.ROADSPECKS.Length - 1) * dx2 + j * dx2;
+                            x2 = window2[7] - 5 - iconSize - (CarData.ROADSPECKS.Length - 1) * dx2 + j * dx2;
                             int value;
                             value = a.GetSpeck(spec6, true, true);
                             if (value == 100) {
                                 g.PushRenderMode(1, 64, 0xbf);
                             }
-                            g.PushMatrix(kairo.unity.ui.Matrix.ScaleTemporary((float)(a7) / (float)(14), (float)(a7) / (float)(14), 0, 0));
+                            g.PushMatrix(kairo.unity.ui.Matrix.ScaleTemporary((float)(iconSize) / (float)(14), (float)(iconSize) / (float)(14), 0, 0));
                             apdat_.resCom_.DrawSeb(g, x2, y2 + 2, 131, j);
                             g.PopMatrix();
                             if (value == 100) {
@@ -568,7 +568,7 @@ namespace form
                                 int rank;
                                 rank = apdat_.GetCompatiRank(value);
                                 g.PushMatrix(kairo.unity.ui.Matrix.ScaleTemporary(0.5f, 0.5f, 0, 0));
-                                apdat_.resCom_.DrawSebAnchor(g, x2 + a7, y2 + 2, 43, rank, 4);
+                                apdat_.resCom_.DrawSebAnchor(g, x2 + iconSize, y2 + 2, 43, rank, 4);
                                 g.PopMatrix();
                             }
                         }

@@ -22,39 +22,39 @@ namespace form
 		////部品情報
 		private void TYPE_PARTS_INFO_Draw(Graphics g)
 		{
-			int[] b_ = DrawWindow(g, 198, 186, "部件情报", 0x8, 24, TYPE_MACINE_MENU, 0x4, page_, ary1_.Size(), 0, 0);
+			int[] wnd = DrawWindow(g, 198, 186, "部件情报", 0x8, 24, TYPE_MACINE_MENU, 0x4, page_, ary1_.Size(), 0, 0);
 			game.Parts parts = (game.Parts)ary1_.ElementAt(page_);
 			data.PartsData data_ = parts.GetData();
 
-			int qix = b_[9] + 10;
-			int qiqx = GetBoxHeaderY(b_[6]);
-			int qiy = qiqx;
+			int x = wnd[9] + 10;
+			int y = GetBoxHeaderY(wnd[6]);
+			int headerY = y;
 
 			g.SetColor(TYPE_OFFER, 100, 200);
-			g.DrawString(parts.GetData().GetPartsType().name_, b_[9], qiy);
+			g.DrawString(parts.GetData().GetPartsType().name_, wnd[9], headerY);
 			g.SetColor(30, 30, 30);
-			g.DrawString(parts.GetName(), 140, qiqx, 2);
-			qiqx = b_[6] + 5;
+			g.DrawString(parts.GetName(), 140, y, 2);
+			y = wnd[6] + 5;
 
 			g.PushFont(10);
-			int xx = b_[9] + 20;
-			int py = b_[6] + 20 + 10;
+			int xx = wnd[9] + 20;
+			int py = wnd[6] + 20 + 10;
 			int xx_ = 32;
 			int py_ = 32;
 			apdat_.DrawParts(g, xx + 16, py + 24, parts, 100, apdat_.GetDrawParts(false, true, true, false, true), true, false);
 
-			int qibx = xx + xx_ + 20;
-			int qiby = b_[6] + 9;
-			int qibx2 = qibx + 45;
+			int rowX = xx + xx_ + 20;
+			int rowY = wnd[6] + 9;
+			int valueX = rowX + 45;
 			if (parts.HasLevel())
 			{
-				apdat_.DrawSebLevel(g, xx, qiby - 2 + 1, parts.GetRare(), 0);
-				apdat_.DrawNumImage(g, TYPE_COMPOSE_EXECUTE, parts.level_, xx + xx_, qiby - 1, 0, 4);
+				apdat_.DrawSebLevel(g, xx, rowY - 2 + 1, parts.GetRare(), 0);
+				apdat_.DrawNumImage(g, TYPE_COMPOSE_EXECUTE, parts.level_, xx + xx_, rowY - 1, 0, 4);
 			}
 			g.SetColor(TYPE_OFFER, 100, 200);
-			g.DrawString("等级", qibx, qiby);
-			apdat_.DrawGrade(g, qibx2, qiby - 1, parts.GetData(), parts.grade_, 0);
-			qiby += 14;
+			g.DrawString("等级", rowX, rowY);
+			apdat_.DrawGrade(g, valueX, rowY - 1, parts.GetData(), parts.grade_, 0);
+			rowY += 14;
 			int[] pans_ = parts.GetPerformances(null);
 			for (int q = 0; q < 3; q++)
 			{
@@ -64,12 +64,12 @@ namespace form
 					g.SetColor(TYPE_OFFER, 100, 200);
 					if (type == 12 || type == 13 || type == 14 || type == 15)
 					{
-						g.DrawString("抓地性", qibx, qiby);
-						DrawPartsGrip(g, qibx2, qiby - 1, parts, 0, 0, 0.85714287f);
+						g.DrawString("抓地性", rowX, rowY);
+						DrawPartsGrip(g, valueX, rowY - 1, parts, 0, 0, 0.85714287f);
 					}
 					else
 					{
-						g.DrawString(data.PartsData.PERNAMES[type], qibx, qiby);
+						g.DrawString(data.PartsData.PERNAMES[type], rowX, rowY);
 						int switch_ = 0;
 						if (list1_ != null)
 						{ // 比較
@@ -95,13 +95,13 @@ namespace form
 						{
 							g.SetColor(255, 0, 0);
 						}
-						g.DrawString(pans_[type].ToString(), qibx2, qiby);
+						g.DrawString(pans_[type].ToString(), valueX, rowY);
 					}
 				}
 				else if (q == 2)
 				{ // 重量
 					g.SetColor(TYPE_OFFER, 100, 200);
-					g.DrawString("重量", qibx, qiby);
+					g.DrawString("重量", rowX, rowY);
 					int switch2 = 0;
 					if (parts_ != null)
 					{
@@ -123,69 +123,69 @@ namespace form
 					{
 						g.SetColor(255, 0, 0);
 					}
-					g.DrawString(apdat_.GetWeight(parts.GetWeight(), 0), qibx2, qiby);
+					g.DrawString(apdat_.GetWeight(parts.GetWeight(), 0), valueX, rowY);
 				}
-				qiby += 14;
+				rowY += 14;
 			}
 
-			qiby = b_[8] - 35;
+			rowY = wnd[8] - 35;
 			g.SetColor(30, 30, 30);
-			g.DrawText(parts.GetExplain(), b_[9] + 4, qiby, b_[10] - 8, 2);
+			g.DrawText(parts.GetExplain(), wnd[9] + 4, rowY, wnd[10] - 8, 2);
 
 			if (apdat_.CheckWorkEvolution(parts))
 			{
-				apdat_.DrawWorkEvolutionMark(g, b_[9] + 3, qiby - 2, data_, 0);
+				apdat_.DrawWorkEvolutionMark(g, wnd[9] + 3, rowY - 2, data_, 0);
 			}
 
-			qiby = b_[8] - 16;
+			rowY = wnd[8] - 16;
 
 			// 区切り線
 			g.SetColor(COLOR_RULED_LINE);
-			g.DrawLine(b_[9] + 2, qiby - 4, b_[7] - 3, qiby - 4, 1f);
+			g.DrawLine(wnd[9] + 2, rowY - 4, wnd[7] - 3, rowY - 4, 1f);
 
 			g.SetColor(TYPE_OFFER, 100, 200);
-			g.DrawString("装备", b_[9] + 10, qiby);
+			g.DrawString("装备", wnd[9] + 10, rowY);
 			game.Car car = parts.GetEquipCar();
-			qibx = b_[9] + TYPE_TRAINING;
+			rowX = wnd[9] + TYPE_TRAINING;
 			if (car == null)
 			{
 				g.SetColor(TYPE_MATCHRACE_RESULT, TYPE_MATCHRACE_RESULT, TYPE_MATCHRACE_RESULT);
-				g.DrawString("--------", qibx + 20, qiby);
+				g.DrawString("--------", rowX + 20, rowY);
 			}
 			else
 			{
-				apdat_.DrawIcon(g, (float)qibx, (float)(qiby - 4), car, true);
+				apdat_.DrawIcon(g, (float)rowX, (float)(rowY - 4), car, true);
 				g.SetColor(30, 30, 30);
-				g.DrawString(car.name_, qibx + 20, qiby);
+				g.DrawString(car.name_, rowX + 20, rowY);
 			}
 
 			g.PopFont();
 
-			qiby = b_[8];
+			rowY = wnd[8];
 			g.SetColor(GetColorOfRGB(30, 30, 30));
-			swipeBox_.Draw(g, b_[3], qiby, b_[4], b_[2] - qiby - 1, PartsCommandRender);
+			swipeBox_.Draw(g, wnd[3], rowY, wnd[4], wnd[2] - rowY - 1, PartsCommandRender);
 		}
 
 		// 技能強化を表示する
 		private void TYPE_LVUP_SKILL_Draw(Graphics g)
 		{
-			int[] b_ = DrawWindow(g, 203, 170, chara_.name_, 8, 8, 21, 4);
+			int[] wnd = DrawWindow(g, 203, 170, chara_.name_, 8, 8, 21, 4);
 
-			int qix = b_[9] + 10;
-			int qiqx = GetBoxHeaderY(b_[6]);
+			int x = wnd[9] + 10;
+			int y = GetBoxHeaderY(wnd[6]);
 
-			int qiy = b_[6] + 5;
+			int top = wnd[6] + 5;
 
 			kairo.unity.ui.ResourceManager resources = resEvents_[2];
 			int n = 179;
 			int o = 80;
 			//器具
-			int qilx = 120 - n / 2;
-			int qily = b_[6] + 4;
+			int toolX = 120 - n / 2;
+			int toolY = wnd[6] + 4;
 
-			resources.DrawSeb(g, (float)qilx, (float)qily, 0, 0);
-			int p = qilx + n / 2;
-			int q = qily + o - 5;
+			resources.DrawSeb(g, (float)toolX, (float)toolY, 0, 0);
+			int p = toolX + n / 2;
+			int q = toolY + o - 5;
 			apdat_.DrawChara(g, p, q, 3, apdat_.GetBodyFrame(3, frame_), chara_, 0, -1);
 			int u = frame_;
 			if (0 <= u && u / 2 < apdat_.resCom_.seb[TYPE_MEC_TRAINING_MEMBER].GetMaxFrame())
@@ -200,13 +200,13 @@ namespace form
 			}
 
 			// テキスト
-			qiqx = b_[8] - 22 - 16; // 上
+			y = wnd[8] - 22 - 16; // 上
 
 			u = frame_;
-			int qiux = main.AppData.Clamp(u * 2, 0, 28); // 上
-			g.ClipRect(0, (float)(qiqx),
+			int clipHeight = main.AppData.Clamp(u * 2, 0, 28); // 上
+			g.ClipRect(0, (float)(y),
 				(float)(view_.GetGameWidth()),
-				(float)(qiux),
+				(float)(clipHeight),
 				true);
 			String text = MyFormBase.LT("强化了\n『<co=60,100,200><0></co>』!!");
 
@@ -214,7 +214,7 @@ namespace form
 			{
 				text = MyFormBase.LT("学会了\n『<co=60,100,200><0></co>』!!");
 			}
-			kairo.unity.ui.TextLayout.Draw(g, MyFormBase.LT(text, skill_.name_), (float)(b_[9]), (float)(qiqx), (float)(b_[10]), 28, GetColorOfRGB(TYPE_SALE_CAR, TYPE_SALE_CAR, TYPE_SALE_CAR),
+			kairo.unity.ui.TextLayout.Draw(g, MyFormBase.LT(text, skill_.name_), (float)(wnd[9]), (float)(y), (float)(wnd[10]), 28, GetColorOfRGB(TYPE_SALE_CAR, TYPE_SALE_CAR, TYPE_SALE_CAR),
 				4, 34);
 			g.PopClip();
 			if (u >= 20)
@@ -224,12 +224,12 @@ namespace form
 			}
 
 			// 矢印
-			qiqx = GetBoxFooterY(b_[8]);
+			y = GetBoxFooterY(wnd[8]);
 
 			if (switch1_)
 			{ //14.11.4
 				g.SetColor(0, 0, 0);
-				DrawCommand(g, MyFormBase.LT("明白。"), TYPE_PARTS_INFO, qiqx, 2, true, 10, false);
+				DrawCommand(g, MyFormBase.LT("明白。"), TYPE_PARTS_INFO, y, 2, true, 10, false);
 				surface.GameView.AddTouch(2);
 			}
 			else
@@ -252,13 +252,13 @@ namespace form
 				// 縮む
 				sy_ -= 18 * (9 - main.AppData.ClampMin(list1_.Length, 2));
 			}
-			int[] b_ = DrawWindow(g, 218, sy_, s3, 8, 8, 21, 4);
+			int[] wnd = DrawWindow(g, 218, sy_, s3, 8, 8, 21, 4);
 
-			int qix = b_[9] + 10;
-			int qiqx = GetBoxHeaderY(b_[6]);
-			DrawScroll(g, b_, list1_.Length, 9, 0, 131072);//15.7.14/z
+			int x = wnd[9] + 10;
+			int y = GetBoxHeaderY(wnd[6]);
+			DrawScroll(g, wnd, list1_.Length, 9, 0, 131072);//15.7.14/z
 			g.PushFont(10);
-			qiqx = b_[6] + 8;
+			y = wnd[6] + 8;
 			int p = scrollValue_;
 			while (p < scrollValue_ + 9)
 			{
@@ -280,63 +280,63 @@ namespace form
 				if (select_ == p)
 				{//15.7.14/z
 					g.SetColor(COLOR_SELECT_BG);
-					g.FillRect(qix, qiqx - 1, b_[7] - 10 - qix + 1, 14);
+					g.FillRect(x, y - 1, wnd[7] - 10 - x + 1, 14);
 					g.SetColor(COLOR_SELECT_TEXT);
 				}
-				surface.GameView.AddTouch(g, 0xb, qix, qiqx - 1, b_[7] - 10 - qix + 1, 14, 131072 | p
+				surface.GameView.AddTouch(g, 0xb, x, y - 1, wnd[7] - 10 - x + 1, 14, 131072 | p
 					, kairo.unity.surface.TouchOption.Create(16));
 				if (skillData != null)
 				{
 					int point = chara_.skillLevels_[skillData.id_];
 					int nextP = skillData.GetLevelupData(chara_, point + 1);
-					apdat_.DrawIcon(g, qix, qiqx - 1, skillData);
-					g.DrawString(skillData.name_, qix + 20, qiqx + 1);// 11
+					apdat_.DrawIcon(g, x, y - 1, skillData);
+					g.DrawString(skillData.name_, x + 20, y + 1);// 11
 					g.PushMatrix(kairo.unity.ui.Matrix.ScaleTemporary(0.84f, 0.84f, 0, 0)); // #スケール
-					int dx = b_[7] - TYPE_OFFER;
+					int dx = wnd[7] - TYPE_OFFER;
 					if (type_ == TYPE_SKILL_INFO)
 					{
-						dx = b_[7] - 10;
+						dx = wnd[7] - 10;
 					}
 					if (point > 0)
 					{
-						apdat_.resCom_.DrawSebAnchor(g, dx - 10, qiqx + 1 + 1, 50, 0, 4);
-						apdat_.DrawNumImage(g, TYPE_COMPOSE_EXECUTE, point, dx, qiqx + 1 + 0.5f, 0, 4); // SP
+						apdat_.resCom_.DrawSebAnchor(g, dx - 10, y + 1 + 1, 50, 0, 4);
+						apdat_.DrawNumImage(g, TYPE_COMPOSE_EXECUTE, point, dx, y + 1 + 0.5f, 0, 4); // SP
 					}
 					if (type_ == TYPE_LVUP_SKILL_SELECT)
 					{
-						apdat_.resCom_.DrawSebAnchor(g, b_[7] - 32, qiqx - 2 + 1, 45, 4);
+						apdat_.resCom_.DrawSebAnchor(g, wnd[7] - 32, y - 2 + 1, 45, 4);
 						if (nextP != -1)
 						{
 							int sebFrame = nextP > apdat_.save_.ints[21] ? TYPE_REPORT : TYPE_EVOLUTION_SELECT;
-							apdat_.DrawNumImage(g, sebFrame, nextP, b_[7] - 10, qiqx + 1, 0, 4); // SP
+							apdat_.DrawNumImage(g, sebFrame, nextP, wnd[7] - 10, y + 1, 0, 4); // SP
 						}
 					}
 					g.PopMatrix();
 				}
 				if (select_ == p)
 				{
-					apdat_.resCom_.seb[1].Draw(g, (float)(qix - 10), (float)(qiqx + 6), apdat_.resCom_.img, -1);
+					apdat_.resCom_.seb[1].Draw(g, (float)(x - 10), (float)(y + 6), apdat_.resCom_.img, -1);
 				}
-				qiqx += 18;
+				y += 18;
 				g.SetColor(COLOR_LINE2);
-				g.DrawLine(b_[9] + 10, qiqx - 4, b_[7] - 10, qiqx - 4, 1f);
+				g.DrawLine(wnd[9] + 10, y - 4, wnd[7] - 10, y - 4, 1f);
 				if (((p + 1) < list1_.Length) && (skillData.type_ != apdat_.skillData_[list1_[p + 1]].type_))
 				{
 					g.SetColor(COLOR_LINE3);
-					g.FillRect(b_[9] + 10, qiqx - 3, b_[10] - 20, 1);
-					qiqx++;
+					g.FillRect(wnd[9] + 10, y - 3, wnd[10] - 20, 1);
+					y++;
 				}
 				p++;
 			}
 			g.PopFont();
 
 			// 説明
-			qiqx = GetBoxFooterY(b_[8]);
+			y = GetBoxFooterY(wnd[8]);
 			if (select_ < list1_.Length && list1_[select_] != -1)
 			{
 				data.SkillData skill = apdat_.skillData_[list1_[select_]];
 				g.SetColor(TYPE_OFFER, 100, 200);
-				g.DrawString(skill.explain_, 120, qiqx, 2);
+				g.DrawString(skill.explain_, 120, y, 2);
 			}
 		}
 
@@ -348,100 +348,100 @@ namespace form
 				return;
 			}
 
-			int qiwx = 98 + qlist1_.Length * 17; // 高さ増減
-			int[] b_ = DrawWindow(g, 203, qiwx, "教育完毕", 8, 8, 21, 4);
+			int height = 98 + qlist1_.Length * 17; // 高さ増減
+			int[] wnd = DrawWindow(g, 203, height, "教育完毕", 8, 8, 21, 4);
 
-			int qix = b_[9] + 10;
-			int qiqx = GetBoxHeaderY(b_[6]);
+			int x = wnd[9] + 10;
+			int y = GetBoxHeaderY(wnd[6]);
 			int select = eventIds_[page_];
 			kairo.unity.ui.Seb myseb = resEvents_[select].seb[0];
-			myseb.DrawFrame(g, b_[9] + 4, b_[6] + 4, resEvents_[select].img, 1, -1);
-			int qiwr = myseb.GetBoundingRect(1)[3];
+			myseb.DrawFrame(g, wnd[9] + 4, wnd[6] + 4, resEvents_[select].img, 1, -1);
+			int sebHeight = myseb.GetBoundingRect(1)[3];
 
 			for (int q = 0; q < qlist1_.Length; q++)
 			{
 				int pID = qlist1_[q][0];
 				data.Character chara_ = apdat_.characters_[pID];
-				int qix_ = TYPE_PARTS_INFO - (qlist1_.Length - 1) * 30 / 2 + q * 30;
-				int qiy = b_[6] + 4 + qiwr - 2 + 0;
-				int qivx = 12;
-				int qiqr = qlist1_[q][1];
+				int charaX = TYPE_PARTS_INFO - (qlist1_.Length - 1) * 30 / 2 + q * 30;
+				int charaY = wnd[6] + 4 + sebHeight - 2 + 0;
+				int sebId = 12;
+				int gain = qlist1_[q][1];
 				if (mode_ == 3)
 				{
-					qivx = 10;
+					sebId = 10;
 				}
-				apdat_.DrawChara(g, qix_, qiy, qivx, apdat_.GetBodyFrame(qivx, frame_), chara_, 0, -1);
+				apdat_.DrawChara(g, charaX, charaY, sebId, apdat_.GetBodyFrame(sebId, frame_), chara_, 0, -1);
 			}
 			g.PushFont(10);
 
-			qiqx = b_[6] + qiwr + 11;// 範囲長方形の高さ +
-			int qiux = qiqx;
+			y = wnd[6] + sebHeight + 11;// 範囲長方形の高さ +
+			int listTop = y;
 			//テキスト
 			for (int q = 0; q < qlist1_.Length; q++)
 			{
-				int[] qlistQ = qlist1_[q];
-				int qlistQ_op1 = qlist1_[q][0];
-				data.Character chara = apdat_.characters_[qlistQ_op1];
+				int[] row = qlist1_[q];
+				int charaId = qlist1_[q][0];
+				data.Character chara = apdat_.characters_[charaId];
 				if (q != 0)
 				{
 					g.SetColor(COLOR_LINE2);
-					g.DrawLine(b_[9] + 5, qiqx - 4, b_[7] - 5, qiqx - 4, 1f);
+					g.DrawLine(wnd[9] + 5, y - 4, wnd[7] - 5, y - 4, 1f);
 				}
-				apdat_.DrawChara(g, qix + 7, qiqx + 13, 0, 2, chara, 0, -1);
-				int qibx = qix + 20;
-				int qiby = qiqx;
-				int qiax = 30;
+				apdat_.DrawChara(g, x + 7, y + 13, 0, 2, chara, 0, -1);
+				int rowX = x + 20;
+				int rowY = y;
+				int w = 30;
 				g.SetColor(0, 0, 0);
-				g.DrawText(chara.omit_, qibx, qiby, qiax, 0);
-				qibx += qiax + 5;
-				int qipr = 0;
+				g.DrawText(chara.omit_, rowX, rowY, w, 0);
+				rowX += w + 5;
+				int bounce = 0;
 				if (qlist1_[q][3] > 0)
 				{
-					qipr = main.Util.Easing2(0, 3, 3, qlist1_[q][3] - 2, TYPE_COMPOSE_EXECUTE);
+					bounce = main.Util.Easing2(0, 3, 3, qlist1_[q][3] - 2, TYPE_COMPOSE_EXECUTE);
 				}
 				g.PushMatrix(kairo.unity.ui.Matrix.ScaleTemporary(0.84f, 0.84f, 0, 0)); // #スケール
-				apdat_.resCom_.DrawSeb(g, qibx, qiqx - 0.5f + 1, 50);
-				apdat_.DrawNumImage(g, TYPE_COMPOSE_EXECUTE, chara.level_, qibx + 30, qiby - qipr, 0, 4);
+				apdat_.resCom_.DrawSeb(g, rowX, y - 0.5f + 1, 50);
+				apdat_.DrawNumImage(g, TYPE_COMPOSE_EXECUTE, chara.level_, rowX + 30, rowY - bounce, 0, 4);
 				g.PopMatrix();
 				if (qlist1_[q][3] > 0)
 				{
 					int nY = qlist1_[q][3] - 1;
 					if (nY < apdat_.resCom_.seb[TYPE_HEAD_SELECT].GetMaxFrame())
 					{
-						apdat_.resCom_.DrawSeb(g, qibx + 30 - 5, qiby + 3, TYPE_HEAD_SELECT, nY);//輝き
+						apdat_.resCom_.DrawSeb(g, rowX + 30 - 5, rowY + 3, TYPE_HEAD_SELECT, nY);//輝き
 					}
 					qlist1_[q][3]++;
 				}
-				qibx += TYPE_TRAINING;
-				qiax = b_[7] - 10 - 24 - qibx;
-				apdat_.DrawSebGauge(g, qibx, qiqx + 1, qiax, TYPE_SPONSOR_PAY, chara.exp_, chara.GetNextExp(), 0, 3);
-				qibx += qiax;
+				rowX += TYPE_TRAINING;
+				w = wnd[7] - 10 - 24 - rowX;
+				apdat_.DrawSebGauge(g, rowX, y + 1, w, TYPE_SPONSOR_PAY, chara.exp_, chara.GetNextExp(), 0, 3);
+				rowX += w;
 				if (mode_ != 0)
 				{
 					if (mode_ == 1)
 					{
-						qibx = kairo.unity.graph.Graph.Easing(qibx - 3, qibx, 3, frame_, TYPE_COMPOSE_EXECUTE);
+						rowX = kairo.unity.graph.Graph.Easing(rowX - 3, rowX, 3, frame_, TYPE_COMPOSE_EXECUTE);
 					}
-					if (qlistQ[1] > 0)
+					if (row[1] > 0)
 					{
 						g.SetColor(GetColorOfRGB(0, 0, 255));
-						g.DrawString("+" + qlistQ[1], qibx + 1, qiqx);
+						g.DrawString("+" + row[1], rowX + 1, y);
 					}
 				}
-				qiqx += 17;
+				y += 17;
 			}
 
 			g.PopFont();
 			g.SetColor(COLOR_LINE);
-			g.DrawRect2(b_[9] + 5, qiux - 4, b_[10] - 10, qiqx - (qiux - 4) - 3);
+			g.DrawRect2(wnd[9] + 5, listTop - 4, wnd[10] - 10, y - (listTop - 4) - 3);
 
-			qiqx = GetBoxFooterY(b_[8]);
+			y = GetBoxFooterY(wnd[8]);
 			if (mode_ == 3)
 			{
 				g.SetColor(30, 30, 30);
-				g.DrawString2("教育完成了。", 120, qiqx, 2);
+				g.DrawString2("教育完成了。", 120, y, 2);
 				apdat_.resCom_.seb[4].Frame();
-				apdat_.resCom_.seb[4].Draw(g, b_[1] - 17, b_[2] - 14, apdat_.resCom_.img, -1);
+				apdat_.resCom_.seb[4].Draw(g, wnd[1] - 17, wnd[2] - 14, apdat_.resCom_.img, -1);
 				surface.GameView.AddTouch(4);
 			}
 		}
@@ -450,49 +450,49 @@ namespace form
 		// 機械いじりのプラン
 		private void TYPE_MEC_TRAINING_PLAN_Draw(Graphics g)
 		{
-			int[] qib_ = DrawWindow(g, 202, TYPE_FRIEND_GIFT, LT("机械师的训练计划"), 8, 24, 21, 4);
+			int[] wnd = DrawWindow(g, 202, TYPE_FRIEND_GIFT, LT("机械师的训练计划"), 8, 24, 21, 4);
 
-			int qix = qib_[9] + 10;
-			int qiqx = GetBoxHeaderY(qib_[6]);
+			int x = wnd[9] + 10;
+			int y = GetBoxHeaderY(wnd[6]);
 
-			qiqx = GetBoxHeaderY(qib_[6]);
-			qix = qib_[9] + 10;
-			apdat_.DrawSideFukidashi(g, qib_[9] + 5, qiqx + 1, qib_[10] - 10, apdat_.characters_[0], "要以此内容实施吗？");
+			y = GetBoxHeaderY(wnd[6]);
+			x = wnd[9] + 10;
+			apdat_.DrawSideFukidashi(g, wnd[9] + 5, y + 1, wnd[10] - 10, apdat_.characters_[0], "要以此内容实施吗？");
 
 			int line_ = 20;
-			qiqx = qib_[6] + 10;
+			y = wnd[6] + 10;
 			g.SetColor(TYPE_OFFER, 100, 200);
-			g.DrawString("实施内容", qix, qiqx);
+			g.DrawString("实施内容", x, y);
 			String text = training_ == null ? "--------" : training_.name_;
 			g.SetColor(30, 30, 30);
 			if (text != null)
 			{
-				g.DrawString(training_ == null ? "--------" : training_.name_, qib_[7] - 10, qiqx, 4);
+				g.DrawString(training_ == null ? "--------" : training_.name_, wnd[7] - 10, y, 4);
 			}
-			qiqx += line_;
+			y += line_;
 
 			g.SetColor(TYPE_OFFER, 100, 200);
-			g.DrawString("训练生", qix, qiqx);
-			int qicx = qib_[7] - 10 - 16 - 18 * (list1_.Length - 1);
+			g.DrawString("训练生", x, y);
+			int iconsX = wnd[7] - 10 - 16 - 18 * (list1_.Length - 1);
 			for (int q = 0; q < list1_.Length; q++)
 			{
-				int qcx = qicx + q * 18;
-				apdat_.resCom_.DrawSeb(g, qcx, qiqx - 1, TYPE_LOTTERY, 0);
+				int iconX = iconsX + q * 18;
+				apdat_.resCom_.DrawSeb(g, iconX, y - 1, TYPE_LOTTERY, 0);
 			}
-			qiqx += line_;
+			y += line_;
 
 			g.SetColor(TYPE_OFFER, 100, 200);
-			g.DrawString("小时", qix, qiqx);
+			g.DrawString("小时", x, y);
 			g.SetColor(30, 30, 30);
-			g.DrawString(apdat_.GetTimeString(0), qib_[7] - 10, qiqx, 4);
-			qiqx += line_;
+			g.DrawString(apdat_.GetTimeString(0), wnd[7] - 10, y, 4);
+			y += line_;
 
 			g.SetColor(TYPE_OFFER, 100, 200);
-			g.DrawString("费用", qix, qiqx);
+			g.DrawString("费用", x, y);
 			g.SetColor(30, 30, 30);
-			g.DrawString(YEN(1000), qib_[7] - 10, qiqx, 4);
+			g.DrawString(YEN(1000), wnd[7] - 10, y, 4);
 
-			qiqx = GetBoxFooterY(qib_[2]);
+			y = GetBoxFooterY(wnd[2]);
 		}
 
 		////プレゼント
@@ -505,22 +505,22 @@ namespace form
 			res.DrawSeb(g, x, y, 1);
 
 			// 箱
-			int qix = x;
-			int qiqx = y + 20;
+			int boxX = x;
+			int boxY = y + 20;
 
-			int qibx = 0;
-			int qiyx = list1_[0];
+			int boxFrame = 0;
+			int dropFrames = list1_[0];
 			int sebframe = list1_[1];
-			int qicx = list1_[2];
+			int listStart = list1_[2];
 			// まだフレーム
-			if (frame_ < qiyx)
+			if (frame_ < dropFrames)
 			{
-				qiqx = kairo.unity.graph.Graph.Easing(qiqx - qiyx, qiqx, qiyx, frame_, 25);
+				boxY = kairo.unity.graph.Graph.Easing(boxY - dropFrames, boxY, dropFrames, frame_, 25);
 			}
 			// もう開いている
 			if (frame_ >= sebframe)
 			{
-				qibx = 1;
+				boxFrame = 1;
 			}
 
 			// 豪華版
@@ -530,32 +530,32 @@ namespace form
 				game.DataPack pack = (game.DataPack)apdat_.audienceGifts_[q][1];
 				if (1 < pack.opt_.Length && pack.opt_[1] == 1)
 				{
-					qibx += 2;
+					boxFrame += 2;
 					break;
 				}
 			}
 			// 明滅
-			int qidx = kairo.unity.graph.Graph.Easing(0, 255, 10, frame_, 0);
-			g.SetRenderMode(1, qidx, 255 - qidx);
-			apdat_.resCom_.DrawSeb(g, qix, qiqx - main.Util.Easing2(0f, 2f, 5f, frame_ - sebframe, 80f), 117, qibx);
+			int alpha = kairo.unity.graph.Graph.Easing(0, 255, 10, frame_, 0);
+			g.SetRenderMode(1, alpha, 255 - alpha);
+			apdat_.resCom_.DrawSeb(g, boxX, boxY - main.Util.Easing2(0f, 2f, 5f, frame_ - sebframe, 80f), 117, boxFrame);
 			g.SetRenderMode();
 
 			if (frame_ >= sebframe)
 			{
-				int qiyy = frame_ - sebframe;
-				if (0 <= qiyy && qiyy < apdat_.resCom_.seb[83].GetMaxFrame())
+				int openFrame = frame_ - sebframe;
+				if (0 <= openFrame && openFrame < apdat_.resCom_.seb[83].GetMaxFrame())
 				{
-					apdat_.resCom_.DrawSeb(g, qix, qiqx - 6, 83, qiyy);
+					apdat_.resCom_.DrawSeb(g, boxX, boxY - 6, 83, openFrame);
 				}
 			}
 
 			// お品書き
-			if (frame_ >= qicx)
+			if (frame_ >= listStart)
 			{ // もう開いている
-				int qiyx_ = frame_ - qicx;
-				int qiux = GameForm.VIEW_Y;
-				int qiox = view_.GetGameHeight() - GameForm.VIEW_Y - 20;
-				DrawGetItemWindow(g, 0, qiux, view_.GetGameWidth(), qiox, qiyx_, ary1_, false);
+				int listFrame = frame_ - listStart;
+				int listY = GameForm.VIEW_Y;
+				int listHeight = view_.GetGameHeight() - GameForm.VIEW_Y - 20;
+				DrawGetItemWindow(g, 0, listY, view_.GetGameWidth(), listHeight, listFrame, ary1_, false);
 			}
 			else
 			{ // まだフレーム
@@ -576,62 +576,62 @@ namespace form
 			apdat_.DrawBox(g, 25, 59, 212, 199);
 
 			int j = eventIds_[page_];
-			int qiqx = 61 + 2 + 1;
-			int qix = 30;
-			int qiox = 177;
-			int qipx = 77;
+			int top = 61 + 2 + 1;
+			int frameX = 30;
+			int frameW = 177;
+			int frameH = 77;
 			// 背景・囲い
 			g.SetColor(68, 19, 21);
-			g.FillRect(qix - 1, qiqx - 1, qiox + 2, qipx + 2);
+			g.FillRect(frameX - 1, top - 1, frameW + 2, frameH + 2);
 			g.SetColor(0, 0, 0);
-			g.FillRect(qix, qiqx, qiox, qipx);
+			g.FillRect(frameX, top, frameW, frameH);
 
 			// 技術データ
 			int qiax;
-			int qiwx = 29;
+			int picX = 29;
 			int qivx = 61 + 2;
 			int qixx = resEvents_[j].seb[0].GetBoundingRect(0)[2];
-			int qiyx = resEvents_[j].seb[0].GetBoundingRect(0)[3];
-			resEvents_[j].seb[0].DrawFrame(g, qiwx, qivx, resEvents_[j].img, 0, -1);
+			int picH = resEvents_[j].seb[0].GetBoundingRect(0)[3];
+			resEvents_[j].seb[0].DrawFrame(g, picX, qivx, resEvents_[j].img, 0, -1);
 			int qizx = 61 + 42 + 34 - 3;
-			int qibx = qix + qiox / 2;
-			g.PushClip(qix, qiqx, qiox, qipx);//クリッピング処理
+			int centerX = frameX + frameW / 2;
+			g.PushClip(frameX, top, frameW, frameH);//クリッピング処理
 
-			int qicx = qizx - 3 + 5;
-			int qimr = main.AppData.ClampMin(frame_ - 10, 0);
-			apdat_.DrawOwner(g, qibx, qicx, 28, apdat_.GetBodyFrame(28, qimr), apdat_.owner_);
+			int ownerY = qizx - 3 + 5;
+			int ownerFrame = main.AppData.ClampMin(frame_ - 10, 0);
+			apdat_.DrawOwner(g, centerX, ownerY, 28, apdat_.GetBodyFrame(28, ownerFrame), apdat_.owner_);
 			// 輝き
-			int qidx = kairo.unity.graph.Graph.Easing(0, 255, 3, frame_, 0);
-			int qidr = qicx - 35 - kairo.unity.graph.Graph.Easing(0, 15, 8, frame_, TYPE_COMPOSE_EXECUTE);
-			g.SetRenderMode(1, qidx, 255 - qidx);
-			apdat_.resCom_.DrawSebAnchor(g, qibx, qidr, 8, technology_.icon_, 2);
+			int alpha = kairo.unity.graph.Graph.Easing(0, 255, 3, frame_, 0);
+			int iconY = ownerY - 35 - kairo.unity.graph.Graph.Easing(0, 15, 8, frame_, TYPE_COMPOSE_EXECUTE);
+			g.SetRenderMode(1, alpha, 255 - alpha);
+			apdat_.resCom_.DrawSebAnchor(g, centerX, iconY, 8, technology_.icon_, 2);
 			g.SetRenderMode();
 			if (frame_ >= 10)
 			{
 				qiax = (frame_ - 10) / 2;
 				if (qiax < apdat_.resCom_.seb[TYPE_MEC_TRAINING_MEMBER].GetMaxFrame())
 				{
-					apdat_.resCom_.DrawSeb(g, qibx, qidr + 8, TYPE_MEC_TRAINING_MEMBER, qiax);
+					apdat_.resCom_.DrawSeb(g, centerX, iconY + 8, TYPE_MEC_TRAINING_MEMBER, qiax);
 				}
 			}
 			if (frame_ > 19)
 			{
-				main.Util.DrawShine(g, qibx, qidr - 4 - kairo.unity.graph.Graph.Easing(0, 3, 3, frame_ - 19, TYPE_COMPOSE_EXECUTE), apdat_.resCom_.seb[TYPE_MEMBERLIST], 0, loopCounter_, 1f, TYPE_TRAINING, 1);
+				main.Util.DrawShine(g, centerX, iconY - 4 - kairo.unity.graph.Graph.Easing(0, 3, 3, frame_ - 19, TYPE_COMPOSE_EXECUTE), apdat_.resCom_.seb[TYPE_MEMBERLIST], 0, loopCounter_, 1f, TYPE_TRAINING, 1);
 			}
 			// 星と紙吹雪
-			DrawConffetti(g, qiwx + 1, qivx + 1, qixx - 2, qiyx - 2);
+			DrawConffetti(g, picX + 1, qivx + 1, qixx - 2, picH - 2);
 			// クリッピング終了
 			g.PopClip();
-			qiqx = 61 + 85;
+			top = 61 + 85;
 			qiax = frame_ - 20;
-			int qide2 = qiax * 3;
-			if (qide2 >= TYPE_EVOLUTION_GROUP)
+			int clipHeight = qiax * 3;
+			if (clipHeight >= TYPE_EVOLUTION_GROUP)
 			{
-				qide2 = TYPE_EVOLUTION_GROUP;
+				clipHeight = TYPE_EVOLUTION_GROUP;
 			}
-			g.SetClip(28f, qiqx, 182f, qide2);
+			g.SetClip(28f, top, 182f, clipHeight);
 			// テキスト
-			int y = qiqx;
+			int y = top;
 			int width = 182;
 			int height = 44;
 			String text = LT("<co=3c64c8><0></co>的科技\n进化了!!", technology_.name_);
@@ -641,7 +641,7 @@ namespace form
 			}
 
 			// レベル
-			qivx = qiqx + 36;
+			qivx = top + 36;
 			apdat_.resCom_.DrawSeb(g, 60, qivx - 3 + 1, 50, 0);
 			if (technology_.level_ - 1 >= 0)
 			{
@@ -660,7 +660,7 @@ namespace form
 			// 開始表示
 			if (switch1_)
 			{
-				apdat_.resCom_.seb[4].Draw(g, 203, qiqx + 55, apdat_.resCom_.img, -1);
+				apdat_.resCom_.seb[4].Draw(g, 203, top + 55, apdat_.resCom_.img, -1);
 			}
 
 
@@ -669,34 +669,34 @@ namespace form
 		////
 		private void TYPE_TECHNOLOGY_Draw(Graphics g)
 		{
-			int[] _b = DrawWindow(g, 218, 194, LT("要进化什么？"), 8, 24, 21, 4);
+			int[] wnd = DrawWindow(g, 218, 194, LT("要进化什么？"), 8, 24, 21, 4);
 
-			int qix = _b[9] + 10;
-			int qiqx = GetBoxHeaderY(_b[6]);
+			int x = wnd[9] + 10;
+			int y = GetBoxHeaderY(wnd[6]);
 			data.ItemData itemData = apdat_.itemData_[200];
 
-			qiqx = GetBoxHeaderY(_b[6]);
-			qix = _b[9] + 10;
+			y = GetBoxHeaderY(wnd[6]);
+			x = wnd[9] + 10;
 
 			// スクロール
-			DrawScroll(g, _b, list1_.Length, 6, 0, 0x20000);
+			DrawScroll(g, wnd, list1_.Length, 6, 0, 0x20000);
 
 			// 消耗物
-			apdat_.resGame_.DrawSeb(g, _b[9], qiqx - 4, 124);
+			apdat_.resGame_.DrawSeb(g, wnd[9], y - 4, 124);
 			g.PushFont(10);// 10
-			apdat_.DrawIcon(g, _b[9] + 5, qiqx - 2.5f, itemData, false);
-			apdat_.DrawNumImage(g, 95, itemData.GetStock(), _b[9] + 38, qiqx + 1, 1, 2);
+			apdat_.DrawIcon(g, wnd[9] + 5, y - 2.5f, itemData, false);
+			apdat_.DrawNumImage(g, 95, itemData.GetStock(), wnd[9] + 38, y + 1, 1, 2);
 			g.SetColor(255, 255, 255);
-			main.Util.DrawStringShadow(g, "持有", _b[9] + 75, qiqx + 1, GetColorOfRGB(TYPE_OFFER, 100, 200), 4);
+			main.Util.DrawStringShadow(g, "持有", wnd[9] + 75, y + 1, GetColorOfRGB(TYPE_OFFER, 100, 200), 4);
 			g.PopFont();
 
 			g.SetColor(TYPE_OFFER, 100, 200);
-			g.DrawString("消耗量", _b[7] - 10, qiqx, 4);
+			g.DrawString("消耗量", wnd[7] - 10, y, 4);
 			// /消耗物
-			int qiox = 21;
+			int rowHeight = 21;
 			// 部品の一覧表
 			g.PushFont(10);
-			qiqx = _b[6] + 11 - 3;
+			y = wnd[6] + 11 - 3;
 			for (int q = scrollValue_; q < scrollValue_ + 6; q++)
 			{
 				if (q >= list1_.Length)
@@ -709,27 +709,27 @@ namespace form
 					technolgyData = apdat_.technologyData_[list1_[q]];
 				}
 				bool SELECT = select_ == q;
-				int qiwx = SELECT ? COLOR_SELECT_TEXT : GetColorOfRGB(30, 30, 30);
-				surface.GameView.AddTouch(g, 0xb, qix + 20 - 1, qiqx - 1, _b[7] - 10 - (qix + 20) + 2, 14, 131072 | q);
+				int color = SELECT ? COLOR_SELECT_TEXT : GetColorOfRGB(30, 30, 30);
+				surface.GameView.AddTouch(g, 0xb, x + 20 - 1, y - 1, wnd[7] - 10 - (x + 20) + 2, 14, 131072 | q);
 				if (technolgyData != null)
 				{
-					DrawTechnologyBar(g, _b[9] + 6, qiqx, technolgyData, SELECT, 0);
+					DrawTechnologyBar(g, wnd[9] + 6, y, technolgyData, SELECT, 0);
 				}
 				// 矢印
 				if (select_ == q)
 				{
-					apdat_.resCom_.seb[1].Draw(g, qix - 10, qiqx + 6, apdat_.resCom_.img, -1);
+					apdat_.resCom_.seb[1].Draw(g, x - 10, y + 6, apdat_.resCom_.img, -1);
 				}
-				qiqx += qiox;
+				y += rowHeight;
 			}
 			g.PopFont();
 
 			// 説明文
-			qiqx = GetBoxFooterY(_b[8]);
+			y = GetBoxFooterY(wnd[8]);
 			if (list1_[select_] != -1)
 			{
 				g.SetColor(30, 30, 30);
-				g.DrawString(apdat_.technologyData_[list1_[select_]].explain_, 120, qiqx, 2);
+				g.DrawString(apdat_.technologyData_[list1_[select_]].explain_, 120, y, 2);
 			}
 		}
 
