@@ -452,8 +452,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable {
 	/// ダイアログ作成
 	/// </summary>
 	public static SubForm MakeDialog(string text) {
-		SubForm form = MakeDialog(text, string.Empty);
-		return form;
+		return MakeDialog(text, string.Empty);
 	}
 	/// <summary>
 	/// ダイアログ作成

@@ -467,8 +467,7 @@ namespace form
         /// </summary>
         public static SubForm CreateChindon()
         {
-            SubForm form = new SubForm(TYPE_CHINDON);
-            return form;
+            return new SubForm(TYPE_CHINDON);
         }
 
         /// <summary>
