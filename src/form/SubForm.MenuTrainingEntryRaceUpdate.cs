@@ -46,9 +46,9 @@ namespace form {
 				int id = res[0];
 				int pos = res[1];
 				if (id == 1) {
-					Push(new SubForm(11));	
+					Push(new SubForm(TYPE_SAVE));	
 				} else if (id == 2) {
-					Push(new SubForm(9));
+					Push(new SubForm(TYPE_CONFIG));
 				} else if (id == 3) {
 					Canvas.OpenBrowser("http://studio.example/"+ (AppData.GetPlatform() == 2?"android":"iphone")+"/howto/howto_gm"+Config.PID+".html");	
 				} else if (id == 4) {
@@ -84,7 +84,7 @@ namespace form {
 				if (id == 14) {
 					apdat_.frmGame_.ProgramMode();
 				} else if (id == 15) {
-					SubForm f = new SubForm(21);
+					SubForm f = new SubForm(TYPE_RANK);
 					Push(f);
 				}
 				return apdat_.RemoveAllMenuForms();
@@ -99,7 +99,7 @@ namespace form {
 				int id = res[0];
 				int pos = res[1];
 				if (id == 16) {
-					Push(new SubForm(26));
+					Push(new SubForm(TYPE_SPONSOR_SPACE));
 				} else if (id == 20) {
 					SubForm f = new SubForm(TYPE_MEMBERLIST);
 					f.arg1_ = -1;
@@ -108,9 +108,9 @@ namespace form {
 					SubForm f2 = new SubForm(TYPE_BUILD_LIST);
 					Push(f2);
 				} else if (id == 23) {
-					Push(new SubForm(22));
+					Push(new SubForm(TYPE_TEAMINFO));
 				} else if (id == 29) {
-					Push(new SubForm(107));
+					Push(new SubForm(TYPE_TECHNOLOGY));
 				} else if (id == 32) {
 					Push(new SubForm(TYPE_FRIENDAUB_EDIT));
 				}
@@ -132,7 +132,7 @@ namespace form {
 				int id = res[0];
 				int pos = res[1];
 				if (id == 2) {
-					Push(new SubForm(9));
+					Push(new SubForm(TYPE_CONFIG));
 				} else if (id == 3) {
 					Canvas.OpenBrowser("http://studio.example/"+ (AppData.GetPlatform() == 2?"android":"iphone")+"/howto/howto_gm"+Config.PID+".html");	
 				} else if (id == 22) {
@@ -165,10 +165,10 @@ namespace form {
 				} else if (id == 14) {
 					return Pop();
 				} else if (id == 15) {
-					SubForm f2 = new SubForm(21);
+					SubForm f2 = new SubForm(TYPE_RANK);
 					Push(f2);
 				} else if (id == 11) {
-					return Push(new SubForm(6, x_ + TYPE_SPONSOR_INTRODUCTION, y_ + 28 * select_));
+					return Push(new SubForm(TYPE_OFFICE_MENU, x_ + TYPE_SPONSOR_INTRODUCTION, y_ + 28 * select_));
 				} else if (id == 17) {
 					if (pos == 0) return Push(MakeDialog("没有要预定\n举办的比赛。"));
 					int entryTotal = 0;
@@ -197,7 +197,7 @@ namespace form {
 					}
 				} else if (id == 10) {
 					if (pos == 0) return Push(MakeDialog("没有可研究之物。"));
-					SubForm f = new SubForm(29);
+					SubForm f = new SubForm(TYPE_LABORATORY);
 					Push(f);
 				} else if (id == 18) {
 					SubForm f = new SubForm(TYPE_GARAGE_LIST);
@@ -205,11 +205,11 @@ namespace form {
 				} else if (id == 19) {
 					return Push(new SubForm(TYPE_TALENT_MENU, x_ + TYPE_SPONSOR_INTRODUCTION, y_ + 28 * select_));
 				} else if (id == 0) {
-					return Push(new SubForm(4, x_ + TYPE_SPONSOR_INTRODUCTION, y_ + 28 * select_));
+					return Push(new SubForm(TYPE_SYSTEM_MENU, x_ + TYPE_SPONSOR_INTRODUCTION, y_ + 28 * select_));
 				}
 				return apdat_.RemoveAllMenuForms();
 			} else if (apdat_.IsPushSoftLabel(7)) {
-				Push(new SubForm(11));
+				Push(new SubForm(TYPE_SAVE));
 				return apdat_.RemoveAllMenuForms();
 			} else {
 				return true;
@@ -235,11 +235,11 @@ namespace form {
 				if (textLay_!=null) textLay_.Frame();
 				ItemData itemPoint = apdat_.itemData_[2];
 				ItemData itemInout = apdat_.itemData_[index];
-				if (canvas_.CheckKeyRepeat(262144)) {
+				if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 					select_ = (select_ + 1) % 2;
-				} else if (canvas_.CheckKeyRepeat(65536)) {
+				} else if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 					select_ = (select_ + 2 - 1) % 2;
-				} else if (canvas_.CheckKeyPulse(1048576)) {
+				} else if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 					if (value2_ == 0) {
 						if (select_ == 0) {
 							SubForm f = new SubForm(TYPE_TREASURE_SHOP);
@@ -263,14 +263,14 @@ namespace form {
 				} else if (apdat_.IsPushSoftLabel(3)) {
 					return Pop();
 				}
-			} else if (canvas_.CheckKeyRepeat(262144)) {
+			} else if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 				select_ = (select_ + 1) % selectButtons_.Length;
-			} else if (canvas_.CheckKeyRepeat(65536)) {
+			} else if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 				select_ = (select_ + selectButtons_.Length-1) % selectButtons_.Length;
-			} else if (canvas_.CheckKeyPulse(1048576) || Config.DEBUG_CMD && canvas_.CheckKeyState(64)) {
+			} else if (canvas_.CheckKeyPulse(KEY_SELECT) || Config.DEBUG_CMD && canvas_.CheckKeyState(64)) {
 				result_ = select_;
 				formMan_.Pop();
-				if (type_ == 16 && result_ == 0) {
+				if (type_ == TYPE_NO_MYMENU && result_ == 0) {
 					Canvas.OpenBrowser(Config.URL_SITE);
 				}
 			} else if (apdat_.IsPushSoftLabel(3)) {
@@ -281,7 +281,7 @@ namespace form {
 		
 		private bool TYPE_TRAINING_Update() {
 			if (dialog_ != null) {
-				if (dialog_.dialogId_ == 112 && dialog_.result_==0) {
+				if (dialog_.dialogId_ == DLGID_HEAL && dialog_.result_==0) {
 					apdat_.SubMedal(dialog_.arg1_, 4);
 					chara_.energy_=chara_.GetEnergyMax();
 					apdat_.ExecEvent(434,chara_.name_);
@@ -293,9 +293,9 @@ namespace form {
 			if (mode_ == 0) {
 				if (type_ == TYPE_TRAINING) {
 					ScrollControl(list1_.Length, 5);
-					if (canvas_.CheckKeyRepeat(65536)) {
+					if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 						page_ = (page_ + list3_.Length-1) % list3_.Length;
-					} else if (canvas_.CheckKeyRepeat(262144)) {
+					} else if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 						page_ = (page_ + list3_.Length+1) % list3_.Length;
 					}
 					if (chara_ != apdat_.characters_[list3_[page_]]) {
@@ -311,7 +311,7 @@ namespace form {
 							apdat_.ExecEvent(442, entryData.GetName(false));
 						}
 					}
-					if (canvas_.CheckKeyPulse(1048576)) {
+					if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 						if (list1_[select_] != -1) {
 							TrainingData data = apdat_.trainingData_[list1_[select_]];
 							if (!apdat_.CheckMoney(data.GetCost(chara_))) return Push("资金不足。",0,data.GetCost(chara_));
@@ -412,7 +412,7 @@ namespace form {
 						return Pop();
 					} else if (apdat_.IsPushSoftLabel(32)) {
 						return Push(new SubForm(TYPE_STATUS_HINT));
-					} else if (canvas_.CheckKeyPulse(33554432)) {
+					} else if (canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT)) {
 						long time = (chara_.GetEnergyMax() - chara_.energy_) * chara_.GetEnergyHealTime();
 						if (0 < time) {
 							int medal = AppData.ClampMin(TimeManager.GetSkipTimeMedal(time), 1);
@@ -420,7 +420,7 @@ namespace form {
 								return Push("",2,medal);
 							}
 							dialog_ = MakeDialog(LT("",medal),"是\t否");
-							dialog_.dialogId_ = 112;
+							dialog_.dialogId_ = DLGID_HEAL;
 							dialog_.arg1_ = medal;
 							return Push(dialog_);
 						}
@@ -431,10 +431,10 @@ namespace form {
 				}
 			} else {
 				frame_++;
-				if (mode_ == 1 && frame_ < 50 && canvas_.CheckKeyPulse(1048576)) {
+				if (mode_ == 1 && frame_ < 50 && canvas_.CheckKeyPulse(KEY_SELECT)) {
 					frame_ = 50;
 				}
-				if (mode_ == 2 && frame_ < TYPE_TUNEUPD_PARTS && canvas_.CheckKeyPulse(1048576)) {
+				if (mode_ == 2 && frame_ < TYPE_TUNEUPD_PARTS && canvas_.CheckKeyPulse(KEY_SELECT)) {
 					frame_ = TYPE_TUNEUPD_PARTS;
 				}
 				if (mode_ == 1 && 34 <= frame_ && chara_.useAuraType_ == 0) {
@@ -463,7 +463,7 @@ namespace form {
 					}
 				}
 
-				if (mode_ == 2 && TYPE_TUNEUPD_PARTS < frame_ && canvas_.CheckKeyPulse(1048576)) {
+				if (mode_ == 2 && TYPE_TUNEUPD_PARTS < frame_ && canvas_.CheckKeyPulse(KEY_SELECT)) {
 					if (type_ == TYPE_TRAINING) {
 						TrainingData trainingData = apdat_.trainingData_[list1_[select_]];
 						apdat_.ProcessReserveTask();
@@ -490,16 +490,16 @@ namespace form {
 		}
 		private bool TYPE_REPAIR_CAR_Update() {
 			Group group = apdat_.groups_[arg1_];
-			if (canvas_.CheckKeyRepeat(65536)) {
+			if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 				page_ = (page_ + list1_.Length-1) % list1_.Length;
-			} else if (canvas_.CheckKeyRepeat(262144)) {
+			} else if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 				page_ = (page_ + list1_.Length+1) % list1_.Length;
 			}
 			if (apdat_.IsPushSoftLabel(13)) {
 				result_ = -99;
 				group.repair_ = null;
 				return Pop();
-			} else if (canvas_.CheckKeyPulse(1048576)) {
+			} else if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 				Car car = apdat_.garage_[list1_[page_]];
 				for (int i = 0;i < apdat_.groups_.Length;i++) {
 					if (apdat_.groups_[i].repair_ == car) apdat_.groups_[i].repair_ = null;
@@ -582,7 +582,7 @@ namespace form {
 					}
 				} else if (dialog_.result_ == 0) {
 					EntryData data = apdat_.entryData_[list1_[page_]];
-					if (dialog_.dialogId_ == 110) {
+					if (dialog_.dialogId_ == DLGID_RACE_LEVELUP) {
 						int pri = data.GetPrize(0);
 						data.LevelUp();
 						apdat_.ExecEvent(357, data.GetName(false)+"\t"+YEN(pri)+"\t"+YEN(data.GetPrize(0)));
@@ -621,7 +621,7 @@ namespace form {
 					mode_ = 0;
 					frame_ = 0;
 				}
-				if (canvas_.CheckKeyPulse(1048576)) {
+				if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 					if (type_ == TYPE_MATCHRACE_ENTRY && select_ == 1) {
 						if (!apdat_.CheckMoney(100)) {
 							return Push("资金不足。",0,100);
@@ -632,7 +632,7 @@ namespace form {
 							frame_ = 5;
 							value1_ = -1;
 						} else {
-							ThreadStart(2);
+							ThreadStart(THMODE_MATCHRACE_SEARCH);
 						}
 					} else {
 						dialog_ = new SubForm(111);
@@ -645,9 +645,9 @@ namespace form {
 					return Pop();
 				}
 			} else {
-				if (canvas_.CheckKeyRepeat(65536)) {
+				if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 					page_ = (page_ + list1_.Length-1) % list1_.Length;
-				} else if (canvas_.CheckKeyRepeat(262144)) {
+				} else if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 					page_ = (page_ + list1_.Length+1) % list1_.Length;
 				}
 				EntryData newData = apdat_.entryData_[list1_[page_]];
@@ -675,7 +675,7 @@ namespace form {
 				
 				if (type_ == TYPE_ENTRY_GRANDPRIX && swipeBox_.GetDecide() != -1) {
 					CircuitData circuit = apdat_.circuitData_[newData.circuits_[swipeBox_.GetDecide()][0]];
-					SubForm f = new SubForm(19);
+					SubForm f = new SubForm(TYPE_CIRCUIT_INFO);
 					f.arg1_ = newData.id_;
 					f.list1_ = new int[newData.circuits_.Length];
 					for (int i = 0;i < newData.circuits_.Length;i++) {
@@ -686,7 +686,7 @@ namespace form {
 					swipeBox_.CancelDecide();
 					return true;
 				}
-				if (canvas_.CheckKeyPulse(1048576)) {
+				if (canvas_.CheckKeyPulse(KEY_SELECT)) {
 					if (list1_.Length==0) return Pop();
 					if (type_ == TYPE_ENTRY_GRANDPRIX) {
 						dialog_ = MakeDialog(LT("确定要\n报名参加<0>吗？",newData.name_),"是\t否");
@@ -694,7 +694,7 @@ namespace form {
 						ItemData item = apdat_.itemData_[TYPE_RIVALRACE_RESULT];
 						if (newData.levelupPossible_ && 0 < item.GetStock()) {
 							dialog_ = MakeDialog(item.name_+"，要使用此道具\n挑战上位比赛吗？","是\t否");
-							dialog_.dialogId_ = 110;
+							dialog_.dialogId_ = DLGID_RACE_LEVELUP;
 							return Push(dialog_);
 						}
 					} else {
@@ -710,7 +710,7 @@ namespace form {
 					}
 					return Pop();
 				} else if (apdat_.IsPushSoftLabel(14)) {
-					SubForm f = new SubForm(19);
+					SubForm f = new SubForm(TYPE_CIRCUIT_INFO);
 					f.arg1_ = newData.id_;
 					f.page_ = 0;
 					f.list1_ = new int[newData.circuits_.Length];

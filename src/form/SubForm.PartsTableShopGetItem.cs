@@ -137,12 +137,12 @@ public partial class SubForm
 	private Parts ControlPartsTable()
 	{
 		int previousPage = page_;
-		if (canvas_.CheckKeyRepeat(65536)) {
+		if (canvas_.CheckKeyRepeat(KEY_LEFT)) {
 			// Adding Size() before the modulo keeps the index non-negative, so page 0 wraps to the
 			// last page.
 			page_ = (page_ - 1 + ary1_.Size()) % ary1_.Size();
 		}
-		if (canvas_.CheckKeyRepeat(262144)) {
+		if (canvas_.CheckKeyRepeat(KEY_RIGHT)) {
 			page_ = (page_ + 1 + ary1_.Size()) % ary1_.Size();
 		}
 		// Switching pages restarts scroll and cursor. When value4_ is 1 the cursor starts on the
@@ -158,9 +158,9 @@ public partial class SubForm
 		Vector items = (Vector)page[1];
 		Parts result = null;
 		int direction = 0;
-		if (canvas_.CheckKeyRepeat(131072)) {
+		if (canvas_.CheckKeyRepeat(KEY_UP)) {
 			direction = -1;
-		}else if (canvas_.CheckKeyRepeat(524288)) {
+		}else if (canvas_.CheckKeyRepeat(KEY_DOWN)) {
 			direction = 1;
 		}
 		if (direction != 0) {
@@ -170,7 +170,7 @@ public partial class SubForm
 			for (int j = 0; j < items.Size(); j++) {
 				select_ = (select_ + direction + items.Size()) % items.Size();
 				DataPack dataPack = (DataPack)items.ElementAt(select_);
-				if (dataPack.type_ == 1) {
+				if (dataPack.type_ == DataPack.TYPE_PARTS) {
 					break;
 				}
 			}
@@ -194,7 +194,7 @@ public partial class SubForm
 		object[] page = (object[])ary1_.ElementAt(page_);
 		Vector items = (Vector)page[1];
 		ScrollUpdate(items.Size(), 5);
-		if (scrollValue_ == 1 && select_ == 1 && ((DataPack)items.FirstElement()).type_ == 3) {
+		if (scrollValue_ == 1 && select_ == 1 && ((DataPack)items.FirstElement()).type_ == DataPack.TYPE_CAR) {
 			scrollValue_ = 0;
 		}
 	}
@@ -287,27 +287,27 @@ public partial class SubForm
 	/// </summary>
 	public int[] DrawSelect(Graphics g, string str, int x, int y, bool active, bool cursor)
 	{
-		return DrawSelect(g, str, x, y, 0, active, 1, (thState_ == 0) && cursor);
+		return DrawSelect(g, str, x, y, 0, active, 1, (thState_ == THSTATE_NONE) && cursor);
 	}
 	
 	public int[] DrawSelect(Graphics g, string str, int x, int y, int anchor, bool active, bool cursor)
 	{
-		return DrawSelect(g, str, x, y, anchor, active, 1, (thState_ == 0) && cursor);
+		return DrawSelect(g, str, x, y, anchor, active, 1, (thState_ == THSTATE_NONE) && cursor);
 	}
 	
 	public int[] DrawSelect(Graphics g, string str, int x, int y, int anchor, bool active, int margin, bool cursor)
 	{
-		return apdat_.DrawSelect(g, str, x, y, anchor, active, margin, (thState_ == 0) && cursor, this, loopCounter_);
+		return apdat_.DrawSelect(g, str, x, y, anchor, active, margin, (thState_ == THSTATE_NONE) && cursor, this, loopCounter_);
 	}
 	
 	public int[] DrawSelect(Graphics g, string str, int x, int y, int anchor, bool active, int margin, bool cursor, int color)
 	{
-		return apdat_.DrawSelect(g, str, x, y, anchor, active, margin, (thState_ == 0) && cursor, this, loopCounter_, color);
+		return apdat_.DrawSelect(g, str, x, y, anchor, active, margin, (thState_ == THSTATE_NONE) && cursor, this, loopCounter_, color);
 	}
 	
 	public int[] DrawSelect(Graphics g, string str, int x, int y, int w, int anchor, bool active, bool cursor)
 	{
-		return apdat_.DrawSelect(g, str, x, y, w, anchor, active, (thState_ == 0) && cursor, this, loopCounter_);
+		return apdat_.DrawSelect(g, str, x, y, w, anchor, active, (thState_ == THSTATE_NONE) && cursor, this, loopCounter_);
 	}
 	
 	/// <summary>
@@ -331,13 +331,13 @@ public partial class SubForm
 			kitLists[k] = new List<DataPack>();
 		}
 		foreach (DataPack pack in dataList) {
-			if (pack.type_ == 4) {
+			if (pack.type_ == DataPack.TYPE_ITEM) {
 				data.ItemData itemData = pack.Get<data.ItemData>();
 				itemLists[itemData.category_].Add(pack);
-			} else if (pack.type_ == 1) {
+			} else if (pack.type_ == DataPack.TYPE_PARTS) {
 				Parts parts = pack.Get<Parts>();
 				partsLists[parts.GetData().type_].Add(pack);
-			} else if (pack.type_ == 9) {
+			} else if (pack.type_ == DataPack.TYPE_KIT) {
 				kitLists[0].Add(pack);
 			}
 		}
@@ -459,14 +459,14 @@ public partial class SubForm
 		// gets the name and the YEN price separated by a tab.
 		if (type_ == TYPE_PAWN_SHOP) {
 			long price = 0L;
-			if (dataPack.type_ == 4) {
+			if (dataPack.type_ == DataPack.TYPE_ITEM) {
 				price = dataPack.Get<data.ItemData>().GetPurchasePrice();
-			}else if (dataPack.type_ == 1) {
+			}else if (dataPack.type_ == DataPack.TYPE_PARTS) {
 				if (dataPack.Get<game.Parts>().lock_) {
 					return;
 				}
 				price = dataPack.Get<game.Parts>().GetPurchasePrice();
-			}else if (dataPack.type_ == 9) {
+			}else if (dataPack.type_ == DataPack.TYPE_KIT) {
 				if (dataPack.Get<game.CarKit>().lock_) {
 					return;
 				}
@@ -504,7 +504,7 @@ public partial class SubForm
 		long price = 0L;
 		point = 0;
 		medal = 0;
-		if (goods.type_ == 4) {
+		if (goods.type_ == DataPack.TYPE_ITEM) {
 			data.ItemData itemData = goods.Get<data.ItemData>();
 			if (type_ == TYPE_PAWN_SHOP) {
 				price = itemData.GetPurchasePrice();
@@ -513,7 +513,7 @@ public partial class SubForm
 				point = itemData.GetPoint();
 				medal = itemData.GetMedal();
 			}
-		}else if (goods.type_ == 9) {
+		}else if (goods.type_ == DataPack.TYPE_KIT) {
 			CarKit carKit = goods.Get<CarKit>();
 			if (type_ == TYPE_PAWN_SHOP) {
 				price = carKit.GetPurchasePrice();
@@ -522,7 +522,7 @@ public partial class SubForm
 				point = carKit.GetPoint();
 				medal = carKit.GetMedal();
 			}
-		}else if (goods.type_ == 1 || goods.type_ == 0) {
+		}else if (goods.type_ == DataPack.TYPE_PARTS || goods.type_ == DataPack.TYPE_PARTSDATA) {
 			Parts parts = goods.Get<Parts>();
 			if (type_ == TYPE_PAWN_SHOP) {
 				price = parts.GetPurchasePrice();

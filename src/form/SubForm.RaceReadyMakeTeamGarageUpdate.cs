@@ -36,7 +36,7 @@ namespace form
             }
             if (this.dialog_ != null)
             {
-                if (this.dialog_.dialogId_ == 108)
+                if (this.dialog_.dialogId_ == DLGID_LACK_FUEL_RACE)
                 {
                     if (this.dialog_.result_ == 0)
                     {
@@ -70,7 +70,7 @@ namespace form
                             this.apdat_.save_.ints[TYPE_PAWN_SHOP + this.dialog_.arg1_] = 0;
                         }
                     }
-                    else if (this.dialog_.type_ == 50)
+                    else if (this.dialog_.type_ == TYPE_RACE_GROUP)
                     {
                         if (this.dialog_.result_ != -1)
                         {
@@ -107,11 +107,11 @@ namespace form
             }
             int num3 = this.list1_[1];
             int num4 = this.qlist1_.Length * 2 + 1;
-            if (this.canvas_.CheckKeyRepeat(131072))
+            if (this.canvas_.CheckKeyRepeat(KEY_UP))
             {
                 this.list1_[1] = (this.list1_[1] - 1 + num4) % num4;
             }
-            else if (this.canvas_.CheckKeyRepeat(524288))
+            else if (this.canvas_.CheckKeyRepeat(KEY_DOWN))
             {
                 this.list1_[1] = (this.list1_[1] + 1 + num4) % num4;
             }
@@ -131,16 +131,16 @@ namespace form
             {
                 num5 = 2;
             }
-            if (this.canvas_.CheckKeyRepeat(65536))
+            if (this.canvas_.CheckKeyRepeat(KEY_LEFT))
             {
                 this.list1_[0] = (this.list1_[0] - 1 + num5) % num5;
             }
-            else if (this.canvas_.CheckKeyRepeat(262144))
+            else if (this.canvas_.CheckKeyRepeat(KEY_RIGHT))
             {
                 this.list1_[0] = (this.list1_[0] + 1 + num5) % num5;
             }
             int num6 = -1;
-            if (this.canvas_.CheckKeyPulse(1048576))
+            if (this.canvas_.CheckKeyPulse(KEY_SELECT))
             {
                 int num7 = this.list1_[0];
                 int num8 = this.list1_[1];
@@ -179,7 +179,7 @@ namespace form
                         {
                             return base.Push(MakeDialog("没有车手。"));
                         }
-                        this.dialog_ = new SubForm(50);
+                        this.dialog_ = new SubForm(TYPE_RACE_GROUP);
                         this.dialog_.list1_ = this.apdat_.IntegerVectorToIntAry(vector);
                         this.dialog_.page_ = num11;
                         this.dialog_.arg1_ = num9;
@@ -247,7 +247,7 @@ namespace form
                             return this.Push("没有燃料。", 3, entryFuelCost);
                         }
                         this.dialog_ = MakeDialog("由于燃料不足，\n最高速度会降低。", "参赛\t返回", 1);
-                        this.dialog_.dialogId_ = 108;
+                        this.dialog_.dialogId_ = DLGID_LACK_FUEL_RACE;
                         return base.Push(this.dialog_);
                     }
                     else
@@ -259,9 +259,9 @@ namespace form
             }
             else
             {
-                if (this.canvas_.CheckKeyPulse(33554432))
+                if (this.canvas_.CheckKeyPulse(Key.SELECT))
                 {
-                    if (this.type_ == 20 || this.type_ == TYPE_RACE_READY_RETRY)
+                    if (this.type_ == TYPE_RACE_READY || this.type_ == TYPE_RACE_READY_RETRY)
                     {
                         if (this.apdat_.GetFuel() <= 0)
                         {
@@ -284,7 +284,7 @@ namespace form
                     this.dialog_.dialogId_ = DLGID_ITEMSHOP;
                     return base.Push(this.dialog_);
                 }
-                if (this.canvas_.CheckKeyPulse(67108864))
+                if (this.canvas_.CheckKeyPulse(Key.PLUS))
                 {
                     num6 = this.select2_;
                 }
@@ -292,7 +292,7 @@ namespace form
                 {
                     if (this.apdat_.IsPushSoftLabel(17))
                     {
-                        SubForm subForm2 = new SubForm(19);
+                        SubForm subForm2 = new SubForm(TYPE_CIRCUIT_INFO);
                         subForm2.entry_ = entryData;
                         subForm2.circuit_ = this.circuit_;
                         return base.Push(subForm2);
@@ -342,7 +342,7 @@ namespace form
                 this.dialog_ = new SubForm(TYPE_RACE_MACHINE);
                 this.dialog_.list1_ = this.apdat_.IntegerVectorToIntAry(vector2);
                 this.dialog_.page_ = num15;
-                this.dialog_.arg1_ = ((this.type_ == 20 || this.type_ == TYPE_RACE_READY_RETRY) ? this.entry_.nextCircuit_ : -1);
+                this.dialog_.arg1_ = ((this.type_ == TYPE_RACE_READY || this.type_ == TYPE_RACE_READY_RETRY) ? this.entry_.nextCircuit_ : -1);
                 this.dialog_.entry_ = this.entry_;
                 this.dialog_.circuit_ = this.circuit_;
                 this.dialog_.car_ = this.apdat_.SearchGarage(this.qlist1_[num6][1]);
@@ -378,26 +378,26 @@ namespace form
                 int num2 = 1;
                 int num3 = 2;
                 int num4 = 3;
-                if (this.canvas_.CheckKeyRepeat(131072))
+                if (this.canvas_.CheckKeyRepeat(KEY_UP))
                 {
                     this.select_ = (this.select_ - 1 + num4) % num4;
                 }
-                if (this.canvas_.CheckKeyRepeat(524288))
+                if (this.canvas_.CheckKeyRepeat(KEY_DOWN))
                 {
                     this.select_ = (this.select_ + 1 + num4) % num4;
                 }
                 if (this.select_ == num2)
                 {
-                    if (this.canvas_.CheckKeyRepeat(65536))
+                    if (this.canvas_.CheckKeyRepeat(KEY_LEFT))
                     {
                         this.value1_ = (this.value1_ - 1 + this.ary1_.Size()) % this.ary1_.Size();
                     }
-                    if (this.canvas_.CheckKeyRepeat(262144))
+                    if (this.canvas_.CheckKeyRepeat(KEY_RIGHT))
                     {
                         this.value1_ = (this.value1_ + 1 + this.ary1_.Size()) % this.ary1_.Size();
                     }
                 }
-                if (this.canvas_.CheckKeyPulse(1048576))
+                if (this.canvas_.CheckKeyPulse(KEY_SELECT))
                 {
                     if (this.select_ == num)
                     {
@@ -448,26 +448,26 @@ namespace form
                 int num7 = 2;
                 int num8 = 3;
                 int num9 = 4;
-                if (this.canvas_.CheckKeyRepeat(131072))
+                if (this.canvas_.CheckKeyRepeat(KEY_UP))
                 {
                     this.select_ = (this.select_ - 1 + num9) % num9;
                 }
-                if (this.canvas_.CheckKeyRepeat(524288))
+                if (this.canvas_.CheckKeyRepeat(KEY_DOWN))
                 {
                     this.select_ = (this.select_ + 1 + num9) % num9;
                 }
                 if (this.select_ == num7)
                 {
-                    if (this.canvas_.CheckKeyRepeat(65536))
+                    if (this.canvas_.CheckKeyRepeat(KEY_LEFT))
                     {
                         this.owner_.career_ = (this.owner_.career_ - 1 + this.apdat_.careerData_.Length) % this.apdat_.careerData_.Length;
                     }
-                    if (this.canvas_.CheckKeyRepeat(262144))
+                    if (this.canvas_.CheckKeyRepeat(KEY_RIGHT))
                     {
                         this.owner_.career_ = (this.owner_.career_ + 1 + this.apdat_.careerData_.Length) % this.apdat_.careerData_.Length;
                     }
                 }
-                if (this.canvas_.CheckKeyPulse(1048576))
+                if (this.canvas_.CheckKeyPulse(KEY_SELECT))
                 {
                     if (this.select_ == num6)
                     {
@@ -480,7 +480,7 @@ namespace form
                     if (this.select_ == num8)
                     {
                         this.owner_.head_ = SubForm.OWNER_HEADS[this.owner_.gender_][this.list2_[this.owner_.gender_]];
-                        this.ThreadStart(0, null);
+                        this.ThreadStart(THMODE_TEAM_REGIST, null);
                         return true;
                     }
                     if (this.select_ == num5)
@@ -553,7 +553,7 @@ namespace form
                             return base.Pop();
                         }
                     }
-                    else if (this.dialog_.type_ == 105)
+                    else if (this.dialog_.type_ == TYPE_NITRO_CHARGE)
                     {
                         if (this.dialog_.result_ != 0)
                         {
@@ -608,7 +608,7 @@ namespace form
                             return this.Pop(1);
                         }
                     }
-                    else if (this.dialog_.dialogId_ == 104)
+                    else if (this.dialog_.dialogId_ == DLGID_TIMESKIP)
                     {
                         if (this.dialog_.result_ == 0)
                         {
@@ -626,7 +626,7 @@ namespace form
                             return true;
                         }
                     }
-                    else if (this.dialog_.dialogId_ == 109)
+                    else if (this.dialog_.dialogId_ == DLGID_CANCEL)
                     {
                         if (this.dialog_.result_ == 0)
                         {
@@ -644,7 +644,7 @@ namespace form
                     }
                     else if (this.dialog_.result_ == 0)
                     {
-                        if (this.dialog_.dialogId_ == 100)
+                        if (this.dialog_.dialogId_ == DLGID_SALE)
                         {
                             int salePrice = car.GetSalePrice();
                             this.apdat_.AddReport(0, 5, salePrice);
@@ -659,9 +659,9 @@ namespace form
                                 return base.Pop();
                             }
                         }
-                        else if (this.dialog_.dialogId_ != 102)
+                        else if (this.dialog_.dialogId_ != DLGID_PAINT)
                         {
-                            if (this.dialog_.dialogId_ == 105)
+                            if (this.dialog_.dialogId_ == DLGID_REPAIR)
                             {
                                 if (car.state_ == 5)
                                 {
@@ -692,11 +692,11 @@ namespace form
                 }
             }
             int num3 = this.page_;
-            if (this.canvas_.CheckKeyRepeat(65536))
+            if (this.canvas_.CheckKeyRepeat(KEY_LEFT))
             {
                 this.page_ = (this.page_ - 1 + this.list1_.Length) % this.list1_.Length;
             }
-            else if (this.canvas_.CheckKeyRepeat(262144))
+            else if (this.canvas_.CheckKeyRepeat(KEY_RIGHT))
             {
                 this.page_ = (this.page_ + 1 + this.list1_.Length) % this.list1_.Length;
             }
@@ -732,7 +732,7 @@ namespace form
                         int num4 = this.commands_[decide];
                         if (num4 == 0)
                         {
-                            this.dialog_ = new SubForm(105);
+                            this.dialog_ = new SubForm(TYPE_NITRO_CHARGE);
                             this.dialog_.car_ = car;
                             return base.Push(this.dialog_);
                         }
@@ -756,7 +756,7 @@ namespace form
                                 }
                                 this.dialog_ = MakeDialog("<pic=pt>使用研究数据" + ("<co=60,100,200>" + repairPoint + "P</co>") + "\n回复耐久度。", "是\t否");
                             }
-                            this.dialog_.dialogId_ = 105;
+                            this.dialog_.dialogId_ = DLGID_REPAIR;
                             return base.Push(this.dialog_);
                         }
                         if (num4 == 2)
@@ -793,7 +793,7 @@ namespace form
                         if (num4 == 4)
                         {
                             this.dialog_ = MakeDialog(LT("将<0>分解为零件。", LT(car.name_)), "是\t否");
-                            this.dialog_.dialogId_ = 106;
+                            this.dialog_.dialogId_ = DLGID_KIT;
                             return base.Push(this.dialog_);
                         }
                         if (num4 == 5)
@@ -822,7 +822,7 @@ namespace form
                             {
                                 this.dialog_ = MakeDialog(LT("要将<0>在\n<1>中进行出售吗？", LT(car.name_) + "\t" + YEN((long)car.GetSalePrice())), "是\t否");
                             }
-                            this.dialog_.dialogId_ = 100;
+                            this.dialog_.dialogId_ = DLGID_SALE;
                             return base.Push(this.dialog_);
                         }
                         if (num4 == 7)
@@ -836,7 +836,7 @@ namespace form
                     this.swipeBox_.CancelDecide();
                 }
             }
-            if (this.canvas_.CheckKeyPulse(67108864) && car != null)
+            if (this.canvas_.CheckKeyPulse(Key.PLUS) && car != null)
             {
                 new system.panel.InputPanel("赛车的名字", car.name_, 12, 0, "赛车的名字").Show(this.canvas_, delegate (string name)
                 {
@@ -848,7 +848,7 @@ namespace form
             }
             else
             {
-                if (this.canvas_.CheckKeyPulse(1048576))
+                if (this.canvas_.CheckKeyPulse(KEY_SELECT))
                 {
                     int workCarGroup = this.apdat_.GetWorkCarGroup(car);
                     if (workCarGroup != -1)
@@ -866,7 +866,7 @@ namespace form
                 }
                 else
                 {
-                    if (this.canvas_.CheckKeyPulse(33554432))
+                    if (this.canvas_.CheckKeyPulse(Key.SELECT))
                     {
                         Parts parts = car.parts_[this.select2_];
                         if (parts == null && !car.IsPartsChangePossible(this.select2_))
@@ -894,14 +894,14 @@ namespace form
             if (this.select_ < POINT_PAGE[this.page_])
             {
                 this.edEffectPoints_[this.select_] = AppData.ClampMax(this.edEffectPoints_[this.select_] + POINT_ADD[this.select_], this.edPoints_[this.select_]);
-                if (this.edEffectPoints_[this.select_] >= this.edPoints_[this.select_] || this.canvas_.CheckKeyPulse(1048576))
+                if (this.edEffectPoints_[this.select_] >= this.edPoints_[this.select_] || this.canvas_.CheckKeyPulse(KEY_SELECT))
                 {
                     this.edEffectPoints_[this.select_] = this.edPoints_[this.select_];
                     this.select_++;
                     return true;
                 }
             }
-            else if (this.canvas_.CheckKeyPulse(1048576))
+            else if (this.canvas_.CheckKeyPulse(KEY_SELECT))
             {
                 this.page_++;
                 return true;
@@ -923,15 +923,15 @@ namespace form
         {
             this.frame_ = (this.frame_ + 1) % 20;
             bool flag = false;
-            if (this.canvas_.CheckKeyRepeat(65536))
+            if (this.canvas_.CheckKeyRepeat(KEY_LEFT))
             {
                 this.page_ = (this.page_ - 1 + this.pagesNum_) % this.pagesNum_;
             }
-            if (this.canvas_.CheckKeyRepeat(262144))
+            if (this.canvas_.CheckKeyRepeat(KEY_RIGHT))
             {
                 this.page_ = (this.page_ + 1 + this.pagesNum_) % this.pagesNum_;
             }
-            if (this.canvas_.CheckKeyPulse(1048576) || (kairo.common.cfg.Config.DEBUG_CMD && this.canvas_.CheckKeyState(64)))
+            if (this.canvas_.CheckKeyPulse(KEY_SELECT) || (kairo.common.cfg.Config.DEBUG_CMD && this.canvas_.CheckKeyState(64)))
             {
                 this.page_++;
                 if (this.page_ >= this.pagesNum_)
@@ -953,16 +953,16 @@ namespace form
 
         private bool TYPE_RACE_GROUP_Update()
         {
-            if (this.canvas_.CheckKeyRepeat(65536))
+            if (this.canvas_.CheckKeyRepeat(KEY_LEFT))
             {
                 this.page_ = (this.page_ - 1 + this.list1_.Length) % this.list1_.Length;
             }
-            else if (this.canvas_.CheckKeyRepeat(262144))
+            else if (this.canvas_.CheckKeyRepeat(KEY_RIGHT))
             {
                 this.page_ = (this.page_ + 1 + this.list1_.Length) % this.list1_.Length;
             }
             game.Group group = this.apdat_.groups_[this.list1_[this.page_]];
-            if (this.canvas_.CheckKeyPulse(1048576))
+            if (this.canvas_.CheckKeyPulse(KEY_SELECT))
             {
                 if (group.GetMemberNum() == 0)
                 {
@@ -996,16 +996,16 @@ namespace form
                 }
                 this.dialog_ = null;
             }
-            if (this.canvas_.CheckKeyRepeat(65536))
+            if (this.canvas_.CheckKeyRepeat(KEY_LEFT))
             {
                 this.page_ = (this.page_ - 1 + this.apdat_.groups_.Length) % this.apdat_.groups_.Length;
             }
-            else if (this.canvas_.CheckKeyRepeat(262144))
+            else if (this.canvas_.CheckKeyRepeat(KEY_RIGHT))
             {
                 this.page_ = (this.page_ + 1 + this.apdat_.groups_.Length) % this.apdat_.groups_.Length;
             }
             game.Group group = this.apdat_.groups_[this.page_];
-            if (this.canvas_.CheckKeyPulse(1048576))
+            if (this.canvas_.CheckKeyPulse(KEY_SELECT))
             {
                 if (group.GetMemberNum() == 0)
                 {

@@ -35,56 +35,56 @@ namespace form
 			// Slot 0 falls by slot 2 (a copy of slot 4) each frame and slot 10 falls by slot 11.
 			// Slot 3 counts frames since the form started and later drives scroll speed and random
 			// tween gating.
-			carSetup_[2] = carSetup_[4];
-			carSetup_[0] = carSetup_[0] - carSetup_[2];
-			carSetup_[10] = carSetup_[10] - carSetup_[11];
-			carSetup_[3]++;
+			carSetup_[CARSETUP_SPEED] = carSetup_[CARSETUP_SPEED_MAX];
+			carSetup_[CARSETUP_POS] = carSetup_[CARSETUP_POS] - carSetup_[CARSETUP_SPEED];
+			carSetup_[CARSETUP_CAMERA] = carSetup_[CARSETUP_CAMERA] - carSetup_[CARSETUP_CAMERA_SPEED];
+			carSetup_[CARSETUP_FRAME]++;
 
 			// On the result page after frame 20, slot 11 decays by 10% a frame (50 becomes 45).
 			// Otherwise, once slot 0 has fallen more than 40 below slot 10, slot 11 closes half
 			// its gap to slot 2 (for example 3 toward 10 grows by 7/2=3).
 			if (page_ == 4 && frame_ >= 20)
 			{
-				carSetup_[11] = carSetup_[11] * 90 / 100;
+				carSetup_[CARSETUP_CAMERA_SPEED] = carSetup_[CARSETUP_CAMERA_SPEED] * 90 / 100;
 			}
-			else if (carSetup_[0] - carSetup_[10] < -40 && carSetup_[11] < carSetup_[2])
+			else if (carSetup_[CARSETUP_POS] - carSetup_[CARSETUP_CAMERA] < -40 && carSetup_[CARSETUP_CAMERA_SPEED] < carSetup_[CARSETUP_SPEED])
 			{
-				carSetup_[11] += AppData.ClampMin((carSetup_[2] - carSetup_[11]) / 2, 1);
+				carSetup_[CARSETUP_CAMERA_SPEED] += AppData.ClampMin((carSetup_[CARSETUP_SPEED] - carSetup_[CARSETUP_CAMERA_SPEED]) / 2, 1);
 			}
 
 			// A nonzero slot 5 is a running tween of slot 1 from slot 6 to slot 7 over slot 8
 			// frames. It eases to midpoint b for the first half and to slot 7 for the rest. For
 			// example, from 0 to 20 over 15 frames gives a=7 and b=10.
-			if (carSetup_[5] > 0)
+			if (carSetup_[CARSETUP_LINE_MOVE] > 0)
 			{
-				int a = carSetup_[8] / 2;
-				int b = carSetup_[6] + (carSetup_[7] - carSetup_[6]) / 2;
-				if (carSetup_[5] < a)
+				int a = carSetup_[CARSETUP_LINE_LEN] / 2;
+				int b = carSetup_[CARSETUP_LINE_BEGIN] + (carSetup_[CARSETUP_LINE_TO] - carSetup_[CARSETUP_LINE_BEGIN]) / 2;
+				if (carSetup_[CARSETUP_LINE_MOVE] < a)
 				{
-					carSetup_[1] = (int)Graph.Easing(carSetup_[6], b, a, carSetup_[5], -80);
+					carSetup_[CARSETUP_LINE] = (int)Graph.Easing(carSetup_[CARSETUP_LINE_BEGIN], b, a, carSetup_[CARSETUP_LINE_MOVE], -80);
 				}
-				else if (carSetup_[5] >= a)
+				else if (carSetup_[CARSETUP_LINE_MOVE] >= a)
 				{
-					carSetup_[1] = (int)Graph.Easing(b, carSetup_[7], carSetup_[8] - a, carSetup_[5] - a, 80);
+					carSetup_[CARSETUP_LINE] = (int)Graph.Easing(b, carSetup_[CARSETUP_LINE_TO], carSetup_[CARSETUP_LINE_LEN] - a, carSetup_[CARSETUP_LINE_MOVE] - a, 80);
 				}
-				carSetup_[5]++;
+				carSetup_[CARSETUP_LINE_MOVE]++;
 				// Passing slot 8 returns slot 5 to 0, so the idle branch below can start the next
 				// tween.
-				if (carSetup_[5] > carSetup_[8])
+				if (carSetup_[CARSETUP_LINE_MOVE] > carSetup_[CARSETUP_LINE_LEN])
 				{
-					carSetup_[5] = 0;
+					carSetup_[CARSETUP_LINE_MOVE] = 0;
 				}
 			}
-			else if (carSetup_[3] > 10 && Util.Random(20) == 0)
+			else if (carSetup_[CARSETUP_FRAME] > 10 && Util.Random(20) == 0)
 			{
 				for (;;)
 				{
 					int c = Util.Random(50) - 25;
-					if (System.Math.Abs(c - carSetup_[1]) < 10) continue;
-					carSetup_[6] = carSetup_[1];
-					carSetup_[7] = c;
-					carSetup_[5] = 1;
-					carSetup_[8] = 5 + System.Math.Abs(carSetup_[7] - carSetup_[6]) / 2;
+					if (System.Math.Abs(c - carSetup_[CARSETUP_LINE]) < 10) continue;
+					carSetup_[CARSETUP_LINE_BEGIN] = carSetup_[CARSETUP_LINE];
+					carSetup_[CARSETUP_LINE_TO] = c;
+					carSetup_[CARSETUP_LINE_MOVE] = 1;
+					carSetup_[CARSETUP_LINE_LEN] = 5 + System.Math.Abs(carSetup_[CARSETUP_LINE_TO] - carSetup_[CARSETUP_LINE_BEGIN]) / 2;
 					break;
 				}
 			}
@@ -144,7 +144,7 @@ namespace form
 				// list5_.
 				if (page_ < 3 || page_ == 3 && frame_ < 10)
 				{
-					if (canvas_.CheckKeyPulse(33554432))
+					if (canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT))
 					{
 						apdat_.PlaySe(45);
 
@@ -160,7 +160,7 @@ namespace form
 
 						// Each retrigger raises slot 4 by 5 before the result page scales it by
 						// mode.
-						carSetup_[4] += 5;
+						carSetup_[CARSETUP_SPEED_MAX] += 5;
 
 						data.EntryData entryData = apdat_.entryData_[apdat_.save_.ints[24]];
 						data.Character chara_ = human_.driver_;
@@ -210,7 +210,7 @@ namespace form
 			}
 
 			// The confirm key skips the wait on pages 0 to 2 and arms the current row at once.
-			if (page_ < 3 && canvas_.CheckKeyPulse(1048576))
+			if (page_ < 3 && canvas_.CheckKeyPulse(KEY_SELECT))
 			{
 				qlist3_[page_][1] = 1;
 				page_++;
@@ -222,7 +222,7 @@ namespace form
 				// accumulator gains that much each frame, and every time it reaches 100 the strip
 				// shifts one slot left and the last slot is emptied to -1. At full speed that is
 				// one shift every two frames.
-				int a = (int)Graph.Easing(0, 50, 20, carSetup_[3], 0);
+				int a = (int)Graph.Easing(0, 50, 20, carSetup_[CARSETUP_FRAME], 0);
 				if (qlist3_[i][1] < 3)
 				{
 					qlist3_[i][0] += a;
@@ -298,7 +298,7 @@ namespace form
 			if (page_ == 4 && frame_ == 20)
 			{
 				driver.useAuraType_ = -1;
-				carSetup_[9] = carSetup_[1];
+				carSetup_[CARSETUP_DECIDE_LINE] = carSetup_[CARSETUP_LINE];
 				int ratio = 200;
 				if (mode_ == 0)
 				{
@@ -316,9 +316,9 @@ namespace form
 				{
 					ratio = 200;
 				}
-				carSetup_[4] = carSetup_[4] * ratio / 100;
+				carSetup_[CARSETUP_SPEED_MAX] = carSetup_[CARSETUP_SPEED_MAX] * ratio / 100;
 			}
-			if (page_ == 4 && frame_ > 20 && canvas_.CheckKeyPulse(1048576))
+			if (page_ == 4 && frame_ > 20 && canvas_.CheckKeyPulse(KEY_SELECT))
 			{
 				// Best values per row are saved to save ints 41 and up, and a saved value is only
 				// ever raised. The racer's corner speed and target section are then reset before
@@ -364,14 +364,14 @@ namespace form
 						return base.Pop();
 					}
 				}
-				else if (dialog_.dialogId_ == 104)
+				else if (dialog_.dialogId_ == DLGID_TIMESKIP)
 				{
 					if (dialog_.result_ == 0)
 					{
 						GroupWorkDecideSkip(group);
 					}
 				}
-				else if (dialog_.dialogId_ == 109)
+				else if (dialog_.dialogId_ == DLGID_CANCEL)
 				{
 					if (dialog_.result_ == 0)
 					{
@@ -409,12 +409,12 @@ namespace form
 			int menuSize = 1 + list1_.Length;
 			frame_++;
 			bool reset = false;
-			if (canvas_.CheckKeyRepeat(131072))
+			if (canvas_.CheckKeyRepeat(KEY_UP))
 			{
 				select_ = (select_ - 1 + menuSize) % menuSize;
 				reset = true;
 			}
-			else if (canvas_.CheckKeyRepeat(524288))
+			else if (canvas_.CheckKeyRepeat(KEY_DOWN))
 			{
 				select_ = (select_ + 1 + menuSize) % menuSize;
 				reset = true;
@@ -440,7 +440,7 @@ namespace form
 				menuSize2 = apdat_.groups_.Length;
 				selectValue = value1_;
 			}
-			else if (type_ == 50)
+			else if (type_ == TYPE_RACE_GROUP)
 			{
 				menuSize2 = list1_.Length;
 				selectValue = page_;
@@ -450,11 +450,11 @@ namespace form
 				menuSize2 = apdat_.groups_.Length;
 				selectValue = page_;
 			}
-			if (canvas_.CheckKeyRepeat(65536))
+			if (canvas_.CheckKeyRepeat(KEY_LEFT))
 			{
 				selectValue = (selectValue - 1 + menuSize2) % menuSize2;
 			}
-			if (canvas_.CheckKeyRepeat(262144))
+			if (canvas_.CheckKeyRepeat(KEY_RIGHT))
 			{
 				selectValue = (selectValue + 1 + menuSize2) % menuSize2;
 			}
@@ -494,7 +494,7 @@ namespace form
 
 			if (scrollValue_ == 0)
 			{
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(KEY_SELECT))
 				{
 					// While the group is on work 2, 4, 6 or 7, action 0 offers skip and action 1
 					// offers cancel. Otherwise 0 starts training, which needs a driver. Action 1
@@ -548,7 +548,7 @@ namespace form
 				{
 					return base.Pop();
 				}
-				else if (canvas_.CheckKeyPulse(33554432))
+				else if (canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT))
 				{
 					// select3_ 0 means the driver seat and n means mechanic n-1. An occupied seat
 					// opens the member screen over the driver and the mechanics that are not -1,
@@ -612,7 +612,7 @@ namespace form
 			}
 			else
 			{
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(KEY_SELECT))
 				{
 					int select2 = select_ - 1;
 					int i = list1_[select2];
@@ -699,16 +699,16 @@ namespace form
 			}
 
 			// Paging wraps by list1_.Length, so list1_ must not be empty here.
-			if (canvas_.CheckKeyRepeat(65536))
+			if (canvas_.CheckKeyRepeat(KEY_LEFT))
 			{
 				page_ = (page_ - 1 + list1_.Length) % list1_.Length;
 			}
-			else if (canvas_.CheckKeyRepeat(262144))
+			else if (canvas_.CheckKeyRepeat(KEY_RIGHT))
 			{
 				page_ = (page_ + 1 + list1_.Length) % list1_.Length;
 			}
 
-			if (canvas_.CheckKeyPulse(1048576))
+			if (canvas_.CheckKeyPulse(KEY_SELECT))
 			{
 				data.Character chara = apdat_.characters_[list1_[page_]];
 				game.Group group = apdat_.groups_[chara.GetGroup()];
@@ -754,7 +754,7 @@ namespace form
 			{
 				return base.Pop();
 			}
-			else if (canvas_.CheckKeyPulse(33554432))
+			else if (canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT))
 			{
 				SubForm f = new SubForm(TYPE_SKILL_INFO);
 				f.chara_ = apdat_.characters_[list1_[page_]];
@@ -776,7 +776,7 @@ namespace form
 			{
 				apdat_.resCom_.seb[4].Frame();
 				{
-					if (canvas_.CheckKeyPulse(1048576) || (Config.DEBUG_CMD == true && canvas_.CheckKeyState(64)))
+					if (canvas_.CheckKeyPulse(KEY_SELECT) || (Config.DEBUG_CMD == true && canvas_.CheckKeyState(64)))
 					{
 						// Each confirm moves to the next entry of eventIds_. If SetEvent throws,
 						// the error is logged when PRINT is on and the screen closes; running past
@@ -871,11 +871,11 @@ namespace form
 				{
 					list1_[mode_] = swipeBox_.GetSelect();
 				}
-				else if (canvas_.CheckKeyRepeat(65536))
+				else if (canvas_.CheckKeyRepeat(KEY_LEFT))
 				{
 					list1_[mode_] = (list1_[mode_] - 1 + list.Count) % list.Count;
 				}
-				else if (canvas_.CheckKeyRepeat(262144))
+				else if (canvas_.CheckKeyRepeat(KEY_RIGHT))
 				{
 					list1_[mode_] = (list1_[mode_] + 1 + list.Count) % list.Count;
 				}
@@ -1027,7 +1027,7 @@ namespace form
 
 			// Confirm while text is still laying out shows it all at once. Once the text has
 			// finished, confirm moves to the next line of textAry_.
-			if (canvas_.CheckKeyPulse(1048576) || (Config.DEBUG_CMD == true && canvas_.CheckKeyState(64)))
+			if (canvas_.CheckKeyPulse(KEY_SELECT) || (Config.DEBUG_CMD == true && canvas_.CheckKeyState(64)))
 			{
 				if (textLay_.IsEnd())
 				{
@@ -1151,11 +1151,11 @@ namespace form
 
 			// Four pages wrap left and right. A page change resets the cursor and the scroll.
 			int size = 4;
-			if (canvas_.CheckKeyRepeat(65536))
+			if (canvas_.CheckKeyRepeat(KEY_LEFT))
 			{
 				page_ = (page_ - 1 + size) % size;
 			}
-			if (canvas_.CheckKeyRepeat(262144))
+			if (canvas_.CheckKeyRepeat(KEY_RIGHT))
 			{
 				page_ = (page_ + 1 + size) % size;
 			}
@@ -1171,7 +1171,7 @@ namespace form
 			}
 			else if (page_ == 1)
 			{
-				if (canvas_.CheckKeyPulse(1048576))
+				if (canvas_.CheckKeyPulse(KEY_SELECT))
 				{
 					// Confirm on an acquired car builds the list of every acquired car in grid
 					// order, skipping -1 cells. It then opens the model car view at that car's

@@ -17,8 +17,8 @@ namespace form {
     public partial class SubForm : MyFormBase, JRunnable {
         private bool TYPE_STORE_Update() {
             if (this.dialog_ != null) {
-                if (this.dialog_.type_ == 136 || this.dialog_.type_ == 138 || this.dialog_.type_ == 140 || this.dialog_.type_ == 120 || this.dialog_.type_ == 155) {
-                    if (this.dialog_.type_ == 140) {
+                if (this.dialog_.type_ == TYPE_USE_TOOL_CHARA || this.dialog_.type_ == TYPE_USE_TOOL || this.dialog_.type_ == TYPE_EVOLUTION_WINDOW || this.dialog_.type_ == TYPE_PARTS_INFO || this.dialog_.type_ == TYPE_LVUP_RACE_LIST) {
+                    if (this.dialog_.type_ == TYPE_EVOLUTION_WINDOW) {
                         this.select_ = this.dialog_.page_;
                         if (this.dialog_.result_ == 1) {
                             return Pop(1);
@@ -29,13 +29,13 @@ namespace form {
 
                     foreach (game.map.DataTable table2 in this.dataTable_) {
                         for (int i = table2.List.Count - 1; i >= 0; i--) {
-                            if (table2.List[i].type_ == 4) {
+                            if (table2.List[i].type_ == DataPack.TYPE_ITEM) {
                                 table2.List[i].num_ = table2.List[i].Get<ItemData>().GetStock();
                             }
                         }
                     }
 
-                    if (this.dialog_.type_ == 138) {
+                    if (this.dialog_.type_ == TYPE_USE_TOOL) {
                         List<game.map.DataTable> list = this.dataTable_;
                         this.ResetStoreWindow();
                         List<game.map.DataTable> list2 = this.dataTable_;
@@ -53,14 +53,14 @@ namespace form {
                         }
                     }
 
-                    if (this.dialog_.type_ == 120) {
+                    if (this.dialog_.type_ == TYPE_PARTS_INFO) {
                         if (this.dialog_.result_ != -1) {
                             return Pop(this.dialog_.result_);
                         }
 
                         List<Parts> list3 = new List<Parts>();
                         foreach (DataPack pack in this.store_.stock_) {
-                            if (pack != null && pack.type_ == 1) {
+                            if (pack != null && pack.type_ == DataPack.TYPE_PARTS) {
                                 list3.Add(pack.Get<Parts>());
                             }
                         }
@@ -107,7 +107,7 @@ namespace form {
                     this.select_ = AppData.ClampMin(this.select_, 0);
                     this.ScrollUpdate(this.dataTable_[this.page_].List.Count, 6);
 
-                    if (this.dialog_.type_ == 136) {
+                    if (this.dialog_.type_ == TYPE_USE_TOOL_CHARA) {
                         this.chara_ = this.dialog_.chara_;
                     }
 
@@ -139,7 +139,7 @@ namespace form {
 
             this.ScrollControl(this.dataTable_[this.page_].List.Count, 6);
 
-            if (this.canvas_.CheckKeyPulse(0x100000) && pack2 != null) {
+            if (this.canvas_.CheckKeyPulse(KEY_SELECT) && pack2 != null) {
                 if (this.type_ == TYPE_EVOLUTION_SELECT) {
                     this.dialog_ = new SubForm(TYPE_EVOLUTION_WINDOW);
                     this.dialog_.data_ = pack2;
@@ -152,11 +152,11 @@ namespace form {
                     return Push(this.dialog_);
                 }
 
-                if (pack2.type_ == 1) {
+                if (pack2.type_ == DataPack.TYPE_PARTS) {
                     int num8 = 0;
                     Vector vector = new Vector();
                     foreach (DataPack pack3 in list4) {
-                        if (pack3.type_ != 1) {
+                        if (pack3.type_ != DataPack.TYPE_PARTS) {
                             continue;
                         }
 
@@ -178,7 +178,7 @@ namespace form {
                     return Pop();
                 }
 
-                if (this.canvas_.CheckKeyPulse(0x2000000) && pack2 != null && pack2.type_ == 4) {
+                if (this.canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT) && pack2 != null && pack2.type_ == DataPack.TYPE_ITEM) {
                     ItemData data = pack2.Get<ItemData>();
                     if (data.GetStock() > 0 && data.IsUsable()) {
                         long useTime_ = data.useTime_;
@@ -252,7 +252,7 @@ namespace form {
                     this.apdat_.AddPopupMessage(0, "<co=60,100,200>" + this.building_.GetName() + "</co>开始升级");
                     return Pop();
                 }
-                if ((this.dialog_.dialogId_ == 0x68) && (this.dialog_.result_ == 0)) {
+                if ((this.dialog_.dialogId_ == DLGID_TIMESKIP) && (this.dialog_.result_ == 0)) {
                     this.dialog_ = null;
                     if (this.building_.IsConstructing()) {
                         int skipTimeMedal = TimeManager.GetSkipTimeMedal(this.building_.model_.GetBuildTime() - this.building_.progressConstructTime_);
@@ -291,10 +291,10 @@ namespace form {
                     this.apdat_.AddPopupMessage(0, LT("开始机械师的教育"));
                     return Pop(1);
                 }
-                if ((this.dialog_.type_ == 0x1b) && (this.dialog_.result_ != -1)) {
+                if ((this.dialog_.type_ == TYPE_SPONSOR_CONTRACT) && (this.dialog_.result_ != -1)) {
                     return Pop(this.dialog_.result_);
                 }
-                if ((((this.dialog_.type_ == 1) && (this.dialog_.result_ == 0)) && (this.building_ != null)) && this.building_.Check(0x2000000)) {
+                if ((((this.dialog_.type_ == TYPE_DIALOG) && (this.dialog_.result_ == 0)) && (this.building_ != null)) && this.building_.Check(0x2000000)) {
                     if (this.select2_ == 0) {
                         this.apdat_.SubPoint(this.building_.GetPowerUpLaboCost());
                         this.building_.SetToggle(true);
@@ -319,13 +319,13 @@ namespace form {
                 if (!this.Active()) {
                     return true;
                 }
-                if (this.canvas_.CheckKeyRepeat(0x10000)) {
+                if (this.canvas_.CheckKeyRepeat(KEY_LEFT)) {
                     this.page_ = ((this.page_ - 1) + this.list1_.Length) % this.list1_.Length;
-                } else if (this.canvas_.CheckKeyRepeat(0x40000)) {
+                } else if (this.canvas_.CheckKeyRepeat(KEY_RIGHT)) {
                     this.page_ = ((this.page_ + 1) + this.list1_.Length) % this.list1_.Length;
                 }
                 this.chipModel_ = this.apdat_.chipModels_[this.list1_[this.page_]];
-                if (this.canvas_.CheckKeyPulse(0x100000)) {
+                if (this.canvas_.CheckKeyPulse(KEY_SELECT)) {
                     if ((this.apdat_.GetIdleCarpenters() <= 0) && (chipModel.GetBuildTime() > 0L)) {
                         return Push(LT("全部<co=60,100,200><0></co>都在工作中", this.apdat_.chipModels_[0xf6].name_));
                     }
@@ -343,7 +343,7 @@ namespace form {
                     return true;
                 }
                 bool flag = ((building2 == null) || !building2.Check(0x800000)) || building2.linkedGate_;
-                if (this.canvas_.CheckKeyPulse(0x100000)) {
+                if (this.canvas_.CheckKeyPulse(KEY_SELECT)) {
                     if (building2.IsConstructing() || ((building2.laboTask_ != null) && (building2.laboTask_.type_ != -1))) {
                         int num11 = TimeManager.GetSkipTimeMedal(building2.model_.GetBuildTime() - building2.progressConstructTime_);
                         if ((building2.laboTask_ != null) && (building2.laboTask_.type_ != -1)) {
@@ -353,13 +353,13 @@ namespace form {
                             return Push(string.Empty, 2, num11);
                         }
                         this.dialog_ = MakeDialog("使用徽章后，\n就能马上结束。", "是\t否");
-                        this.dialog_.dialogId_ = 0x68;
+                        this.dialog_.dialogId_ = DLGID_TIMESKIP;
                         return Push(this.dialog_); 
                     }
 
                     if (flag) {
                         if ((chipModel.id_ == 0xcc) && !building2.isUpgrade_) {
-                            SubForm form = new SubForm(0x6b) {
+                            SubForm form = new SubForm(TYPE_TECHNOLOGY) {
                                 building_ = building2
                             };
                             Push(form);
@@ -395,7 +395,7 @@ namespace form {
                                 if (sponsor == null) {
                                     this.apdat_.ExecEvent(0x74, JString.ValueOf(list2.Count), null);
                                 }
-                                this.dialog_ = new SubForm(0x1b) {
+                                this.dialog_ = new SubForm(TYPE_SPONSOR_CONTRACT) {
                                     list1_ = list2.ToArray(),
                                     building_ = building2
                                 };
@@ -423,9 +423,9 @@ namespace form {
                                 }
                             } else {
                                 if (chipModel.id_ == 0xd6) {
-                                    Push(new SubForm(0x56));
+                                    Push(new SubForm(TYPE_STORE));
                                 } else if (chipModel.id_ == 0xd7) {
-                                    Push(new SubForm(0x35));
+                                    Push(new SubForm(TYPE_GARAGE));
                                 } else {
                                     return Pop();
                                 }
@@ -434,14 +434,14 @@ namespace form {
                         }
                     }
                 } else {
-                    if (this.canvas_.CheckKeyPulse(0x2000000)) {
+                    if (this.canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT)) {
                         if (building2.isUpgrade_) {
                             int num15 = TimeManager.GetSkipTimeMedal(building2.GetUpgradeTime(-1) - building2.progressUpgradeTime_);
                             if (!this.apdat_.CheckMedal(num15)) {
                                 return Push(string.Empty, 2, num15);
                             }
                             this.dialog_ = MakeDialog("使用徽章后，\n就能马上结束。", "是\t否");
-                            this.dialog_.dialogId_ = 0x68;
+                            this.dialog_.dialogId_ = DLGID_TIMESKIP;
                             return Push(this.dialog_);
                         }
                         if (building2.level_ >= building2.model_.GetLevelMax()) {
@@ -495,7 +495,7 @@ namespace form {
             }
             if (this.ary1_.Size() > 0) {
                 this.ScrollControl(this.ary1_.Size(), 5);
-                if (this.canvas_.CheckKeyPulse(0x100000)) {
+                if (this.canvas_.CheckKeyPulse(KEY_SELECT)) {
                     DataPack pack = (DataPack) this.ary1_.ElementAt(this.select_);
                     Parts parts = null;
                     if (pack != null) {
@@ -519,10 +519,10 @@ namespace form {
                     }
                     return Pop();
                 }
-                if (this.canvas_.CheckKeyPulse(0x2000000)) {
+                if (this.canvas_.CheckKeyPulse(kairo.unity.ui.Key.SELECT)) {
                     DataPack pack2 = (DataPack) this.ary1_.ElementAt(this.select_);
                     if (pack2 != null) {
-                        this.dialog_ = new SubForm(0x4f) { parts_ = pack2.Get<Parts>() };
+                        this.dialog_ = new SubForm(TYPE_COMPOSE_MATERIAL) { parts_ = pack2.Get<Parts>() };
                         return Push(this.dialog_);
                     }
                 }
@@ -628,7 +628,7 @@ namespace form {
                     for (int num6 = 0; num6 < this.ary1_.Size(); num6++) {
                         DataPack pack = (DataPack) this.ary1_.ElementAt(num6);
                         switch (pack.type_) {
-                            case 3: {
+                            case DataPack.TYPE_CAR: {
                                     Car car = pack.Get<Car>();
                                     for (int num7 = 0; num7 < car.parts_.Length; num7++) {
                                         if (car.parts_[num7] != null) {
@@ -638,15 +638,15 @@ namespace form {
                                     this.apdat_.RemoveGarageCar(car);
                                     break;
                                 }
-                            case 9:
+                            case DataPack.TYPE_KIT:
                                 this.store_.Sub(pack.Get<CarKit>());
                                 break;
 
-                            case 1:
+                            case DataPack.TYPE_PARTS:
                                 this.store_.Sub(pack.Get<Parts>());
                                 break;
 
-                            case 4:
+                            case DataPack.TYPE_ITEM:
                                 this.store_.Sub(pack.Get<ItemData>(), 1);
                                 break;
                         }
@@ -733,7 +733,7 @@ namespace form {
                         }
                     }
                 }
-            } else if ((this.mode_ == 5) && (this.switch1_ && this.canvas_.CheckKeyPulse(0x100000))) {
+            } else if ((this.mode_ == 5) && (this.switch1_ && this.canvas_.CheckKeyPulse(KEY_SELECT))) {
                 return Pop();
             }
             for (int i = 0; i < this.qlist1_.Length; i++) {

@@ -42,7 +42,7 @@ namespace form
 					group.evolMaterial_ = dataList_[select_];
 					group.mecCostPoint_ = (apdat_.
 							GetEvolutionCost(data_));
-					if(data_.type_==3) {
+					if(data_.type_==DataPack.TYPE_CAR) {
 						Car car = data_.Get<Car>();
 						car.ChangeState(6);
 						group.SetCar(car);
@@ -50,13 +50,13 @@ namespace form
 					
 					Store store = Store.GetInstance();
 					DataPack dataPack = dataList_[select_];
-					if(dataPack.type_==3) {
+					if(dataPack.type_==DataPack.TYPE_CAR) {
 						Car car = dataPack.Get<Car>();
 						car.RemoveAllParts();
 						apdat_.RemoveGarageCar(car);
-					} else if(dataPack.type_==9) {
+					} else if(dataPack.type_==DataPack.TYPE_KIT) {
 						store.Sub(dataPack.Get<CarKit>());
-					} else if(dataPack.type_==1) {
+					} else if(dataPack.type_==DataPack.TYPE_PARTS) {
 						Parts parts = dataPack.Get<Parts>();
 						Car car = parts.GetEquipCar();
 						if(car!=null) {
@@ -571,7 +571,7 @@ namespace form
 
 				if(requestMatchRanking_)
 				{
-					ThreadStart(3, null);
+					ThreadStart(THMODE_MATCHRACE_RANKING, null);
 					requestMatchRanking_ = false;
 				}
 				else if(matchRanking_[0].Length>0)
@@ -1038,7 +1038,7 @@ namespace form
 							!=  (-1)) {
 						return Pop(dialog_.result_);
 					}
-				} else if(dialog_.dialogId_ == 100
+				} else if(dialog_.dialogId_ == DLGID_SALE
 						&&dialog_.result_ ==  (0)) 
 				{
 					Parts parts = (Parts) ary1_.ElementAt(page_);
@@ -1143,7 +1143,7 @@ namespace form
 									LT(parts_.GetName())
 									+ "\t" + 
 									YEN(parts_.GetPurchasePrice())), "是\t否");
-							dialog_.dialogId_ = 100;
+							dialog_.dialogId_ = DLGID_SALE;
 							return Push(dialog_);
 						}
 					}

@@ -55,7 +55,7 @@ namespace form
             {
                 return TYPE_TEAMINFO_Update();
             }
-            else if (type_ == 17)
+            else if (type_ == TYPE_SAVE_MENU)
             {
                 return TYPE_SAVE_MENU_Update();
             }
@@ -467,8 +467,7 @@ namespace form
         /// </summary>
         public static SubForm CreateChindon()
         {
-            SubForm form = new SubForm(TYPE_CHINDON);
-            return form;
+            return new SubForm(TYPE_CHINDON);
         }
 
         /// <summary>
@@ -632,7 +631,7 @@ namespace form
             {
                 apdat_.SubMoney(price, true);
             }
-            if (goods.type_ == 4)
+            if (goods.type_ == game.DataPack.TYPE_ITEM)
             {
                 data.ItemData itemData = goods.Get<data.ItemData>();
                 int num = 0;
@@ -668,9 +667,9 @@ namespace form
                 itemData.buyNum_++;
                 dataPack = new game.DataPack(itemData);
             }
-            else if ((goods.type_ == 1) || (goods.type_ == 0))
+            else if ((goods.type_ == game.DataPack.TYPE_PARTS) || (goods.type_ == game.DataPack.TYPE_PARTSDATA))
             {
-                game.Parts parts = (goods.type_ != 1) ? null : goods.Get<game.Parts>();
+                game.Parts parts = (goods.type_ != game.DataPack.TYPE_PARTS) ? null : goods.Get<game.Parts>();
                 if (parts == null)
                 {
                     data.PartsData partsData = goods.Get<data.PartsData>();
@@ -684,7 +683,7 @@ namespace form
                 apdat_.store_.Add(parts, true);
                 dataPack = new game.DataPack(parts);
             }
-            else if (goods.type_ == 9)
+            else if (goods.type_ == game.DataPack.TYPE_KIT)
             {
                 game.CarKit carKit = new game.CarKit(goods.Get<game.CarKit>());
                 apdat_.store_.Add(carKit);
@@ -717,17 +716,17 @@ namespace form
         {
             long price = GetPrice(goods);
             apdat_.AddMoney(price, true);
-            if (goods.type_ == 4)
+            if (goods.type_ == game.DataPack.TYPE_ITEM)
             {
                 data.ItemData item = goods.Get<data.ItemData>();
                 apdat_.store_.Sub(item, 1);
             }
-            else if (goods.type_ == 1)
+            else if (goods.type_ == game.DataPack.TYPE_PARTS)
             {
                 game.Parts parts = goods.Get<game.Parts>();
                 apdat_.store_.Sub(parts);
             }
-            else if (goods.type_ == 9)
+            else if (goods.type_ == game.DataPack.TYPE_KIT)
             {
                 game.CarKit item2 = goods.Get<game.CarKit>();
                 apdat_.store_.Sub(item2);
@@ -915,7 +914,7 @@ namespace form
                 int num7 = num4 + 5 + ui * i;
                 int x = num6;
                 int num8 = num7 + 5;
-                if (type_ == 2)
+                if (type_ == TYPE_MAIN_MENU)
                 {
                     int ch2 = 0;
                     int num9 = array2[0];
@@ -966,7 +965,7 @@ namespace form
                 }
                 else
                 {
-                    if (type_ == 17)
+                    if (type_ == TYPE_SAVE_MENU)
                     {
                         x = num6 - 4;
                     }
@@ -995,7 +994,7 @@ namespace form
                 string text = MENU_STR[array2[0]];
                 Font font = g.GetFont(null);
                 int size = font.GetSize();
-                if (type_ == 2)
+                if (type_ == TYPE_MAIN_MENU)
                 {
                     g.DrawString(MENU_STR[array2[0]], (float)x, (float)num8, 2);
                 }
@@ -1053,7 +1052,7 @@ namespace form
                 select_ = (select_ + 1) % menus_.Length;
             }
             bool flag = false;
-            if (type_ == 2)
+            if (type_ == TYPE_MAIN_MENU)
             {
                 flag = true;
             }
@@ -1063,19 +1062,19 @@ namespace form
                 if (formIndex > 0)
                 {
                     kairo.unity.form.FormBase form = formMan_.GetForm(formIndex - 1);
-                    if (form.GetId() == 5 && ((SubForm)form).type_ == 2)
+                    if (form.GetId() == 5 && ((SubForm)form).type_ == TYPE_MAIN_MENU)
                     {
                         flag = true;
                     }
                 }
             }
-            if (canvas_.CheckKeyPulse(KEY_CENTER) || (flag && canvas_.CheckKeyPulse(262144)))
+            if (canvas_.CheckKeyPulse(KEY_CENTER) || (flag && canvas_.CheckKeyPulse(KEY_RIGHT)))
             {
                 frame_ = 3;
                 formMan_.DrawAllForms();
                 return menus_[select_];
             }
-            if (apdat_.IsPushSoftLabel(3) || (flag && canvas_.CheckKeyPulse(65536)))
+            if (apdat_.IsPushSoftLabel(3) || (flag && canvas_.CheckKeyPulse(KEY_LEFT)))
             {
                 if (apdat_.frmGame_.popupPanel_.IsOpen())
                 {
