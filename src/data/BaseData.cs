@@ -13,7 +13,7 @@ namespace data
 		
 		public bool Check (int bit)
 		{
-			return ! ((flag_ & (int) bit) == 0);
+			return ! ((flag_ & bit) == 0);
 		}
 		
 		public virtual int GetTiming ()

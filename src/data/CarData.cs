@@ -473,7 +473,7 @@ namespace data{
 		public override void Serialize(java.io.OutputStream os)
 		{
 			//tune
-			StreamUtil.WriteArray(os, this.tuneCount_, (short) 4);
+			StreamUtil.WriteArray(os, this.tuneCount_, 4);
 			
 			//devenop
 			StreamUtil.WriteInt(os, this.devcnt_);

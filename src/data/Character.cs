@@ -450,7 +450,7 @@ namespace data
                 if (checkAll1)
                 {
                     int v = 9;
-                    int p = (int)Graph.Easing(5, 40, max, index, 0);
+                    int p = Graph.Easing(5, 40, max, index, 0);
                     int c = p;
                     int maxStatus = 0;
                     int ni = 0;
@@ -542,7 +542,7 @@ namespace data
                     }
                     if (typeChoice != 2)
                     {
-                        int mnV = (int)Graph.Easing(0, 3, max, index, 0);
+                        int mnV = Graph.Easing(0, 3, max, index, 0);
                         for (int l = 0; l < statusInit_.Length; l++)
                         {
                             while (statusInit_[l] < mnV)
@@ -782,11 +782,11 @@ namespace data
                     StreamUtil.WriteShort(os, (short)trainingStatus_[i]);
                 }
                 StreamUtil.WriteShort(os, (short)energy_);
-                StreamUtil.WriteLong(os, (long)energyHealTime_);
+                StreamUtil.WriteLong(os, energyHealTime_);
                 StreamUtil.WriteShort(os, (short)contract_);
-                StreamUtil.WriteLong(os, (long)offerTime_);
+                StreamUtil.WriteLong(os, offerTime_);
                 StreamUtil.WriteBoolean(os, isOffer_);
-                StreamUtil.WriteLong(os, (long)contractLastCheckTime_);
+                StreamUtil.WriteLong(os, contractLastCheckTime_);
                 StreamUtil.WriteInt(os, level_);
                 StreamUtil.WriteLong(os, layoffWaitTime_);
 
@@ -1780,7 +1780,7 @@ namespace data
             if (energy_ < GetEnergyMax())
             {
                 long cy = time - energyHealTime_;
-                int hv = (int)AppData.ClampMax(cy / GetEnergyHealTime(), (long)(GetEnergyMax() - energy_));
+                int hv = (int)AppData.ClampMax(cy / GetEnergyHealTime(), GetEnergyMax() - energy_);
                 if (hv > 0)
                 {
                     energy_ += hv;
@@ -1804,7 +1804,7 @@ namespace data
                 }
             }
             StreamUtil.WriteShort(os, (short)apdat_.save_.ints[13]);
-            StreamUtil.WriteByte(os, (sbyte)UPLOAD_CODE);
+            StreamUtil.WriteByte(os, UPLOAD_CODE);
             StreamUtil.WriteShort(os, (short)level_);
             StreamUtil.WriteInt(os, tension_);
             for (int i = 0; i < status_.Length; i++)
@@ -1911,7 +1911,7 @@ namespace data
             long passtime = AppData.GetTimeMillis() - tensionReviseTime_;
             if (passtime < auratime && tensionReviseValue_ > 0)
             {
-                auraV = AppData.ClampMax((int)Graph.Easing(1L, (long)(tensionReviseValue_ + 1), auratime, passtime, 0), tensionReviseValue_);
+                auraV = AppData.ClampMax((int)Graph.Easing(1L, tensionReviseValue_ + 1, auratime, passtime, 0), tensionReviseValue_);
             }
             tensionR_ = (tensionR_ + r) % 360;
             float v = FastMath.Sin(tensionR_) * 5;
@@ -1940,7 +1940,7 @@ namespace data
             long passtime = AppData.GetTimeMillis() - tensionReviseTime_;
             if (passtime < auratime && tensionReviseValue_ > 0)
             {
-                tensionReviseValue_ = AppData.ClampMax((int)Graph.Easing(1L, (long)(tensionReviseValue_ + 1), auratime, passtime, 0), tensionReviseValue_);
+                tensionReviseValue_ = AppData.ClampMax((int)Graph.Easing(1L, tensionReviseValue_ + 1, auratime, passtime, 0), tensionReviseValue_);
             }
             tensionReviseTime_ = AppData.GetTimeMillis();
             tensionReviseValue_ += v;

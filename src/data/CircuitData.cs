@@ -196,7 +196,7 @@ namespace data
 			}
 
 			power = AppData.ClampMin(power, 1L);
-			return (int)((long)distance_ * 3600L / power);
+			return (int)(distance_ * 3600L / power);
 		}
 	}
 }

@@ -718,7 +718,7 @@ namespace data
                     {
                         continue;
                     }
-                    circuits_[i][CIRCUIT_PRIZE] = (int)((long)prize * (long)Graph.Easing(60, EntryData.ID_EXP_RACE, circuits_.Length - 1, i, 0) / 100 / 100 * 100);
+                    circuits_[i][CIRCUIT_PRIZE] = (int)(prize * (long)Graph.Easing(60, EntryData.ID_EXP_RACE, circuits_.Length - 1, i, 0) / 100 / 100 * 100);
                 }
             }
         }

@@ -670,7 +670,7 @@ public class ItemData : BaseData {
 						id != null &&
 						id.category_ == CATEGORY_RESEARCH && 
 						id.execsScript_[0][0] == 27 &&
-						(object)apdat_.chipModels_[id.execsScript_[0][1]] == (object)model) {
+						apdat_.chipModels_[id.execsScript_[0][1]] == model) {
 					saleLock_ = true;
 					id.saleLockTo_ = this;
 					break;
@@ -1001,7 +1001,7 @@ public class ItemData : BaseData {
 			p = Util.GetRoundValue(5000L + buyNum_*buyNum_*100000L);
 		}
 		
-		p = AppData.ClampMin((p - (p * apdat_.GetSkillValue(SkillData.Script.Discount) / 100)) / 10 * 10, (long)c);
+		p = AppData.ClampMin((p - (p * apdat_.GetSkillValue(SkillData.Script.Discount) / 100)) / 10 * 10, c);
 
 		return p;
 	}
