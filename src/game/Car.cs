@@ -749,7 +749,7 @@ namespace game
 		// 対戦用に送るクルマ (装備パーツ込みの性能を含む)
 		public void SerializeUpload(java.io.OutputStream os)
 		{
-			StreamUtil.WriteByte(os, (sbyte)UPLOAD_CODE);
+			StreamUtil.WriteByte(os, UPLOAD_CODE);
 			StreamUtil.WriteShort(os, (short)this.base_);
 			StreamUtil.WriteShort(os, (short)this.drive_);
 			StreamUtil.WriteString(os, this.name_);

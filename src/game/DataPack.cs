@@ -86,7 +86,7 @@ namespace game
 				return (T)this.data_;
 			}
 			// a part, car or kit answers for its data too (ItemData.GetPartsData, the kit rows of TYPE_CREATE_CAR)
-			object data = this.data_ is Parts ? (object)((Parts)this.data_).GetData() : this.data_ is Car ? ((Car)this.data_).GetData() : this.data_ is CarKit ? ((CarKit)this.data_).GetData() : null;
+			object data = this.data_ is Parts ? ((Parts)this.data_).GetData() : this.data_ is Car ? ((Car)this.data_).GetData() : this.data_ is CarKit ? ((CarKit)this.data_).GetData() : null;
 			if (data is T)
 			{
 				return (T)data;

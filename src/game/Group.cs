@@ -333,7 +333,7 @@ namespace game
 				case WORK_DEVELOP:
 					// 開発は実時間 (ミリ秒を貯めて秒にする)
 					this.mecProgress_	+=	time;
-					this.mecTime_	=	(int)AppData.ClampMax(this.mecProgress_ / 1000L, (long)int.MaxValue);
+					this.mecTime_	=	(int)AppData.ClampMax(this.mecProgress_ / 1000L, int.MaxValue);
 					break;
 				case WORK_RESEARCH:
 				case WORK_TUNE:

@@ -64,7 +64,7 @@ namespace game
 			long elapsed = now - this.skillTime_;
 			if (elapsed > 0)
 			{
-				this.skillGauge_	=	Math.Min(this.skillGauge_ + (float)elapsed * SKILL_GAUGE_MAX / SKILL_GAUGE_TIME, (float)SKILL_GAUGE_MAX);
+				this.skillGauge_	=	Math.Min(this.skillGauge_ + (float)elapsed * SKILL_GAUGE_MAX / SKILL_GAUGE_TIME, SKILL_GAUGE_MAX);
 			}
 			this.skillTime_	=	now;
 		}
@@ -90,7 +90,7 @@ namespace game
 		// 対戦相手に見せる姿
 		public void SerializeUpload(java.io.OutputStream os)
 		{
-			StreamUtil.WriteByte(os, (sbyte)UPLOAD_CODE);
+			StreamUtil.WriteByte(os, UPLOAD_CODE);
 			StreamUtil.WriteByte(os, (sbyte)this.gender_);
 			StreamUtil.WriteShort(os, (short)this.head_);
 			StreamUtil.WriteShort(os, (short)this.career_);

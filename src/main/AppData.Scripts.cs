@@ -609,12 +609,12 @@ namespace main
 						expl2 = AppData.CAR_GRADE_FOOTER[b.gradeLimit_];
 						sql = AppData.EVENT_EVOLUTION_EXPL_CAR;
 					}
-					ExecEvent(AppData.EVENT_EVOLUTION_UP, expl1 + "\t" + expl2, (int[])null);
+					ExecEvent(AppData.EVENT_EVOLUTION_UP, expl1 + "\t" + expl2, null);
 
 					// 解説未再生ならトリガー発動
 					if (!CheckAlreadyEvent(AppData.EVENT_EVOLUTION_EXPL_CAR) && 
 						!CheckAlreadyEvent(AppData.EVENT_EVOLUTION_EXPL_PARTS)){
-						ExecEvent(sql, expl1 + "\t" + expl2, (int[])null);
+						ExecEvent(sql, expl1 + "\t" + expl2, null);
 						save_.ints[94] = 1;
 
 						// タッチガイドを進化に追加
@@ -665,7 +665,7 @@ namespace main
 							pack.SetOption(v[2]);
 						else
 							pack.SetOption(1);
-						((Vector)newForm.ary1_).Add (new object[]{-1, pack});
+						newForm.ary1_.Add (new object[]{-1, pack});
 					}
 					Push(newForm);
 
@@ -1365,7 +1365,7 @@ namespace main
 		{
 			for (int i = 0; i < effect_.Size(); i++)
 			{
-				int[] ary = (int[])((Vector)effect_).ElementAt(i);
+				int[] ary = (int[])effect_.ElementAt(i);
 				int type = ary[0];
 
 				if (type == 0)
@@ -1406,7 +1406,7 @@ namespace main
 		{
 			for (int i = effect_.Size() - 1; 0 <= i; i--)
 			{
-				int[] ary = (int[])((Vector)effect_).ElementAt(i);
+				int[] ary = (int[])effect_.ElementAt(i);
 				int type = ary[0];
 
 				ary[5]++;
@@ -1477,7 +1477,7 @@ namespace main
 			StreamUtil.WriteInt(os, scripts.Size());
 			for (int j = 0; j < scripts.Size(); j++)
 			{
-				int[] sc = (int[])((Vector)scripts).ElementAt(j);
+				int[] sc = (int[])scripts.ElementAt(j);
 				StreamUtil.WriteInt(os, sc.Length);
 				for (int k = 0; k < sc.Length; k++)
 				{
@@ -1501,7 +1501,7 @@ namespace main
 				{
 					sc[k] = StreamUtil.ReadInt(var_is);
 				}
-				((Vector)scripts).AddElement(sc);
+				scripts.AddElement(sc);
 			}
 			return scripts;
 		}

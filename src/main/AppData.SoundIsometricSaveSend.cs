@@ -733,7 +733,7 @@ namespace main
         public byte[] BooleanToByteArray(bool[] bools)
         {
             ByteArrayOutputStream byteArrayOutputStream = new ByteArrayOutputStream();
-            StreamUtil.WriteInt(byteArrayOutputStream, (int)bools.Length);
+            StreamUtil.WriteInt(byteArrayOutputStream, bools.Length);
             for (int i = 0; i < bools.Length; i++)
             {
                 StreamUtil.WriteByte(byteArrayOutputStream, (bools[i] ? ((sbyte)1) : ((sbyte)0)));

@@ -80,7 +80,7 @@ public partial class AppData : kairo.unity.ui.SaveRecorder {
 				break;
 			case 11:
 				hum = (game.Human)allHumans_.ElementAt(gameObject[1]);
-				int fky = gameObject[6] - 25 + (int)kairo.unity.graph.Graph.Easing(3, 0, 4, gameObject[4], 0);
+				int fky = gameObject[6] - 25 + kairo.unity.graph.Graph.Easing(3, 0, 4, gameObject[4], 0);
 				if(gameObject[4] < 20){
 					resCom_.DrawSeb(g, gameObject[5], fky-2, 53);
 				}else if(gameObject[4] >= 25){
@@ -97,7 +97,7 @@ public partial class AppData : kairo.unity.ui.SaveRecorder {
 				break;
 			case 13:
 				hum = (game.Human)allHumans_.ElementAt(gameObject[1]);
-				int fkiy = gameObject[6] - 25 + (int)kairo.unity.graph.Graph.Easing(3, 0, 4, gameObject[4], 0);
+				int fkiy = gameObject[6] - 25 + kairo.unity.graph.Graph.Easing(3, 0, 4, gameObject[4], 0);
 				if(gameObject[4] < 20){
 					resCom_.DrawSeb(g, gameObject[5], fkiy-2, 53);
 				}else if(gameObject[4] >= 25){
@@ -121,7 +121,7 @@ public partial class AppData : kairo.unity.ui.SaveRecorder {
 				break;
 			case 21:
 				hum = (game.Human)allHumans_.ElementAt(gameObject[1]);
-				int fkpy = gameObject[6] - 25 + (int)kairo.unity.graph.Graph.Easing(3, 0, 4, gameObject[4], 0);
+				int fkpy = gameObject[6] - 25 + kairo.unity.graph.Graph.Easing(3, 0, 4, gameObject[4], 0);
 				if(gameObject[4] < 20){
 					resCom_.DrawSeb(g, gameObject[5], fkpy-2, 53);
 				}else if(gameObject[4] >= 25){
@@ -472,16 +472,16 @@ public partial class AppData : kairo.unity.ui.SaveRecorder {
 				break;
 			case 32:
 				hum = (game.Human)allHumans_.ElementAt(gameObject[1]);
-				int fkdy = gameObject[6] - 25 + (int)kairo.unity.graph.Graph.Easing(3, 0, 4, gameObject[4], 0);
-				fkdy += (int)kairo.unity.graph.Graph.Easing(3, 0, 4, gameObject[4], 0);
+				int fkdy = gameObject[6] - 25 + kairo.unity.graph.Graph.Easing(3, 0, 4, gameObject[4], 0);
+				fkdy += kairo.unity.graph.Graph.Easing(3, 0, 4, gameObject[4], 0);
 				string stext2 = skillData_[hum.fukidashiArg_].name_;
 				kairo.unity.ui.Balloon texpoint2 = new kairo.unity.ui.Balloon(stext2, -15972869);
 				texpoint2.Draw(g, gameObject[5], fkdy);
 				break;
 			case 33:
 				hum = (game.Human)allHumans_.ElementAt(gameObject[1]);
-				int fkjy = gameObject[6] - 25 + (int)kairo.unity.graph.Graph.Easing(3, 0, 4, gameObject[4], 0);
-				fkjy += (int)kairo.unity.graph.Graph.Easing(3, 0, 4, gameObject[4], 0);
+				int fkjy = gameObject[6] - 25 + kairo.unity.graph.Graph.Easing(3, 0, 4, gameObject[4], 0);
+				fkjy += kairo.unity.graph.Graph.Easing(3, 0, 4, gameObject[4], 0);
 				string stext = itemData_[hum.fukidashiArg_].name_;
 				int itemId = hum.fukidashiArg_;
 				kairo.unity.ui.Balloon texpointItem = new kairo.unity.ui.Balloon(stext, -15972869);
@@ -500,7 +500,7 @@ public partial class AppData : kairo.unity.ui.SaveRecorder {
 				break;
 			case 35:
 				hum = (game.Human)allHumans_.ElementAt(gameObject[1]);
-				int numy = gameObject[6] + (int)kairo.unity.graph.Graph.Easing(3, 0, 4, gameObject[4], 0);
+				int numy = gameObject[6] + kairo.unity.graph.Graph.Easing(3, 0, 4, gameObject[4], 0);
 				numy += (int)kairo.unity.graph.Graph.Easing(3, 0, 4, gameObject[4]-25, 0);
 				int numexp = hum.acquireExp_;
 				int w3 = resCom_.seb[79].GetBoundingRect()[2]+resCom_.seb[24].GetBoundingRect()[2]*(Util.GetNumFigures(numexp)+1)+1;

@@ -383,7 +383,7 @@ namespace main
 
 		public static int Easing2(int start, int end, int frames, int t, int accel)
 		{
-			return (int)System.Math.Round(Easing2((float)start, (float)end, (float)frames, (float)t, (float)accel));
+			return (int)System.Math.Round(Easing2(start, end, frames, t, (float)accel));
 		}
 
 		#endregion

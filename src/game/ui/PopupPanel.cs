@@ -116,8 +116,8 @@ namespace game.ui
 			int rowTop = this.bottom_ - rowH * this.frame_ / OPEN_FRAMES;
 			int width = this.groups_.Count * (ICON_SIZE + ICON_SPACE) + ICON_SPACE;
 			int left = this.x_ - width / 2;
-			int ox = (int)g.GetOriginX();
-			int oy = (int)g.GetOriginY();
+			int ox = g.GetOriginX();
+			int oy = g.GetOriginY();
 
 			// the tab
 			g.SetColor(60, 100, 200);

@@ -310,7 +310,7 @@ namespace game.ui
 				int ty = AppData.ClampMin(item.y_, top);
 				int tw = AppData.ClampMax(item.x_ + this.itemWidth_, left + viewW) - tx;
 				int th = AppData.ClampMax(item.y_ + this.itemHeight_, top + viewH) - ty;
-				this.touchRects_.Add(new int[] { tx + (int)g.GetOriginX(), ty + (int)g.GetOriginY(), tw, th, i });
+				this.touchRects_.Add(new int[] { tx + g.GetOriginX(), ty + g.GetOriginY(), tw, th, i });
 				surface.GameView.AddTouch(g, this.touchId_, tx, ty, tw, th, i, TouchOption.Create(TouchOption.FLAG_VALUE_ONLY));
 			}
 			g.PopClip();
