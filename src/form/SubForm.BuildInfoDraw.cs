@@ -33,7 +33,7 @@ namespace form {
 				g.DrawString(name_, 80, START_Y, 2);
 				g.SetColor(60, 100, 200);
 				g.DrawString("环境", info[7] - TYPE_TRAINING, START_Y, 4);
-				apdat_.DrawNumImage(g, TYPE_RANKUP, (long) building_.environment_, info[7] - 5, START_Y, 0, 4);
+				apdat_.DrawNumImage(g, TYPE_RANKUP, building_.environment_, info[7] - 5, START_Y, 0, 4);
 			} else {
 				g.SetColor(30, 30, 30);
 				g.DrawString(name_, 120, START_Y, 2);
@@ -109,7 +109,7 @@ namespace form {
 				if (chipModel_.Check(1048576)) {
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					g.DrawString("环境", 115, h + 1, 4);
-					apdat_.DrawNumImage(g, TYPE_RANKUP, ":", (long) chipModel_.environment_, String.Empty, 125, h, 0f, 0);
+					apdat_.DrawNumImage(g, TYPE_RANKUP, ":", chipModel_.environment_, String.Empty, 125, h, 0f, 0);
 				}
 
 				int h1_ = info[8] - 5 - 28 - 2;
@@ -187,7 +187,7 @@ namespace form {
 				// サロン(タイトル保留中)
 				if (chipModel_.id_ == 221 && building_ != null) {
 					if (!building_.IsConstructing() && !building_.isUpgrade_) {
-						int[] cal = apdat_.GetCalendar((int[]) null, false);
+						int[] cal = apdat_.GetCalendar(null, false);
 						int hire = -1;
 						while (hire == -1) {
 							cal[3] = (cal[3] + 1) % 7;
@@ -213,7 +213,7 @@ namespace form {
 
 				// 規模の星
 				apdat_.resCom_.DrawSeb(g, x + 2, y + h2 - 13 + 1, 50);
-				apdat_.DrawNumImage(g, TYPE_COMPOSE_EXECUTE, (long) level, x + 20, y + h2 + 1 - 13, 0, 0);
+				apdat_.DrawNumImage(g, TYPE_COMPOSE_EXECUTE, level, x + 20, y + h2 + 1 - 13, 0, 0);
 
 				int task_ = 0;
 				if (chipModel_.id_ == 208 && building_ != null && building_.laboTask_ != null) {
@@ -492,7 +492,7 @@ namespace form {
 							g.PopMatrix();
 							num_x_ += medal_w_;
 							g.PushMatrix(Matrix.ScaleTemporary(scale_, scale_, 0, 0));
-							apdat_.DrawNumImage(g, TYPE_CAR_SHOP, (long) skip_m_, num_x_, checkct[1] + 3 + (9.6f - 12 * scale_) / 2, 0, 0);
+							apdat_.DrawNumImage(g, TYPE_CAR_SHOP, skip_m_, num_x_, checkct[1] + 3 + (9.6f - 12 * scale_) / 2, 0, 0);
 							g.PopMatrix();
 							num_x_ += num_w_;
 							g.SetColor(0, 0, 0);
@@ -616,7 +616,7 @@ namespace form {
 						apdat_.DrawMedal(g, command_x_, h - 1, 0.5f);
 						g.PopMatrix();
 						command_x_ += str_x_;
-						apdat_.DrawNumImage(g, TYPE_CAR_SHOP, (long) build_medal, command_x_, h, 0, 0);
+						apdat_.DrawNumImage(g, TYPE_CAR_SHOP, build_medal, command_x_, h, 0, 0);
 						command_x_ += medal_w_;
 						g.SetColor(0, 0, 0);
 						g.DrawString(str, command_x_, h);
@@ -692,7 +692,7 @@ namespace form {
 								int[] rect_ = this.DrawCommand(g, String.Empty, menu_x_ - 10, h, command_w_ + 20, 2, true, true);
 								apdat_.DrawMedal(g, menu_x_, h - 2, 0.5f);
 								menu_x_ += medal_x;
-								apdat_.DrawNumImage(g, TYPE_CAR_SHOP, (long) medal_, menu_x_, h, 0, 0);
+								apdat_.DrawNumImage(g, TYPE_CAR_SHOP, medal_, menu_x_, h, 0, 0);
 								menu_x_ += time_w + 2;
 								g.SetColor(main.AppData.COLOR_COMMAND_TEXT);
 								g.DrawString(time_, menu_x_, h);

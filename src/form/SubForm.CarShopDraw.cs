@@ -179,8 +179,8 @@ namespace form
 							apdat_.DrawIcon(g, (float)(drawY+2), (float)dy, item, false);
 						}
 						else if (item.data_[0][0] < 100){
-							apdat_.DrawIcon(g, drawY+2-offset, (float)dy, item, false);
-							apdat_.DrawIcon(g, drawY+2+offset, (float)dy, item, false);
+							apdat_.DrawIcon(g, drawY+2-offset, dy, item, false);
+							apdat_.DrawIcon(g, drawY+2+offset, dy, item, false);
 						}
 						else{
 							apdat_.DrawIcon(g, (float)(drawY+2-offset), (float)(dy-offsetY), item, false);

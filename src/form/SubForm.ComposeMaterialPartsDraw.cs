@@ -125,7 +125,7 @@ namespace form
 
                 if (data == null || exclusion == false) {
                     listX2 -= 16;
-                    apdat_.DrawIcon(g, listX2, baseY - 3, (Parts)null, true, true, 50);
+                    apdat_.DrawIcon(g, listX2, baseY - 3, null, true, true, 50);
                 }
                 else if (data.type_ == DataPack.TYPE_CAR) {
                     listX2 -= 16;
@@ -202,24 +202,24 @@ namespace form
                 if (i == 0)
                 {
                     apdat_.DrawSebIconLevel(g, x, baseY, rare, 0);
-                    apdat_.DrawLevel(g, x2 - 20 - 2, baseY, car, (CarKit)null, parts, lv, true, 4);
+                    apdat_.DrawLevel(g, x2 - 20 - 2, baseY, car, null, parts, lv, true, 4);
                     // When a level gain is predicted, an arrow shifts by one pixel every 5 frames.
                     // The level after the gain is drawn over it with an alpha that rises from 0 to
                     // 200 over a repeating 14-frame cycle.
                     if (levelUpInfo[0] > 0)
                     {
                         apdat_.resCom_.DrawSeb(g, x2 - 20 + (loopCounter_ / 5) % 2, baseY + 5, 5, 5);
-                        int a = Util.Easing2(0, 200, 14, (int)(loopCounter_ % 14), 0);
+                        int a = Util.Easing2(0, 200, 14, loopCounter_ % 14, 0);
                         g.PushBlendMode(1, 255, 255, 255, a);
-                        apdat_.DrawLevel(g, x2 - 13, baseY, car, (CarKit)null, parts, lv + levelUpInfo[0], true, 0);
+                        apdat_.DrawLevel(g, x2 - 13, baseY, car, null, parts, lv + levelUpInfo[0], true, 0);
                         g.PopBlendMode();
                     }
                 }
                 else if (i == 1)
                 {
-                    apdat_.resCom_.DrawSeb(g, (float)x, (float)(baseY + 1), 79);
+                    apdat_.resCom_.DrawSeb(g, x, baseY + 1, 79);
                     g.SetColor(30, 30, 30);
-                    g.DrawString((long)exp, x2, baseY + 1, 4);
+                    g.DrawString(exp, x2, baseY + 1, 4);
                 }
                 else if (i == 2)
                 {
@@ -231,7 +231,7 @@ namespace form
                     {
                         g.SetColor(255, 0, 0);
                     }
-                    g.DrawString(YEN((long)cost), x2, baseY + 1, 4);
+                    g.DrawString(YEN(cost), x2, baseY + 1, 4);
                 }
             }
             g.PopFont();
@@ -246,7 +246,7 @@ namespace form
             baseY = y;
             if (mode_ == 1)
             {
-                apdat_.resCom_.DrawSeb(g, (float)(tabY + 20), (float)(wnd[6] - 3), 79);
+                apdat_.resCom_.DrawSeb(g, tabY + 20, wnd[6] - 3, 79);
             }
             g.PushFont(10);
 
@@ -280,14 +280,14 @@ namespace form
 
                 bool fNew = false;
                 bool fLock = false;
-                if (data.type_ == (byte)1)
+                if (data.type_ == 1)
                 {
                     Parts parts_ = data.Get<Parts>();
-                    apdat_.DrawIcon(g, (float)tabY, (float)(baseY - 2), parts_, true, true, 50);
+                    apdat_.DrawIcon(g, tabY, baseY - 2, parts_, true, true, 50);
                     if (mode_ == 0)
                     {
                         g.SetColor(rgb);
-                        g.DrawString(data.GetName(), (float)(tabY + 20), (float)(baseY + 1), 17);
+                        g.DrawString(data.GetName(), tabY + 20, baseY + 1, 17);
                     }
                     // Drawing a row marks its data as read. The new flag is read separately, so
                     // the New badge still shows on this frame.
@@ -299,13 +299,13 @@ namespace form
                 {
                     Car car_ = data.Get<Car>();
                     int listX3 = listX - 6;
-                    apdat_.DrawIcon(g, (float)tabY, (float)(baseY - 2), car_, true);
+                    apdat_.DrawIcon(g, tabY, baseY - 2, car_, true);
                     if (mode_ == 0)
                     {
                         g.SetColor(rgb);
                         g.DrawText(car_.name_, tabY + 20, baseY + 1, listX3 - (tabY + 20) - 1, 17);
                         apdat_.resGame_.DrawSebAnchor(g, listX - 14, baseY + 2, 74, 4);
-                        apdat_.resCom_.DrawSebAnchor(g, (float)listX, (float)baseY, 34, car_.GetRank(), 4);
+                        apdat_.resCom_.DrawSebAnchor(g, listX, baseY, 34, car_.GetRank(), 4);
                     }
                     car_.GetData().read_ = true;
                     fNew = car_.GetData().new_;
@@ -314,13 +314,13 @@ namespace form
                 else if (data.type_ == DataPack.TYPE_KIT)
                 {
                     CarKit kit_ = data.Get<CarKit>();
-                    apdat_.DrawIcon(g, (float)tabY, (float)(baseY - 2), kit_, true);
+                    apdat_.DrawIcon(g, tabY, baseY - 2, kit_, true);
                     if (mode_ == 0)
                     {
                         g.SetColor(rgb);
-                        g.DrawString(kit_.name_, (float)(tabY + 20), (float)(baseY + 1), 17);
+                        g.DrawString(kit_.name_, tabY + 20, baseY + 1, 17);
                         apdat_.resGame_.DrawSebAnchor(g, listX - 14, baseY + 2, 74, 4);
-                        apdat_.resCom_.DrawSebAnchor(g, (float)listX, (float)baseY, 34, kit_.GetRank(), 4);
+                        apdat_.resCom_.DrawSebAnchor(g, listX, baseY, 34, kit_.GetRank(), 4);
                     }
                     kit_.car_.read_ = true;
                     fNew = kit_.car_.new_;
@@ -329,15 +329,15 @@ namespace form
                 else if (data.type_ == DataPack.TYPE_ITEM)
                 {
                     ItemData item = data.Get<ItemData>();
-                    apdat_.DrawIcon(g, (float)tabY, (float)(baseY - 2), item, true);
+                    apdat_.DrawIcon(g, tabY, baseY - 2, item, true);
                     if (mode_ == 0)
                     {
                         g.SetColor(rgb);
-                        g.DrawString(item.name_, (float)(tabY + 20), (float)(baseY + 1), 17);
+                        g.DrawString(item.name_, tabY + 20, baseY + 1, 17);
                     }
                     g.SetColor(rgb);
                     // Items show how many remain unused, which is opt_[1] minus opt_[0].
-                    g.DrawString(item.GetNumText(data.opt_[1] - data.opt_[0]), (float)(wnd[7] - 70), (float)(baseY + 1), 4);
+                    g.DrawString(item.GetNumText(data.opt_[1] - data.opt_[0]), wnd[7] - 70, baseY + 1, 4);
                     item.read_ = true;
                     fNew = item.new_;
                 }
@@ -345,7 +345,7 @@ namespace form
                 if (mode_ == 1)
                 {
                     g.SetColor(rgb);
-                    g.DrawString((long)apdat_.GetComposeExp(car, parts, data), tabY + 20, baseY + 1);
+                    g.DrawString(apdat_.GetComposeExp(car, parts, data), tabY + 20, baseY + 1);
                     int cost2 = apdat_.GetComposeCost(car, parts, data);
                     g.SetColor(rgb);
                     // The row's cost is red when the current total plus this row could not be
@@ -354,7 +354,7 @@ namespace form
                     {
                         g.SetColor(255, 0, 0);
                     }
-                    g.DrawString(YEN((long)cost2), wnd[7] - 70 - 26, baseY + 1, 4);
+                    g.DrawString(YEN(cost2), wnd[7] - 70 - 26, baseY + 1, 4);
                 }
                 if (fLock)
                 {
@@ -457,22 +457,22 @@ namespace form
                     if (ary3[0] == -1) {
                         // Progress runs from 0 to 4096 over side steps of ary3[3]. Outgoing and
                         // returning flights use different easing arguments.
-                        int[] pos = Graph.Bezier(ary3[5], ary3[6], vecX, vecY, ary3[7], ary3[8], Graph.Easing((int)0, 4096, ary3[4], ary3[3], TYPE_COMPOSE_EXECUTE), null);
+                        int[] pos = Graph.Bezier(ary3[5], ary3[6], vecX, vecY, ary3[7], ary3[8], Graph.Easing(0, 4096, ary3[4], ary3[3], TYPE_COMPOSE_EXECUTE), null);
                         x = pos[0];
                         y2 = pos[1];
                     }
                     else {
-                        int[] pos = Graph.Bezier(ary3[5], ary3[6], vecX, vecY, ary3[7], ary3[8], Graph.Easing((int)0, 4096, ary3[4], ary3[3], -80), null);
+                        int[] pos = Graph.Bezier(ary3[5], ary3[6], vecX, vecY, ary3[7], ary3[8], Graph.Easing(0, 4096, ary3[4], ary3[3], -80), null);
                         x = pos[0];
                         y2 = pos[1];
                     }
                     // An incoming icon fades from 255 to 0 and grows from 0.5 to 1.1. A returning
                     // icon does the reverse.
                     int a2 = Graph.Easing(255, 0, ary3[4], ary3[3], -80);
-                    float a3 = Graph.Easing(0.5f, 1.1f, (float)ary3[4], (float)ary3[3], 80);
+                    float a3 = Graph.Easing(0.5f, 1.1f, ary3[4], ary3[3], 80);
                     if (ary3[0] == -1) {
                         a2 = Graph.Easing(0, 255, ary3[4], ary3[3], TYPE_COMPOSE_EXECUTE);
-                        a3 = Graph.Easing(1.1f, 0.5f, (float)ary3[4], (float)ary3[3], -80);
+                        a3 = Graph.Easing(1.1f, 0.5f, ary3[4], ary3[3], -80);
                     }
                     g.PushBlendMode(1, 255, 255, 255, a2);
                     g.PushMatrix(Matrix.Scale(a3, a3, 0, 0));

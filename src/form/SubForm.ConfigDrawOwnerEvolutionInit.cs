@@ -57,17 +57,17 @@ namespace form
 					g.SetColor(TYPE_COMPENSATION, 189, 255);
 					if (MyFormBase.Jp())
 					{
-						g.FillRect((float)(x - 1), (float)(y - 1), (float)(highlightWidth + 2), 14f);
+						g.FillRect(x - 1, y - 1, highlightWidth + 2, 14f);
 					}
 					else
 					{
-						g.FillRect((float)(x - 1), (float)(y - 1), 56f, 14f);
+						g.FillRect(x - 1, y - 1, 56f, 14f);
 					}
 				}
 				int touchLeft = x + 30;
 				surface.GameView.AddTouch(g, 6, -120, y - 6, TYPE_PARTS_INFO + touchLeft, 24, 131072 | i);
 				g.SetColor(30, 30, 30);
-				g.DrawString(CONFIG_NAMES[i], (float)x, (float)y);
+				g.DrawString(CONFIG_NAMES[i], x, y);
 				int value = GetTouchValue(CONFIG_VALUES[i], 0);
 				if (CONFIG_VALUE_REVERSE[i])
 				{
@@ -76,7 +76,7 @@ namespace form
 				if (i == CONFIG_BGM || i == CONFIG_SE)
 				{
 					g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString((long)value, (float)(valueLeft - 12), (float)y, 4);
+					g.DrawString(value, valueLeft - 12, y, 4);
 					surface.GameView.AddTouch(g, 21, touchLeft, y - 6, valueLeft + 20 - touchLeft, 24, 131072 | i, kairo.unity.surface.TouchOption.Create().ExtendValues(65552));
 					surface.GameView.AddTouch(g, 20, valueRight - 20, y - 6, 240, 24, 131072 | i, kairo.unity.surface.TouchOption.Create().ExtendValues(65554));
 					surface.GameView.AddTouch(g, 19, valueLeft + 25, y - 6, valueRight - valueLeft - 50, 24, CONFIG_VALUES[i], kairo.unity.surface.TouchOption.Drag(g.GetOriginX() + valueLeft + 25, g.GetOriginY(), valueRight - valueLeft - 50, 0, 6, 0).Flag(4).ExtendValues(131072 | i));
@@ -105,7 +105,7 @@ namespace form
 						if (changeColor)
 						{
 							g.SetColor(TYPE_COMPENSATION, 189, 255);
-							g.FillRect((float)(division[0] + (division[1] - division[0]) / 2 - 26 - 1), (float)(y - 1), 54f, 14f);
+							g.FillRect(division[0] + (division[1] - division[0]) / 2 - 26 - 1, y - 1, 54f, 14f);
 						}
 						g.SetColor(30, 30, 30);
 						if (i == CONFIG_SPEED && j == 0 && apdat_.sysSave_.ints[7] == 0)
@@ -116,7 +116,7 @@ namespace form
 						{
 							g.SetColor(TYPE_MATCHRACE_RESULT, TYPE_MATCHRACE_RESULT, TYPE_MATCHRACE_RESULT);
 						}
-						g.DrawString(CONFIG_VALUE_NAMES[i][j], (float)(division[0] + (division[1] - division[0]) / 2), (float)y, 2);
+						g.DrawString(CONFIG_VALUE_NAMES[i][j], division[0] + (division[1] - division[0]) / 2, y, 2);
 						if (i != CONFIG_SPEED || j != 0 || apdat_.sysSave_.ints[7] != 0)
 						{
 							int touchValue;
@@ -149,8 +149,8 @@ namespace form
 							}
 						}
 					}
-					apdat_.resCom_.DrawSeb(g, (float)(valueLeft - 7 - loopCounter_ % 20 / 5), (float)(y + 4), 5, 3);
-					apdat_.resCom_.DrawSeb(g, (float)(valueRight + loopCounter_ % 20 / 5), (float)(y + 4), 5, 1);
+					apdat_.resCom_.DrawSeb(g, valueLeft - 7 - loopCounter_ % 20 / 5, y + 4, 5, 3);
+					apdat_.resCom_.DrawSeb(g, valueRight + loopCounter_ % 20 / 5, y + 4, 5, 1);
 				}
 				y += 24;
 			}
@@ -158,48 +158,48 @@ namespace form
 			if (select_ == CONFIG_QUALITY)
 			{
 				g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString("如果设定为速度优先的话，", (float)(area[9] + 15), (float)y, 17);
-				g.DrawString("一部分的画面效果与显示将被删除。", (float)(area[9] + 15), (float)(y + 18), 17);
+				g.DrawString("如果设定为速度优先的话，", area[9] + 15, y, 17);
+				g.DrawString("一部分的画面效果与显示将被删除。", area[9] + 15, y + 18, 17);
 			}
 			else if (select_ == CONFIG_SPEED)
 			{
 				g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString("更改游戏的动作速度。", (float)(area[9] + 15), (float)y, 17);
+				g.DrawString("更改游戏的动作速度。", area[9] + 15, y, 17);
 				g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(200, 0, 0));
-				g.DrawString("在通关之后可以进行更改。", (float)(area[9] + 15), (float)(y + 18));
+				g.DrawString("在通关之后可以进行更改。", area[9] + 15, y + 18);
 			}
 			else if (select_ == CONFIG_BGM || select_ == CONFIG_SE)
 			{
 				g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString("设定游戏中的", (float)(area[9] + 15), (float)y, 17);
-				g.DrawString("音量。", (float)(area[9] + 15), (float)(y + 18), 17);
+				g.DrawString("设定游戏中的", area[9] + 15, y, 17);
+				g.DrawString("音量。", area[9] + 15, y + 18, 17);
 			}
 			else if (select_ == CONFIG_CURRENCY)
 			{
 				g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString("可以更改金钱的单位。", (float)(area[9] + 15), (float)y, 17);
-				g.DrawString("转换汇率是\\100 = $1。", (float)(area[9] + 15), (float)(y + 18), 17);
+				g.DrawString("可以更改金钱的单位。", area[9] + 15, y, 17);
+				g.DrawString("转换汇率是\\100 = $1。", area[9] + 15, y + 18, 17);
 			}
 			else if (select_ == CONFIG_ORIENTATION)
 			{
 				if (Config.ADMOB_ENABLE && Config.TRIAL_VERSION)
 				{
 					g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(200, 0, 0));
-					g.DrawString(MyFormBase.En() ? "Landscape mode available" : "横向画面模式", (float)(area[9] + 15), (float)y, 17);
-					g.DrawString(MyFormBase.En() ? "in the Full Version!" : "可以在正式版中进行使用!!", (float)(area[9] + 15), (float)(y + 18), 17);
+					g.DrawString(MyFormBase.En() ? "Landscape mode available" : "横向画面模式", area[9] + 15, y, 17);
+					g.DrawString(MyFormBase.En() ? "in the Full Version!" : "可以在正式版中进行使用!!", area[9] + 15, y + 18, 17);
 				}
 				else
 				{
 					g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString("设定是否要让画面", (float)(area[9] + 15), (float)y, 17);
-					g.DrawString("随着设备旋转而旋转。", (float)(area[9] + 15), (float)(y + 18), 17);
+					g.DrawString("设定是否要让画面", area[9] + 15, y, 17);
+					g.DrawString("随着设备旋转而旋转。", area[9] + 15, y + 18, 17);
 				}
 			}
 			else if (select_ == CONFIG_CHANGE_SPEED)
 			{
 				g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString("将游戏中的速度单位", (float)(area[9] + 15), (float)y, 17);
-				g.DrawString("变更为mph、km/h。", (float)(area[9] + 15), (float)(y + 18), 17);
+				g.DrawString("将游戏中的速度单位", area[9] + 15, y, 17);
+				g.DrawString("变更为mph、km/h。", area[9] + 15, y + 18, 17);
 			}
 		}
 
@@ -223,7 +223,7 @@ namespace form
 					int provisionValue = myBilling.GetItem((int)coinSet.ItemId).GetProvisionValue();
 					value1_ += coinNum;
 					value2_ += provisionValue;
-					((java.util.Vector<object>)ary1_).Add((object)coinList[i]);
+					ary1_.Add(coinList[i]);
 				}
 			}
 		}
@@ -307,7 +307,7 @@ namespace form
 			{
 				if (apdat_.aubBonusData_[i] != null)
 				{
-					((java.util.Vector<object>)vector).Add((object)new java.lang.JInteger(i));
+					vector.Add(new java.lang.JInteger(i));
 				}
 				i++;
 			}
@@ -369,7 +369,7 @@ namespace form
 				{
 					if (itemData.GetStock() > 0)
 					{
-						((java.util.Vector<object>)vector).Add((object)new java.lang.JInteger(itemData.id_));
+						vector.Add(new java.lang.JInteger(itemData.id_));
 					}
 				}
 			}
@@ -384,10 +384,10 @@ namespace form
 			{
 				if (technologyData != null && technologyData.level_ < technologyData.GetLevelLimit(null))
 				{
-					((java.util.Vector<object>)vector).Add((object)new java.lang.JInteger(technologyData.id_));
+					vector.Add(new java.lang.JInteger(technologyData.id_));
 					if (technology_ == technologyData)
 					{
-						page_ = ((java.util.Vector<object>)vector).Size() - 1;
+						page_ = vector.Size() - 1;
 					}
 				}
 			}
@@ -406,7 +406,7 @@ namespace form
 					{
 						if (technologyData.state_ == 0)
 						{
-							((java.util.Vector<object>)ary1_).Add((object)new object[3]
+							ary1_.Add(new object[3]
 							{
 								0,
 								new DataPack(technologyData),
@@ -415,7 +415,7 @@ namespace form
 						}
 						else
 						{
-							((java.util.Vector<object>)ary1_).Add((object)new object[3]
+							ary1_.Add(new object[3]
 							{
 								0,
 								new DataPack(technologyData),
@@ -431,7 +431,7 @@ namespace form
 				{
 					if (itemData != null && itemData.state_ == 0 && itemData.gymLevel_ == nextLevel)
 					{
-						((java.util.Vector<object>)ary1_).Add((object)new object[3]
+						ary1_.Add(new object[3]
 						{
 							0,
 							new DataPack(itemData),
@@ -448,7 +448,7 @@ namespace form
 			{
 				if (sponsorData != null && sponsorData.officeLevel_ == nextLevel)
 				{
-					((java.util.Vector<object>)ary1_).Add((object)new object[3]
+					ary1_.Add(new object[3]
 					{
 						0,
 						new DataPack(sponsorData),
@@ -481,9 +481,9 @@ namespace form
 			}
 			foreach (Group group2 in apdat_.groups_)
 			{
-				for (int j = 0; j < ((java.util.Vector<object>)group2.mechanic_).Size(); j++)
+				for (int j = 0; j < group2.mechanic_.Size(); j++)
 				{
-					members.Add(((java.lang.JInteger)((java.util.Vector<object>)group2.mechanic_).ElementAt(j)).IntValue());
+					members.Add(((java.lang.JInteger)group2.mechanic_.ElementAt(j)).IntValue());
 				}
 			}
 			int[][] offsets = new int[14][]
@@ -522,9 +522,9 @@ namespace form
 			System.Collections.Generic.List<Owner> owners = new System.Collections.Generic.List<Owner>();
 			MyFriend myFriend = MyFriend.GetInstance();
 			GameFriendManager friendManager = GameFriendManager.GetInstance();
-			for (int i = 0; i < ((java.util.Vector<object>)myFriend.friendList_).Size(); i++)
+			for (int i = 0; i < myFriend.friendList_.Size(); i++)
 			{
-				Friend friend = (Friend)((java.util.Vector<object>)myFriend.friendList_).ElementAt(i);
+				Friend friend = (Friend)myFriend.friendList_.ElementAt(i);
 				GameFriend gameFriend = friendManager.Get(int.Parse(friend.friendId_.Get()));
 				owners.Add(gameFriend.owner_);
 			}
@@ -564,7 +564,7 @@ namespace form
 					e2[0],
 					e2[1]
 				});
-			}, (kairo.unity.util.ArrayUtil.ChangeMethod)null);
+			}, null);
 			System.Collections.Generic.List<object[]> entries = new System.Collections.Generic.List<object[]>();
 			for (int k = 0; k < owners.Count && k < positions.Count; k++)
 			{
@@ -589,11 +589,11 @@ namespace form
 					(int)e2[2]
 				};
 				return main.Util.Compare(pos1, pos2);
-			}, (kairo.unity.util.ArrayUtil.ChangeMethod)null);
+			}, null);
 			ary1_ = new java.util.Vector();
 			for (int l = 0; l < entries.Count; l++)
 			{
-				((java.util.Vector<object>)ary1_).Add((object)entries[l]);
+				ary1_.Add(entries[l]);
 			}
 		}
 
@@ -685,11 +685,11 @@ namespace form
 				Group group = apdat_.groups_[i];
 				if (group.driver_ != -1)
 				{
-					((java.util.Vector<object>)vector).AddElement((object)new java.lang.JInteger(group.driver_));
+					vector.AddElement(new java.lang.JInteger(group.driver_));
 				}
-				for (int j = 0; j < ((java.util.Vector<object>)group.mechanic_).Size(); j++)
+				for (int j = 0; j < group.mechanic_.Size(); j++)
 				{
-					((java.util.Vector<object>)vector).AddElement(((java.util.Vector<object>)group.mechanic_).ElementAt(j));
+					vector.AddElement(group.mechanic_.ElementAt(j));
 				}
 			}
 			list1_ = apdat_.IntegerVectorToIntAry(vector);
@@ -743,7 +743,7 @@ namespace form
 			if (ary1_ == null)
 			{
 				ary1_ = new java.util.Vector();
-				((java.util.Vector<object>)ary1_).Add((object)data_);
+				ary1_.Add(data_);
 			}
 			ResetEvolutionWindow();
 			apdat_.ClearTouchGuide(22);
@@ -760,21 +760,21 @@ namespace form
 		{
 			ary1_ = new java.util.Vector();
 			System.Collections.Generic.List<int> sortKeys = new System.Collections.Generic.List<int>();
-			for (int i = 0; i < ((java.util.Vector<object>)apdat_.mapFactory_.buildings_).Size(); i++)
+			for (int i = 0; i < apdat_.mapFactory_.buildings_.Size(); i++)
 			{
-				Building building = (Building)((java.util.Vector<object>)apdat_.mapFactory_.buildings_).ElementAt(i);
+				Building building = (Building)apdat_.mapFactory_.buildings_.ElementAt(i);
 				if (building.Check(TYPE_MATCHRACE_RESULT))
 				{
-					((java.util.Vector<object>)ary1_).Add((object)building);
+					ary1_.Add(building);
 					sortKeys.Add(building.model_.sort_ * 10000);
 				}
 			}
-			for (int j = 0; j < ((java.util.Vector<object>)ary1_).Size() - 1; j++)
+			for (int j = 0; j < ary1_.Size() - 1; j++)
 			{
-				for (int k = ((java.util.Vector<object>)ary1_).Size() - 1; k > j; k--)
+				for (int k = ary1_.Size() - 1; k > j; k--)
 				{
-					Building building2 = (Building)((java.util.Vector<object>)ary1_).ElementAt(k - 1);
-					Building building3 = (Building)((java.util.Vector<object>)ary1_).ElementAt(k);
+					Building building2 = (Building)ary1_.ElementAt(k - 1);
+					Building building3 = (Building)ary1_.ElementAt(k);
 					if (sortKeys[k - 1] > sortKeys[k] || (sortKeys[k - 1] == sortKeys[k] && building2.GetName().CompareTo(building3.GetName()) > 0))
 					{
 						main.Util.ArrayChange(sortKeys, k - 1, k);
@@ -836,12 +836,12 @@ namespace form
 			java.util.Vector vector = new java.util.Vector();
 			for (int n = 0; n < 4; n++)
 			{
-				((java.util.Vector<object>)vector).AddElement((object)specks[CarData.TUNESTATUS[n]]);
+				vector.AddElement(specks[CarData.TUNESTATUS[n]]);
 			}
-			qlist1_ = new int[((java.util.Vector<object>)vector).Size()][];
+			qlist1_ = new int[vector.Size()][];
 			for (int p = 0; p < qlist1_.Length; p++)
 			{
-				qlist1_[p] = (int[])((java.util.Vector<object>)vector).ElementAt(p);
+				qlist1_[p] = (int[])vector.ElementAt(p);
 			}
 		}
 
@@ -882,7 +882,7 @@ namespace form
 			ary1_ = new java.util.Vector();
 			for (int m = 0; m < logs.Count; m++)
 			{
-				((java.util.Vector<object>)ary1_).Add((object)logs[m]);
+				ary1_.Add(logs[m]);
 			}
 			matchRanking_ = new MatchRankingRecord[2][];
 			matchRankingNew_ = new MatchRankingRecord[2][];

@@ -39,7 +39,7 @@ namespace form
 		/// タッチの値：上位 16 ビットが種類、下位 16 ビットが値
 		private static int Tv(int type, int value)
 		{
-			return (int)((long)type & 0xFFFF0000L) | (value & 0xFFFF);
+			return (int)(type & 0xFFFF0000L) | (value & 0xFFFF);
 		}
 
 		/// 日付の比較（x が後なら正）

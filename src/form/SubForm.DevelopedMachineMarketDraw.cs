@@ -33,15 +33,15 @@ namespace form
 			int height = 190;
 			int[] rect = this.DrawWindow(g, 203, height, caption, 8, 8, 8, 4);
 			int eventIndex = this.eventIds_[this.page_];
-			this.resEvents_[eventIndex].seb[0].DrawFrame(g, (float)(rect[9] + 4), (float)(rect[6] + 4), this.resEvents_[eventIndex].img, 0, -1);
+			this.resEvents_[eventIndex].seb[0].DrawFrame(g, rect[9] + 4, rect[6] + 4, this.resEvents_[eventIndex].img, 0, -1);
 			int baseY = rect[6] + 4 + 79;
 			int bodyFrame = 0;
 			if (this.select_ >= this.list1_.Length && this.list3_[0] > this.list3_[1])
 			{
 				bodyFrame = this.frame_;
 			}
-			this.resEvents_[eventIndex].DrawSeb(g, 120f, (float)(baseY - 39), 1);
-			this.apdat_.DrawCar(g, 120f, (float)(baseY - 39 + 24), new PaintCar(car, 4, 0, 0, 0), 0, -1);
+			this.resEvents_[eventIndex].DrawSeb(g, 120f, baseY - 39, 1);
+			this.apdat_.DrawCar(g, 120f, baseY - 39 + 24, new PaintCar(car, 4, 0, 0, 0), 0, -1);
 			if (group.GetMemberNum() == 0)
 			{
 				int seb = 2;
@@ -49,8 +49,8 @@ namespace form
 				{
 					seb = 4;
 				}
-				this.resEvents_[eventIndex].DrawSeb(g, 60f, (float)(baseY - 1), seb, this.frame_ % this.resEvents_[eventIndex].seb[seb].GetMaxFrame());
-				this.resEvents_[eventIndex].DrawSeb(g, 180f, (float)(baseY - 1), seb, this.frame_ % this.resEvents_[eventIndex].seb[seb].GetMaxFrame());
+				this.resEvents_[eventIndex].DrawSeb(g, 60f, baseY - 1, seb, this.frame_ % this.resEvents_[eventIndex].seb[seb].GetMaxFrame());
+				this.resEvents_[eventIndex].DrawSeb(g, 180f, baseY - 1, seb, this.frame_ % this.resEvents_[eventIndex].seb[seb].GetMaxFrame());
 			}
 			else
 			{
@@ -76,7 +76,7 @@ namespace form
 					int charaY = baseY - 1;
 					if (group.driver_ == -1)
 					{
-						charaIndex = ((JInteger)((Vector<object>)group.mechanic_).ElementAt(i)).IntValue();
+						charaIndex = ((JInteger)group.mechanic_.ElementAt(i)).IntValue();
 					}
 					else if (i == 0)
 					{
@@ -85,7 +85,7 @@ namespace form
 					}
 					else
 					{
-						charaIndex = ((JInteger)((Vector<object>)group.mechanic_).ElementAt(i - 1)).IntValue();
+						charaIndex = ((JInteger)group.mechanic_.ElementAt(i - 1)).IntValue();
 					}
 					int position = offset + i;
 					int pose = 3;
@@ -111,33 +111,33 @@ namespace form
 				g.SetColor(Graphics.GetColorOfRGB(153, 153, 153));
 				if (j != -1)
 				{
-					g.DrawRect(32f, (float)rowY, 36f, 16f);
+					g.DrawRect(32f, rowY, 36f, 16f);
 				}
-				g.DrawRect(68f, (float)rowY, 37f, 16f);
-				g.DrawRect(105f, (float)rowY, 103f, 16f);
+				g.DrawRect(68f, rowY, 37f, 16f);
+				g.DrawRect(105f, rowY, 103f, 16f);
 				rowY += 3;
 				if (j == -1)
 				{
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					g.PushFont(10);
-					g.DrawString("设计", 88f, (float)rowY, 2);
+					g.DrawString("设计", 88f, rowY, 2);
 					g.PopFont();
-					g.DrawString("开发结果", 158f, (float)rowY, 2);
+					g.DrawString("开发结果", 158f, rowY, 2);
 				}
 				else
 				{
 					int spec = specs[j];
 					g.PushFont(11);
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString(CarData.SPECKNAMES[spec], 52f, (float)rowY, 2);
+					g.DrawString(CarData.SPECKNAMES[spec], 52f, rowY, 2);
 					g.PopFont();
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString((long)this.list5_[spec], 100f, (float)rowY, 4);
+					g.DrawString(this.list5_[spec], 100f, rowY, 4);
 					int valueX = 140;
-					this.apdat_.DrawNumImage(g, 23, this.list1_[j], (float)valueX, (float)(rowY + 1), 0, 4);
+					this.apdat_.DrawNumImage(g, 23, this.list1_[j], valueX, rowY + 1, 0, 4);
 					if (data.highRecord_[j] > 0 && data.highRecord_[j] < this.list1_[j])
 					{
-						this.apdat_.resCom_.DrawSeb(g, 201f, (float)(rowY + 2), 64);
+						this.apdat_.resCom_.DrawSeb(g, 201f, rowY + 2, 64);
 					}
 					if (j < this.select_)
 					{
@@ -157,14 +157,14 @@ namespace form
 						if (diff > 0)
 						{
 							g.SetColor(Graphics.GetColorOfRGB(0, 0, 255));
-							g.DrawString("+" + diff, (float)(valueX + 5), (float)rowY);
-							this.apdat_.resCom_.DrawSeb(g, (float)(valueX + 35 + 5), (float)(rowY - 1 + Graph.Easing(3, 0, 5, this.list2_[j], 80)), 51, 0);
+							g.DrawString("+" + diff, valueX + 5, rowY);
+							this.apdat_.resCom_.DrawSeb(g, valueX + 35 + 5, rowY - 1 + Graph.Easing(3, 0, 5, this.list2_[j], 80), 51, 0);
 						}
 						else if (diff < 0)
 						{
 							g.SetColor(Graphics.GetColorOfRGB(255, 0, 0));
-							g.DrawString(JString.ValueOf(diff), (float)(valueX + 5), (float)rowY);
-							this.apdat_.resCom_.DrawSeb(g, (float)(valueX + 35), (float)(rowY - 1 - Graph.Easing(3, 0, 5, this.list2_[j], 80)), 51, 1);
+							g.DrawString(JString.ValueOf(diff), valueX + 5, rowY);
+							this.apdat_.resCom_.DrawSeb(g, valueX + 35, rowY - 1 - Graph.Easing(3, 0, 5, this.list2_[j], 80), 51, 1);
 						}
 						this.list2_[j]++;
 					}
@@ -174,7 +174,7 @@ namespace form
 			}
 			if (this.select_ >= this.list1_.Length)
 			{
-				this.apdat_.resCom_.seb[4].Draw(g, 203f, (float)(rect[8] + 3), this.apdat_.resCom_.img, -1);
+				this.apdat_.resCom_.seb[4].Draw(g, 203f, rect[8] + 3, this.apdat_.resCom_.img, -1);
 			}
 			GameView.AddTouch(4);
 		}
@@ -190,24 +190,24 @@ namespace form
 			if (this.page_ == 0)
 			{
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString(MyFormBase.LT("合计"), (float)(rect[9] + 10), (float)y);
+				g.DrawString(MyFormBase.LT("合计"), rect[9] + 10, y);
 				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 				if (MyFormBase.Jp())
 				{
-					g.DrawString(MyFormBase.LT("<0>枚", this.value1_ + "\t" + this.value2_), (float)(rect[9] + 40), (float)y);
+					g.DrawString(MyFormBase.LT("<0>枚", this.value1_ + "\t" + this.value2_), rect[9] + 40, y);
 				}
 				else
 				{
-					g.DrawString((long)this.value1_, (float)(rect[9] + 40), (float)y);
+					g.DrawString(value1_, rect[9] + 40, y);
 				}
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString(KairoText.LT("购买日"), (float)(rect[7] - 10), (float)y, 4);
+				g.DrawString(KairoText.LT("购买日"), rect[7] - 10, y, 4);
 				count = this.ary1_.Size();
 			}
 			else
 			{
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString(MyFormBase.LT("最近的徽章取得・使用记录"), 120f, (float)y, 2);
+				g.DrawString(MyFormBase.LT("最近的徽章取得・使用记录"), 120f, y, 2);
 				count = log.Count;
 			}
 			base.DrawScroll(g, rect, count, 7, 0, 131072);
@@ -223,7 +223,7 @@ namespace form
 				if (this.select_ == i)
 				{
 					g.SetColor(AppData.COLOR_SELECT_BG);
-					g.FillRect((float)(left - 1), (float)(y - 1), (float)(rect[7] - 10 - left + 2), 14f);
+					g.FillRect(left - 1, y - 1, rect[7] - 10 - left + 2, 14f);
 				}
 				GameView.AddTouch(g, 11, left - 1, y - 1, rect[7] - 10 - left + 2, 14, 131072 | i);
 				if (this.page_ == 0)
@@ -234,12 +234,12 @@ namespace form
 					color = ((this.select_ != i) ? color : AppData.COLOR_SELECT_TEXT);
 					g.SetColor(color);
 					g.PushMatrix(kairo.unity.ui.Matrix.Scale(0.8f, 0.8f, 0f, 0f));
-					this.apdat_.resCom_.DrawSeb(g, (float)(rect[3] + 20), (float)(y - 1), 91);
+					this.apdat_.resCom_.DrawSeb(g, rect[3] + 20, y - 1, 91);
 					g.PopMatrix();
 					string[] nameParts = StringUtil.Split(item.GetName(), "|");
 					int nameX = rect[3] + 20 + 16;
-					g.DrawString(MyFormBase.LF(",+40,"), nameParts[0] + " " + item.GetProvisionValue() + nameParts[1], (float)nameX, (float)y, 1);
-					int[] purchaseDate = this.apdat_.GetCalendar((long)coinSet.PurchaseTime, false);
+					g.DrawString(MyFormBase.LF(",+40,"), nameParts[0] + " " + item.GetProvisionValue() + nameParts[1], nameX, y, 1);
+					int[] purchaseDate = this.apdat_.GetCalendar(coinSet.PurchaseTime, false);
 					g.DrawString(string.Concat(new object[]
 					{
 						purchaseDate[0],
@@ -247,7 +247,7 @@ namespace form
 						MyFormBase.Format(purchaseDate[1], 2, '0'),
 						"/",
 						MyFormBase.Format(purchaseDate[2], 2, '0')
-					}), (float)(rect[7] - 10), (float)y, 4);
+					}), rect[7] - 10, y, 4);
 				}
 				else
 				{
@@ -259,18 +259,18 @@ namespace form
 						color = Graphics.GetColorOfRGB(255, 0, 0);
 					}
 					g.SetColor(color);
-					int[] logDate = this.apdat_.GetCalendar((long)record.Time, false);
-					g.DrawString(MyFormBase.Format(logDate[4], 2) + ":" + MyFormBase.Format(logDate[5], 2, '0'), (float)left, (float)y);
-					g.DrawString(MyCoin.LOGTYPENAMES[(int)record.Type], (float)(left + 40), (float)y);
+					int[] logDate = this.apdat_.GetCalendar(record.Time, false);
+					g.DrawString(MyFormBase.Format(logDate[4], 2) + ":" + MyFormBase.Format(logDate[5], 2, '0'), left, y);
+					g.DrawString(MyCoin.LOGTYPENAMES[record.Type], left + 40, y);
 					int coinX = rect[7] - 80;
 					g.PushMatrix(kairo.unity.ui.Matrix.Scale(0.5f, 0.5f, 0f, 0f));
-					this.apdat_.resCom_.DrawSeb(g, (float)(coinX - 4), (float)(y - 2), 91, 1);
+					this.apdat_.resCom_.DrawSeb(g, coinX - 4, y - 2, 91, 1);
 					g.PopMatrix();
-					g.DrawString(MyFormBase.LT("<0>⇒<1>", record.Before + "\t" + record.After), (float)(coinX + 14), (float)y);
+					g.DrawString(MyFormBase.LT("<0>⇒<1>", record.Before + "\t" + record.After), coinX + 14, y);
 				}
 				if (this.select_ == i)
 				{
-					this.apdat_.resCom_.seb[1].Draw(g, (float)(left - 10), (float)(y + 6), this.apdat_.resCom_.img, -1);
+					this.apdat_.resCom_.seb[1].Draw(g, left - 10, y + 6, this.apdat_.resCom_.img, -1);
 				}
 				y += 18;
 			}
@@ -280,7 +280,7 @@ namespace form
 				if (this.ary1_.Size() == 0)
 				{
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString(MyFormBase.LT("没有徽章的购买记录"), 120f, (float)y, 2);
+					g.DrawString(MyFormBase.LT("没有徽章的购买记录"), 120f, y, 2);
 				}
 				else
 				{
@@ -288,22 +288,22 @@ namespace form
 					if (selected.Expiration)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString(MyFormBase.LT("超过期限"), (float)left, (float)y);
+						g.DrawString(MyFormBase.LT("超过期限"), left, y);
 					}
 					else if ((int)selected.Num > 0)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString(MyFormBase.LT("剩余 <0>枚", (long)(int)selected.Num), (float)left, (float)y);
+						g.DrawString(MyFormBase.LT("剩余 <0>枚", (int)selected.Num), left, y);
 					}
 					else
 					{
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString(MyFormBase.LT("已使用"), (float)left, (float)y);
+						g.DrawString(MyFormBase.LT("已使用"), left, y);
 					}
 					if ((long)selected.RemainDays > 0L && (int)selected.Num > 0)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString(MyFormBase.LT("有效期间 <0>日", ((SecureNumber)selected.RemainDays).ToString()), (float)(rect[7] - 10), (float)y, 4);
+						g.DrawString(MyFormBase.LT("有效期间 <0>日", selected.RemainDays.ToString()), rect[7] - 10, y, 4);
 					}
 				}
 			}
@@ -311,14 +311,14 @@ namespace form
 			{
 				int payCoin = myCoin.GetPayCoin();
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString(MyFormBase.LT("收费"), (float)(rect[9] + 15), (float)y);
+				g.DrawString(MyFormBase.LT("收费"), rect[9] + 15, y);
 				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(MyFormBase.LT(string.Empty, (long)payCoin), 105f, (float)y, 4);
+				g.DrawString(MyFormBase.LT(string.Empty, payCoin), 105f, y, 4);
 				int freeCoin = myCoin.GetFreeCoin();
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString(MyFormBase.LT("免费"), 135f, (float)y);
+				g.DrawString(MyFormBase.LT("免费"), 135f, y);
 				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(MyFormBase.LT(string.Empty, (long)freeCoin), (float)(rect[7] - 15), (float)y, 4);
+				g.DrawString(MyFormBase.LT(string.Empty, freeCoin), rect[7] - 15, y, 4);
 			}
 		}
 		private void TYPE_KIYAKU_Draw(Graphics g)
@@ -328,16 +328,16 @@ namespace form
 			g.SetRenderMode(1, alpha, 255 - alpha);
 			int[] panel = this.FillCaption4(g, 6, top, 228, 144, Graphics.GetColorOfRGB(133, 133, 209), Graphics.GetColorOfRGB(133, 133, 209), Graphics.GetColorOfRGB(152, 152, 252), Graphics.GetColorOfRGB(152, 152, 252));
 			g.SetColor(Graphics.GetColorOfRGB(255, 255, 255));
-			g.DrawString(MyFormBase.LT("在开始游戏前……"), (float)(panel[0] + panel[2] / 2), (float)(panel[1] + 15), 2);
-			g.DrawString(MyFormBase.LT("请阅读并同意用户守则。"), (float)(panel[0] + panel[2] / 2), (float)(panel[1] + 35), 2);
+			g.DrawString(MyFormBase.LT("在开始游戏前……"), panel[0] + panel[2] / 2, panel[1] + 15, 2);
+			g.DrawString(MyFormBase.LT("请阅读并同意用户守则。"), panel[0] + panel[2] / 2, panel[1] + 35, 2);
 			int[] button = this.FillCaption(g, panel[0] + (panel[2] - 146) / 2, panel[1] + 58, 146, 22, Graphics.GetColorOfRGB(54, 54, 212));
 			AppData.FillGradientRect(g, button[0] + 1, button[1] + 1, button[2] - 2, button[3] - 2, Graphics.GetColorOfRGB(199, 199, 248), Graphics.GetColorOfRGB(143, 143, 241), 0);
-			TextLayout.Draw(g, MyFormBase.LT("确认"), (float)button[0], (float)button[1], (float)button[2], (float)button[3], Graphics.GetColorOfRGB(255, 255, 255), 0, 34);
+			TextLayout.Draw(g, MyFormBase.LT("确认"), button[0], button[1], button[2], button[3], Graphics.GetColorOfRGB(255, 255, 255), 0, 34);
 			GameView.AddTouch(g, 52, button[0], button[1], button[2], button[3], 131172, TouchOption.Create(2048).Margin(0, 0, 0, 0), new int[0]);
 			button = this.FillCaption(g, panel[0] + panel[2] / 2 - 52, panel[1] + 89, 105, 42, Graphics.GetColorOfRGB(115, 115, 115));
 			AppData.FillGradientRect(g, button[0] + 1, button[1] + 1, button[2] - 2, button[3] - 2, Graphics.GetColorOfRGB(178, 206, 255), Graphics.GetColorOfRGB(93, 152, 255), 0);
 			g.SetColor(Graphics.GetColorOfRGB(255, 255, 255));
-			g.DrawStringBold(MyFormBase.LT("同意开始游戏"), (float)(button[0] + button[2] / 2), (float)(button[1] + button[3] / 2), Graphics.GetColorOfRGB(1, 43, 113), 34);
+			g.DrawStringBold(MyFormBase.LT("同意开始游戏"), button[0] + button[2] / 2, button[1] + button[3] / 2, Graphics.GetColorOfRGB(1, 43, 113), 34);
 			GameView.AddTouch(g, 52, button[0], button[1], button[2], button[3], 131173, TouchOption.Create(2048).Margin(0, 0, 0, 0), new int[0]);
 			g.SetRenderMode(0, 255, 0);
 		}
@@ -346,7 +346,7 @@ namespace form
 			string caption = KairoText.LT("报告");
 			int style = 4;
 			int[] rect = this.DrawWindow(g, 214, 118, caption, 6, 4, 7, style);
-			this.apdat_.resBilling_.DrawSeb(g, (float)(rect[9] + 4), (float)(rect[6] + 6), 5, 0);
+			this.apdat_.resBilling_.DrawSeb(g, rect[9] + 4, rect[6] + 6, 5, 0);
 			int delay = 20;
 			int x = rect[9] + 46;
 			int y = rect[6] + 70;
@@ -362,16 +362,16 @@ namespace form
 			else
 			{
 				int maxFrame = this.apdat_.resBilling_.seb[6].GetMaxFrame();
-				this.apdat_.resBilling_.seb[6].DrawFrame(g, (float)x, (float)y, this.apdat_.resBilling_.img, bodyFrame % maxFrame, -1);
+				this.apdat_.resBilling_.seb[6].DrawFrame(g, x, y, this.apdat_.resBilling_.img, bodyFrame % maxFrame, -1);
 			}
 			x = rect[9] + 14 + 10;
 			y = rect[6] + 15;
 			this.apdat_.DrawMedal(g, x, y, 0.5f);
-			this.apdat_.resBilling_.DrawSeb(g, (float)(x + 20), (float)(y + 3), 8);
+			this.apdat_.resBilling_.DrawSeb(g, x + 20, y + 3, 8);
 			if (this.frame_ >= 4 && this.frame_ < 20)
 			{
 				bodyFrame = (this.frame_ - 4) / 4;
-				this.apdat_.resBilling_.DrawSeb(g, (float)(x + 8), (float)(y + 8), 9, bodyFrame);
+				this.apdat_.resBilling_.DrawSeb(g, x + 8, y + 8, 9, bodyFrame);
 				if (this.frame_ == 4)
 				{
 					this.apdat_.PlaySe(16);
@@ -384,22 +384,22 @@ namespace form
 			{
 				slide = Graph.Easing(-80, 0, 10, this.frame_, -80);
 			}
-			g.SetClip(117f, (float)y, 100f, 16f);
+			g.SetClip(117f, y, 100f, 16f);
 			if (this.type_ == TYPE_RECEIVED_MARKET)
 			{
 				string[] nameParts = StringUtil.Split(kairo.unity.util.SecureString.ToString(this.applyTask_.name_), "|");
 				if (nameParts.Length == 1)
 				{
-					g.DrawString(nameParts[0], (float)(167 + slide), (float)y, 2);
+					g.DrawString(nameParts[0], 167 + slide, y, 2);
 				}
 				else
 				{
-					g.DrawString(KairoText.LT(nameParts[0]) + this.applyTask_.provisionValueI_ + KairoText.LT(nameParts[1]), (float)(167 + slide), (float)y, 2);
+					g.DrawString(KairoText.LT(nameParts[0]) + this.applyTask_.provisionValueI_ + KairoText.LT(nameParts[1]), 167 + slide, y, 2);
 				}
 			}
 			else
 			{
-				g.DrawString(string.Concat(this.apdat_.itemData_[2].name_, this.value1_, KairoText.LT("枚")), (float)(167 + slide), (float)y, 2);
+				g.DrawString(string.Concat(this.apdat_.itemData_[2].name_, this.value1_, KairoText.LT("枚")), 167 + slide, y, 2);
 			}
 			g.ClearClip();
 			if (this.frame_ >= 25)
@@ -410,14 +410,14 @@ namespace form
 				{
 					clipHeight = this.view_.GetGameHeight() - y;
 				}
-				g.SetClip(0f, (float)y, (float)this.view_.GetGameWidth(), (float)clipHeight);
+				g.SetClip(0f, y, this.view_.GetGameWidth(), clipHeight);
 				string text = KairoText.LT("道具已经\n平安送到了");
-				TextLayout.Draw(g, text, (float)(rect[9] + 102 - 4), (float)y, 100f, 30f, Graphics.GetColorOfRGB(55, 55, 55), 4, 1);
+				TextLayout.Draw(g, text, rect[9] + 102 - 4, y, 100f, 30f, Graphics.GetColorOfRGB(55, 55, 55), 4, 1);
 				g.ClearClip();
 			}
 			if (this.frame_ >= 50)
 			{
-				this.apdat_.resCom_.seb[4].Draw(g, (float)(rect[1] - 17), (float)(rect[2] - 14), this.apdat_.resCom_.img, -1);
+				this.apdat_.resCom_.seb[4].Draw(g, rect[1] - 17, rect[2] - 14, this.apdat_.resCom_.img, -1);
 			}
 			GameView.AddTouch(2);
 		}
@@ -445,15 +445,15 @@ namespace form
 				height = 54;
 			}
 			g.SetColor(Graphics.GetColorOfRGB(19, 73, 130));
-			g.DrawRect((float)x, (float)y, (float)(width - 1), (float)(height - 1));
+			g.DrawRect(x, y, width - 1, height - 1);
 			AppData.FillGradientRect(g, x + 1, y + 1, width - 2, height - 2, Graphics.GetColorOfRGB(12, 175, 255), Graphics.GetColorOfRGB(140, 228, 255), 0);
-			g.SetClip(0f, 0f, (float)this.view_.GetGameWidth(), (float)(y + 1 + height - 2));
+			g.SetClip(0f, 0f, this.view_.GetGameWidth(), y + 1 + height - 2);
 			if (this.apdat_.owner_ != null)
 			{
 				this.apdat_.DrawOwner(g, rect[9] + 68, rect[6] + 74, 27, this.apdat_.GetBodyFrame(27, 0), this.apdat_.owner_);
 			}
-			this.apdat_.resBilling_.DrawSeb(g, (float)(rect[9] + 84), (float)(rect[6] + 74), 3);
-			this.apdat_.resBilling_.DrawSeb(g, (float)(rect[3] + 128), (float)(rect[6] + 73), 0, 1);
+			this.apdat_.resBilling_.DrawSeb(g, rect[9] + 84, rect[6] + 74, 3);
+			this.apdat_.resBilling_.DrawSeb(g, rect[3] + 128, rect[6] + 73, 0, 1);
 			g.ClearClip();
 			x = rect[9] + 35;
 			FillRect2(g, x, 87, 132, 21, Graphics.GetColorOfRGB(79, 79, 79), Graphics.GetColorOfRGB(236, 241, 249));
@@ -462,19 +462,19 @@ namespace form
 			{
 				this.apdat_.DrawMedal(g, x + 4, y + 6 + 9, 0.5f);
 				string[] nameParts = StringUtil.Split(this.billingItem_.GetName(), "|");
-				this.apdat_.DrawNumImage(g, 24, (long)this.billingItem_.GetProvisionValue(), (float)(x + 4 + 18 + 3), (float)(y + 3 + 6 + 9 + 1), 0, 1);
+				this.apdat_.DrawNumImage(g, 24, this.billingItem_.GetProvisionValue(), x + 4 + 18 + 3, y + 3 + 6 + 9 + 1, 0, 1);
 				g.SetColor(Graphics.GetColorOfRGB(79, 79, 79));
-				g.DrawString(MyFormBase.LF("10,,+2"), nameParts[2], (float)(x + 4 + 18 + 9 * StringEx.Length(JString.ValueOf(this.billingItem_.GetProvisionValue())) + (MyFormBase.Jp() ? 3 : 5)), (float)(y + 3 + 6 + 9), 1);
+				g.DrawString(MyFormBase.LF("10,,+2"), nameParts[2], x + 4 + 18 + 9 * StringEx.Length(JString.ValueOf(this.billingItem_.GetProvisionValue())) + (MyFormBase.Jp() ? 3 : 5), y + 3 + 6 + 9, 1);
 			}
 			else
 			{
 				g.SetColor(Graphics.GetColorOfRGB(79, 79, 79));
-				g.DrawString(MyFormBase.LF("10,+70,+3"), this.billingItem_.GetName(), (float)(x + 4), (float)(y + 3 + 6 + 9), 1);
+				g.DrawString(MyFormBase.LF("10,+70,+3"), this.billingItem_.GetName(), x + 4, y + 3 + 6 + 9, 1);
 			}
 			g.SetColor(Graphics.GetColorOfRGB(248, 248, 251));
 			if (StringEx.Length(this.billingItem_.GetPrice()) > 0)
 			{
-				g.DrawStringBold(this.billingItem_.GetPrice(), (float)(rect[9] + 162), (float)(y + 3 + 6 + 9), Graphics.GetColorOfRGB(29, 73, 156), 4);
+				g.DrawStringBold(this.billingItem_.GetPrice(), rect[9] + 162, y + 3 + 6 + 9, Graphics.GetColorOfRGB(29, 73, 156), 4);
 			}
 			y = rect[6] + 59 + 8;
 			x = 23;
@@ -483,7 +483,7 @@ namespace form
 			string text = KairoText.LT("同意用户守则并移动到市场");
 			g.SetColor(Graphics.GetColorOfRGB(255, 251, 240));
 			y += 8;
-			g.DrawString(MyFormBase.LF("10,,+1"), text, 120f, (float)(y + 14), 2);
+			g.DrawString(MyFormBase.LF("10,,+1"), text, 120f, y + 14, 2);
 			g.SetColor(Graphics.GetColorOfRGB(55, 55, 55));
 			y = base.GetBoxFooterY(rect[8]);
 			command = this.DrawCommand(g, this.skipUpdateBillingSales_ ? KairoText.LT("前去购买") : KairoText.LT("同意用户守则并去购买"), 120, y + 2, 2, this.select_ == 1, 10, this.select_ == 1);

@@ -345,7 +345,7 @@ namespace form
 						g.SetColor( 30, 30, 30 );
 						if( DevelopMode )
 						{
-							g.DrawString( (long)car.GetSpeck( 0, true, true ), x1 - 10, py1, 4 );
+							g.DrawString(car.GetSpeck(0, true, true), x1 - 10, py1, 4 );
 						}
 						else
 						{
@@ -368,7 +368,7 @@ namespace form
 						g.DrawString( "潜力", pos[9] + 7, py1 );
 						int val = (car.speck_[1] + car.speck_[2] + (car.speck_[3] + car.speck_[3] * car.speck_[18] / 100) / 2) / 3;
 						g.SetColor( 30, 30, 30 );
-						g.DrawString( (long)val, x1 - 10, py1, 4 );
+						g.DrawString(val, x1 - 10, py1, 4 );
 					}
 				}
 				else

@@ -581,7 +581,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable
 		
 		for (int j = 0; j < group.mechanic_.Size(); j++)
 		{
-			int charaId = ((JInteger)((java.util.Vector)group.mechanic_).ElementAt(j)).IntValue();
+			int charaId = ((JInteger)group.mechanic_.ElementAt(j)).IntValue();
 			intAry.Add( charaId );
 		}
 	}
@@ -657,7 +657,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable
 		if (pack != null)
 		{
 			// Each row of ary1_ is an object[] of {audience index, DataPack}.
-			this.ary1_.AddElement( new object[] { (int)idx_, pack } );
+			this.ary1_.AddElement( new object[] { idx_, pack } );
 		}
 	}
 	
@@ -950,11 +950,11 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable
 		game.DataPack pack = drugStore.kits_[i];
 		if (pack.type_ != game.DataPack.TYPE_KIT) continue;
 		
-		game.CarKit kit = (game.CarKit)pack.Get<game.CarKit>();
+		game.CarKit kit = pack.Get<game.CarKit>();
 		bool found = false;
 		for (int j = 0; j < this.dataTable_[0].List.Count; j++)
 		{
-			game.CarKit stockKit = (game.CarKit)this.dataTable_[0].List[j].Get<game.CarKit>();
+			game.CarKit stockKit = this.dataTable_[0].List[j].Get<game.CarKit>();
 			// Kits of type 9 that EqualsKit treats as equal share one row. The row keeps the kit
 			// with the higher exp_ and counts copies in opt_[0], which starts at 1.
 			if (this.EqualsKit( kit, stockKit ))

@@ -370,7 +370,7 @@ public partial class SubForm : MyFormBase, java.lang.JRunnable{
 		{
 			g.SetColor(128, 128, 128);
 		}
-		render((kairo.unity.ui.Graphics)g, (int)x2, (int)y2, (int)(width * rateXY), (int)(height * rateXY));
+		render(g, (int)x2, (int)y2, (int)(width * rateXY), (int)(height * rateXY));
 		g.PopFont();
 		if (focus)
 		{

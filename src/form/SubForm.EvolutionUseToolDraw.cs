@@ -29,7 +29,7 @@ namespace form
 
 			int y2 = GetBoxHeaderY(lyt[6]);
 			g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-			g.DrawString(data_.GetName(), 120.0f, (float)y2, 2);
+			g.DrawString(data_.GetName(), 120.0f, y2, 2);
 			
 			int index = eventIds_[page_];
 
@@ -40,11 +40,11 @@ namespace form
 
 
 			// チップを描画する
-			resEvents_[index].seb[0].DrawFrame(g, (float)chipX, (float)chipY, resEvents_[index].img, 0, -1);
+			resEvents_[index].seb[0].DrawFrame(g, chipX, chipY, resEvents_[index].img, 0, -1);
 
 			int baseY = lyt[6] + 4 + 79;
 			
-			resEvents_[index].DrawSeb(g, 120.0f, (float)(baseY - 39), 1);
+			resEvents_[index].DrawSeb(g, 120.0f, baseY - 39, 1);
 
 			int step = frame_ - 62;
 			int auraFrame = -1;
@@ -63,7 +63,7 @@ namespace form
 			int drawY = baseY - 39 + 24;
 			if (auraFrame != -1) {
 				g.PushRenderMode(1, auraAlpha, 255 - auraAlpha);
-				apdat_.resGame_.DrawSebAnchor(g, (float)drawX, (float)(drawY + 15), 102, auraFrame,
+				apdat_.resGame_.DrawSebAnchor(g, drawX, drawY + 15, 102, auraFrame,
 				                             0, 66);
 				g.PopRenderMode();
 			}
@@ -74,10 +74,10 @@ namespace form
 				if (frame_ >= 70) {
 					pc.SetLoop(frame_ - 70);
 				}
-				apdat_.DrawCar(g, (float)drawX, (float)drawY, pc, 0, -1);
+				apdat_.DrawCar(g, drawX, drawY, pc, 0, -1);
 			}
 			else if (data_.type_ == DataPack.TYPE_PARTS) {
-				apdat_.DrawParts(g, (float)drawX, (float)drawY, data_.Get<Parts>(), 100,
+				apdat_.DrawParts(g, drawX, drawY, data_.Get<Parts>(), 100,
 				                 apdat_.GetDrawParts(false, true, true, false, true), true, false);
 			}
 			else if (data_.type_ == DataPack.TYPE_KIT) {
@@ -86,7 +86,7 @@ namespace form
 
 			if (auraFrame != -1) {
 				g.PushRenderMode(1, auraAlpha, 255 - auraAlpha);
-				apdat_.resGame_.DrawSebAnchor(g, (float)drawX, (float)(drawY + 15), 102, auraFrame,
+				apdat_.resGame_.DrawSebAnchor(g, drawX, drawY + 15, 102, auraFrame,
 				                             1, 66);
 				g.PopRenderMode();
 			}
@@ -104,14 +104,14 @@ namespace form
 					grade = data_.Get<CarKit>().grade_;
 				}
 				
-				float scale = Graph.Easing(5.0f, 1.0f, 5.0f, (float)step, 80.0f);
+				float scale = Graph.Easing(5.0f, 1.0f, 5.0f, step, 80.0f);
 				int flash = Graph.Easing(255, 0, 5, step, - 80);
 				g.PushMatrix(Matrix.ScaleTemporary(scale, scale, 0.0f, 0.0f));
 				int gradeY = drawY - 40;
 				if (flash > 0) {
 					g.PushBlendMode(1, 255, 255, 255, flash);
 				}
-				apdat_.DrawGrade(g, 120.0f, (float)gradeY, data_, grade, 34);
+				apdat_.DrawGrade(g, 120.0f, gradeY, data_, grade, 34);
 
 				if (flash > 0) {
 					g.PopBlendMode();
@@ -161,7 +161,7 @@ namespace form
 			if (frame_ >= 50) {
 				step = (frame_ - 50) / 2;
 				if (0 <= step && step < apdat_.resGame_.seb[113].GetMaxFrame()) {
-					apdat_.resGame_.DrawSeb(g, 120.0f, (float)(baseY - 39 + 24 - 12), 113, step);
+					apdat_.resGame_.DrawSeb(g, 120.0f, baseY - 39 + 24 - 12, 113, step);
 				}
 			}
 			
@@ -193,7 +193,7 @@ namespace form
 			y2 = GetBoxFooterY(lyt[8]);
 
             if (mode_ == 1) {
-				apdat_.resCom_.seb[4].Draw(g, (float)(lyt[7] - 5), (float)(lyt[2] - 5), apdat_.resCom_.img, -1);
+				apdat_.resCom_.seb[4].Draw(g, lyt[7] - 5, lyt[2] - 5, apdat_.resCom_.img, -1);
 			}
 			GameView.AddTouch(4);
 		}
@@ -218,10 +218,10 @@ namespace form
 
 			y = GetBoxHeaderY(array[6]);
 			g.SetColor(30, 30, 30);
-            g.DrawString(this.textAry_[0], (float)(array[9] + ((115 - array[9]) / 2)), (float)y, 2);
-            this.apdat_.resCom_.DrawSebAnchor(g, (float)120f, (float)(y + 4), 5, 5, 2);
+            g.DrawString(this.textAry_[0], array[9] + ((115 - array[9]) / 2), y, 2);
+            this.apdat_.resCom_.DrawSebAnchor(g, (float)120f, y + 4, 5, 5, 2);
 			if (!maxed) {
-                g.DrawString(this.textAry_[1], (float)(125 + ((array[7] - 125) / 2)), (float)y, 2);
+                g.DrawString(this.textAry_[1], 125 + ((array[7] - 125) / 2), y, 2);
             }
 			
 			float scale = 0.9f;
@@ -232,15 +232,15 @@ namespace form
             this.apdat_.DrawBox(g, array[9], array[6], array[7], boxY + boxH + 8);
             g.PushFont(10);
             g.PushMatrix(Matrix.ScaleTemporary(scale, scale, 0f, 0f));
-            this.resEvents_[2].DrawSeb(g, (float)(boxX + (boxW / 2)), (float)(boxY + (boxH / 2)), 1);
+            this.resEvents_[2].DrawSeb(g, boxX + (boxW / 2), boxY + (boxH / 2), 1);
             g.PopMatrix();
 
 			if (car_ != null) {
-				apdat_.DrawCar(g, (float)(boxX + (boxW / 2)), (float)(boxY + boxH - 13), new PaintCar(data_.Get<Car>(), 4, 0, 0, 0), 0, -1);
+				apdat_.DrawCar(g, boxX + (boxW / 2), boxY + boxH - 13, new PaintCar(data_.Get<Car>(), 4, 0, 0, 0), 0, -1);
             } else if (kit_ != null) {
                 apdat_.DrawKit(g, (boxX + (boxW / 2)), (boxY + boxH - 6), data_.Get<CarKit>(), 1f, true, true);
             } else {
-				apdat_.DrawParts(g, (float)(boxX + (boxW / 2)), (float)(boxY + boxH - 15), data_.Get<Parts>(), 100, apdat_.GetDrawParts(false, true, true, true, true), true, false);
+				apdat_.DrawParts(g, boxX + (boxW / 2), boxY + boxH - 15, data_.Get<Parts>(), 100, apdat_.GetDrawParts(false, true, true, true, true), true, false);
 			}
 			
 			int colX = boxX + boxW + 7;
@@ -251,25 +251,25 @@ namespace form
             int arrowX = array[7] - 50;
             rowY = boxY;
             g.SetColor(60, 100, 200);
-            g.DrawString("等级", (float)labelX, (float)rowY);
-            this.apdat_.DrawGrade(g, (float)valueX, (float)(rowY - 1), this.data_, this.list1_[2], 4);
-            this.apdat_.resCom_.DrawSeb(g, (float)arrowX, (float)(rowY + 5), 5, 5);
+            g.DrawString("等级", labelX, rowY);
+            this.apdat_.DrawGrade(g, valueX, rowY - 1, this.data_, this.list1_[2], 4);
+            this.apdat_.resCom_.DrawSeb(g, arrowX, rowY + 5, 5, 5);
             if (!maxed) {
-                this.apdat_.DrawGrade(g, (float)(array[7] - 10), (float)(rowY - 1), this.data_, this.list1_[3], 4);
+                this.apdat_.DrawGrade(g, array[7] - 10, rowY - 1, this.data_, this.list1_[3], 4);
             }
             rowY += 15;
 
             if ((this.parts_ == null) || this.parts_.HasLevel()) {
                 g.SetColor(60, 100, 200);
-                g.DrawString("等级", (float)labelX, (float)rowY);
+                g.DrawString("等级", labelX, rowY);
 				g.PushMatrix(Matrix.ScaleTemporary(0.83f, 0.83f, 0f, 0f));
-                this.apdat_.DrawNumImage(g, 151, (long)this.list1_[0], (float)valueX, (float)(rowY + 1), 0, 4);
+                this.apdat_.DrawNumImage(g, 151, this.list1_[0], valueX, rowY + 1, 0, 4);
                 g.PopMatrix();
 
-                this.apdat_.resCom_.DrawSeb(g, (float)arrowX, (float)(rowY + 5), 5, 5);
+                this.apdat_.resCom_.DrawSeb(g, arrowX, rowY + 5, 5, 5);
                 if (!maxed) {
 					g.PushMatrix(Matrix.ScaleTemporary(0.83f, 0.83f, 0f, 0f));
-                    this.apdat_.DrawNumImage(g, 151, (long)this.list1_[1], (float)(array[7] - 10), (float)(rowY + 1), 0, 4);
+                    this.apdat_.DrawNumImage(g, 151, this.list1_[1], array[7] - 10, rowY + 1, 0, 4);
 					g.PopMatrix();
                 }
             }
@@ -292,14 +292,14 @@ namespace form
 	                }
 	
 	                g.SetColor(60, 100, 200);
-	                g.DrawString(CarData.SPECKNAMES[speckId], (float)labelX, (float)rowY);
+	                g.DrawString(CarData.SPECKNAMES[speckId], labelX, rowY);
 					g.PushMatrix(Matrix.ScaleTemporary(0.83f, 0.83f, 0f, 0f));
-	                this.apdat_.DrawNumImage(g, 151, (long)before, (float)valueX, (float)(rowY + 1), 0, 4);
+	                this.apdat_.DrawNumImage(g, 151, before, valueX, rowY + 1, 0, 4);
 	                g.PopMatrix();
-	                this.apdat_.resCom_.DrawSeb(g, (float)arrowX, (float)(rowY + 5), 5, 5);
+	                this.apdat_.resCom_.DrawSeb(g, arrowX, rowY + 5, 5, 5);
 	                if (!maxed) {
 						g.PushMatrix(Matrix.ScaleTemporary(0.83f, 0.83f, 0f, 0f));
-	                    this.apdat_.DrawNumImage(g, (before < after) ? 23 : 151, (long)after, (float)(array[7] - 10), (float)(rowY + 1), 0, 4);
+	                    this.apdat_.DrawNumImage(g, (before < after) ? 23 : 151, after, array[7] - 10, rowY + 1, 0, 4);
 						g.PopMatrix();
 	                }
 	                rowY += 15;
@@ -324,18 +324,18 @@ namespace form
                     int after = this.parts_.GetPerformance(perfId);
                     if (isGrip) {
                         g.SetColor(60, 100, 200);
-                        g.DrawString("抓地性", (float)labelX, (float)rowY);
+                        g.DrawString("抓地性", labelX, rowY);
                     } else {
                         g.SetColor(60, 100, 200);
-                        g.DrawString(PartsData.PERNAMES[perfId], (float)labelX, (float)rowY);
+                        g.DrawString(PartsData.PERNAMES[perfId], labelX, rowY);
                     }
                     if (isGrip) {
                         this.DrawPartsGrip(g, array[7] - 10, rowY - 1, this.data_.Get<Parts>(), 2, 4, 1f);
                     } else {
                         g.PushMatrix(Matrix.ScaleTemporary(0.83f, 0.83f, 0f, 0f));
-                        this.apdat_.DrawNumImage(g, 151, (long)before, (float)valueX, (float)(rowY + 1), 0, 4);
+                        this.apdat_.DrawNumImage(g, 151, before, valueX, rowY + 1, 0, 4);
                         g.PopMatrix();
-                        this.apdat_.resCom_.DrawSeb(g, (float)arrowX, (float)(rowY + 5), 5, 5);
+                        this.apdat_.resCom_.DrawSeb(g, arrowX, rowY + 5, 5, 5);
                         if (!maxed) {
                             g.PushMatrix(Matrix.ScaleTemporary(0.83f, 0.83f, 0f, 0f));
                             this.apdat_.DrawNumImage(g, (before < after) ? 23 : 151,(long)after,
@@ -382,59 +382,59 @@ namespace form
 	            }
 	            g.SetColor(60, 100, 200);
 	            if (nextItem == null) {
-	                g.DrawString("已经到达进化的上限", (float)120f, (float)(y + 11), 2);
+	                g.DrawString("已经到达进化的上限", (float)120f, y + 11, 2);
 	            }
 				else {
                     g.DrawString("<pic=icon," + nextItem.GetIcon() + ">" + nextItem.name_ + " 是必要素材",
-					             (float)120f, (float)(y + 11), 2);
+					             (float)120f, y + 11, 2);
 	            }
 			}
 			else {
 
 	            g.SetColor(60, 100, 200);
 	            if (this.dataList_.Count == 0) {
-	                g.DrawString("素材(0/0)", (float)(array[9] + 10), (float)y);
+	                g.DrawString("素材(0/0)", array[9] + 10, y);
 	            } else {
-	                g.DrawString("素材(" + (this.select_ + 1) + "/" + this.dataList_.Count + ")", (float)(array[9] + 10), (float)y);
+	                g.DrawString("素材(" + (this.select_ + 1) + "/" + this.dataList_.Count + ")", array[9] + 10, y);
 	            }
 	            if (this.select_ < this.dataList_.Count) {
 	                DataPack pack = this.dataList_[this.select_];
 	                string name = pack.GetName();
 	                int iconX = colX;
 	                if (pack.type_ == DataPack.TYPE_CAR) {
-	                    this.apdat_.DrawIcon(g, (float)iconX, (float)(y - 4), pack.Get<Car>(), true);
+	                    this.apdat_.DrawIcon(g, iconX, y - 4, pack.Get<Car>(), true);
 	                }
 	                if (pack.type_ == DataPack.TYPE_KIT) {
-	                    this.apdat_.DrawIcon(g, (float)iconX, (float)(y - 4), pack.Get<CarKit>(), true);
+	                    this.apdat_.DrawIcon(g, iconX, y - 4, pack.Get<CarKit>(), true);
 	                }
 	                if (pack.type_ == DataPack.TYPE_PARTS) {
 	                    Parts parts = pack.Get<Parts>();
-	                    this.apdat_.DrawIcon(g, (float)iconX, (float)(y - 4), pack.Get<Parts>(), false, true, 50);
+	                    this.apdat_.DrawIcon(g, iconX, y - 4, pack.Get<Parts>(), false, true, 50);
 	                    Car equipCar = parts.GetEquipCar();
 	                    if (equipCar != null) {
-	                        this.apdat_.DrawIcon(g, (float)(iconX - 22), (float)(y - 4), equipCar, true);
+	                        this.apdat_.DrawIcon(g, iconX - 22, y - 4, equipCar, true);
 	                    }
 	                }
 	                iconX += 22;
 	                g.SetColor(30, 30, 30);
-	                g.DrawString(name, (float)iconX, (float)y);
+	                g.DrawString(name, iconX, y);
 	                if (this.dataList_.Count > 1) {
 	                    GameView.AddTouch(g, 0x18, (colX - 15) - ((this.loopCounter_ % 20) / 5), y + 5, this.apdat_.resCom_.seb[5], 3, 0x1a);
 	                    GameView.AddTouch(g, 0x19, (rightX - 8) + ((this.loopCounter_ % 20) / 5), y + 5, this.apdat_.resCom_.seb[5], 1, 0x1b);
 	                }
 	            } else {
 	                g.SetColor(0x80, 0x80, 0x80);
-	                g.DrawString("没有必要的素材", (float)colX, (float)y);
+	                g.DrawString("没有必要的素材", colX, y);
 	            }
             y += 20;
             g.SetColor(60, 100, 200);
-            g.DrawString("进化费用", (float)(array[9] + 10), (float)y);
+            g.DrawString("进化费用", array[9] + 10, y);
             int costX = colX;
             g.PushMatrix(Matrix.ScaleTemporary(0.9f, 0.9f, 0f, 0f));
-            this.apdat_.resCom_.DrawSeb(g, (float)costX, (float)(y - 2), 0x2d);
+            this.apdat_.resCom_.DrawSeb(g, costX, y - 2, 0x2d);
 
             int costFont = this.apdat_.CheckPoint(cost) ? 139 : 63;
-            this.apdat_.DrawNumImage(g, costFont, (long)cost, (float)(costX + 0x16), (float)y, 0, 0);
+            this.apdat_.DrawNumImage(g, costFont, cost, costX + 0x16, y, 0, 0);
             g.PopMatrix();
             }
             g.PopFont();
@@ -451,24 +451,24 @@ namespace form
 			int y = GetBoxHeaderY(array[6]);
 			y = GetBoxHeaderY(array[6]);
 			g.SetColor(60, 100, 200);
-			g.DrawString(itemData_.name_, (float)120f, (float)y, 2);
+			g.DrawString(itemData_.name_, (float)120f, y, 2);
 			int baseY = array[6] + 46;
 			ResourceManager resourceManager = (resEvents_[2]);
-			resourceManager.DrawSebAnchor(g, 120f, (float)baseY, 0, 0, 34);
+			resourceManager.DrawSebAnchor(g, 120f, baseY, 0, 0, 34);
 			baseY += 24;
 			int standX = 65;
 			int standY = baseY + 10;
 			int iconX = 120;
 			int iconY = baseY + 2;
-			resourceManager.DrawSebAnchor(g, (float)(array[9] + (array[10] / 2)), (float)((array[6] + ((array[11] / 2)) - 1)),
+			resourceManager.DrawSebAnchor(g, array[9] + (array[10] / 2), (array[6] + ((array[11] / 2)) - 1),
 			                              (1), (0),
 			                              34);
 
 			//１体
 			if (mode_ == 0) {
-				apdat_.resGame_.DrawSeb(g, (float)standX, (float)standY, 111, 0);
+				apdat_.resGame_.DrawSeb(g, standX, standY, 111, 0);
 				g.PushMatrix(Matrix.Scale(2f, 2f, 0f, 0f));
-				apdat_.DrawIcon(g, (float)(iconX - 16), (float)(iconY - ((16 * 2))), itemData_, false);
+				apdat_.DrawIcon(g, iconX - 16, iconY - ((16 * 2)), itemData_, false);
 				g.PopMatrix();
 			}
 			//多数
@@ -477,21 +477,21 @@ namespace form
 					apdat_.resGame_.DrawSeb(g, standX, standY, 111, (1 + (frame2_++) / 10) % 2);
 				}
 				else {
-					apdat_.resGame_.DrawSeb(g, (float)standX, (float)standY, 111, 0);
+					apdat_.resGame_.DrawSeb(g, standX, standY, 111, 0);
 				}
 				if (frame_ < 10) {
 					g.PushMatrix(Matrix.Scale(2f, 2f, 0f, 0f));
-					apdat_.DrawIcon(g, (float)(iconX - 16), (float)(iconY - ((0x10 * 2))), itemData_, false);
+					apdat_.DrawIcon(g, iconX - 16, iconY - ((0x10 * 2)), itemData_, false);
 					g.PopMatrix();
 				}
 
-				if (ary2_ != (java.util.Vector)null) {
+				if (ary2_ != null) {
 					for (int i = 0; i < ary2_.Size(); i++) {
 						int[] pos = (int[])(ary2_.ElementAt(i));
 						DataPack dataPack = (DataPack)(ary1_.ElementAt(i));
 						if (pos[4] >= 0) {
-							apdat_.DrawIcon(g, (float)((iconX - 8) + (pos[0] / 100)),
-							                (float)((iconY - 16) + 2 - (pos[1] / 100)),
+							apdat_.DrawIcon(g, (iconX - 8) + (pos[0] / 100),
+							                (iconY - 16) + 2 - (pos[1] / 100),
 							                dataPack.Get<ItemData>(), false);
 						}
 					}
@@ -500,29 +500,29 @@ namespace form
 				{
 					int effectFrame = frame_ / 2;
 					if (effectFrame < apdat_.resCom_.seb[116].GetMaxFrame()) {
-						apdat_.resCom_.DrawSeb(g, (float)iconX, (float)(iconY - 16), 116, effectFrame);
+						apdat_.resCom_.DrawSeb(g, iconX, iconY - 16, 116, effectFrame);
 					}
 				}
 			}			
 			//計算中
 			else if (mode_ == 2) {
-				apdat_.resGame_.DrawSeb(g, (float)standX, (float)standY, 140, 2 + ((frame_ / 10)) % 2);
+				apdat_.resGame_.DrawSeb(g, standX, standY, 140, 2 + ((frame_ / 10)) % 2);
 			}
 			//エフェクト描画
 			else if (mode_ == 3) {
 				//バトラーなしか、フレーム数が５以内なら
 				if (list1_.Length == 0 || frame_ < 5) {
-					apdat_.resGame_.DrawSeb(g, (float)standX, (float)standY, 140, 0);
+					apdat_.resGame_.DrawSeb(g, standX, standY, 140, 0);
 				}
 				else {
-					apdat_.resGame_.DrawSeb(g, (float)standX, (float)standY, 111, ((frame_ - 5) / 10) % 2);
+					apdat_.resGame_.DrawSeb(g, standX, standY, 111, ((frame_ - 5) / 10) % 2);
 				}
 
 				int clipW = 68;
 				int clipH = 69;
 				int clipX = (array[9] + (array[10] / 2)) - (clipW / 2);
 				int clipY = (array[6] + (array[11] / 2)) - (clipH / 2);
-				g.PushClip((float)clipX, (float)clipY, (float)clipW, (float)clipH);
+				g.PushClip(clipX, clipY, clipW, clipH);
 
 				int alpha = Graph.Easing(255, 0, 5, frame_ - 1, 0);
 				g.PushBlendMode(1, 255, 255, 255, alpha);
@@ -531,11 +531,11 @@ namespace form
 					Character character = apdat_.characters_[list1_[n]];
 					int charaX = 120 - ((((list1_.Length - 1) * 20) / 2)) + (n * 20);
 					if (character.Check(4)) {
-						apdat_.DrawChara(g, charaX, (int)baseY, 3, ((frame_ - 5) / 10) % 2, character, 0, -1);
+						apdat_.DrawChara(g, charaX, baseY, 3, ((frame_ - 5) / 10) % 2, character, 0, -1);
 					}
 
 					else {
-						apdat_.DrawChara(g, charaX, (int)baseY, 10, ((frame_ - 5) / 10) % 2, character, 0, -1);
+						apdat_.DrawChara(g, charaX, baseY, 10, ((frame_ - 5) / 10) % 2, character, 0, -1);
 					}
 				}
 				g.PopBlendMode();
@@ -543,7 +543,7 @@ namespace form
 			}
 			//通話アニメーション
 			else if (mode_ == 4) {
-				apdat_.resGame_.DrawSeb(g, (float)standX, (float)standY, 111, 0);
+				apdat_.resGame_.DrawSeb(g, standX, standY, 111, 0);
 				bool calling = frame_ < 40;
 				g.PushFont(9);
 				string text = "呼叫中";
@@ -556,7 +556,7 @@ namespace form
 					textX = 120 - g.StringWidth(text) / 2;
 				}
 				g.SetColor(0, 0, 0);
-				g.DrawString(text, (float)textX, (float)(baseY - 10));
+				g.DrawString(text, textX, baseY - 10);
 				g.PopFont();
 				Character resident = null;
 				if (itemData_.id_ == 83) {
@@ -571,7 +571,7 @@ namespace form
 				if (calling) {
 					g.PushRenderMode(0, 0, 0);
 				}
-				apdat_.DrawResident(g, 120f, (float)((baseY - 10) - 2), 1, 0, resident);
+				apdat_.DrawResident(g, 120f, (baseY - 10) - 2, 1, 0, resident);
 				if (calling) {
 					g.PopRenderMode();
 				}
@@ -590,27 +590,27 @@ namespace form
 			if ((mode_ == 1) && (frame_ > 8)) {
 				int elapsed = frame_ - 8;
 				string useText = itemData_.useText_;
-				g.PushClip(0f, (float)y - 1f, 240f, 14f);
+				g.PushClip(0f, y - 1f, 240f, 14f);
 				g.SetColor(30, 30, 30);
-				g.DrawString(useText, (float)120f, (float)(y + main.AppData.ClampMin(((14 - (elapsed * 2))), 0)), 2);
+				g.DrawString(useText, (float)120f, y + main.AppData.ClampMin(((14 - (elapsed * 2))), 0), 2);
 				g.PopClip();
 				if (elapsed >= 7) {
 					switch1_ = true;
 					apdat_.resCom_.seb[4].Frame();
-					apdat_.resCom_.seb[4].Draw(g, (float)(array[7] - 5), (float)(array[2] - 5), apdat_.resCom_.img, -1);
+					apdat_.resCom_.seb[4].Draw(g, array[7] - 5, array[2] - 5, apdat_.resCom_.img, -1);
 					GameView.AddTouch(2);
 				}
 			}
 			if (mode_ == 3) {
 				g.SetColor(30, 30, 30);
 				if (list1_.Length == 0) {
-					g.DrawString("没有效果……", (float)120f, (float)y, 2);
+					g.DrawString("没有效果……", (float)120f, y, 2);
 				}
 				else {
-					g.DrawString(LT("呼叫了<0>人!!", (long)list1_.Length), (float)120f, (float)y, 2);
+					g.DrawString(LT("呼叫了<0>人!!", list1_.Length), (float)120f, y, 2);
 				}
 				apdat_.resCom_.seb[4].Frame();
-				apdat_.resCom_.seb[4].Draw(g, (float)(array[7] - 5), (float)(array[2] - 5), apdat_.resCom_.img, -1);
+				apdat_.resCom_.seb[4].Draw(g, array[7] - 5, array[2] - 5, apdat_.resCom_.img, -1);
 				GameView.AddTouch(2);
 			}
 		}
@@ -632,10 +632,10 @@ namespace form
 				ChipModel chipModel = building.model_;
 				if (this.select_ == i) {
 					g.SetColor(main.AppData.COLOR_SELECT_BG);
-					g.FillRect((float)(x + 20) - 1, (float)y - 1, (float)((array[7] - 10) - (x + 20)) + 1, (float)14);
+					g.FillRect((float)(x + 20) - 1, (float)y - 1, (float)((array[7] - 10) - (x + 20)) + 1, 14);
 				}
                 GameView.AddTouch(g, 11, (x + 20) - 1, y - 1, ((array[7] - 10) - (x + 20)) + 1, 14, 0x20000 | i);
-                g.PushClip((float)array[9], (float)y - 3, (float)30f, (float)18f);
+                g.PushClip(array[9], (float)y - 3, (float)30f, (float)18f);
                 g.PushMatrix(Matrix.ScaleTemporary(0.25f, 0.25f, 0f,
                                                   0f));
 
@@ -651,19 +651,19 @@ namespace form
 				g.PopMatrix();
 				g.PopClip();
 				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(building.GetName(), (float)(x + 20), (float)y);
+				g.DrawString(building.GetName(), x + 20, y);
 				if (chipModel.HasLevel()) {
-					apdat_.resCom_.DrawSeb(g, (float)(array[7] - 45), (float)(y + 1), 0x32);
-					apdat_.DrawNumImage(g, 80, (long)building.level_, (float)(array[7] - 10), (float)(y + 1), 0, 4);
+					apdat_.resCom_.DrawSeb(g, array[7] - 45, y + 1, 0x32);
+					apdat_.DrawNumImage(g, 80, building.level_, array[7] - 10, y + 1, 0, 4);
 				}
 				if (this.select_ == i) {
-					apdat_.resCom_.seb[1].Draw(g, (float)(x - 10), (float)(y + 6), apdat_.resCom_.img, -1);
+					apdat_.resCom_.seb[1].Draw(g, x - 10, y + 6, apdat_.resCom_.img, -1);
 				}
 				y += 18;
 			}
             y = GetBoxFooterY(array[8]);
             g.SetColor(60, 100, 200);
-            g.DrawString("点击确认详细信息", (float)120f, (float)y, 2);
+            g.DrawString("点击确认详细信息", (float)120f, y, 2);
         }
 		
 		private void TYPE_STATUS_HINT_Draw(Graphics g)
@@ -680,10 +680,10 @@ namespace form
                 g.SetColor(60, 100, 200);
                 if (this.select_ == i) {
                     g.SetColor(main.AppData.COLOR_SELECT_BG);
-                    g.FillRect((float)(x - 1), (float)(y - 1), (float)(((array[7] - 10) - x) + 2), (float)14);
+                    g.FillRect(x - 1, y - 1, ((array[7] - 10) - x) + 2, 14);
                     g.SetColor(main.AppData.COLOR_SELECT_TEXT);
                 }
-                g.DrawString(Character.STATUSNAME[statusId], (float)x, (float)y);
+                g.DrawString(Character.STATUSNAME[statusId], x, y);
 				if (select_ != i) {
                 	g.SetColor(30, 30, 30);
 				}
@@ -691,7 +691,7 @@ namespace form
                     string str = Character.STATUSEXPLAIN[statusId][j];
                     if (str != null) {
                         int[] area = this.apdat_.GetEvenlyDivisionArea(x + 50, array[7] - 10, 0, j, 2, true);
-                        g.DrawString(str, (float)area[2], (float)y, 2);
+                        g.DrawString(str, area[2], y, 2);
                     }
                 }
                 GameView.AddTouch(g, 10, x, y, (array[7] - 10) - x, 12, 0x20000 | i, kairo.unity.surface.TouchOption.Create(16));
@@ -699,7 +699,7 @@ namespace form
             }
             y = GetBoxFooterY(array[8]);
             g.SetColor(60, 100, 200);
-            g.DrawString("请点击想要确认的项目", (float)120f, (float)y, 2);
+            g.DrawString("请点击想要确认的项目", (float)120f, y, 2);
         }
 	}
 }

@@ -337,7 +337,7 @@ namespace form
 				if (alpha != 0) {
 					g.PushBlendMode(1, 255, 255, 255, alpha);
 				}
-				float scale = Graph.Easing(0.6f, 0.5f, 2f, (float)frame3, 80f);
+				float scale = Graph.Easing(0.6f, 0.5f, 2f, frame3, 80f);
 				g.PushMatrix(Matrix.ScaleTemporary(scale, scale, 0, 0));
 				apdat_.resSociety_.DrawSebAnchor(g, 120, y+15+2, 4, license_.id_, 34);
 				apdat_.resSociety_.DrawSebAnchor(g, 120, y+32 + 15+2, 5, license_.id_, 34);

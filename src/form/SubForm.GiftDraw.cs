@@ -506,7 +506,7 @@ namespace form
 							apdat_.resCom_.DrawSeb( g, nx, cy4-7, 8, name );
 							nx += 15;
 						}
-						apdat_.DrawNumImage( g, 24, dt.opt_[0], (float)nx, cy4, 0, 32 );
+						apdat_.DrawNumImage( g, 24, dt.opt_[0], nx, cy4, 0, 32 );
 					}
 					else {
 						if ( dd.id_ == 0 ) {

@@ -105,7 +105,7 @@ namespace form
                 {
                     int viewX = 120 - (((num10 - 1) * 0x1b) / 2) + (i * 0x1b);
                     int viewY = boxHeaderY + 30;
-                    this.apdat_.resGame_.DrawSeb(g, (float)(viewX + 4), (float)viewY, 0x13, (i == 0) ? 1 : 0);
+                    this.apdat_.resGame_.DrawSeb(g, viewX + 4, viewY, 0x13, (i == 0) ? 1 : 0);
                     if (i == 0)
                     {
                         int driver = group.driver_;
@@ -127,7 +127,7 @@ namespace form
                 }
                 boxHeaderY += 0x21;
                 g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0x99, 0x99, 0x99));
-                g.DrawLine((float)(numArray[9] + 2), (float)boxHeaderY, (float)(numArray[7] - 3), (float)boxHeaderY, 1f);
+                g.DrawLine(numArray[9] + 2, boxHeaderY, numArray[7] - 3, boxHeaderY, 1f);
                 boxHeaderY += 6;
                 if (type_ != TYPE_DEVCAR_GROUP)
                 {
@@ -141,33 +141,33 @@ namespace form
                         character = this.apdat_.characters_[group.driver_];
                     }
                     g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0x3c, 100, 200));
-                    g.DrawString("成绩", (float)(numArray[9] + 10), (float)boxHeaderY);
+                    g.DrawString("成绩", numArray[9] + 10, boxHeaderY);
                     if (character != null)
                     {
                         g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
-                        g.DrawString(MyFormBase.LT("<0>战<1>胜", character.entryCount_ + "\t" + character.entryWin_), (float)0x73, (float)boxHeaderY, 4);
+                        g.DrawString(MyFormBase.LT("<0>战<1>胜", character.entryCount_ + "\t" + character.entryWin_), 0x73, boxHeaderY, 4);
                     }
                     boxHeaderY += 0x12;
                     g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0x3c, 100, 200));
                     if ((character != null) && (character.prizeTotal_ >= 0xf4240))
                     {
-                        g.DrawString("奖金", (float)(numArray[9] + 4), (float)boxHeaderY);
+                        g.DrawString("奖金", numArray[9] + 4, boxHeaderY);
                     }
                     else
                     {
-                        g.DrawString("奖金", (float)(numArray[9] + 10), (float)boxHeaderY);
+                        g.DrawString("奖金", numArray[9] + 10, boxHeaderY);
                     }
                     if (character != null)
                     {
                         g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
-                        g.DrawString(MyFormBase.YEN((long)character.prizeTotal_), (float)0x73, (float)boxHeaderY, 4);
+                        g.DrawString(MyFormBase.YEN(character.prizeTotal_), 0x73, boxHeaderY, 4);
                     }
                     g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0x3c, 100, 200));
-                    g.DrawString("更新", (float)0x7d, (float)boxHeaderY);
+                    g.DrawString("更新", 0x7d, boxHeaderY);
                     if (character != null)
                     {
                         g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
-                        g.DrawText(MyFormBase.YEN((long)character.GetReContractCost()), (float)(numArray[7] - 10 - 0x37), (float)boxHeaderY, 0x37, 4);
+                        g.DrawText(MyFormBase.YEN(character.GetReContractCost()), numArray[7] - 10 - 0x37, boxHeaderY, 0x37, 4);
                     }
                     if (MyFormBase.En())
                     {
@@ -181,7 +181,7 @@ namespace form
                     string workText = group.GetMecWorkText();
                     if (workText != null)
                     {
-                        g.DrawString2(workText, (float)120, (float)boxHeaderY, 2);
+                        g.DrawString2(workText, 120, boxHeaderY, 2);
                     }
                     boxHeaderY = numArray[8] - 0x26;
                 }
@@ -195,7 +195,7 @@ namespace form
                     if (group.GetMemberNum() == 0)
                     {
                         g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0xff, 0, 0));
-                        g.DrawString("没有成员。", (float)120, (float)boxHeaderY, 2);
+                        g.DrawString("没有成员。", 120, boxHeaderY, 2);
                     }
                     else if (!group.CheckWorkOccupy())
                     {
@@ -219,7 +219,7 @@ namespace form
                                 timeText = AppData.GetTimeText(group.GetEvolutionTime(this.data_, this.apdat_.GetEvolutionTime(this.data_)));
                             }
                             g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
-                            g.DrawString2(MyFormBase.LT("", timeText), (float)120, (float)boxHeaderY, 2);
+                            g.DrawString2(MyFormBase.LT("", timeText), 120, boxHeaderY, 2);
                         }
                         else if (type_ == TYPE_DEVCAR_GROUP)
                         {
@@ -230,8 +230,8 @@ namespace form
                                 num13 = this.kit_.grade_;
                             }
                             g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0x3c, 100, 200));
-                            g.DrawString(((group.GetMemberNum() == 1) ? "我" : "我们") + "的技术力进行开发的话，", (float)120, (float)(boxHeaderY - 0x12), 2);
-                            g.DrawString(group.GetDevelopComment(data3.GetRank(), false, this.kit_), (float)120, (float)boxHeaderY, 2);
+                            g.DrawString(((group.GetMemberNum() == 1) ? "我" : "我们") + "的技术力进行开发的话，", 120, boxHeaderY - 0x12, 2);
+                            g.DrawString(group.GetDevelopComment(data3.GetRank(), false, this.kit_), 120, boxHeaderY, 2);
                         }
                     }
                     else
@@ -262,7 +262,7 @@ namespace form
                             str3 = "正在进行进化。";
                         }
                         g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0xff, 0, 0));
-                        g.DrawString(str3, (float)120, (float)boxHeaderY, 2);
+                        g.DrawString(str3, 120, boxHeaderY, 2);
                     }
                     if (MyFormBase.En())
                     {
@@ -343,13 +343,13 @@ namespace form
                 else if (type_ == TYPE_RACE_GROUP)
                 {
                     g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
-                    int[] numArray9 = base.DrawCommand(g, "设定", (int)TYPE_PARTS_INFO, boxHeaderY, 2, true, 10, true);
+                    int[] numArray9 = base.DrawCommand(g, "设定", TYPE_PARTS_INFO, boxHeaderY, 2, true, 10, true);
                     surface.GameView.AddTouch(g, 2, numArray9[0], numArray9[1], numArray9[2], numArray9[3]);
                 }
                 else if (type_ == TYPE_EMPROY_GROUP)
                 {
                     g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
-                    int[] numArray10 = base.DrawCommand(g, "配属", (int)TYPE_PARTS_INFO, boxHeaderY, 2, true, 10, true);
+                    int[] numArray10 = base.DrawCommand(g, "配属", TYPE_PARTS_INFO, boxHeaderY, 2, true, 10, true);
                     surface.GameView.AddTouch(g, 2, numArray10[0], numArray10[1], numArray10[2], numArray10[3]);
                 }
                 else
@@ -383,7 +383,7 @@ namespace form
                     {
                         g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0x80, 0x80, 0x80));
                     }
-                    int[] numArray11 = base.DrawCommand(g, str4, (int)TYPE_PARTS_INFO, boxHeaderY, 2, true, 10, true);
+                    int[] numArray11 = base.DrawCommand(g, str4, TYPE_PARTS_INFO, boxHeaderY, 2, true, 10, true);
                     surface.GameView.AddTouch(g, 2, numArray11[0], numArray11[1], numArray11[2], numArray11[3]);
                 }
                 boxHeaderY = GetBoxFooterY(numArray[8]);
@@ -455,7 +455,7 @@ namespace form
                     int num23 = 12;
                     int num24 = drawX;
                     g.SetColor(0xff, 0xff, 0xff);
-                    g.FillRect((float)drawX, (float)(num17 - 1), (float)panelWidth, (float)(num22 + num23 + 5));
+                    g.FillRect(drawX, num17 - 1, panelWidth, num22 + num23 + 5);
                     if (frame)
                     {
                         g.SetColor(200, 100, 0x3c);
@@ -464,14 +464,14 @@ namespace form
                     {
                         g.SetColor(0x3c, 100, 200);
                     }
-                    g.FillRect((float)drawX, (float)(num17 - 1), (float)panelWidth, (float)(num22 + 2));
+                    g.FillRect(drawX, num17 - 1, panelWidth, num22 + 2);
                     g.SetColor(main.AppData.COLOR_RULED_LINE);
-                    g.DrawRect2((float)(drawX - 1), (float)(num17 - 2), (float)(panelWidth + 2), (float)((num22 + num23) + 5 + 2));
-                    g.DrawRect2((float)(drawX - 1), (float)(num17 - 2), (float)(panelWidth + 2), (float)(num22 + 4));
+                    g.DrawRect2(drawX - 1, num17 - 2, panelWidth + 2, (num22 + num23) + 5 + 2);
+                    g.DrawRect2(drawX - 1, num17 - 2, panelWidth + 2, num22 + 4);
                     g.SetColor(0xff, 0xff, 0xff);
-                    g.DrawString(value6, (float)(num24 + (panelWidth / 2)), (float)num17, 2);
+                    g.DrawString(value6, num24 + (panelWidth / 2), num17, 2);
                     int type = flag5 ? 0x39 : 0x3c;
-                    this.apdat_.DrawNumImage(g, type, (long)valueC, (float)((num24 + (panelWidth / 2))), ((num17 + num22) + 3) + (num23 / 2f) + 0.5f, 0, 0x22);
+                    this.apdat_.DrawNumImage(g, type, valueC, (num24 + (panelWidth / 2)), ((num17 + num22) + 3) + (num23 / 2f) + 0.5f, 0, 0x22);
                     drawX = numArray12[1];
                 }
                 g.PopFont();
@@ -514,10 +514,10 @@ namespace form
             if (this.scrollValue_ == 0)
             {
                 int num12 = numArray4[6] + 0x15;
-                g.DrawLine((float)(drawX + num9), (float)num12, (float)(drawX + num9), (float)(num11 - 1), 1f);
-                g.DrawLine((float)(numArray4[9] + 2), (float)num12, (float)(numArray4[7] - 3), (float)num12, 1f);
+                g.DrawLine(drawX + num9, num12, drawX + num9, num11 - 1, 1f);
+                g.DrawLine(numArray4[9] + 2, num12, numArray4[7] - 3, num12, 1f);
             }
-            g.DrawLine((float)(numArray4[9] + 2), (float)num11, (float)(numArray4[7] - 3), (float)num11, 1f);
+            g.DrawLine(numArray4[9] + 2, num11, numArray4[7] - 3, num11, 1f);
             int num13 = num18 + 0x12;
             if (this.scrollValue_ == 0)
             {
@@ -529,7 +529,7 @@ namespace form
                     if (index != -1)
                     {
                         g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0x3c, 100, 200));
-                        g.DrawString(data.CarData.SPECKNAMES[index], (float)(numArray4[9] + 10), (float)num2);
+                        g.DrawString(data.CarData.SPECKNAMES[index], numArray4[9] + 10, num2);
                         int speck = car.GetSpeck(index, true, true);
                         int num16 = car2.GetSpeck(index, true, true);
                         g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
@@ -541,20 +541,20 @@ namespace form
                         {
                             g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(200, 0, 0));
                         }
-                        g.DrawString(java.lang.JString.ValueOf(num16), (float)(num10 - 4), (float)num2, 4);
+                        g.DrawString(java.lang.JString.ValueOf(num16), num10 - 4, num2, 4);
                         if (speck < num16)
                         {
-                            this.apdat_.resCom_.DrawSeb(g, (float)(num10 - 3), (float)num2, 0x18, 11);
+                            this.apdat_.resCom_.DrawSeb(g, num10 - 3, num2, 0x18, 11);
                         }
                         else if (speck > num16)
                         {
-                            this.apdat_.resCom_.DrawSeb(g, (float)(num10 - 3), (float)num2, 0x19, 11);
+                            this.apdat_.resCom_.DrawSeb(g, num10 - 3, num2, 0x19, 11);
                         }
                     }
                     else
                     {
                         g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0x3c, 100, 200));
-                        g.DrawString(data2.GetBodyStyle().name_, (float)(numArray4[9] + 10), (float)num2);
+                        g.DrawString(data2.GetBodyStyle().name_, numArray4[9] + 10, num2);
                     }
                 }
                 int num17 = 0;
@@ -583,27 +583,27 @@ namespace form
                     if (num23 == -1)
                     {
                         g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0x3c, 100, 200));
-                        g.DrawString("特性", (float)numArray7[0], (float)num2);
+                        g.DrawString("特性", numArray7[0], num2);
                         g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
-                        g.DrawString(this.apdat_.skillData_[data2.feature_].name_, (float)numArray7[1], (float)num2, 4);
+                        g.DrawString(this.apdat_.skillData_[data2.feature_].name_, numArray7[1], num2, 4);
                         num19 = numArray7[1] - 10;
                         num20 = num2;
                     }
                     else
                     {
                         g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0x3c, 100, 200));
-                        g.DrawString(data.CarData.SPECKNAMES2[num23], (float)numArray7[0], (float)num2);
+                        g.DrawString(data.CarData.SPECKNAMES2[num23], numArray7[0], num2);
                         int num24 = car.GetSpeck2(num23, true, true);
                         int num25 = car2.GetSpeck2(num23, true, true);
                         if (mode_ == 1)
                         {
                             if (num24 < num25)
                             {
-                                this.apdat_.resCom_.DrawSeb(g, (float)(numArray7[1] - 15), (float)num2, 0x18, 11);
+                                this.apdat_.resCom_.DrawSeb(g, numArray7[1] - 15, num2, 0x18, 11);
                             }
                             else if (num24 > num25)
                             {
-                                this.apdat_.resCom_.DrawSeb(g, (float)(numArray7[1] - 15), (float)num2, 0x19, 11);
+                                this.apdat_.resCom_.DrawSeb(g, numArray7[1] - 15, num2, 0x19, 11);
                             }
                         }
                         else
@@ -631,33 +631,33 @@ namespace form
                                 }
                                 else if (kairo.unity.util.BitUtil.Check(data.CarData.SPECKPARAMS[num23][4], 0x800))
                                 {
-                                    str3 = MyFormBase.Comma((long)num25);
+                                    str3 = MyFormBase.Comma(num25);
                                 }
                                 string speckUnit = data.CarData.GetSpeckUnit(num23);
-                                g.DrawString(str3, (float)(numArray7[1] - 10 - 4), (float)num2, 4);
-                                g.DrawString(speckUnit, (float)(numArray7[1] - 10), (float)num2);
+                                g.DrawString(str3, numArray7[1] - 10 - 4, num2, 4);
+                                g.DrawString(speckUnit, numArray7[1] - 10, num2);
                             }
                             else
                             {
-                                g.DrawString(data.CarData.GetSpeckText(num23, num25, true, true), (float)numArray7[1], (float)num2, 4);
+                                g.DrawString(data.CarData.GetSpeckText(num23, num25, true, true), numArray7[1], num2, 4);
                             }
                         }
                     }
                 }
                 g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0x3c, 100, 200));
-                g.DrawString(data2.GetBodyStyle().name_, (float)(numArray4[9] + 10), (float)num18);
+                g.DrawString(data2.GetBodyStyle().name_, numArray4[9] + 10, num18);
                 g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
-                g.DrawString(carName, (float)(num10 + 0x1a), (float)num18);
+                g.DrawString(carName, num10 + 0x1a, num18);
                 int num28 = (num10 + 0x1a) - 10;
                 int num29 = num18 + 8;
                 g.PushMatrix(kairo.unity.ui.Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f));
                 g.BeginLocalCoordination(ref num28, ref num29);
-                this.apdat_.DrawCar(g, (float)num28, (float)num29, (kit == null) ? new game.paint.PaintCar(data2, 3, -1, -1, false, 0, 0, 0, 0) : new game.paint.PaintCar(kit, 3, 0, 0, 0, 0), 0, -1);
+                this.apdat_.DrawCar(g, num28, num29, (kit == null) ? new game.paint.PaintCar(data2, 3, -1, -1, false, 0, 0, 0, 0) : new game.paint.PaintCar(kit, 3, 0, 0, 0, 0), 0, -1);
                 g.EndLocalCoordination();
                 g.PopMatrix();
                 g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0x3c, 100, 200));
-                g.DrawString("制造难度", (float)((numArray4[7] - 10) - 15), (float)num18, 4);
-                this.apdat_.resCom_.DrawSebAnchor(g, (float)(numArray4[7] - 10), (float)(num18 - 1), 0x22, data2.GetRank(), 4);
+                g.DrawString("制造难度", (numArray4[7] - 10) - 15, num18, 4);
+                this.apdat_.resCom_.DrawSebAnchor(g, numArray4[7] - 10, num18 - 1, 0x22, data2.GetRank(), 4);
                 if (this.value1_ == 1)
                 {
                     data.SkillData data4 = this.apdat_.skillData_[data2.feature_];
@@ -680,9 +680,9 @@ namespace form
                 if (mode_ == 0)
                 {
                     g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0x3c, 100, 200));
-                    g.DrawString("车种      : " + carName, (float)(numArray4[9] + 8), (float)(num18 + 1));
-                    g.DrawString("车身风格 : " + data2.GetBodyStyle().name_, (float)(numArray4[9] + 8), (float)((num18 + 1) + 11));
-                    kairo.unity.ui.TextLayout.Draw(g, data2.GetExplain(), (float)num3, (float)viewY1, (float)viewY2, (float)flag1, kairo.unity.ui.Graphics.GetColorOfRGB(0x3c, 100, 200), 3, 0x11);
+                    g.DrawString("车种      : " + carName, numArray4[9] + 8, num18 + 1);
+                    g.DrawString("车身风格 : " + data2.GetBodyStyle().name_, numArray4[9] + 8, (num18 + 1) + 11);
+                    kairo.unity.ui.TextLayout.Draw(g, data2.GetExplain(), num3, viewY1, viewY2, flag1, kairo.unity.ui.Graphics.GetColorOfRGB(0x3c, 100, 200), 3, 0x11);
                     game.paint.PaintCar pcar = (kit != null) ? new game.paint.PaintCar(data2, 4, kit.color_, kit.grade_, false, 0, 0, 0, 0) : new game.paint.PaintCar(data2, 4, -1, -1, false, 0, 0, 0, 0);
                     game.paint.PaintChara pchara = new game.paint.PaintChara();
                     foreach (game.Group local1 in this.apdat_.groups_)
@@ -699,14 +699,14 @@ namespace form
                     {
                         num33 += 0x20;
                     }
-                    this.apdat_.DrawCar(g, (float)num33, (float)(num18 + 0x12), pcar.SetLoop(this.loopCounter_), pchara, 0, -1);
+                    this.apdat_.DrawCar(g, num33, num18 + 0x12, pcar.SetLoop(this.loopCounter_), pchara, 0, -1);
                 }
                 else
                 {
                     g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0x3c, 100, 200));
-                    g.DrawString("引擎  : " + drivedata.engine_, (float)(numArray4[9] + 8), (float)(num18 + 1));
-                    g.DrawString("驱动 : " + drivedata.drive_, (float)(numArray4[9] + 8), (float)((num18 + 1) + 11));
-                    kairo.unity.ui.TextLayout.Draw(g, drivedata.explain_, (float)num3, (float)viewY1, (float)viewY2, (float)flag1, kairo.unity.ui.Graphics.GetColorOfRGB(0x3c, 100, 200), 3, 0x11);
+                    g.DrawString("引擎  : " + drivedata.engine_, numArray4[9] + 8, num18 + 1);
+                    g.DrawString("驱动 : " + drivedata.drive_, numArray4[9] + 8, (num18 + 1) + 11);
+                    kairo.unity.ui.TextLayout.Draw(g, drivedata.explain_, num3, viewY1, viewY2, flag1, kairo.unity.ui.Graphics.GetColorOfRGB(0x3c, 100, 200), 3, 0x11);
                 }
                 g.PopFont();
                 boxHeaderY += 0x38;
@@ -714,7 +714,7 @@ namespace form
             boxHeaderY += 0x0f;
             g.PopFont();
             int num34 = this.swipeBox_.ItemHeight + 12;
-            g.PushClip((float)(numArray4[9] + 2), (float)numArray4[6], (float)(numArray4[10] - 5), (float)numArray4[11]);
+            g.PushClip(numArray4[9] + 2, numArray4[6], numArray4[10] - 5, numArray4[11]);
             this.swipeBox_.Draw(g, numArray4[9] + 2, numArray4[8] - num34, numArray4[10] - 5, num34, new game.ui.SwipeBox.ItemRender(this.CreateCarRender));
             g.PopClip();
         }

@@ -47,20 +47,20 @@ namespace form
 			view_.SetTouchRegistEnable(true);
 			// Alpha 128 of 255 black over the whole game area dims the lower form.
 			g.SetColor(0, 0, 0, 128);
-			g.FillRect(0f, 0f, (float)view_.GetGameWidth(), (float)view_.GetGameHeight());
+			g.FillRect(0f, 0f, view_.GetGameWidth(), view_.GetGameHeight());
 			// The row is item height plus 100 tall and centred at two-thirds of the screen height;
 			// for example, height 320 and item height 60 give a row of 160 starting at 213 - 80 =
 			// 133.
 			int num2 = swipeBox_.ItemHeight + 100;
-			int num3 = (int)((float)view_.GetGameHeight() / 1.5f) - num2 / 2;
+			int num3 = (int)(view_.GetGameHeight() / 1.5f) - num2 / 2;
 			swipeBox_.Draw(g, 0, num3, view_.GetGameWidth(), num2, delegate(kairo.unity.ui.Graphics g2, int x, int y, int width, int height, SwipeBox.SwipeItem item)
 			{
 				// The delegate draws on the outer g, not g2. The title image is drawn at half
 				// scale, and the number shown is Index + 1, so the first item reads 1.
 				g.PushMatrix(kairo.unity.ui.Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f));
-				apdat_.resTitle_.DrawSeb(g, (float)x, (float)y, 15);
+				apdat_.resTitle_.DrawSeb(g, x, y, 15);
 				g.PopMatrix();
-				apdat_.DrawNumImage(g, TYPE_MODELCAR_INFO, (long)(item.Index + 1), (float)(x + TYPE_ENTRY_GRANDPRIX), (float)(y + 6), 0, 2);
+				apdat_.DrawNumImage(g, TYPE_MODELCAR_INFO, item.Index + 1, x + TYPE_ENTRY_GRANDPRIX, y + 6, 0, 2);
 				// owner_.head_ is set to each item's head so DrawOwner previews it; after the list
 				// draws, it holds the head of the last item drawn.
 				owner_.head_ = list1_[item.index_];
@@ -84,13 +84,13 @@ namespace form
 				int x2 = 0;
 				int num5 = num3 + num2 / 2 + 35;
 				int gameWidth = view_.GetGameWidth();
-				apdat_.DrawSebRepeat(g, apdat_.resCom_, (float)x2, (float)num5, 141, 0, (float)gameWidth);
+				apdat_.DrawSebRepeat(g, apdat_.resCom_, x2, num5, 141, 0, gameWidth);
 				// The thumb width is in proportion to the page; for example, a page of 240, a
 				// maximum of 720 and a width of 240 give 80. Its x is eased from 0 to width minus
 				// thumb as scrollValue goes from 0 to scrollMaximum.
 				int num6 = scrollLargeChange * gameWidth / scrollMaximum;
 				int x3 = Graph.Easing(0, gameWidth - num6, scrollMaximum, scrollValue, 0);
-				apdat_.DrawSebRepeat(g, apdat_.resCom_, (float)x3, (float)num5, 141, 1, (float)num6);
+				apdat_.DrawSebRepeat(g, apdat_.resCom_, x3, num5, 141, 1, num6);
 				g.PopRenderMode();
 			}
 			g.PopOrigin();
@@ -106,9 +106,9 @@ namespace form
 			game.DataPack dataPack = null;
 			// A select_ outside the list leaves dataPack null, so the stats show no comparison and
 			// the footer shows the prompt.
-			if (0 <= select_ && select_ < ((java.util.Vector<object>)ary1_).Size())
+			if (0 <= select_ && select_ < ary1_.Size())
 			{
-				dataPack = (game.DataPack)((java.util.Vector<object>)ary1_).ElementAt(select_);
+				dataPack = (game.DataPack)ary1_.ElementAt(select_);
 			}
 			int part_ = -1;
 			if (car_.id_ == apdat_.save_.ints[30])
@@ -124,7 +124,7 @@ namespace form
 				part_ = -1;
 			}
 			apdat_.DrawDuraCircle(g, array[9] + 24 + 10, array[6] - 14, car_.durability_, car_.GetSpeck(0, true, true), 1f);
-			apdat_.DrawCar(g, (float)(array[9] + 24 + 10), (float)(array[6] - 14), new PaintCar(car_, 4, 0, 0, 0).SetLoop(loopCounter_), 0, -1);
+			apdat_.DrawCar(g, array[9] + 24 + 10, array[6] - 14, new PaintCar(car_, 4, 0, 0, 0).SetLoop(loopCounter_), 0, -1);
 			g.PushFont(8);
 			// Slot i goes in column i / 3 and row i % 3. The -1 entry leaves column 1, row 1
 			// empty, so stat 7 sits alone at column 1, row 2.
@@ -205,22 +205,22 @@ namespace form
 					if (num3 == 0)
 					{
 						g.SetColor(60, 100, 200);
-						g.DrawString("耐久", (float)array3[0], (float)num4);
+						g.DrawString("耐久", array3[0], num4);
 						g.SetColor(colorOfRGB);
 						g.SetColor(30, 30, 30);
-						g.DrawString(num5 + "/" + num7, (float)array3[1], (float)num4, 4);
+						g.DrawString(num5 + "/" + num7, array3[1], num4, 4);
 					}
 					else if (num3 == 7)
 					{
 						g.SetColor(colorOfRGB);
-						g.DrawString(CarData.GetSpeckText(num3, num7, false, true), (float)array3[1], (float)num4, 4);
+						g.DrawString(CarData.GetSpeckText(num3, num7, false, true), array3[1], num4, 4);
 					}
 					else
 					{
 						g.SetColor(60, 100, 200);
-						g.DrawString(CarData.SPECKNAMES2[num3], (float)array3[0], (float)num4);
+						g.DrawString(CarData.SPECKNAMES2[num3], array3[0], num4);
 						g.SetColor(30, 30, 30);
-						g.DrawString(CarData.GetSpeckText(num3, num7, false, true), (float)(array3[1] - 16 - 1), (float)num4, 4);
+						g.DrawString(CarData.GetSpeckText(num3, num7, false, true), array3[1] - 16 - 1, num4, 4);
 						// The delta is the new stat minus the old one; 120 to 135 prints "+15",
 						// and a negative delta brings its own minus sign, so only a positive one
 						// gets a prefix.
@@ -228,13 +228,13 @@ namespace form
 						if (num8 != 0)
 						{
 							g.SetColor(colorOfRGB);
-							g.DrawString(((num8 > 0) ? "+" : string.Empty) + num8, (float)(array3[1] - 16), (float)num4);
+							g.DrawString(((num8 > 0) ? "+" : string.Empty) + num8, array3[1] - 16, num4);
 						}
 					}
 				}
 			}
 			g.PopFont();
-			DrawScroll(g, array, ((java.util.Vector<object>)ary1_).Size(), 5, 0, 131072);
+			DrawScroll(g, array, ary1_.Size(), 5, 0, 131072);
 			num2 = array[6] + 9;
 			g.PushFont(10);
 			// Five rows are drawn from scrollValue_, 20 px apart; indices past the end of ary1_
@@ -242,20 +242,20 @@ namespace form
 			for (int j = 0; j < 5; j++)
 			{
 				int num9 = scrollValue_ + j;
-				if (num9 < ((java.util.Vector<object>)ary1_).Size())
+				if (num9 < ary1_.Size())
 				{
-					game.DataPack dataPack2 = (game.DataPack)((java.util.Vector<object>)ary1_).ElementAt(num9);
+					game.DataPack dataPack2 = (game.DataPack)ary1_.ElementAt(num9);
 					Parts parts2 = (dataPack2 == null) ? null : dataPack2.Get<Parts>();
 					if (parts2 != null)
 					{
-						apdat_.DrawIcon(g, (float)(array[9] + 10), (float)(num2 - 3), parts2, true, true, 50);
+						apdat_.DrawIcon(g, array[9] + 10, num2 - 3, parts2, true, true, 50);
 					}
 					int num10 = array[9] + 10 + 20;
 					// Reference equality marks the row that holds the part currently equipped.
-					if (parts_ != null && (object)parts_ == (object)parts2)
+					if (parts_ != null && parts_ == parts2)
 					{
 						g.SetColor(AppData.COLOR_SELECTED);
-						g.FillRect((float)(num10 - 1), (float)(num2 - 2), (float)(array[7] - 10 - num10 + 2), 14f);
+						g.FillRect(num10 - 1, num2 - 2, array[7] - 10 - num10 + 2, 14f);
 					}
 					int num11 = (select_ != num9) ? kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30) : AppData.COLOR_SELECT_TEXT;
 					// A pack whose opt_[0] is 0 is greyed.
@@ -273,12 +273,12 @@ namespace form
 							num12 = num;
 						}
 						g.SetColor(AppData.COLOR_SELECT_BG);
-						g.FillRect((float)(num12 - 1), (float)(num2 - 2), (float)(array[7] - 10 - num12 + 2), 14f);
+						g.FillRect(num12 - 1, num2 - 2, array[7] - 10 - num12 + 2, 14f);
 					}
 					if (parts2 == null)
 					{
 						g.SetColor(num11);
-						g.DrawString("[卸下部件]", (float)(array[9] + array[10] / 2), (float)num2, 2);
+						g.DrawString("[卸下部件]", array[9] + array[10] / 2, num2, 2);
 					}
 					else
 					{
@@ -293,13 +293,13 @@ namespace form
 							g.SetColor(num11);
 							g.DrawString(dataPack2, num10, num2, 0);
 							g.SetColor(60, 100, 200);
-							g.DrawString(parts2.GetPartsType().name_, (float)(array[7] - 70), (float)num2, 2);
+							g.DrawString(parts2.GetPartsType().name_, array[7] - 70, num2, 2);
 							g.SetColor(num11);
-							g.DrawString(apdat_.GetFuelText(parts2.GetFuelCost(-1)), (float)(array[7] - 10), (float)num2, 4);
+							g.DrawString(apdat_.GetFuelText(parts2.GetFuelCost(-1)), array[7] - 10, num2, 4);
 						}
 						else
 						{
-							g.PushClip((float)num10, (float)(num2 - 2), 60f, 14f);
+							g.PushClip(num10, num2 - 2, 60f, 14f);
 							g.SetColor(num11);
 							g.DrawString(dataPack2, num10, num2, 0);
 							g.PopClip();
@@ -331,7 +331,7 @@ namespace form
 			// rule.
 			num2 = array[8] - 19;
 			g.SetColor(AppData.COLOR_RULED_LINE);
-			g.DrawLine((float)(array[9] + 2), (float)num2, (float)(array[7] - 3), (float)num2, 1f);
+			g.DrawLine(array[9] + 2, num2, array[7] - 3, num2, 1f);
 			num2 += 4;
 			if (dataPack != null)
 			{
@@ -345,12 +345,12 @@ namespace form
 				// A pack of type 1 takes its text from Parts; any other type is read as PartsData.
 				string str = (dataPack.type_ == game.DataPack.TYPE_PARTS) ? dataPack.Get<Parts>().GetExplain() : dataPack.Get<data.PartsData>().explain_;
 				g.SetColor(60, 100, 200);
-				g.DrawString(str, 120f, (float)num2, 2);
+				g.DrawString(str, 120f, num2, 2);
 			}
 			else
 			{
 				g.SetColor(60, 100, 200);
-				g.DrawString("请选择要装备的部件", 120f, (float)num2, 2);
+				g.DrawString("请选择要装备的部件", 120f, num2, 2);
 			}
 		}
 		void TYPE_COMPOSE_EXECUTE_Draw( kairo.unity.ui.Graphics g)
@@ -386,8 +386,8 @@ namespace form
 			{
 				num9 += Graph.Easing(-10, 0, 10, frame_, 0);
 			}
-			resEvents_[2].DrawSebAnchor(g, (float)(num4 + num6 / 2), (float)num5, 0, 2, 2);
-			resEvents_[2].DrawSebAnchor(g, (float)(num4 + num6 / 2), (float)num8, 1, 0, 2);
+			resEvents_[2].DrawSebAnchor(g, num4 + num6 / 2, num5, 0, 2, 2);
+			resEvents_[2].DrawSebAnchor(g, num4 + num6 / 2, num8, 1, 0, 2);
 			// Sorting first makes overlapping objects draw back to front.
 			objMan_.ZSort();
 			foreach (game.MyObject current in objMan_.list_)
@@ -404,7 +404,7 @@ namespace form
 								{
 									// Image objects draw only when both frame and count are
 									// non-negative, raised by their height h.
-									current.seb.DrawFrame(g, (float)((int)current.x), (float)((int)current.y - (int)current.h + num9), current.seb.GetManager().img, current.frame, -1);
+									current.seb.DrawFrame(g, (int)current.x, (int)current.y - (int)current.h + num9, current.seb.GetManager().img, current.frame, -1);
 								}
 							}
 						}
@@ -433,12 +433,12 @@ namespace form
 						}
 						if (data.type_ == game.DataPack.TYPE_CAR)
 						{
-							apdat_.DrawCar(g, (float)((int)current.x), (float)((int)current.y + num9 - (int)current.h), new PaintCar(data.Get<Car>(), 1, 0, 0, num10), 0, -1);
+							apdat_.DrawCar(g, (int)current.x, (int)current.y + num9 - (int)current.h, new PaintCar(data.Get<Car>(), 1, 0, 0, num10), 0, -1);
 						}
 						else
 						{
 							apdat_.DrawPartsShadow(g, (int)current.x, (int)current.y + num9, data.Get<Parts>(), 100, true, -1);
-							apdat_.DrawParts(g, (float)((int)current.x), (float)((int)current.y + num9 - (int)current.h + num10), data.Get<Parts>(), 100, apdat_.GetDrawParts(false, false, true, true, true), true, false);
+							apdat_.DrawParts(g, (int)current.x, (int)current.y + num9 - (int)current.h + num10, data.Get<Parts>(), 100, apdat_.GetDrawParts(false, false, true, true, true), true, false);
 						}
 						if (flag)
 						{
@@ -458,14 +458,14 @@ namespace form
 						// to pick the blend path; after count - 2 passes 5 it is hidden.
 						if (current.state == 1)
 						{
-							param = (float)Graph.Easing(30, 50, 4, current.count, 80);
+							param = Graph.Easing(30, 50, 4, current.count, 80);
 							blendParam2 = Graph.Easing(0, 255, 4, current.count, 80);
 						}
 						else if (current.state == 2)
 						{
-							param = (float)Graph.Easing(50, 0, 5, current.count - 2, -80);
+							param = Graph.Easing(50, 0, 5, current.count - 2, -80);
 							blendParam2 = 1000 + Graph.Easing(0, 255, 5, current.count, 80);
-							num13 = Graph.Easing(num13, 0.3f, 5f, (float)(current.count - 2), -80f);
+							num13 = Graph.Easing(num13, 0.3f, 5f, current.count - 2, -80f);
 							if (current.count - 2 > 5)
 							{
 								blendParam2 = 0;
@@ -494,25 +494,25 @@ namespace form
 						}
 						kairo.unity.ui.Matrix value = kairo.unity.ui.Matrix.Scale(num13 * 0.67f, num13 * 0.67f, 0f, 0f);
 						g.PushMatrix(value);
-						apdat_.resGame_.DrawSeb(g, (float)num11, (float)num12, 39);
+						apdat_.resGame_.DrawSeb(g, num11, num12, 39);
 						g.PopMatrix();
 						g.PushMatrix(kairo.unity.ui.Matrix.Scale(num13, num13, 0f, 0f));
 						g.PushMatrix(kairo.unity.ui.Matrix.Translate(-8f, -8f));
 						if (data2.type_ == game.DataPack.TYPE_CAR)
 						{
-							apdat_.DrawIcon(g, (float)num11, (float)num12, data2.Get<Car>(), false);
+							apdat_.DrawIcon(g, num11, num12, data2.Get<Car>(), false);
 						}
 						else if (data2.type_ == game.DataPack.TYPE_KIT)
 						{
-							apdat_.DrawIcon(g, (float)num11, (float)num12, data2.Get<CarKit>(), false);
+							apdat_.DrawIcon(g, num11, num12, data2.Get<CarKit>(), false);
 						}
 						else if (data2.type_ == game.DataPack.TYPE_PARTS)
 						{
-							apdat_.DrawIcon(g, (float)num11, (float)num12, data2.Get<Parts>(), false, false, 50);
+							apdat_.DrawIcon(g, num11, num12, data2.Get<Parts>(), false, false, 50);
 						}
 						else if (data2.type_ == game.DataPack.TYPE_ITEM)
 						{
-							apdat_.DrawIcon(g, (float)num11, (float)num12, data2.Get<ItemData>(), false);
+							apdat_.DrawIcon(g, num11, num12, data2.Get<ItemData>(), false);
 						}
 						g.PopMatrix();
 						g.PopMatrix();
@@ -520,7 +520,7 @@ namespace form
 						// mode.
 						g.SetRenderMode(1, 64, 191);
 						g.PushMatrix(value);
-						apdat_.resGame_.DrawSeb(g, (float)num11, (float)num12, 39);
+						apdat_.resGame_.DrawSeb(g, num11, num12, 39);
 						g.PopMatrix();
 						g.SetRenderMode();
 						if (num14 == 0)
@@ -541,9 +541,9 @@ namespace form
 						int length = apdat_.resCom_.seb[79].GetBoundingRect()[2] + num15 + apdat_.resCom_.seb[21].GetBoundingRect()[2] * main.Util.GetNumFigures(this.list1_[0]);
 						int num16 = 120 - length / 2;
 						int num17 = Graph.Easing(num9 - 30, num9 - 55, 5, current.count, 80);
-						apdat_.resCom_.DrawSeb(g, (float)num16, (float)(num17 + 1), 79, 0);
+						apdat_.resCom_.DrawSeb(g, num16, num17 + 1, 79, 0);
 						num16 += apdat_.resCom_.seb[79].GetBoundingRect()[2] + num15;
-						apdat_.DrawNumImage(g, 173, (long)this.list1_[0], (float)num16, (float)num17, 0, 0);
+						apdat_.DrawNumImage(g, 173, this.list1_[0], num16, num17, 0, 0);
 						// When value1_ is 1, an extra image flashes from count 4: it fades 255 to
 						// 0 while scaling 2 to 0.95 over 5 counts, is held at scale 1 at step 6,
 						// then pulses 0 to 128 on a 20-count cycle.
@@ -558,13 +558,13 @@ namespace form
 									num19 = main.Util.Easing2(0, 128, 20, (num18 - 5) % 20, 0);
 								}
 								g.PushBlendMode(1, 255, 255, 255, num19);
-								float num20 = Graph.Easing(2f, 0.95f, 5f, (float)num18, 80f);
+								float num20 = Graph.Easing(2f, 0.95f, 5f, num18, 80f);
 								if (num18 == 6)
 								{
 									num20 = 1f;
 								}
 								g.PushMatrix(kairo.unity.ui.Matrix.Scale(num20, num20, 0f, 0f));
-								apdat_.resGame_.DrawSebAnchor(g, 120f, (float)(num9 - 41), 40, 0, 2);
+								apdat_.resGame_.DrawSebAnchor(g, 120f, num9 - 41, 40, 0, 2);
 								g.PopMatrix();
 								g.PopBlendMode();
 							}
@@ -580,9 +580,9 @@ namespace form
 						int rare = (this.car_ != null) ? this.car_.GetRare() : this.parts_.GetRare();
 						int num22 = num5 + num7 - 3;
 						apdat_.DrawSebLevel(g, num2 + 1, num22, rare, 64);
-						apdat_.DrawLevel(g, num2 + 18, num22, this.car_, (CarKit)null, this.parts_, level_, false, 65);
+						apdat_.DrawLevel(g, num2 + 18, num22, this.car_, null, this.parts_, level_, false, 65);
 						int num23 = num2 + 60;
-						apdat_.resCom_.DrawSebAnchor(g, (float)(num23 - 1), (float)num22, 79, 0, 68);
+						apdat_.resCom_.DrawSebAnchor(g, num23 - 1, num22, 79, 0, 68);
 						apdat_.DrawSebGauge(g, num23, num22 - 9, num2 + num6 - 1 - num23, 65, exp_, num21, 0, 3);
 					}
 					else if (current.type == 4)
@@ -592,7 +592,7 @@ namespace form
 						int blendParam3 = Graph.Easing(255, 0, 5, current.count - 15, 0);
 						g.SetRenderMode(1, blendParam3, 255 - blendParam3);
 						g.PushMatrix(kairo.unity.ui.Matrix.Scale(0.67f, 0.67f, 0f, 0f));
-						apdat_.resCom_.DrawSeb(g, 120f, (float)(num9 - 16 - current.count), 56);
+						apdat_.resCom_.DrawSeb(g, 120f, num9 - 16 - current.count, 56);
 						g.PopMatrix();
 						g.SetRenderMode();
 					}
@@ -604,7 +604,7 @@ namespace form
 			{
 				int a = Graph.Easing(255, 0, 10, frame_, 0);
 				g.SetColor(0, 0, 0, a);
-				g.FillRect((float)num4, (float)num5, (float)num6, (float)num7);
+				g.FillRect(num4, num5, num6, num7);
 			}
 			num3 = num5 + num7 + 8;
 			if (car_ != null)
@@ -619,14 +619,14 @@ namespace form
 					int[] array2 = apdat_.GetEvenlyDivisionArea(array[9] + 10, array[7] - 10, 10, num24 % 2, 2, true);
 					int num26 = num3 + num24 / 2 * 21;
 					g.SetColor(30, 30, 30);
-					apdat_.DrawNumImage(g, 24, (long)car_.GetSpeck(num25, true, true), (float)(array2[1] - 30), (float)(num26 + 1), 0, 4);
+					apdat_.DrawNumImage(g, 24, car_.GetSpeck(num25, true, true), array2[1] - 30, num26 + 1, 0, 4);
 					if (qlist1_[num25][1] != 0)
 					{
 						g.SetColor(0, 0, 255);
-						g.DrawString("+" + qlist1_[num25][1], (float)(array2[1] - 30 + 2 + Graph.Easing(-5, 0, 3, qlist1_[num25][2], 80)), (float)num26);
+						g.DrawString("+" + qlist1_[num25][1], array2[1] - 30 + 2 + Graph.Easing(-5, 0, 3, qlist1_[num25][2], 80), num26);
 					}
 					g.SetColor(60, 100, 200);
-					g.DrawString(CarData.SPECKNAMES[num25], (float)array2[0], (float)num26);
+					g.DrawString(CarData.SPECKNAMES[num25], array2[0], num26);
 					num26 += 21;
 					num24++;
 				}
@@ -649,21 +649,21 @@ namespace form
 					g.SetColor(30, 30, 30);
 					if (parts_.GetPerformance(num32) >= 0)
 					{
-						apdat_.DrawNumImage(g, 24, (long)parts_.GetPerformance(num32), (float)(array3[1] - 30), (float)(num3 + 1), 0, 4);
+						apdat_.DrawNumImage(g, 24, parts_.GetPerformance(num32), array3[1] - 30, num3 + 1, 0, 4);
 					}
 					else
 					{
 						// Negative values are drawn as their absolute value with number image set
 						// 25 and a prefix string.
-						apdat_.DrawNumImage(g, 25, ";", (long)System.Math.Abs(parts_.GetPerformance(num32)), string.Empty, (float)(array3[1] - 30), (float)(num3 + 1), 0f, 4);
+						apdat_.DrawNumImage(g, 25, ";", System.Math.Abs(parts_.GetPerformance(num32)), string.Empty, array3[1] - 30, num3 + 1, 0f, 4);
 					}
 					if (qlist1_[num32][1] != 0)
 					{
 						g.SetColor(0, 0, 255);
-						g.DrawString("+" + qlist1_[num32][1], (float)(array3[1] - 30 + 2 + Graph.Easing(-5, 0, 3, qlist1_[num32][2], 80)), (float)num3);
+						g.DrawString("+" + qlist1_[num32][1], array3[1] - 30 + 2 + Graph.Easing(-5, 0, 3, qlist1_[num32][2], 80), num3);
 					}
 					g.SetColor(60, 100, 200);
-					g.DrawString(data.PartsData.PERNAMES[num32], (float)array3[0], (float)num3);
+					g.DrawString(data.PartsData.PERNAMES[num32], array3[0], num3);
 				}
 			}
 			num3 = GetBoxFooterY(array[8]);
@@ -671,14 +671,14 @@ namespace form
 			// From frame 8 a corner image animates, touch 2 is registered and switch1_ is set.
 			if (mode_ == 5)
 			{
-				g.PushClip(0f, (float)num3, 240f, 12f);
+				g.PushClip(0f, num3, 240f, 12f);
 				g.SetColor(30, 30, 30);
-				g.DrawString2(text_, 120f, (float)(num3 + AppData.ClampMin(14 - frame_ * 2, 0)), 2);
+				g.DrawString2(text_, 120f, num3 + AppData.ClampMin(14 - frame_ * 2, 0), 2);
 				g.PopClip();
 				if (frame_ >= 8)
 				{
 					apdat_.resCom_.seb[4].Frame();
-					apdat_.resCom_.seb[4].Draw(g, (float)(array[7] - 5), (float)(array[2] - 5), apdat_.resCom_.img, -1);
+					apdat_.resCom_.seb[4].Draw(g, array[7] - 5, array[2] - 5, apdat_.resCom_.img, -1);
 					surface.GameView.AddTouch(2);
 					switch1_ = true;
 				}

@@ -68,7 +68,7 @@ namespace form
                                 num8 = num9;
                             }
                             Seb.SetClip(num5, num6, num7, num8);
-                            apdat_.resGame_.seb[2].Draw(g, (float)(sprite[6] - g.GetOriginX()), (float)(GameForm.VIEW_Y + sprite[7] - g.GetOriginY()), apdat_.resGame_.img, -1);
+                            apdat_.resGame_.seb[2].Draw(g, sprite[6] - g.GetOriginX(), GameForm.VIEW_Y + sprite[7] - g.GetOriginY(), apdat_.resGame_.img, -1);
                             Seb.ClearClip();
                         }
                     }

@@ -27,7 +27,7 @@ namespace form
                 }
                 textHeight = fitHeight;
                 this.textLay_ = new kairo.unity.ui.TextLayout(false, false);
-                this.textLay_.SetSize(((float)textWidth), ((float)textHeight));
+                this.textLay_.SetSize(textWidth, textHeight);
                 this.textLay_.SetFontSize(10);
                 this.textLay_.SetLineSpace(4);
                 this.textLay_.SetAnchor(2);
@@ -57,7 +57,7 @@ namespace form
                 if (this.textLay_ == null)
                 {
                     this.textLay_ = new kairo.unity.ui.TextLayout(false, false);
-                    this.textLay_.SetSize(((float)textWidth), ((float)textHeight));
+                    this.textLay_.SetSize(textWidth, textHeight);
                     this.textLay_.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(TYPE_TUNE_MACHINE, 35, TYPE_SCRAP));
                     this.textLay_.SetFontSize(10);
                     this.textLay_.SetLineSpace(4);
@@ -66,7 +66,7 @@ namespace form
                     this.textLay_.Flush();
                 }
                 this.DrawScroll(g, box, this.textLay_.GetHeight(), this.textLay_.GetRenderingHeight(), 0, -1);
-                this.textLay_.Draw(g, ((float)(box[9] + 10)), ((float)(box[6] + 8)), this.scrollValue_);
+                this.textLay_.Draw(g, box[9] + 10, box[6] + 8, this.scrollValue_);
             }
             y = GetBoxFooterY(box[8]);
             if (this.mode_ == 1)
@@ -89,16 +89,16 @@ namespace form
             if (this.mode_ == 0)
             {
                 g.SetColor(0xff, 0xff, 0xff, this.value2_);
-                g.FillRect(((float)left), ((float)top), ((float)width), ((float)height));
+                g.FillRect(left, top, width, height);
             }
             else if ((this.mode_ == 1) || (this.mode_ == 2))
             {
                 g.SetColor(176, TYPE_LOGIN_BONUS, TYPE_COMPOSE_PARTS_SELECT);
-                g.DrawRect2(((float)left), ((float)top), ((float)width), ((float)height));
+                g.DrawRect2(left, top, width, height);
                 g.SetColor(0xff, 0xff, 0xff);
-                g.DrawRect2((float)(left + 1), (float)(top + 1), (float)(width - 2), (float)(height - 2));
+                g.DrawRect2(left + 1, top + 1, width - 2, height - 2);
                 g.SetColor(0xff, 0xe9, 0xcc);
-                g.DrawRect2((float)(left + 2), (float)(top + 2), (float)(width - 4), (float)(height - 4));
+                g.DrawRect2(left + 2, top + 2, width - 4, height - 4);
                 main.AppData.FillRect(g, (left + 3), (top + 3), (width - 6), (height - 6), LOGIN_BONUS_BG_START_COLOR, LOGIN_BONUS_BG_END_COLOR, 2);
                 int textY = (top + 7);
                 if (this.apdat_.save_.ints[TYPE_COMPOSE_CAR_SELECT] <= 1)
@@ -106,14 +106,14 @@ namespace form
                     textY += 8;
                 }
                 g.SetColor(0x1e, 0x1e, 0x1e);
-                g.DrawString(MyFormBase.LT("日期发生了改变"), ((float)(left + (width / 2))), ((float)textY), 2);
+                g.DrawString(MyFormBase.LT("日期发生了改变"), left + (width / 2), textY, 2);
                 if (this.apdat_.save_.ints[TYPE_COMPOSE_CAR_SELECT] > 1)
                 {
-                    g.DrawString(MyFormBase.LT("<0>日连续启动!", (java.lang.JString.ValueOf(this.apdat_.save_.ints[TYPE_COMPOSE_CAR_SELECT]) + "")), ((float)(left + (width / 2))), ((float)(textY + 0x11)), 2);
+                    g.DrawString(MyFormBase.LT("<0>日连续启动!", (java.lang.JString.ValueOf(this.apdat_.save_.ints[TYPE_COMPOSE_CAR_SELECT]) + "")), left + (width / 2), textY + 0x11, 2);
                 }
                 int offsetY = 0;
                 g.SetColor(0xff, 0xe3, TYPE_CAR_COLOR_SELECT);
-                g.FillRect((float)((left + (width / 2)) - TYPE_PAINT), (float)((top + TYPE_ENTRY_GRANDPRIX) + offsetY), 151f, (float)(0x12 + ((this.ary2_.Size() - 1) * rowHeight)));
+                g.FillRect((left + (width / 2)) - TYPE_PAINT, (top + TYPE_ENTRY_GRANDPRIX) + offsetY, 151f, 0x12 + ((this.ary2_.Size() - 1) * rowHeight));
                 int rowY = (top + TYPE_GROUPINFO + offsetY);
                 for (int i = 0; i < this.ary2_.Size(); i++)
                 {
@@ -123,34 +123,34 @@ namespace form
                     data.ItemData item = pack.Get<data.ItemData>();
                     if (item.id_ == 1)
                     {
-                        this.apdat_.resCom_.DrawSeb(g, ((float)((left + (width / 2)) - (itemWidth / 2) - 3)), ((float)(rowY - 2)), TYPE_RESEARCH_GROUP);
+                        this.apdat_.resCom_.DrawSeb(g, (left + (width / 2)) - (itemWidth / 2) - 3, rowY - 2, TYPE_RESEARCH_GROUP);
                     }
                     else if (item.id_ == 2)
                     {
                         this.apdat_.DrawMedal(g, ((left + (width / 2)) - (itemWidth / 2)) - 1.5f, rowY - 2, 0.5f);
                     }
-                    this.apdat_.DrawNumImage(g, (item.id_ == 2 ? TYPE_CAR_SHOP : TYPE_EVOLUTION_SELECT), ((long)pack.opt_[0]), ((float)((left + (width / 2)) + (itemWidth / 2))), ((float)rowY), 0, 4);
+                    this.apdat_.DrawNumImage(g, (item.id_ == 2 ? TYPE_CAR_SHOP : TYPE_EVOLUTION_SELECT), pack.opt_[0], (left + (width / 2)) + (itemWidth / 2), rowY, 0, 4);
                     rowY += rowHeight;
                 }
-                offsetY += (((java.util.Vector<object>)this.ary2_).Size() - 1) * rowHeight;
-                this.apdat_.resGame_.DrawSeb(g, ((float)(left + TYPE_USE_CHARA_TOOL)), ((float)((top + TYPE_TALENT_MENU) + offsetY)), 0x67);
+                offsetY += (ary2_.Size() - 1) * rowHeight;
+                this.apdat_.resGame_.DrawSeb(g, left + TYPE_USE_CHARA_TOOL, (top + TYPE_TALENT_MENU) + offsetY, 0x67);
                 if (this.mode_ == 2)
                 {
                     g.SetColor(0x1e, 0x1e, 0x1e);
                     this.DrawCommand(g, MyFormBase.LT("获得奖励"), left + (width / 2), (top + TYPE_LAYOFF) + offsetY, 2, true, 10, true);
                 }
-                if (this.ary1_ != (java.util.Vector)null)
+                if (this.ary1_ != null)
                 {
                     for (int i = 0; i < this.ary1_.Size(); i++)
                     {
                         int[] effect = ((int[])this.ary1_.ElementAt(i));
-                        this.apdat_.resCom_.DrawSeb(g, ((float)(left + effect[0])), ((float)((top + effect[1]) + offsetY)), TYPE_HEAD_SELECT, effect[2]);
+                        this.apdat_.resCom_.DrawSeb(g, left + effect[0], (top + effect[1]) + offsetY, TYPE_HEAD_SELECT, effect[2]);
                     }
                 }
                 if (this.value2_ > 0)
                 {
                     g.SetColor(0xff, 0xff, 0xff, this.value2_);
-                    g.FillRect(((float)left), ((float)top), ((float)width), ((float)height));
+                    g.FillRect(left, top, width, height);
                 }
             }
             surface.GameView.AddTouch(2);
@@ -180,32 +180,32 @@ namespace form
                 }
                 license.read_ = true;
                 y = GetBoxHeaderY(box[6]);
-                this.apdat_.resCom_.DrawSeb(g, ((float)box[9]), ((float)y), TYPE_BUILD_UPGRADE, license.icon_);
+                this.apdat_.resCom_.DrawSeb(g, box[9], y, TYPE_BUILD_UPGRADE, license.icon_);
                 g.SetColor(0xff, 0xff, 0xff);
-                g.DrawStringBold(("『 " + license.name_ + " 』"), 120f, ((float)y), kairo.unity.ui.Graphics.GetColorOfRGB(TYPE_OFFER, 100, 200), 2);
+                g.DrawStringBold(("『 " + license.name_ + " 』"), 120f, y, kairo.unity.ui.Graphics.GetColorOfRGB(TYPE_OFFER, 100, 200), 2);
                 g.PushFont(10);
                 y = (box[6] + 10);
                 g.SetColor(TYPE_OFFER, 100, 200);
-                g.DrawString("考试会场", ((float)labelX), ((float)y));
+                g.DrawString("考试会场", labelX, y);
                 if (circuit != null)
                 {
                     g.SetColor(0x1e, 0x1e, 0x1e);
-                    g.DrawText(circuit.name_, ((float)(right - 10 - TYPE_OFFER)), ((float)y), 60f, 4);
+                    g.DrawText(circuit.name_, right - 10 - TYPE_OFFER, y, 60f, 4);
                 }
                 y += 16;
                 g.SetColor(TYPE_OFFER, 100, 200);
-                g.DrawString("合格时间", ((float)labelX), ((float)y));
+                g.DrawString("合格时间", labelX, y);
                 g.SetColor(0x1e, 0x1e, 0x1e);
-                g.DrawString(this.apdat_.GetTimeString(license.passTime_), ((float)(right - 10)), ((float)y), 4);
+                g.DrawString(this.apdat_.GetTimeString(license.passTime_), right - 10, y, 4);
                 y += 16;
                 g.SetColor(TYPE_OFFER, 100, 200);
-                g.DrawString("报考费用", ((float)labelX), ((float)y));
+                g.DrawString("报考费用", labelX, y);
                 g.SetColor(0x1e, 0x1e, 0x1e);
                 if (!this.apdat_.CheckMoney(license.cost_))
                 {
                     g.SetColor(0xff, 0, 0);
                 }
-                g.DrawString(MyFormBase.YEN(((long)license.cost_)), ((float)(right - 10)), ((float)y), 4);
+                g.DrawString(MyFormBase.YEN(license.cost_), right - 10, y, 4);
                 y += 16;
                 if (entry != null)
                 {
@@ -216,25 +216,25 @@ namespace form
                         int chartY = (box[6] + 8);
                         int chartHeight = ((y - 5) - chartY);
                         g.SetColor(0x1e, 0x1e, 0x1e);
-                        g.DrawRect2(((float)(chartX - 1)), ((float)(chartY - 1)), ((float)(chartWidth + 2)), ((float)(chartHeight + 2)));
+                        g.DrawRect2(chartX - 1, chartY - 1, chartWidth + 2, chartHeight + 2);
                         int scale = main.AppData.ClampMax(((chartWidth * 100) / mapInfo[3]), ((chartHeight * 100) / mapInfo[4]));
                         if (scale > 50)
                         {
                             scale = 50;
                         }
-                        g.DrawScaledImage(chart, ((float)((chartX + (chartWidth / 2)) - (((mapInfo[3] * scale) / 100) / 2))), ((float)((chartY + (chartHeight / 2)) - (((mapInfo[4] * scale) / 100) / 2))), ((float)((mapInfo[3] * scale) / 100)), ((float)((mapInfo[4] * scale) / 100)), mapInfo[1], mapInfo[2], mapInfo[3], mapInfo[4]);
+                        g.DrawScaledImage(chart, (chartX + (chartWidth / 2)) - (((mapInfo[3] * scale) / 100) / 2), (chartY + (chartHeight / 2)) - (((mapInfo[4] * scale) / 100) / 2), (mapInfo[3] * scale) / 100, (mapInfo[4] * scale) / 100, mapInfo[1], mapInfo[2], mapInfo[3], mapInfo[4]);
                         g.PushFont(8);
                         int road = entry.GetRoad(-1);
                         g.SetColor(0xff, 0xff, 0xff);
-                        g.DrawStringBold(data.CarData.SPECKNAMES[(0x16 + road)], ((float)(chartX + 1)), ((float)((chartY + chartHeight) - 1)), data.ChipModel.ROADTYPECOLORS[road], 0x40);
+                        g.DrawStringBold(data.CarData.SPECKNAMES[(0x16 + road)], chartX + 1, (chartY + chartHeight) - 1, data.ChipModel.ROADTYPECOLORS[road], 0x40);
                         g.PopFont();
                     }
                 }
                 g.SetColor(TYPE_OFFER, 100, 200);
-                g.DrawString("概要", ((float)labelX), ((float)y));
+                g.DrawString("概要", labelX, y);
                 y += 16;
                 g.SetColor(0x1e, 0x1e, 0x1e);
-                g.DrawString(license.explain_, ((float)textX), ((float)y));
+                g.DrawString(license.explain_, textX, y);
                 y += 16;
                 string grandprixes = string.Empty;
                 for (int k = 0; k < license.grandprixs_.Length; k++)
@@ -248,12 +248,12 @@ namespace form
                 if (grandprixes.Length > 0)
                 {
                     g.SetColor(0x1e, 0x1e, 0x1e);
-                    g.DrawString(grandprixes + "的参加需要此资格。", ((float)textX), ((float)y));
+                    g.DrawString(grandprixes + "的参加需要此资格。", textX, y);
                 }
                 g.PopFont();
                 if (license.new_)
                 {
-                    this.apdat_.resCom_.DrawSeb(g, ((float)(box[9] - 6)), ((float)(box[6] - 2)), 0x10);
+                    this.apdat_.resCom_.DrawSeb(g, box[9] - 6, box[6] - 2, 0x10);
                 }
                 y = GetBoxFooterY(box[8]);
                 if (license.state_ == 1)
@@ -264,7 +264,7 @@ namespace form
                 else
                 {
                     g.SetColor(TYPE_OFFER, 100, 200);
-                    g.DrawString("已经取得完毕", 120f, ((float)y), 2);
+                    g.DrawString("已经取得完毕", 120f, y, 2);
                 }
             }
         }
@@ -315,7 +315,7 @@ namespace form
             if (this.type_ == TYPE_LVUP_RACE_LIST)
             {
                 g.SetColor(TYPE_OFFER, 100, 200);
-                g.DrawString("请选择要晋级的比赛", 120f, ((float)y), 2);
+                g.DrawString("请选择要晋级的比赛", 120f, y, 2);
             }
             else
             {
@@ -331,22 +331,22 @@ namespace form
                     string label = string.Empty;
                     if (kind == 0)
                     {
-                        label = MyFormBase.LT("比赛(<0>)", (long)this.qlist1_[t].Length);
+                        label = MyFormBase.LT("比赛(<0>)", qlist1_[t].Length);
                     }
                     else if (kind == 1)
                     {
-                        label = MyFormBase.LT("大奖赛(<0>)", (long)this.qlist1_[t].Length);
+                        label = MyFormBase.LT("大奖赛(<0>)", qlist1_[t].Length);
                     }
                     else if (kind == 2)
                     {
-                        label = MyFormBase.LT("对战(<0>)", (long)this.qlist1_[t].Length);
+                        label = MyFormBase.LT("对战(<0>)", qlist1_[t].Length);
                     }
                     else if (kind == 0x3)
                     {
                         label = currentEntry.name_;
                     }
                     g.SetColor(TYPE_EVOLUTION, TYPE_MODELCAR_INFO, TYPE_COMPOSE_CAR_SELECT);
-                    g.FillRect(((float)tabX), ((float)tabY), ((float)tabW), ((float)tabH));
+                    g.FillRect(tabX, tabY, tabW, tabH);
                     if (t == this.page_)
                     {
                         main.AppData.FillGradientRect(g, (tabX + 1), (tabY + 1), (tabW - 2), (tabH - 2), 0xfb, 0xd5, 0x68, 0xf8, 0xf6, 0xdf, 0);
@@ -354,11 +354,11 @@ namespace form
                     else
                     {
                         g.SetColor(0x21, TYPE_ENTRY_RACE, TYPE_TUNE_MACHINE);
-                        g.FillRect(((float)(tabX + 1)), ((float)(tabY + 1)), ((float)(tabW - 2)), ((float)(tabH - 2)));
+                        g.FillRect(tabX + 1, tabY + 1, tabW - 2, tabH - 2);
                         g.SetColor(TYPE_RECONTRACT, TYPE_TUNEUPD_PARTS, TYPE_LAYOFF);
-                        g.FillRect(((float)(tabX + 2)), ((float)(tabY + 2)), ((float)(tabW - 3)), ((float)(tabH - 3)));
+                        g.FillRect(tabX + 2, tabY + 2, tabW - 3, tabH - 3);
                         g.SetColor(TYPE_EMPROY_GROUP, TYPE_SCRAP, TYPE_SCRAP);
-                        g.FillRect(((float)(tabX + 3)), ((float)(tabY + 3)), ((float)(tabW - 5)), ((float)(tabH - 4)));
+                        g.FillRect(tabX + 3, tabY + 3, tabW - 5, tabH - 4);
                     }
                     if (t == this.page_)
                     {
@@ -368,7 +368,7 @@ namespace form
                     {
                         g.SetColor(TYPE_RIVALRACE_RESULT, TYPE_RIVALRACE_RESULT, TYPE_RIVALRACE_RESULT);
                     }
-                    g.DrawText(label, ((float)(tabX + 2)), ((float)(tabY + 4)), ((float)(tabW - 4)), 2);
+                    g.DrawText(label, tabX + 2, tabY + 4, tabW - 4, 2);
                     bool hasNew = false;
                     if (kind != 0x3)
                     {
@@ -415,8 +415,8 @@ namespace form
                 int cursorX = (box[9] + (this.page_ * tabStep));
                 if (this.apdat_.IsTopForm(this) && (this.tabs_.Length > 1))
                 {
-                    this.apdat_.resCom_.seb[0x11].DrawFrame(g, ((float)(((cursorX - 1) - ((this.draw_ % 20) / 5)) + 3)), ((float)(y + 5)), this.apdat_.resCom_.img, 0, -1);
-                    this.apdat_.resCom_.seb[0x11].DrawFrame(g, ((float)((((cursorX + tabWidth) + 1) + ((this.draw_ % 20) / 5)) - 3)), ((float)(y + 5)), this.apdat_.resCom_.img, 1, -1);
+                    this.apdat_.resCom_.seb[0x11].DrawFrame(g, ((cursorX - 1) - ((this.draw_ % 20) / 5)) + 3, y + 5, this.apdat_.resCom_.img, 0, -1);
+                    this.apdat_.resCom_.seb[0x11].DrawFrame(g, (((cursorX + tabWidth) + 1) + ((this.draw_ % 20) / 5)) - 3, y + 5, this.apdat_.resCom_.img, 1, -1);
                 }
             }
             g.PushFont(10);
@@ -437,7 +437,7 @@ namespace form
                     message = "没有能进行对战的对手";
                 }
                 g.SetColor(0x1e, 0x1e, 0x1e);
-                g.DrawString(message, 120f, ((float)(box[6] + (box[11] / 2))), 0x22);
+                g.DrawString(message, 120f, box[6] + (box[11] / 2), 0x22);
             }
             for (int row = this.scrollValue_; row < (this.scrollValue_ + visibleRows); row++)
             {
@@ -451,7 +451,7 @@ namespace form
                     {
                         g.SetColor(main.AppData.COLOR_SELECT_BG);
                         int selWidth = ((box[7] - 10) + 1);
-                        g.FillRectPoint(((float)(left - 1)), ((float)(y - 2)), ((float)selWidth), ((float)((y + 30) + 1)));
+                        g.FillRectPoint(left - 1, y - 2, selWidth, (y + 30) + 1);
                     }
                     int touchX = left;
                     surface.GameView.AddTouch(g, 0xb, (touchX - 1), (y - 1), (((box[7] - 10) - touchX) + 2), TYPE_TUNE_MACHINE_LIST, ((0x20000 | row)));
@@ -466,9 +466,9 @@ namespace form
                         g.SetColor(200, 0, 0);
                     }
                     data.EntryData entry = this.apdat_.entryData_[list[row]];
-                    g.DrawString(entry.GetName(false), ((float)left), ((float)(y + 2)));
+                    g.DrawString(entry.GetName(false), left, y + 2);
                     g.SetColor(textColor);
-                    g.DrawString(MyFormBase.YEN(((long)entry.GetPrize(0))), ((float)(box[7] - 10)), ((float)(y + 2)), 4);
+                    g.DrawString(MyFormBase.YEN(entry.GetPrize(0)), box[7] - 10, y + 2, 4);
                     int prizeY = (y + 14);
                     int stars = main.AppData.ClampMin((((entry.level_ + 1) / 2)), 5);
                     int starStep = 0x11;
@@ -485,27 +485,27 @@ namespace form
                         {
                             starFrame = 2;
                         }
-                        this.apdat_.resGame_.DrawSeb(g, ((float)starX), ((float)starY), 0x16, 0);
-                        this.apdat_.resGame_.DrawSeb(g, ((float)starX), ((float)starY), 0x16, starFrame);
+                        this.apdat_.resGame_.DrawSeb(g, starX, starY, 0x16, 0);
+                        this.apdat_.resGame_.DrawSeb(g, starX, starY, 0x16, starFrame);
                     }
                     game.DataPack prize = entry.GetPrizeItem(0);
                     if (prize != null)
                     {
                         data.ItemData prizeItem = prize.Get<data.ItemData>();
                         int numWidth = this.apdat_.DrawItemNum(g, (box[7] - 10), (prizeY + 2), prizeItem, prize.opt_[0], 4);
-                        this.apdat_.DrawIcon(g, ((float)(((box[7] - 10) - numWidth) - 16)), ((float)(prizeY - 1)), prizeItem, false);
+                        this.apdat_.DrawIcon(g, ((box[7] - 10) - numWidth) - 16, prizeY - 1, prizeItem, false);
                     }
                     g.SetColor(TYPE_OFFER, 100, 200);
-                    g.DrawString("奖金", ((float)(box[7] - TYPE_OFFER)), ((float)(y + 1)), 4);
-                    g.DrawString("奖品", ((float)(box[7] - TYPE_OFFER)), ((float)(prizeY + 3)), 4);
+                    g.DrawString("奖金", box[7] - TYPE_OFFER, y + 1, 4);
+                    g.DrawString("奖品", box[7] - TYPE_OFFER, prizeY + 3, 4);
                     if (entry.new_)
                     {
-                        this.apdat_.resCom_.DrawSeb(g, ((float)(left - 6)), ((float)(y - 4)), 0x10);
+                        this.apdat_.resCom_.DrawSeb(g, left - 6, y - 4, 0x10);
                     }
                     entry.read_ = true;
                     if (this.apdat_.IsTopForm(this) && (this.select_ == row))
                     {
-                        this.apdat_.resCom_.seb[1].Draw(g, ((float)(left - 12)), ((float)(y + 6)), this.apdat_.resCom_.img, -1);
+                        this.apdat_.resCom_.seb[1].Draw(g, left - 12, y + 6, this.apdat_.resCom_.img, -1);
                     }
                     y += TYPE_ENTRY_RACE;
                 }
@@ -516,13 +516,13 @@ namespace form
                     if ((index >= 0) && ((index % 2) == 0))
                     {
                         g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(230, 230, 0xff));
-                        g.FillRect(((float)(box[9] + 2)), ((float)(y - 3)), ((float)((box[7] - box[9]) - 4)), 18f);
+                        g.FillRect(box[9] + 2, y - 3, (box[7] - box[9]) - 4, 18f);
                     }
                     if (index == -1)
                     {
                         g.SetColor(TYPE_OFFER, 100, 200);
-                        g.DrawString("队伍名", ((float)(box[9] + TYPE_TRAINING)), ((float)(y + 2)));
-                        g.DrawString("本期点数", ((float)(box[7] - 10)), ((float)(y + 2)), 4);
+                        g.DrawString("队伍名", box[9] + TYPE_TRAINING, y + 2);
+                        g.DrawString("本期点数", box[7] - 10, y + 2, 4);
                     }
                     if (index >= 0)
                     {
@@ -532,9 +532,9 @@ namespace form
                         {
                             g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0, 0, 0xff));
                         }
-                        g.DrawString(java.lang.JString.ValueOf((index + 1)), ((float)(box[9] + 10)), ((float)(y + 2)));
-                        g.DrawString(this.apdat_.teamData_[team[0]].GetName(), ((float)(box[9] + 25)), ((float)(y + 2)));
-                        g.DrawString(java.lang.JString.ValueOf(team[1]), ((float)(box[7] - 30)), ((float)(y + 2)), 4);
+                        g.DrawString(java.lang.JString.ValueOf((index + 1)), box[9] + 10, y + 2);
+                        g.DrawString(this.apdat_.teamData_[team[0]].GetName(), box[9] + 25, y + 2);
+                        g.DrawString(java.lang.JString.ValueOf(team[1]), box[7] - 30, y + 2, 4);
                     }
                     y += 19;
                 }
@@ -544,7 +544,7 @@ namespace form
                     {
                         g.SetColor(main.AppData.COLOR_SELECT_BG);
                         int selWidth = ((box[7] - 10) + 1);
-                        g.FillRectPoint(((float)(left - 1)), ((float)(y - 2)), ((float)selWidth), ((float)((y + 14) + 1)));
+                        g.FillRectPoint(left - 1, y - 2, selWidth, (y + 14) + 1);
                     }
                     int touchX = left;
                     surface.GameView.AddTouch(g, 0xb, (touchX - 1), (y - 1), (((box[7] - 10) - touchX) + 2), 14, ((0x20000 | row)));
@@ -562,8 +562,8 @@ namespace form
                     bool isNew = false;
                     if (list[row] == -1)
                     {
-                        this.apdat_.resCom_.DrawSeb(g, ((float)left), ((float)y), TYPE_BUILD_LIST, 0);
-                        g.DrawString("与其他队伍进行对战", ((float)(left + 0x12)), ((float)(y + 2)));
+                        this.apdat_.resCom_.DrawSeb(g, left, y, TYPE_BUILD_LIST, 0);
+                        g.DrawString("与其他队伍进行对战", left + 0x12, y + 2);
                         for (int team = 2; team < 5; team++)
                         {
                             data.Character driver = this.apdat_.characters_[this.apdat_.teamData_[team].driver_];
@@ -591,25 +591,25 @@ namespace form
                                 }
                             }
                         }
-                        this.apdat_.resCom_.DrawSeb(g, ((float)left), ((float)y), TYPE_BUILD_UPGRADE, license.icon_);
-                        g.DrawString("取得新的资格证", ((float)(left + 0x12)), ((float)(y + 2)));
+                        this.apdat_.resCom_.DrawSeb(g, left, y, TYPE_BUILD_UPGRADE, license.icon_);
+                        g.DrawString("取得新的资格证", left + 0x12, y + 2);
                     }
                     else
                     {
                         data.EntryData entry = this.apdat_.entryData_[list[row]];
-                        this.apdat_.DrawIcon(g, ((float)left), ((float)y), entry);
+                        this.apdat_.DrawIcon(g, left, y, entry);
                         string name = entry.GetName(false);
                         if (entry.type_ == 6)
                         {
                             name = this.apdat_.characters_[entry.racers_[0][2]].name_;
                         }
-                        g.DrawText(name, ((float)(left + 0x12)), ((float)(y + 1)), 75f, 0);
+                        g.DrawText(name, left + 0x12, y + 1, 75f, 0);
                         g.SetColor(textColor);
                         int gaugeWidth = 29;
                         int gaugeX = (((box[7] - 10) - gaugeWidth));
                         int gaugeY = y;
                         g.PushMatrix(kairo.unity.ui.Matrix.ScaleTemporary(0.67f, 0.67f, 0f, 0f));
-                        this.apdat_.resCom_.DrawSeb(g, ((float)gaugeX), ((float)gaugeY), TYPE_RECEIVED_MARKET, 0);
+                        this.apdat_.resCom_.DrawSeb(g, gaugeX, gaugeY, TYPE_RECEIVED_MARKET, 0);
                         g.PopMatrix();
                         this.apdat_.DrawRankGauge(g, gaugeX, (gaugeY + 7), gaugeWidth, this.apdat_.save_.ints[TYPE_LAYOFF], this.apdat_.GetNextRankPoint(-1), entry.GetRankPoint(0));
                         gaugeX -= 3;
@@ -620,7 +620,7 @@ namespace form
                         }
                         else
                         {
-                            g.DrawString(MyFormBase.YEN(((long)entry.GetPrize(0))), ((float)gaugeX), ((float)(y + 2)), 4);
+                            g.DrawString(MyFormBase.YEN(entry.GetPrize(0)), gaugeX, y + 2, 4);
                         }
                         if (entry.new_)
                         {
@@ -630,16 +630,16 @@ namespace form
                         trophy = entry.GetTrophyImage(entry.highRank_);
                         if (trophy != -1)
                         {
-                            this.apdat_.resCom_.DrawSeb(g, ((float)(gaugeX - TYPE_TUNEUP_GROUP)), ((float)(y + 11)), TYPE_TRAINING, trophy, 0);
+                            this.apdat_.resCom_.DrawSeb(g, gaugeX - TYPE_TUNEUP_GROUP, y + 11, TYPE_TRAINING, trophy, 0);
                         }
                     }
                     if (isNew)
                     {
-                        this.apdat_.resCom_.DrawSeb(g, ((float)(left - 6)), ((float)(y - 2)), 0x10);
+                        this.apdat_.resCom_.DrawSeb(g, left - 6, y - 2, 0x10);
                     }
                     if (((this.apdat_.IsTopForm(this) && (this.select_ == row))))
                     {
-                        this.apdat_.resCom_.seb[1].Draw(g, ((float)(left - 12)), ((float)(y + 6)), this.apdat_.resCom_.img, -1);
+                        this.apdat_.resCom_.seb[1].Draw(g, left - 12, y + 6, this.apdat_.resCom_.img, -1);
                     }
                     y += 19;
                 }
@@ -658,11 +658,11 @@ namespace form
             }
             else if (list[this.select_] == -1)
             {
-                g.DrawString("获得<pic=score>与研究数据", 120f, ((float)y), 2);
+                g.DrawString("获得<pic=score>与研究数据", 120f, y, 2);
             }
             else if (list[this.select_] == -2)
             {
-                g.DrawString("以合格时间为目标努力吧", 120f, ((float)y), 2);
+                g.DrawString("以合格时间为目标努力吧", 120f, y, 2);
             }
             else
             {
@@ -670,14 +670,14 @@ namespace form
                 if (selected.type_ == 1)
                 {
                     g.SetColor(TYPE_OFFER, 100, 200);
-                    g.DrawString("成绩", ((float)(box[9] + 5)), ((float)y));
+                    g.DrawString("成绩", box[9] + 5, y);
                     string result = "<0>战<1>胜";
                     if (selected.entryCount_ == 0)
                     {
                         result = "初挑战";
                     }
                     g.SetColor(0x1e, 0x1e, 0x1e);
-                    g.DrawString(MyFormBase.LT(result, (((selected.entryCount_ + "\t") + selected.championCount_) + "")), 100f, ((float)y), 4);
+                    g.DrawString(MyFormBase.LT(result, (((selected.entryCount_ + "\t") + selected.championCount_) + "")), 100f, y, 4);
                     int circuitX = (box[7] - 10);
                     for (int c = selected.circuits_.Length - 1; c >= 0; c--)
                     {
@@ -689,13 +689,13 @@ namespace form
                 else if (selected.type_ == 6)
                 {
                     g.SetColor(TYPE_OFFER, 100, 200);
-                    g.DrawString("奖品", ((float)box[9]), ((float)y));
+                    g.DrawString("奖品", box[9], y);
                     int prizeX = (box[9] + 30);
                     string prizeText = string.Empty;
                     game.DataPack prizePack = selected.GetPrizeItem(0);
                     if (prizePack != null)
                     {
-                        this.apdat_.DrawIcon(g, ((float)prizeX), ((float)(y - 2)), prizePack, 0);
+                        this.apdat_.DrawIcon(g, prizeX, y - 2, prizePack, 0);
                         prizeX += 20;
                         prizeText = prizePack.GetName();
                         if (prizePack.opt_[0] > 1)
@@ -711,9 +711,9 @@ namespace form
                         }
                     }
                     g.SetColor(0x1e, 0x1e, 0x1e);
-                    g.DrawString(prizeText, ((float)prizeX), ((float)y));
+                    g.DrawString(prizeText, prizeX, y);
                     g.SetColor(TYPE_OFFER, 100, 200);
-                    g.DrawString("胜率", ((float)(box[7] - 28)), ((float)y), 4);
+                    g.DrawString("胜率", box[7] - 28, y, 4);
                     g.SetColor(0x1e, 0x1e, 0x1e);
                     if (selected.winningPercent_ <= 30)
                     {
@@ -723,15 +723,15 @@ namespace form
                     {
                         g.SetColor(0, 0, 0xff);
                     }
-                    g.DrawString((selected.winningPercent_ + "%"), ((float)box[7]), ((float)y), 4);
+                    g.DrawString((selected.winningPercent_ + "%"), box[7], y, 4);
                 }
                 else if (selected.entryCount_ == 0)
                 {
-                    g.DrawString("初挑战的比赛", 120f, ((float)y), 2);
+                    g.DrawString("初挑战的比赛", 120f, y, 2);
                 }
                 else
                 {
-                    g.DrawString("粉丝", ((float)box[9]), ((float)y));
+                    g.DrawString("粉丝", box[9], y);
                     int count = selected.audiences_.Length;
                     int index = 0;
                     int division = main.AppData.ClampMin(count, 3);
@@ -744,7 +744,7 @@ namespace form
                         int[] area = this.apdat_.GetEvenlyDivisionArea(areaLeft, areaRight, margin, index, division, true);
                         if (fan.talk_ != -1)
                         {
-                            this.apdat_.DrawResident(g, ((float)(area[0] + 8)), ((float)(y + 13)), 1, 2, fan.talk_);
+                            this.apdat_.DrawResident(g, area[0] + 8, y + 13, 1, 2, fan.talk_);
                         }
                         int fanX = (area[0] + 16);
                         int fanWidth = (area[1] - fanX);
@@ -758,9 +758,9 @@ namespace form
                         int nameX = ((fanX + (fanWidth / 2)) - (nameWidth / 2));
                         int nameY = (y + 6);
                         g.SetColor(0xff, 0xff, 0xff);
-                        g.DrawText(fan.name_, ((float)nameX), ((float)(nameY + 0.5f)), ((float)nameWidth), TYPE_DUMMY1);
+                        g.DrawText(fan.name_, nameX, ((float)(nameY + 0.5f)), nameWidth, TYPE_DUMMY1);
                         g.SetColor(0x1e, 0x1e, 0x1e);
-                        g.DrawText(fan.name_, ((float)nameX), ((float)nameY), ((float)nameWidth), TYPE_DUMMY1);
+                        g.DrawText(fan.name_, nameX, nameY, nameWidth, TYPE_DUMMY1);
                         g.PopFont();
                         index++;
                     }

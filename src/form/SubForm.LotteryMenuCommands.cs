@@ -39,7 +39,7 @@ namespace form
 			int[] anchorPosition = Graphics.GetAnchorPosition(x, y, width, height, anchor);
 			x = anchorPosition[0];
 			y = anchorPosition[1];
-			this.apdat_.resGame_.DrawSeb(g, (float)x, (float)y, 138);
+			this.apdat_.resGame_.DrawSeb(g, x, y, 138);
 			// With boxHeight 33 this works out to y + 16 - 1, which is y + 15.
 			int iconY = y + boxHeight / 2 - 1;
 			// rare stays 0 for types other than 4, 1 and 9, and then the rarity mark at the end is
@@ -61,7 +61,7 @@ namespace form
 			int textY = y + 18;
 			// The render mode applies only to strip sprite 135 and is reset right after it.
 			g.SetRenderMode(1, 64, 255);
-			this.apdat_.resGame_.DrawSeb(g, (float)(x + iconWidth), (float)(textY - 2), 135);
+			this.apdat_.resGame_.DrawSeb(g, x + iconWidth, textY - 2, 135);
 			g.SetRenderMode();
 			bool acquired = false;
 			int iconOffsetX = 0;
@@ -87,8 +87,8 @@ namespace form
 				}
 				// The frame of sprite 137 follows the type: 0 for items, 1 for parts and 2 for car
 				// kits.
-				this.apdat_.resGame_.DrawSeb(g, (float)x, (float)(y - 1), 137, 0);
-				this.apdat_.DrawIcon(g, (float)(x + iconWidth / 2 - 7 + iconOffsetX), (float)(iconY + iconOffsetY - 4), itemData, true);
+				this.apdat_.resGame_.DrawSeb(g, x, y - 1, 137, 0);
+				this.apdat_.DrawIcon(g, x + iconWidth / 2 - 7 + iconOffsetX, iconY + iconOffsetY - 4, itemData, true);
 			}
 			else if (data.type_ == game.DataPack.TYPE_PARTS)
 			{
@@ -101,8 +101,8 @@ namespace form
 				{
 					iconOffsetY = 3;
 				}
-				this.apdat_.resGame_.DrawSeb(g, (float)x, (float)(y - 1), 137, 1);
-				this.apdat_.DrawIcon(g, (float)(x + iconWidth / 2 - 8 + iconOffsetX), (float)(iconY + iconOffsetY - 5), parts, true, true, 50);
+				this.apdat_.resGame_.DrawSeb(g, x, y - 1, 137, 1);
+				this.apdat_.DrawIcon(g, x + iconWidth / 2 - 8 + iconOffsetX, iconY + iconOffsetY - 5, parts, true, true, 50);
 			}
 			else if (data.type_ == game.DataPack.TYPE_KIT)
 			{
@@ -116,42 +116,42 @@ namespace form
 					iconOffsetY = 3;
 				}
 				name = carKit.GetName(false);
-				this.apdat_.resGame_.DrawSeb(g, (float)x, (float)(y - 1), 137, 2);
-				this.apdat_.DrawIcon(g, (float)(x + iconWidth / 2 - 8 + iconOffsetX), (float)(iconY + iconOffsetY - 5), carKit, false);
+				this.apdat_.resGame_.DrawSeb(g, x, y - 1, 137, 2);
+				this.apdat_.DrawIcon(g, x + iconWidth / 2 - 8 + iconOffsetX, iconY + iconOffsetY - 5, carKit, false);
 			}
 			if (acquired)
 			{
 				// The mark is drawn at half scale, centred on the icon column, and the push and
 				// pop keep that scale from reaching later drawing.
 				g.PushMatrix(Matrix.Scale(0.5f, 0.5f, 0f, 0f));
-				this.apdat_.resGame_.DrawSebAnchor(g, (float)(x + iconWidth / 2), (float)(y + 2), 136, 2);
+				this.apdat_.resGame_.DrawSebAnchor(g, x + iconWidth / 2, y + 2, 136, 2);
 				g.PopMatrix();
 			}
 			if (chara != null)
 			{
-				this.apdat_.DrawResident(g, (float)(x + 10), (float)(y + boxHeight - 2), 1, 1, chara);
+				this.apdat_.DrawResident(g, x + 10, y + boxHeight - 2, 1, 1, chara);
 				int labelX = x + width - 70;
 				string label = "赠送者";
 				g.PushFont(7);
 				g.SetColor(0xff, 0xff, 0xff);
 				// The label is drawn twice, first in white half a pixel lower and then in colour
 				// on top, which gives a shadow; the giver's name below is drawn the same way.
-				g.DrawString(label, (float)labelX, (float)(y + 4) + 0.5f);
+				g.DrawString(label, labelX, y + 4 + 0.5f);
 				g.SetColor(0x3c, 100, 200);
-				g.DrawString(label, (float)labelX, (float)(y + 4));
+				g.DrawString(label, labelX, y + 4);
 				labelX += g.StringWidth(label);
 				g.SetColor(0xff, 0xff, 0xff);
 				// The name is confined to the width between 5 px after the label and 10 px before
 				// the right edge.
-				g.DrawText(chara.name_, (float)(labelX + 5), (float)(y + 4) + 0.5f, (float)(x + width - labelX - 10), 0x0);
+				g.DrawText(chara.name_, labelX + 5, y + 4 + 0.5f, x + width - labelX - 10, 0x0);
 				g.SetColor(30, 30, 30);
-				g.DrawText(chara.name_, (float)(labelX + 5), (float)(y + 4), (float)(x + width - labelX - 10), 0x0);
+				g.DrawText(chara.name_, labelX + 5, y + 4, x + width - labelX - 10, 0x0);
 				g.PopFont();
 				// The length check keeps packs with a single opt_ entry from being indexed past
 				// their end.
 				if (1 < data.opt_.Length && data.opt_[1] == 1)
 				{
-					this.apdat_.resCom_.DrawSebAnchor(g, (float)(x + width - 6), (float)(textY - 1), 39, 1, 4);
+					this.apdat_.resCom_.DrawSebAnchor(g, x + width - 6, textY - 1, 39, 1, 4);
 				}
 			}
 			// Outside the lottery, an item pack with opt_[0] above 1 gets its count text appended;
@@ -165,23 +165,23 @@ namespace form
 				}
 			}
 			g.SetColor(30, 30, 30);
-			g.DrawString(name, (float)textX, (float)textY);
+			g.DrawString(name, textX, textY);
 			// A car kit adds its body-style name, right-aligned, plus frame GetRank() of sprite 34
 			// for its rank.
 			if (data.type_ == game.DataPack.TYPE_KIT)
 			{
 				game.CarKit kit = data.Get<game.CarKit>();
 				g.SetColor(0x3c, 100, 200);
-				g.DrawString(kit.GetBodyStyle().name_, (float)(x + width - 6), (float)textY, 4);
-				this.apdat_.resGame_.DrawSebAnchor(g, (float)(x + width - 6 - 14), (float)(textY - 15 + 2), 74, 4);
-				this.apdat_.resCom_.DrawSebAnchor(g, (float)(x + width - 6), (float)(textY - 15), 34, kit.GetRank(), 4);
+				g.DrawString(kit.GetBodyStyle().name_, x + width - 6, textY, 4);
+				this.apdat_.resGame_.DrawSebAnchor(g, x + width - 6 - 14, textY - 15 + 2, 74, 4);
+				this.apdat_.resCom_.DrawSebAnchor(g, x + width - 6, textY - 15, 34, kit.GetRank(), 4);
 			}
 			// Rarity n uses frame n - 1 of sprite 139 at 0.34 scale, so rarity 1 shows frame 0.
 			if (rare > 0)
 			{
 				int rareY = textY - 2;
 				g.PushMatrix(Matrix.Scale(0.34f, 0.34f, 0f, 0f));
-				this.apdat_.resGame_.DrawSebAnchor(g, (float)textX, (float)rareY, 139, rare - 1, 0x40);
+				this.apdat_.resGame_.DrawSebAnchor(g, textX, rareY, 139, rare - 1, 0x40);
 				g.PopMatrix();
 			}
 		}
@@ -432,13 +432,13 @@ namespace form
 		/// </summary>
 		private void LotterySelectRender(Graphics g, int x, int y, int width, int height, game.ui.SwipeBox.SwipeItem item)
 		{
-			this.apdat_.resLottery_.DrawSeb(g, (float)x, (float)y, 22);
+			this.apdat_.resLottery_.DrawSeb(g, x, y, 22);
 			data.LotData lotData = this.lotMan_.lotteries_[item.Index];
 			int drawX = x + width / 2;
 			int drawY = y + 10;
 			// The badge is translated and then scaled at half size, and the two pops run in
 			// reverse order.
-			g.PushMatrix(Matrix.TranslateTemporary((float)drawX, (float)drawY));
+			g.PushMatrix(Matrix.TranslateTemporary(drawX, drawY));
 			g.PushMatrix(Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f));
 			// The badge frame is 0 for num_ 1, 1 for num_ 5 and 2 for any other count.
 			int frame = 0;
@@ -461,7 +461,7 @@ namespace form
 			// tickets, then coins.
 			if (lotData.free_)
 			{
-				g.PushMatrix(Matrix.TranslateTemporary((float)(x + width / 2), (float)(y + height / 2 + 13)));
+				g.PushMatrix(Matrix.TranslateTemporary(x + width / 2, y + height / 2 + 13));
 				g.PushMatrix(Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f));
 				this.apdat_.resLottery_.DrawSebAnchor(g, 0f, 0f, 27, 0, 34);
 				this.apdat_.resLottery_.DrawSebAnchor(g, 0f, 0f, 27, 1, 34);
@@ -471,14 +471,14 @@ namespace form
 			else if (lotData.GetFreeTicketsNum() > 0)
 			{
 				data.ItemData freeTicket = lotData.GetFreeTicket();
-				this.apdat_.DrawIcon(g, (float)(x + width / 2 - 25), (float)(y + height - 23), freeTicket, false);
+				this.apdat_.DrawIcon(g, x + width / 2 - 25, y + height - 23, freeTicket, false);
 				int ticketX = x + width - 30;
 				int ticketY = y + height - 20;
 				// This draws 1 right-anchored and the owned ticket count left-anchored, on either
 				// side of frame 10 of sprite 95.
-				this.apdat_.DrawNumImage(g, 95, 1L, (float)(ticketX - 5), (float)ticketY, 0, 4);
-				this.apdat_.DrawNumImage(g, 95, (long)lotData.GetFreeTicketsNum(), (float)(ticketX + 5), (float)ticketY, 0, 0);
-				this.apdat_.resCom_.DrawSebAnchor(g, (float)ticketX, (float)ticketY, 95, 10, 2);
+				this.apdat_.DrawNumImage(g, 95, 1L, ticketX - 5, ticketY, 0, 4);
+				this.apdat_.DrawNumImage(g, 95, lotData.GetFreeTicketsNum(), ticketX + 5, ticketY, 0, 0);
+				this.apdat_.resCom_.DrawSebAnchor(g, ticketX, ticketY, 95, 10, 2);
 			}
 			else
 			{
@@ -489,7 +489,7 @@ namespace form
 				drawX = x + width / 2 - priceWidth / 2;
 				drawY = y + height - 22;
 				this.apdat_.DrawMedal(g, drawX, drawY, 0.38f);
-				this.apdat_.DrawNumImage(g, 92, (long)lotData.coin_, (float)(drawX + 14), (float)drawY, 0, 0);
+				this.apdat_.DrawNumImage(g, 92, lotData.coin_, drawX + 14, drawY, 0, 0);
 			}
 		}
 		
@@ -585,7 +585,7 @@ namespace form
 			if (selected)
 			{
 				g.SetColor(main.AppData.COLOR_SELECT_BG);
-				g.FillRect((float)x, (float)y, (float)width, (float)height);
+				g.FillRect(x, y, width, height);
 			}
 			// The defaults are the currently chosen car and drive, so a drive cell in mode 1 is
 			// priced with the chosen car.
@@ -627,12 +627,12 @@ namespace form
 				{
 					// A pack without a kit is drawn from its CarData through PaintCar, animated by
 					// loopCounter_.
-					this.apdat_.DrawCar(g, (float)centerX, (float)carY, new PaintCar(carData, 3, -1, -1, false, 0, 0, 0, 0).SetLoop(this.loopCounter_), 0, -1);
+					this.apdat_.DrawCar(g, centerX, carY, new PaintCar(carData, 3, -1, -1, false, 0, 0, 0, 0).SetLoop(this.loopCounter_), 0, -1);
 				}
 				// Kits with opt_[0] above 1 show that count at the top left.
 				if (carKit != null && dataPack != null && dataPack.opt_[0] > 1)
 				{
-					this.apdat_.DrawNumImage(g, 26, ":", (long)dataPack.opt_[0], string.Empty, (float)x, (float)(y + 14), 1f, 0x40);
+					this.apdat_.DrawNumImage(g, 26, ":", dataPack.opt_[0], string.Empty, x, y + 14, 1f, 0x40);
 				}
 				if (this.mode_ == 0 && carKit != null && this.apdat_.CheckWorkEvolution(carKit))
 				{
@@ -641,12 +641,12 @@ namespace form
 			}
 			else if (this.mode_ == 1)
 			{
-				this.apdat_.resGame_.DrawSebAnchor(g, (float)centerX, (float)(carY + 8), 18, driveData.id_, 66);
+				this.apdat_.resGame_.DrawSebAnchor(g, centerX, carY + 8, 18, driveData.id_, 66);
 			}
 			g.PushFont(8);
 			int textY = y + height - 10 - 8;
 			g.SetColor(0x3c, 200, 100);
-			main.Util.DrawTextShadow(g, name, (float)x, (float)textY, (float)width, Graphics.GetColorOfRGB(30, 30, 30), 2);
+			main.Util.DrawTextShadow(g, name, x, textY, width, Graphics.GetColorOfRGB(30, 30, 30), 2);
 			textY += 9;
 			// The text colour is chosen in layers: the default, then the selection colour, then
 			// red if cost can't be afforded, which overrides both.
@@ -677,7 +677,7 @@ namespace form
 					price += "～";
 				}
 			}
-			g.DrawString(price, (float)(x + width / 2), (float)textY, 0x2);
+			g.DrawString(price, x + width / 2, textY, 0x2);
 			g.PopFont();
 		}
 		
@@ -697,22 +697,22 @@ namespace form
 			{
 				g.PushBlendMode(3, 0);
 			}
-			this.apdat_.resGame_.DrawSeb(g, (float)x, (float)y, 84, command);
+			this.apdat_.resGame_.DrawSeb(g, x, y, 84, command);
 			int iconX = 14;
 			int iconY = 15;
 			// An enabled command 8 also shows the part's purchase price.
 			if (command == 8 && enabled)
 			{
-				this.apdat_.resGame_.DrawSeb(g, (float)(x + iconX), (float)(y + iconY), 85, command);
+				this.apdat_.resGame_.DrawSeb(g, x + iconX, y + iconY, 85, command);
 				long purchasePrice = parts.GetPurchasePrice();
 				g.PushFont(7);
 				g.SetColor(byte.MaxValue, byte.MaxValue, 128);
-				main.Util.DrawStringShadow(g, YEN(purchasePrice), (float)(x + 18), (float)(y + 26), Graphics.GetColorOfRGB(30, 30, 30), 2);
+				main.Util.DrawStringShadow(g, YEN(purchasePrice), x + 18, y + 26, Graphics.GetColorOfRGB(30, 30, 30), 2);
 				g.PopFont();
 			}
 			else
 			{
-				this.apdat_.resGame_.DrawSeb(g, (float)(x + iconX), (float)(y + iconY), 85, command);
+				this.apdat_.resGame_.DrawSeb(g, x + iconX, y + iconY, 85, command);
 			}
 			if (!enabled)
 			{
@@ -747,7 +747,7 @@ namespace form
 			{
 				g.PushBlendMode(3, 0);
 			}
-			this.apdat_.resGame_.DrawSeb(g, (float)x, (float)y, 84, command);
+			this.apdat_.resGame_.DrawSeb(g, x, y, 84, command);
 			int iconX = 14;
 			int iconY = 15;
 			// The command 4 icon sits 2 px further left.
@@ -762,24 +762,24 @@ namespace form
 				int count = Graph.Easing(1, 3, 100, commandInfo, 0);
 				for (int i = 0; i < count; i++)
 				{
-					this.apdat_.resGame_.DrawSeb(g, (float)(x + iconX + (i - count + 1) * 3), (float)(y + iconY), 85, command);
+					this.apdat_.resGame_.DrawSeb(g, x + iconX + (i - count + 1) * 3, y + iconY, 85, command);
 				}
-				g.PushMatrix(Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f).PostTranslate((float)(x + 24), (float)(y + height - 8)));
-				this.apdat_.DrawNumImage(g, 127, string.Empty, (long)commandInfo, ";", 0f, 0f, 0f, 66);
+				g.PushMatrix(Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f).PostTranslate(x + 24, y + height - 8));
+				this.apdat_.DrawNumImage(g, 127, string.Empty, commandInfo, ";", 0f, 0f, 0f, 66);
 				g.PopMatrix();
 			}
 			else if (command == 8 && enabled)
 			{
-				this.apdat_.resGame_.DrawSeb(g, (float)(x + iconX), (float)(y + iconY), 85, command);
+				this.apdat_.resGame_.DrawSeb(g, x + iconX, y + iconY, 85, command);
 				int salePrice = car.GetSalePrice();
 				g.PushFont(7);
 				g.SetColor(byte.MaxValue, byte.MaxValue, 128);
-				main.Util.DrawStringShadow(g, YEN((long)salePrice), (float)(x + 18), (float)(y + 26), Graphics.GetColorOfRGB(30, 30, 30), 2);
+				main.Util.DrawStringShadow(g, YEN(salePrice), x + 18, y + 26, Graphics.GetColorOfRGB(30, 30, 30), 2);
 				g.PopFont();
 			}
 			else
 			{
-				this.apdat_.resGame_.DrawSeb(g, (float)(x + iconX), (float)(y + iconY), 85, command);
+				this.apdat_.resGame_.DrawSeb(g, x + iconX, y + iconY, 85, command);
 			}
 			// The repair button shows the cost: for state_ 5 a coin sprite with number set 92, and
 			// otherwise sprite 45 with number set 139.
@@ -787,20 +787,20 @@ namespace form
 			{
 				if (car.state_ == 5)
 				{
-					g.PushMatrix(Matrix.ScaleTemporary(0.25f, 0.25f, 0f, 0f).PostTranslate((float)(x + 10), (float)(y + height - 15)));
+					g.PushMatrix(Matrix.ScaleTemporary(0.25f, 0.25f, 0f, 0f).PostTranslate(x + 10, y + height - 15));
 					this.apdat_.resCom_.DrawSebAnchor(g, 0f, 0f, 91, 1, 66);
 					g.PopMatrix();
-					g.PushMatrix(Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f).PostTranslate((float)(x + 10), (float)(y + height - 8)));
-					this.apdat_.DrawNumImage(g, 92, (long)commandInfo, 0f, 0f, 0, 66);
+					g.PushMatrix(Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f).PostTranslate(x + 10, y + height - 8));
+					this.apdat_.DrawNumImage(g, 92, commandInfo, 0f, 0f, 0, 66);
 					g.PopMatrix();
 				}
 				else
 				{
-					g.PushMatrix(Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f).PostTranslate((float)(x + 10), (float)(y + height - 15)));
+					g.PushMatrix(Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f).PostTranslate(x + 10, y + height - 15));
 					this.apdat_.resCom_.DrawSebAnchor(g, 0f, 0f, 45, 1, 66);
 					g.PopMatrix();
-					g.PushMatrix(Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f).PostTranslate((float)(x + 10), (float)(y + height - 8)));
-					this.apdat_.DrawNumImage(g, 139, (long)commandInfo, 0f, 0f, 0, 66);
+					g.PushMatrix(Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f).PostTranslate(x + 10, y + height - 8));
+					this.apdat_.DrawNumImage(g, 139, commandInfo, 0f, 0f, 0, 66);
 					g.PopMatrix();
 				}
 			}
@@ -832,31 +832,31 @@ namespace form
 			int[] mapInfo = this.apdat_.mapInfo_[circuitData.course_][circuitData.stage_];
 			// The source size in mapInfo[3] and [4] is scaled by ClampMax of the two width ratios.
 			// The chart is centred on width / 2 vertically as well, plus 10.
-			float scale = main.AppData.ClampMax((float)width / (float)mapInfo[3], (float)width / (float)mapInfo[4]);
-			int chartWidth = (int)((float)mapInfo[3] * scale);
-			int chartHeight = (int)((float)mapInfo[4] * scale);
+			float scale = main.AppData.ClampMax(width / (float)mapInfo[3], width / (float)mapInfo[4]);
+			int chartWidth = (int)(mapInfo[3] * scale);
+			int chartHeight = (int)(mapInfo[4] * scale);
 			int chartX = x + width / 2 - chartWidth / 2;
 			int chartY = y + width / 2 - chartHeight / 2 + 10;
 			// mapInfo[1] to [4] give the source rectangle within the chart image.
-			g.DrawScaledImage(chart, (float)chartX, (float)chartY, (float)chartWidth, (float)chartHeight, mapInfo[1], mapInfo[2], mapInfo[3], mapInfo[4]);
+			g.DrawScaledImage(chart, chartX, chartY, chartWidth, chartHeight, mapInfo[1], mapInfo[2], mapInfo[3], mapInfo[4]);
 			g.PushFont(8);
 			int textY = y + height - 19;
-			g.PushMatrix(Matrix.TranslateTemporary((float)(x + width / 2 - 10 - 2), (float)(y + 1)));
+			g.PushMatrix(Matrix.TranslateTemporary(x + width / 2 - 10 - 2, y + 1));
 			g.PushMatrix(Matrix.ScaleTemporary(0.7f, 0.7f, 0f, 0f));
 			this.apdat_.DrawCircuitIcon(g, 0, 0, entryData, circuitData, false);
 			g.PopMatrix();
 			g.PopMatrix();
 			g.SetColor(byte.MaxValue, byte.MaxValue, byte.MaxValue);
 			// Round labels count from 1, so index 0 shows "R1".
-			g.DrawString("R" + (item.Index + 1), (float)(x + width / 2 + 2 - 2), (float)(y + 1));
+			g.DrawString("R" + (item.Index + 1), x + width / 2 + 2 - 2, y + 1);
 			g.SetColor(byte.MaxValue, byte.MaxValue, byte.MaxValue);
-			g.DrawText(circuitData.place_, (float)(x - 4), (float)textY, (float)(width + 8), 2);
+			g.DrawText(circuitData.place_, x - 4, textY, width + 8, 2);
 			textY += 10;
 			// The road type picks both the name, offset by 22 into SPECKNAMES, and the colour from
 			// ROADTYPECOLORS.
 			string roadName = data.CarData.SPECKNAMES[22 + entryData.GetRoad(item.Index)];
 			g.SetColor(byte.MaxValue, byte.MaxValue, byte.MaxValue);
-			g.DrawStringBold(roadName, (float)(x + width / 2), (float)textY, data.ChipModel.ROADTYPECOLORS[entryData.GetRoad(item.Index)], 2);
+			g.DrawStringBold(roadName, x + width / 2, textY, data.ChipModel.ROADTYPECOLORS[entryData.GetRoad(item.Index)], 2);
 			g.PopFont();
 		}
 		

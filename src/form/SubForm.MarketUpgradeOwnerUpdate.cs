@@ -743,7 +743,7 @@ namespace form
 					{
 						int gainedExp = 100 + num2 * 2 + num2 * num2 * 15 / 100;
 						dataPack = new DataPack(0);
-						dataPack.SetOption((int)gainedExp);
+						dataPack.SetOption(gainedExp);
 						int num5 = 0;
 						for(int i = 0; i < qlist1_.Length; i++)
 						{
@@ -839,7 +839,7 @@ namespace form
 							qlist1_[num10][5] = 1;
 							qlist1_[num10][6] = 0;
 						}
-						int num11 = main.AppData.ClampMin(main.Util.Random((int)Mathf.Floor((float)num8 / 3f) + 1), 1);
+						int num11 = main.AppData.ClampMin(main.Util.Random((int)Mathf.Floor(num8 / 3f) + 1), 1);
 						for(int num12 = 0; num12 < num11; num12++)
 						{
 							int num13 = array[main.Util.Random(num8)];

@@ -496,7 +496,7 @@ namespace form
 					}
 					else if (ary[0] == 1 || ary[0] == -1)
 					{
-						float[] c = KairoMath.GetNormalVector2D((float)ary[5], (float)ary[6], (float)ary[7], (float)ary[8]);
+						float[] c = KairoMath.GetNormalVector2D(ary[5], ary[6], ary[7], ary[8]);
 						Vector3D normal = new Vector3D(c[0], c[1], 0);
 						normal.Normalize();
 						int mx = ary[5] + (ary[7] - ary[5]) / 2 + (int)(-normal.GetX() * 10 * ary[4]);

@@ -139,7 +139,7 @@ namespace form
 			}
 			else
 			{
-				this.textLay_.Draw(g, (float) (0x30 - (num / 2)), 70f);
+				this.textLay_.Draw(g, 0x30 - (num / 2), 70f);
 			}
 		}
 		
@@ -194,7 +194,7 @@ namespace form
 			apdat_.DrawBox(g, 0x1a, 0x36, 0xd4, 0xc7);
 			int num = eventIds_[page_];
 			int num2 = 0x38;
-			resEvents_[num].seb[0].DrawFrame(g, (float) (0x1d), (float) (num2 + 2), resEvents_[num].img, 0, -1);
+			resEvents_[num].seb[0].DrawFrame(g, 0x1d, num2 + 2, resEvents_[num].img, 0, -1);
 			frame_++;
 			int num3 = frame_*3;
 			if (num3 >= TYPE_EVOLUTION_GROUP)
@@ -205,23 +205,23 @@ namespace form
 			int num4 = num2 + TYPE_GROUPINFO;
 			int num5 = TYPE_PARTS_INFO;
 			int num6 = num4;
-			resEvents_[num].DrawSeb(g, (float) (num5), (float) (num6), 1);
+			resEvents_[num].DrawSeb(g, num5, num6, 1);
 			num4 += 0x18;
 			if (type_ == TYPE_GETITEM)
 			{
 				if (list1_[0] == 0)
 				{
-					apdat_.DrawCar(g, 120f, (float) (num4),
+					apdat_.DrawCar(g, 120f, num4,
 						new PaintCar(apdat_.carData_[list1_[1]], 4, -1, -1, false, 0, 0, 0, 0)
 							.SetLoop(this.loopCounter_), 0, -1);
 				}
 				else if (list1_[0] == 1)
 				{
-					apdat_.resGame_.DrawSeb(g, 108f, (float) ((num4 - TYPE_TRAINING)), 0x12, list1_[1]);
+					apdat_.resGame_.DrawSeb(g, 108f, (num4 - TYPE_TRAINING), 0x12, list1_[1]);
 				}
 				else if (list1_[0] == 2)
 				{
-					apdat_.DrawParts(g, 120f, (float) ((num4 - 5)), parts_, 100,
+					apdat_.DrawParts(g, 120f, (num4 - 5), parts_, 100,
 						apdat_.GetDrawParts(false, true, true, true, false), true, false);
 				}
 
@@ -241,7 +241,7 @@ namespace form
 							0, -1);
 					}
 
-					apdat_.resCom_.DrawSeb(g, 103f, (float) ((num4 - 15)), 8, data.icon_);
+					apdat_.resCom_.DrawSeb(g, 103f, (num4 - 15), 8, data.icon_);
 				}
 				else if (list1_[0] == 5)
 				{
@@ -251,7 +251,7 @@ namespace form
 					{
 						if ((this.chara_ != null) && (this.car_ != null))
 						{
-							apdat_.DrawCar(g, 120f, (float) (num4),
+							apdat_.DrawCar(g, 120f, num4,
 								new PaintCar(this.car_, 3, 0, 0, 0).SetLoop(this.loopCounter_),
 								new PaintChara(this.chara_, -1, -1, 0, -1), 0, -1);
 						}
@@ -330,11 +330,11 @@ namespace form
 						new PaintChara(chara_, -1, -1, 0, -1), 0, -1);
 				}
 			}
-			resEvents_[num].DrawSeb(g, 60f, (float) (num2 + TYPE_COMPOSE_EXECUTE), 2,
+			resEvents_[num].DrawSeb(g, 60f, num2 + TYPE_COMPOSE_EXECUTE, 2,
 				(this.loopCounter_%resEvents_[num].seb[2].GetMaxFrame()));
-			resEvents_[num].DrawSeb(g, 180f, (float) (num2 + TYPE_COMPOSE_EXECUTE), 2,
+			resEvents_[num].DrawSeb(g, 180f, num2 + TYPE_COMPOSE_EXECUTE, 2,
 				(this.loopCounter_%resEvents_[num].seb[2].GetMaxFrame()));
-			g.SetClip(28f, (float) (num2 + TYPE_GIFT), 182f, (float) num3);
+			g.SetClip(28f, num2 + TYPE_GIFT, 182f, num3);
 			string text2 = null;
 			if (type_ == TYPE_GETITEM)
 			{
@@ -378,12 +378,12 @@ namespace form
 				text2 = LT("可以参加新的比赛\n<co=3c64c8><0></co>了!!", entry_.GetName(false));
 			}
 
-			TextLayout.Draw(g, text2, 28f, (float) (num2 + TYPE_GIFT), 182f, 44f,
+			TextLayout.Draw(g, text2, 28f, num2 + TYPE_GIFT, 182f, 44f,
 				Graphics.GetColorOfRGB(0x25, 0x23, TYPE_SCRAP), 4, 0x22);
 			g.ClearClip();
 			if (frame_ >= 0x11)
 			{
-				apdat_.resCom_.seb[4].Draw(g, 203f, (float) (num2 + TYPE_BUILD_UPGRADE),
+				apdat_.resCom_.seb[4].Draw(g, 203f, num2 + TYPE_BUILD_UPGRADE,
 					apdat_.resCom_.img, -1);
 			}
 
@@ -401,7 +401,7 @@ namespace form
 			apdat_.DrawBox(g, 0x1a, 0x36, 0xd4, 0xc7);
 			int num = eventIds_[page_];
 			int num2 = 0x38;
-			resEvents_[num].seb[0].DrawFrame(g, (float) (0x1d), (float) (num2 + 2), resEvents_[num].img, 0, -1);
+			resEvents_[num].seb[0].DrawFrame(g, 0x1d, num2 + 2, resEvents_[num].img, 0, -1);
 			frame_++;
 			int num3 = frame_ * 3;
 			if (num3 >= TYPE_EVOLUTION_GROUP)
@@ -409,10 +409,10 @@ namespace form
 				num3 = TYPE_EVOLUTION_GROUP;
 			}
 
-			g.SetClip(28f, (float) (num2 + TYPE_GIFT), 182f, (float) num3);
-			TextLayout.Draw(g, eventTexts_[page_], 28f, (float) (num2 + TYPE_GIFT), 182f, 44f,
+			g.SetClip(28f, num2 + TYPE_GIFT, 182f, num3);
+			TextLayout.Draw(g, eventTexts_[page_], 28f, num2 + TYPE_GIFT, 182f, 44f,
 				Graphics.GetColorOfRGB(0x25, 0x23, TYPE_SCRAP), 4, 0x22);
-			g.SetClip(30f, (float) (num2 + 2 + 1), 178f, 78f);
+			g.SetClip(30f, num2 + 2 + 1, 178f, 78f);
 			if ((num == 0) || (num == 1))
 			{
 				int[] numArray;
@@ -483,20 +483,20 @@ namespace form
 					}
 
 					resEvents_[num].seb[1].DrawFrame(g, (float) (TYPE_SPONSOR_INTRODUCTION + (num3*TYPE_DEVCAR_GROUP)),
-						(float) (num2 + TYPE_EQUIP_PARTS + num5), resEvents_[num].img, num3, -1);
+						num2 + TYPE_EQUIP_PARTS + num5, resEvents_[num].img, num3, -1);
 					eventAnim_[num3]++;
 					num3++;
 				}
 
-				resEvents_[num].DrawSeb(g, 45f, (float) (num2 + TYPE_COMPOSE_EXECUTE), 2,
+				resEvents_[num].DrawSeb(g, 45f, num2 + TYPE_COMPOSE_EXECUTE, 2,
 					(this.loopCounter_%resEvents_[num].seb[2].GetMaxFrame()));
-				resEvents_[num].DrawSeb(g, 195f, (float) (num2 + TYPE_COMPOSE_EXECUTE), 2,
+				resEvents_[num].DrawSeb(g, 195f, num2 + TYPE_COMPOSE_EXECUTE, 2,
 					(this.loopCounter_%resEvents_[num].seb[2].GetMaxFrame()));
 			}
 			g.ClearClip();
 			if (frame_ >= 0x11)
 			{
-				apdat_.resCom_.seb[4].Draw(g, 203f, (float) (num2 + TYPE_BUILD_UPGRADE),
+				apdat_.resCom_.seb[4].Draw(g, 203f, num2 + TYPE_BUILD_UPGRADE,
 					apdat_.resCom_.img, -1);
 			}
 
@@ -560,10 +560,10 @@ namespace form
 					}
 
 					g.SetColor(200, 200, 200);
-					g.DrawLine(35f, (float) num5, 205f, (float) num5, 1f);
+					g.DrawLine(35f, num5, 205f, num5, 1f);
 				}
 
-				textLay_.Draw(g, 36f, (float) y);
+				textLay_.Draw(g, 36f, y);
 				if (textLay_.IsEnd())
 				{
 					apdat_.resCom_.seb[4].Draw(g, 201f, 151f, apdat_.resCom_.img, -1);
@@ -581,7 +581,7 @@ namespace form
 
 				int x = 100 - (num3/2);
 				y = TYPE_KIYAKU;
-				g.DrawString(text, (float) x, (float) y);
+				g.DrawString(text, x, y);
 				x += g.StringWidth(text);
 				if (!flag)
 				{
@@ -591,13 +591,13 @@ namespace form
 					}
 					else
 					{
-						apdat_.DrawResident(g, (float) (x + 10), (float) (y + 12), 1, 3, data.talk_);
+						apdat_.DrawResident(g, x + 10, y + 12, 1, 3, data.talk_);
 					}
 
 					x += 20;
 				}
 
-				g.DrawString(str2, (float) x, (float) y);
+				g.DrawString(str2, x, y);
 				apdat_.DrawResident(g, 186f, 179f, 0,
 					(this.loopCounter_)%apdat_.resResident_.seb[0].GetMaxFrame(), 0xa9);
 			}
@@ -689,22 +689,22 @@ namespace form
 					g.SetColor(Graphics.GetColorOfRGB(0xff, 0xff, 0xff));
 					if (data2.type_ == 1)
 					{
-						apdat_.resGame_.seb[0x21].Draw(g, (float) (x), (y - 4), apdat_.resGame_.img, -1);
+						apdat_.resGame_.seb[0x21].Draw(g, x, (y - 4), apdat_.resGame_.img, -1);
 						g.DrawString("R" + (data2.nextCircuit_ + 1) + "/" + data2.circuits_.Length,
-							(float) (x + 8), y);
-						g.DrawString(data2.GetName(false), (float) (x + TYPE_ENTRY_RACE), y);
+							x + 8, y);
+						g.DrawString(data2.GetName(false), x + TYPE_ENTRY_RACE, y);
 					}
 					else
 					{
-						apdat_.resGame_.seb[0x21].Draw(g, (float) (x), (y - 4), apdat_.resGame_.img, -1);
-						g.DrawString(data2.GetName(false), (float) (x + 8), y);
+						apdat_.resGame_.seb[0x21].Draw(g, x, (y - 4), apdat_.resGame_.img, -1);
+						g.DrawString(data2.GetName(false), x + 8, y);
 					}
 
 					var num10 = AppData.ClampMin(
 						(data2.circuits_[data2.nextCircuit_][4] -
-						 ((AppData.GetTimeMillis() - data2.lastRaceTime_))), (long) ((long) 0));
+						 ((AppData.GetTimeMillis() - data2.lastRaceTime_))), (long)0);
 					g.DrawString(LT("<0>后", AppData.GetTimeTextUnit(num10, true, 1, false, ' ')),
-						(float) (x + TYPE_FRIEND_GIFT), y, 4);
+						x + TYPE_FRIEND_GIFT, y, 4);
 					g.PopFont();
 					num7++;
 				}

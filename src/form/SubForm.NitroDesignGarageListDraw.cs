@@ -35,7 +35,7 @@ namespace form
             int figures;
             figures = main.Util.GetNumFigures(v);
             float rat;
-            rat = main.AppData.ClampMax((float)(50) / (float)(figures * 14), 1);
+            rat = main.AppData.ClampMax(50 / (float)(figures * 14), 1);
             for (int pos1 = 0; pos1 < 2; pos1++) {
                 int px;
                 px = cx;
@@ -400,11 +400,11 @@ namespace form
                         a = carKits[pos1].Get<game.CarKit>();
                         apdat_.DrawDuraCircle(g, px - 30, py - 3, a.duraRatio_, 100, 0.34f);
                         g.PushMatrix(kairo.unity.ui.Matrix.ScaleTemporary(0.5f, 0.5f, 0, 0));
-                        apdat_.DrawNumImage(g, 104, string.Empty, (long)a.duraRatio_, ":", (px - 30 + 1), (py - 3 - 4), 0, 2);
+                        apdat_.DrawNumImage(g, 104, string.Empty, a.duraRatio_, ":", (px - 30 + 1), (py - 3 - 4), 0, 2);
                         g.PopMatrix();
                         apdat_.DrawKit(g, px, py, a, 0.5f, false);
                         if (carKits[pos1].opt_[0] > 1) {
-                            apdat_.DrawNumImage(g, 26, ":", (long)(carKits[pos1].opt_[0]), string.Empty, (px + 16), (py - 5), 1, 64);
+                            apdat_.DrawNumImage(g, 26, ":", carKits[pos1].opt_[0], string.Empty, (px + 16), (py - 5), 1, 64);
                         }
                         long pr;
                         pr = apdat_.GetDevelopCarCost(carKits[pos1], -1);
@@ -455,7 +455,7 @@ namespace form
                             if (value == 100) {
                                 g.PushRenderMode(1, 64, 0xbf);
                             }
-                            g.PushMatrix(kairo.unity.ui.Matrix.ScaleTemporary((float)(iconSize) / (float)(14), (float)(iconSize) / (float)(14), 0, 0));
+                            g.PushMatrix(kairo.unity.ui.Matrix.ScaleTemporary(iconSize / (float)(14), iconSize / (float)(14), 0, 0));
                             apdat_.resCom_.DrawSeb(g, x2, y2 + 2, 131, j);
                             g.PopMatrix();
                             if (value == 100) {
@@ -558,7 +558,7 @@ namespace form
                             if (value == 100) {
                                 g.PushRenderMode(1, 64, 0xbf);
                             }
-                            g.PushMatrix(kairo.unity.ui.Matrix.ScaleTemporary((float)(iconSize) / (float)(14), (float)(iconSize) / (float)(14), 0, 0));
+                            g.PushMatrix(kairo.unity.ui.Matrix.ScaleTemporary(iconSize / (float)(14), iconSize / (float)(14), 0, 0));
                             apdat_.resCom_.DrawSeb(g, x2, y2 + 2, 131, j);
                             g.PopMatrix();
                             if (value == 100) {

@@ -154,7 +154,7 @@ namespace form
 			}
 			else
 			{
-				apdat_.DrawIcon(g, (float)rowX, (float)(rowY - 4), car, true);
+				apdat_.DrawIcon(g, rowX, rowY - 4, car, true);
 				g.SetColor(30, 30, 30);
 				g.DrawString(car.name_, rowX + 20, rowY);
 			}
@@ -183,20 +183,20 @@ namespace form
 			int toolX = 120 - n / 2;
 			int toolY = wnd[6] + 4;
 
-			resources.DrawSeb(g, (float)toolX, (float)toolY, 0, 0);
+			resources.DrawSeb(g, toolX, toolY, 0, 0);
 			int p = toolX + n / 2;
 			int q = toolY + o - 5;
 			apdat_.DrawChara(g, p, q, 3, apdat_.GetBodyFrame(3, frame_), chara_, 0, -1);
 			int u = frame_;
 			if (0 <= u && u / 2 < apdat_.resCom_.seb[TYPE_MEC_TRAINING_MEMBER].GetMaxFrame())
 			{
-				apdat_.resCom_.DrawSeb(g, (float)p, (float)(q - 22), TYPE_MEC_TRAINING_MEMBER, u / 2);
+				apdat_.resCom_.DrawSeb(g, p, q - 22, TYPE_MEC_TRAINING_MEMBER, u / 2);
 			}
 			u -= 12;
 			//キー
 			if (0 <= u)
 			{
-				apdat_.DrawIcon(g, (float)(p - 7), (float)(q - 32 - kairo.unity.graph.Graph.Easing(0, 30, 8, u, TYPE_COMPOSE_EXECUTE)), skill_);
+				apdat_.DrawIcon(g, p - 7, q - 32 - kairo.unity.graph.Graph.Easing(0, 30, 8, u, TYPE_COMPOSE_EXECUTE), skill_);
 			}
 
 			// テキスト
@@ -204,9 +204,9 @@ namespace form
 
 			u = frame_;
 			int clipHeight = main.AppData.Clamp(u * 2, 0, 28); // 上
-			g.ClipRect(0, (float)(y),
-				(float)(view_.GetGameWidth()),
-				(float)(clipHeight),
+			g.ClipRect(0, y,
+				view_.GetGameWidth(),
+				clipHeight,
 				true);
 			String text = MyFormBase.LT("强化了\n『<co=60,100,200><0></co>』!!");
 
@@ -214,7 +214,7 @@ namespace form
 			{
 				text = MyFormBase.LT("学会了\n『<co=60,100,200><0></co>』!!");
 			}
-			kairo.unity.ui.TextLayout.Draw(g, MyFormBase.LT(text, skill_.name_), (float)(wnd[9]), (float)(y), (float)(wnd[10]), 28, GetColorOfRGB(TYPE_SALE_CAR, TYPE_SALE_CAR, TYPE_SALE_CAR),
+			kairo.unity.ui.TextLayout.Draw(g, MyFormBase.LT(text, skill_.name_), wnd[9], y, wnd[10], 28, GetColorOfRGB(TYPE_SALE_CAR, TYPE_SALE_CAR, TYPE_SALE_CAR),
 				4, 34);
 			g.PopClip();
 			if (u >= 20)
@@ -315,7 +315,7 @@ namespace form
 				}
 				if (select_ == p)
 				{
-					apdat_.resCom_.seb[1].Draw(g, (float)(x - 10), (float)(y + 6), apdat_.resCom_.img, -1);
+					apdat_.resCom_.seb[1].Draw(g, x - 10, y + 6, apdat_.resCom_.img, -1);
 				}
 				y += 18;
 				g.SetColor(COLOR_LINE2);

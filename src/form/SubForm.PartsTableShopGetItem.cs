@@ -71,7 +71,7 @@ public partial class SubForm
 			int drawY = y;
 			// The scale matrix wraps only the icon; the arrows are drawn without it.
 			g.PushMatrix(Matrix.ScaleTemporary(scale, scale, 0f, 0f));
-			apdat_.resCom_.DrawSeb(g, (float)drawX, (float)drawY, TYPE_ANALYSIS_GROUP, iconIndex);
+			apdat_.resCom_.DrawSeb(g, drawX, drawY, TYPE_ANALYSIS_GROUP, iconIndex);
 			g.PopMatrix();
 			// loopCounter_ / 10 % 2 toggles between 0 and 1 every ten ticks. Negative ratings
 			// therefore bob downward and the rest bob upward.
@@ -106,9 +106,9 @@ public partial class SubForm
 			int[] evenlyDivisionArea = apdat_.GetEvenlyDivisionArea(left, right, padding, i, specks.Length, true);
 			int speck = specks[i];
 			g.SetColor(TYPE_OFFER, 100, 200);
-			g.DrawString(data.CarData.SPECKNAMES2[speck], (float)evenlyDivisionArea[0], (float)y);
+			g.DrawString(data.CarData.SPECKNAMES2[speck], evenlyDivisionArea[0], y);
 			g.SetColor(30, 30, 30);
-			g.DrawString(kit.GetCar().GetSpeck(speck, true, true), (float)evenlyDivisionArea[1], (float)y, 4);
+			g.DrawString(kit.GetCar().GetSpeck(speck, true, true), evenlyDivisionArea[1], y, 4);
 		}
 		g.PopFont();
 	}
@@ -123,9 +123,9 @@ public partial class SubForm
 			int[] evenlyDivisionArea = apdat_.GetEvenlyDivisionArea(left, right, padding, i, specks.Length, true);
 			int speck = specks[i];
 			g.SetColor(TYPE_OFFER, 100, 200);
-			g.DrawString(data.CarData.SPECKNAMES2[speck], (float)evenlyDivisionArea[0], (float)y);
+			g.DrawString(data.CarData.SPECKNAMES2[speck], evenlyDivisionArea[0], y);
 			g.SetColor(30, 30, 30);
-			g.DrawString(car.GetSpeck(speck, true, true), (float)evenlyDivisionArea[1], (float)y, 4);
+			g.DrawString(car.GetSpeck(speck, true, true), evenlyDivisionArea[1], y, 4);
 		}
 		g.PopFont();
 	}
@@ -393,14 +393,14 @@ public partial class SubForm
 			}
 			int drawY = iconY;
 			if (selected) {
-				if ((int)frame2_ == 1) {
+				if (frame2_ == 1) {
 					drawY -= 2;
 				}
-				if ((int)frame2_ == 2) {
+				if (frame2_ == 2) {
 					drawY--;
 				}
 			}
-			DataTable dataTable = dataTable_[(int)item.Index];
+			DataTable dataTable = dataTable_[item.Index];
 			if (dataTable.Id == -1) {
 				g.PushFont(10);
 				g.SetColor(255, 255, 255);
@@ -452,7 +452,7 @@ public partial class SubForm
 	/// </summary>
 	private void ShopProcess(bool free = false)
 	{
-		DataPack dataPack = dataTable_[(int)page_].List[(int)select_];
+		DataPack dataPack = dataTable_[page_].List[select_];
 		switch1_ = true;
 		// In the pawn shop, locked parts and kits return before any event or action runs; switch1_
 		// has already been set by then. list5_[3] of -1 means no event, and otherwise the event
@@ -483,9 +483,9 @@ public partial class SubForm
 			}
 		}
 		// Clamping to the maximum first and the minimum second turns an emptied list's -1 into 0.
-		select_ = main.AppData.ClampMax(select_, dataTable_[(int)page_].List.Count - 1);
+		select_ = main.AppData.ClampMax(select_, dataTable_[page_].List.Count - 1);
 		select_ = main.AppData.ClampMin(select_, 0);
-		ScrollUpdate(dataTable_[(int)page_].List.Count, scrollMax_);
+		ScrollUpdate(dataTable_[page_].List.Count, scrollMax_);
 	}
 	
 	public long GetPrice(DataPack goods)
@@ -616,9 +616,9 @@ public partial class SubForm
 			// view, whatever translation is in effect. It is restored right after.
 			g.SetOrigin(0, 0);
 			if (formMan_.GetTopForm() == apdat_.frmGame_) {
-				g.FillRect((float)GameForm.VIEW_X, (float)GameForm.VIEW_Y, (float)apdat_.frmGame_.GetGameWidth(), (float)apdat_.frmGame_.GetGameHeight());
+				g.FillRect(GameForm.VIEW_X, GameForm.VIEW_Y, apdat_.frmGame_.GetGameWidth(), apdat_.frmGame_.GetGameHeight());
 			}else {
-				g.FillRect(0f, 0f, (float)view_.GetGameWidth(), (float)view_.GetGameHeight());
+				g.FillRect(0f, 0f, view_.GetGameWidth(), view_.GetGameHeight());
 			}
 			g.SetOrigin(originX, originY);
 			g.SetRenderMode(0, 255, 0);
@@ -640,13 +640,13 @@ public partial class SubForm
 			if (textHeight > view_.GetGameHeight() - textY) {
 				textHeight = view_.GetGameHeight() - textY;
 			}
-			g.SetClip(0f, (float)textY, (float)view_.GetGameWidth(), (float)textHeight);
-			TextLayout.Draw(g, KairoText.LT(text), (float)(result[9] + TYPE_BUILD), (float)textY, 120f, 30f, Graphics.GetColorOfRGB(0, 0, 0), 4, 2);
+			g.SetClip(0f, textY, view_.GetGameWidth(), textHeight);
+			TextLayout.Draw(g, KairoText.LT(text), result[9] + TYPE_BUILD, textY, 120f, 30f, Graphics.GetColorOfRGB(0, 0, 0), 4, 2);
 			g.ClearClip();
 		}
 		if (push) {
 			apdat_.resCom_.seb[4].Frame();
-			apdat_.resCom_.seb[4].Draw(g, (float)(result[1] - 17), (float)(result[2] - 14), apdat_.resCom_.img, -1);
+			apdat_.resCom_.seb[4].Draw(g, result[1] - 17, result[2] - 14, apdat_.resCom_.img, -1);
 		}
 		return result;
 	}
@@ -673,10 +673,10 @@ public partial class SubForm
 		int windowY = by + bh / 2 - windowHeight / 2;
 		g.SetRenderMode(1, 200, TYPE_SALE_CAR);
 		g.SetColor(TYPE_MATCH_GIFT, TYPE_RIVALRACE_RESULT, 105);
-		g.DrawRect2((float)(windowX - 1), (float)(windowY - 1), (float)(windowWidth + 2), (float)(windowHeight + 2));
-		g.DrawRect2((float)windowX, (float)windowY, (float)windowWidth, (float)windowHeight);
+		g.DrawRect2(windowX - 1, windowY - 1, windowWidth + 2, windowHeight + 2);
+		g.DrawRect2(windowX, windowY, windowWidth, windowHeight);
 		g.SetColor(219, 214, 188);
-		g.FillRect((float)windowX, (float)windowY, (float)windowWidth, (float)windowHeight);
+		g.FillRect(windowX, windowY, windowWidth, windowHeight);
 		g.SetRenderMode();
 		if (frame >= openFrames) {
 			// The row swipe box is created on the first fully open frame and reused afterwards.
@@ -685,12 +685,12 @@ public partial class SubForm
 				swipeBox2_.Init(windowWidth, rowHeight, list.List.Count, rowPitch - rowHeight, false);
 				swipeBox2_.SelectEnable = false;
 			}
-			apdat_.resGame_.DrawSeb(g, (float)(windowX + windowWidth / 2), (float)(windowY + headerHeight / 2), TYPE_RACE_READY_RETRY);
+			apdat_.resGame_.DrawSeb(g, windowX + windowWidth / 2, windowY + headerHeight / 2, TYPE_RACE_READY_RETRY);
 			g.PushMatrix(Matrix.Scale(0.5f, 0.5f, 0f, 0f));
-			apdat_.resGame_.DrawSeb(g, (float)(windowX + windowWidth / 2), (float)(windowY + headerHeight / 2), TYPE_STATUS_HINT);
+			apdat_.resGame_.DrawSeb(g, windowX + windowWidth / 2, windowY + headerHeight / 2, TYPE_STATUS_HINT);
 			g.PopMatrix();
 			int listY = windowY + 5 + headerHeight;
-			g.PushClip((float)windowX, (float)listY, (float)windowWidth, (float)(windowY + windowHeight - footerHeight - listY));
+			g.PushClip(windowX, listY, windowWidth, windowY + windowHeight - footerHeight - listY);
 			swipeBox2_.Draw(g, windowX, listY, windowWidth, windowY + windowHeight - footerHeight - listY, delegate(Graphics g2, int x2, int y2, int width, int height, SwipeBox.SwipeItem item)
 			{
 				game.ui.LotObject lotObject = null;
@@ -699,10 +699,10 @@ public partial class SubForm
 				// Lottery lists hold LotObject entries. Other lists hold object[]{character index
 				// or -1, DataPack}, and -1 means no character.
 				if (lottery) {
-					lotObject = (game.ui.LotObject)list.ElementAt((int)item.Index);
+					lotObject = (game.ui.LotObject)list.ElementAt(item.Index);
 					dataPack = lotObject.data_;
 				}else {
-					object[] entry = (object[])list.ElementAt((int)item.Index);
+					object[] entry = (object[])list.ElementAt(item.Index);
 					character = (((int)entry[0] == -1) ? null : apdat_.characters_[(int)entry[0]]);
 					dataPack = (DataPack)entry[1];
 				}
@@ -718,7 +718,7 @@ public partial class SubForm
 				if (touched) {
 					g.PushBlendMode(1, 255, 255, 255, TYPE_FRIEND_INVITE);
 				}
-				apdat_.resGame_.DrawSeb(g, (float)buttonX, (float)buttonY, TYPE_CAR_COLOR_SELECT);
+				apdat_.resGame_.DrawSeb(g, buttonX, buttonY, TYPE_CAR_COLOR_SELECT);
 				if (touched) {
 					g.PopBlendMode();
 				}

@@ -53,7 +53,7 @@ namespace form
 				CarData.SPECKNAMES[3],
 				"路面",
 			};
-			Font font = g.GetFont((Font)null);
+			Font font = g.GetFont(null);
 			int fontSize = font.GetSize();
 			for (int col = 0; col < headers.Length; col++) {
 				int[] area = apdat_.GetEvenlyDivisionArea(specLeft + 5, win[7] + 3, 0, col, headers.Length, true);
@@ -415,7 +415,7 @@ namespace form
 				int nextId = 2;
 				int spareId = 3;
 				y = win[6] + 12;
-				apdat_.resTitle_.DrawSebAnchor(g, 120f, (float)(win[6] + 5), 10, 0, 2);
+				apdat_.resTitle_.DrawSebAnchor(g, 120f, win[6] + 5, 10, 0, 2);
 				Human human = (Human)ary1_.ElementAt(value1_);
 				CarData carData = human.GetCarData();
 				apdat_.DrawCar(g, win[7] - TYPE_TUNEUPD_MACHINE, win[8] - TYPE_GROUPINFO, human, 4, 0);
@@ -425,7 +425,7 @@ namespace form
 				if (touched) {
 					g.PushBlendMode(1, 255, 255, 255, TYPE_MATCHRACE_RESULT);
 				}
-				apdat_.resTitle_.DrawSebAnchor(g, 120f, (float)fieldY, 11, 0, 34);
+				apdat_.resTitle_.DrawSebAnchor(g, 120f, fieldY, 11, 0, 34);
 				if (touched) {
 					g.PopBlendMode();
 				}
@@ -451,7 +451,7 @@ namespace form
 				g.DrawStringBold("队伍颜色", fieldX, fieldY - 20, Graphics.GetColorOfRGB(255, 255, 255), 34);
 				g.PopFont();
 				g.PushMatrix(Matrix.ScaleTemporary(scale, scale, 0f, 0f));
-				apdat_.resTitle_.DrawSebAnchor(g, (float)fieldX, (float)fieldY, 13, 0, 34);
+				apdat_.resTitle_.DrawSebAnchor(g, fieldX, fieldY, 13, 0, 34);
 				g.PushFont(24);
 				g.SetColor(0, 0, 0);
 				g.DrawString(AppData.TEAMCOLOR_NAME[value1_], fieldX, fieldY, 34);
@@ -471,7 +471,7 @@ namespace form
 					int startId = 3;
 					int spareId = 4;
 					y = win[6] + 14;
-					apdat_.resTitle_.DrawSebAnchor(g, 120f, (float)(win[6] + 5), 10, 1, 2);
+					apdat_.resTitle_.DrawSebAnchor(g, 120f, win[6] + 5, 10, 1, 2);
 					owner_.head_ = OWNER_HEADS[owner_.gender_][list2_[owner_.gender_]];
 					apdat_.DrawOwner(g, win[9] + TYPE_GROUPINFO, win[6] + TYPE_MEMBER_MENU, 27, apdat_.GetBodyFrame(27, loopCounter_), owner_);
 					for (int side = 0; side < 2; side++) {
@@ -487,7 +487,7 @@ namespace form
 						g.PopFont();
 						g.PushMatrix(Matrix.ScaleTemporary(scale, scale, 0f, 0f));
 						g.PushFont(24);
-						apdat_.resTitle_.DrawSebAnchor(g, (float)x, (float)selectY, 12, 0, 34);
+						apdat_.resTitle_.DrawSebAnchor(g, x, selectY, 12, 0, 34);
 						label = side == 0 ? data.Character.GENDERNAMES[owner_.gender_] : string.Empty + (list2_[owner_.gender_] + 1);
 						g.SetColor(0, 0, 0);
 						g.DrawString(label, x, selectY, 34);

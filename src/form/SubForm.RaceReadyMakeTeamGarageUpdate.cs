@@ -650,7 +650,7 @@ namespace form
                             this.apdat_.AddReport(0, 5, salePrice);
                             this.apdat_.AddMoney(salePrice, true);
                             car.RemoveAllParts();
-                            this.apdat_.ExecEvent(TYPE_TECH_UPGRADE, LT(car.name_) + "\t" + YEN((long)salePrice), null);
+                            this.apdat_.ExecEvent(TYPE_TECH_UPGRADE, LT(car.name_) + "\t" + YEN(salePrice), null);
                             this.apdat_.RemoveGarageCar(this.list1_[this.page_]);
                             this.list1_ = this.RemoveGarageList(this.list1_, this.page_);
                             this.page_ = main.AppData.ClampMax(this.page_, this.list1_.Length - 1);
@@ -816,11 +816,11 @@ namespace form
                             }
                             if (num5 > 0)
                             {
-                                this.dialog_ = MakeDialog(LT("确定要将部件放回仓库中，\n在<1>中进行出售吗？", LT(car.name_) + "\t" + YEN((long)car.GetSalePrice())), "是\t否");
+                                this.dialog_ = MakeDialog(LT("确定要将部件放回仓库中，\n在<1>中进行出售吗？", LT(car.name_) + "\t" + YEN(car.GetSalePrice())), "是\t否");
                             }
                             else
                             {
-                                this.dialog_ = MakeDialog(LT("要将<0>在\n<1>中进行出售吗？", LT(car.name_) + "\t" + YEN((long)car.GetSalePrice())), "是\t否");
+                                this.dialog_ = MakeDialog(LT("要将<0>在\n<1>中进行出售吗？", LT(car.name_) + "\t" + YEN(car.GetSalePrice())), "是\t否");
                             }
                             this.dialog_.dialogId_ = DLGID_SALE;
                             return base.Push(this.dialog_);

@@ -61,11 +61,11 @@ namespace form
 				int b = carSetup_[CARSETUP_LINE_BEGIN] + (carSetup_[CARSETUP_LINE_TO] - carSetup_[CARSETUP_LINE_BEGIN]) / 2;
 				if (carSetup_[CARSETUP_LINE_MOVE] < a)
 				{
-					carSetup_[CARSETUP_LINE] = (int)Graph.Easing(carSetup_[CARSETUP_LINE_BEGIN], b, a, carSetup_[CARSETUP_LINE_MOVE], -80);
+					carSetup_[CARSETUP_LINE] = Graph.Easing(carSetup_[CARSETUP_LINE_BEGIN], b, a, carSetup_[CARSETUP_LINE_MOVE], -80);
 				}
 				else if (carSetup_[CARSETUP_LINE_MOVE] >= a)
 				{
-					carSetup_[CARSETUP_LINE] = (int)Graph.Easing(b, carSetup_[CARSETUP_LINE_TO], carSetup_[CARSETUP_LINE_LEN] - a, carSetup_[CARSETUP_LINE_MOVE] - a, 80);
+					carSetup_[CARSETUP_LINE] = Graph.Easing(b, carSetup_[CARSETUP_LINE_TO], carSetup_[CARSETUP_LINE_LEN] - a, carSetup_[CARSETUP_LINE_MOVE] - a, 80);
 				}
 				carSetup_[CARSETUP_LINE_MOVE]++;
 				// Passing slot 8 returns slot 5 to 0, so the idle branch below can start the next
@@ -222,7 +222,7 @@ namespace form
 				// accumulator gains that much each frame, and every time it reaches 100 the strip
 				// shifts one slot left and the last slot is emptied to -1. At full speed that is
 				// one shift every two frames.
-				int a = (int)Graph.Easing(0, 50, 20, carSetup_[CARSETUP_FRAME], 0);
+				int a = Graph.Easing(0, 50, 20, carSetup_[CARSETUP_FRAME], 0);
 				if (qlist3_[i][1] < 3)
 				{
 					qlist3_[i][0] += a;

@@ -67,16 +67,16 @@ namespace form
 					}
 					if (d.type_ == DataPack.TYPE_PARTS)
 					{
-						PartsData gameData = ((Parts)d.Get<Parts>()).GetData();
-						dataList_.Add(new DataPack((Parts)d.Get<Parts>()));
+						PartsData gameData = d.Get<Parts>().GetData();
+						dataList_.Add(new DataPack(d.Get<Parts>()));
 						int sort = 1000 + gameData.sort_;
 						if (gameData.new_) sort -= 100000;
 						sorts.Add(sort);
 					}
 					if (d.type_ == DataPack.TYPE_KIT)
 					{
-						CarData gameData = ((CarKit)d.Get<CarKit>()).GetData();
-						dataList_.Add(new DataPack((CarKit)d.Get<CarKit>()));
+						CarData gameData = d.Get<CarKit>().GetData();
+						dataList_.Add(new DataPack(d.Get<CarKit>()));
 						int sort = 1000 + gameData.sort_;
 						if (gameData.new_) sort -= 100000;
 						sorts.Add(sort);
@@ -117,7 +117,7 @@ namespace form
 			{
 				foreach (DataPack p in dataList_)
 				{
-					if (p != null && p.type_ == DataPack.TYPE_ITEM && ((ItemData)p.Get<ItemData>()).category_ == (int)ItemData.CATEGORY.SALE_PARTS)
+					if (p != null && p.type_ == DataPack.TYPE_ITEM && p.Get<ItemData>().category_ == (int)ItemData.CATEGORY.SALE_PARTS)
 					{
 						sub.Add(p);
 					}
@@ -132,7 +132,7 @@ namespace form
 				{
 					if (p != null && p.type_ == DataPack.TYPE_ITEM)
 					{
-						ItemData g = ((ItemData)p.Get<ItemData>());
+						ItemData g = p.Get<ItemData>();
 						
 						if ((
 							(arg1_ == 1 && g.category_ == (int)ItemData.CATEGORY.POINT_RESET)
@@ -375,7 +375,7 @@ namespace form
 					{
 						continue;
 					}
-					Parts b = (Parts)d.Get<Parts>();
+					Parts b = d.Get<Parts>();
 					if (b != null)
 					{
 						gdata = b.GetData();
@@ -402,7 +402,7 @@ namespace form
 						{
 							for (int j = 0; j < car_.parts_.Length; j++)
 							{
-								if (j != arg1_ && car_.parts_[j] != null && (object) car_.parts_[j].GetData() == (object) b.GetData())
+								if (j != arg1_ && car_.parts_[j] != null && car_.parts_[j].GetData() == b.GetData())
 								{
 									addickon = true;
 								}
@@ -412,7 +412,7 @@ namespace form
 						{
 							for (int j = 0; j < car_.parts_.Length; j++)
 							{
-								if (j != arg1_ && car_.parts_[j] != null && (object) car_.parts_[j].GetPartsType() == (object) b.GetPartsType())
+								if (j != arg1_ && car_.parts_[j] != null && car_.parts_[j].GetPartsType() == b.GetPartsType())
 								{
 									addickon = true;
 								}
@@ -439,7 +439,7 @@ namespace form
 						score[i] = i;
 						if (i == 0) score[i] -= 50000;
 						else if (i == 1) score[i] -= 40000;
-						else if (dp != null && (object)dp.Get<Parts>().GetPartsType() == (object)parts_.GetPartsType())
+						else if (dp != null && dp.Get<Parts>().GetPartsType() == parts_.GetPartsType())
 						{
 							if (dp.Get<Parts>().modelId_ == parts_.modelId_) score[i] -= 30000;
 							else score[i] -= 20000;
@@ -842,16 +842,16 @@ namespace form
 				foreach (DataPack dp in store_.kits_)
 				{
 					bool exists = false;
-					CarKit k2 = (CarKit)dp.Get<CarKit>();
+					CarKit k2 = dp.Get<CarKit>();
 					for (int j = 0; j < t.List.Count; j++)
 					{
-						CarKit k = (CarKit)t.List[j].Get<CarKit>();
+						CarKit k = t.List[j].Get<CarKit>();
 						if (EqualsKit(k, k2))
 						{
 							t.List[j].opt_[0]++;
 							if (k.exp_ < k2.exp_)
 							{
-								t.List[j].data_ = (CarKit)k2;
+								t.List[j].data_ = k2;
 							}
 							exists = true;
 							break;

@@ -66,7 +66,7 @@ namespace form{
 			// result_ 0 is the first button, "是"; any other answer only clears dialog_ so the list
 			// stays open.
 			if(dialog_ != null){
-				if(((SubForm)dialog_).result_ == 0){
+				if(dialog_.result_ == 0){
 					var  skill     = apdat_.skillData_[list1_[select_]];
 					// The cost is the one for the next level, so a skill at Lv2 is charged its Lv3
 					// price; it is computed again here because points may have changed.
@@ -308,8 +308,8 @@ namespace form{
 			// When the upgrade dialog closes, the list selection follows the technology the dialog
 			// was showing, so paging inside it moves the cursor here too.
 			if(dialog_ != null){
-				if(((SubForm)dialog_).type_ == TYPE_TECH_UPGRADE){
-					int  id = ((SubForm)dialog_).list1_[((SubForm)dialog_).page_];	// ポイント表示中のテクノロジーを取得
+				if(dialog_.type_ == TYPE_TECH_UPGRADE){
+					int  id = dialog_.list1_[dialog_.page_];	// ポイント表示中のテクノロジーを取得
 					// No break, so with duplicate ids the last match wins.
 					for(int i = 0; i < list1_.Length; i++){
 						if(list1_[i] == id){
@@ -320,14 +320,14 @@ namespace form{
 					
 					// result_ 0 starts the building's lab task on this technology with its work
 					// time, plays a sound and pops with that result.
-					if(((SubForm)dialog_).result_ == 0){
+					if(dialog_.result_ == 0){
 						var  tech = apdat_.technologyData_[list1_[select_]];
 						var _task = building_.laboTask_;
 						_task.Init(0, new game.DataPack(tech));
 						_task.AddWorkTaskTechnology(game.LaboTask.GetWorkTimeTechnology(tech));
 						_task.Start();
 						apdat_.PlaySe(45);
-						return Pop(((SubForm)dialog_).result_);
+						return Pop(dialog_.result_);
 					}
 				}
 				dialog_ = null;
@@ -342,8 +342,8 @@ namespace form{
 					// Technologies already at their level limit open nothing.
 					if(tech.level_ < tech.GetLevelLimit(null)){
 						dialog_ = new SubForm(TYPE_TECH_UPGRADE);
-						((SubForm)dialog_).building_ = building_;
-						((SubForm)dialog_).technology_ = tech;
+						dialog_.building_ = building_;
+						dialog_.technology_ = tech;
 						return Push(dialog_);
 					}
 				}
@@ -804,7 +804,7 @@ namespace form{
 		/// </summary>
 		private bool TYPE_DESIGNER_SELECT_Update(){
 			if(dialog_ != null){
-				var  d_ = (SubForm)dialog_;
+				var  d_ = dialog_;
 				car_ = d_.car_;
 				return Pop(0);
 			}
@@ -824,7 +824,7 @@ namespace form{
 				}else if(type_ == 103){
 					dialog_ = new SubForm(104);
 				}
-				var sub    = (SubForm)dialog_;
+				var sub    = dialog_;
 				sub.car_      = car_;
 				sub.carData_  = carData_;
 				sub.kit_      = kit_;
@@ -861,8 +861,8 @@ namespace form{
 				ary = dataTable_[page_-1].List;
 			}
 			if(dialog_ != null){
-				if(((SubForm)dialog_).type_ == SubForm.TYPE_PARTS_INFO){
-					var  dialog = (SubForm)dialog_;
+				if(dialog_.type_ == SubForm.TYPE_PARTS_INFO){
+					var  dialog = dialog_;
 					// Any result other than -1 from a child closes the garage with it.
 					if(dialog.result_ != -1){
 						return Pop(dialog.result_);
@@ -902,9 +902,9 @@ namespace form{
 						select_ =  AppData.ClampMin(pos, 0);
 						ScrollUpdate(ary.Count, dy);
 					}
-				}else if(((SubForm)dialog_).type_ == SubForm.TYPE_GARAGE){
-					if(((SubForm)dialog_).result_ != -1){
-						return Pop(((SubForm)dialog_).result_);
+				}else if(dialog_.type_ == SubForm.TYPE_GARAGE){
+					if(dialog_.result_ != -1){
+						return Pop(dialog_.result_);
 					}else{
 						// Garage list is rebuilt from the current car count so added or removed
 						// cars show, with -1 kept last.
@@ -914,12 +914,12 @@ namespace form{
 						}
 						v.Add(new java.lang.JInteger(-1));
 						list1_ = apdat_.IntegerVectorToIntAry(v);
-						select_ =  AppData.ClampMin(((SubForm)dialog_).page_, 0);
+						select_ =  AppData.ClampMin(dialog_.page_, 0);
 						ScrollUpdate(list1_.Length, dy);
 					}
-				}else if(((SubForm)dialog_).type_ == TYPE_CREATE_CAR){
-					if(((SubForm)dialog_).result_ != -1){
-						return Pop(((SubForm)dialog_).result_);
+				}else if(dialog_.type_ == TYPE_CREATE_CAR){
+					if(dialog_.result_ != -1){
+						return Pop(dialog_.result_);
 					}
 				}
 				dialog_ = null;
@@ -950,7 +950,7 @@ namespace form{
 							return Push(dialog_ = new SubForm(TYPE_CREATE_CAR));
 						}else{
 							dialog_ = new SubForm(SubForm.TYPE_GARAGE);
-							((SubForm)dialog_).page_ = select_;
+							dialog_.page_ = select_;
 							return Push(dialog_);
 						}
 					}else if(page_ == 1){
@@ -964,8 +964,8 @@ namespace form{
 						}else{
 							game.CarKit  k = ary[select_].Get<game.CarKit>();
 							dialog_ = new SubForm(TYPE_CREATE_CAR);
-							((SubForm)dialog_).kit_ = k;
-							((SubForm)dialog_).arg1_ = 1;
+							dialog_.kit_ = k;
+							dialog_.arg1_ = 1;
 							return Push(dialog_);
 						}
 					}else{
@@ -975,8 +975,8 @@ namespace form{
 							v.Add(data.Get<game.Parts>());
 						}
 						dialog_ = new SubForm(SubForm.TYPE_PARTS_INFO);
-						((SubForm)dialog_).ary1_  = v;
-						((SubForm)dialog_).parts_ = ary[select_].Get<game.Parts>();
+						dialog_.ary1_  = v;
+						dialog_.parts_ = ary[select_].Get<game.Parts>();
 						return Push(dialog_);
 					}
 				}

@@ -36,20 +36,20 @@ namespace form
             apdat_.resCom_.DrawSeb
             (
                 g,
-                (float) (ns[9] + 4),
-                (float) (targetPath - 2),
+                ns[9] + 4,
+                targetPath - 2,
                 8,
                 sponsorData.icon_
             );
             g.SetColor(Graphics.GetColorOfRGB(TYPE_OFFER, 100, 200));
             g.DrawString(SponsorData.BUSINESS_CATEGORY[sponsorData.business_],
-                (float) (ns[9] + 30),
-                (float) targetPath);
+                ns[9] + 30,
+                targetPath);
             g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-            g.DrawString(sponsorData.name_, 150f, (float) targetPath, 2);
+            g.DrawString(sponsorData.name_, 150f, targetPath, 2);
             if (sponsorData.new_)
             {
-                apdat_.resCom_.DrawSeb(g, (float) ns[9], (float) (ns[6] - 1), 16);
+                apdat_.resCom_.DrawSeb(g, ns[9], ns[6] - 1, 16);
             }
             int x = 0;
             int targetPath2 = ns[6] + 10;
@@ -65,7 +65,7 @@ namespace form
                 (
                     g,
                     120f,
-                    (float) (headerY - 7),
+                    headerY - 7,
                     TYPE_MATCHRACE_ENTRY,
                     0,
                     2
@@ -79,7 +79,7 @@ namespace form
                     int value = sponsorData.rewards_[i][1];
                     ItemData itemData = apdat_.itemData_[itemId];
                     g.PushMatrix(Matrix.ScaleTemporary(1.5f, 1.5f, 0f, 0f));
-                    apdat_.DrawIcon(g, (float) x - 12f, (float) (targetPath2 - 5), itemData, false);
+                    apdat_.DrawIcon(g, x - 12f, targetPath2 - 5, itemData, false);
                     g.PopMatrix();
                     if (i < sponsorData.rewardsGet_)
                     {
@@ -87,8 +87,8 @@ namespace form
                         apdat_.resGame_.DrawSebAnchor
                         (
                             g,
-                            (float) x,
-                            (float) (numberY - 2),
+                            x,
+                            numberY - 2,
                             TYPE_DUMMY2,
                             0,
                             2
@@ -97,7 +97,7 @@ namespace form
                     }
                     else
                     {
-                        apdat_.DrawNumImage(g, 24, value, (float) x, (float) numberY, 0, 2);
+                        apdat_.DrawNumImage(g, 24, value, x, numberY, 0, 2);
                     }
                 }
             }
@@ -108,10 +108,10 @@ namespace form
                 (
                     g,
                     sponsorData.explain_,
-                    (float) (ns[9] + 5),
-                    (float) (ns[6] + 27),
-                    (float) (ns[7] - ns[9] - 10),
-                    (float) (3 * 12),
+                    ns[9] + 5,
+                    ns[6] + 27,
+                    ns[7] - ns[9] - 10,
+                    3 * 12,
                     Graphics.GetColorOfRGB(30, 30, 30),
                     6,
                     0
@@ -121,25 +121,25 @@ namespace form
             targetPath = ns[8] - 4 - 42;
             int valueX = ns[9] + 10 + 40 + 10;
             g.SetColor(Graphics.GetColorOfRGB(TYPE_OFFER, 100, 200));
-            g.DrawString("赞助费", (float) paths, (float) targetPath);
+            g.DrawString("赞助费", paths, targetPath);
             g.SetColor(30, 30, 30);
-            g.DrawText(MyFormBase.YEN(sponsorData.GetBasePay()), (float) valueX, (float) targetPath, (float) (ns[7] - valueX),
+            g.DrawText(MyFormBase.YEN(sponsorData.GetBasePay()), valueX, targetPath, ns[7] - valueX,
                 0);
             targetPath += 14;
             g.SetColor(Graphics.GetColorOfRGB(TYPE_OFFER, 100, 200));
-            g.DrawString("签约赠品", (float) paths, (float) targetPath);
+            g.DrawString("签约赠品", paths, targetPath);
             string text = sponsorData.GetBenefitExplain();
             if (text != null)
             {
                 g.SetColor(30, 30, 30);
-                g.DrawText(sponsorData.GetBenefitExplain(), (float) valueX, (float) targetPath, (float) (ns[7] - valueX),
+                g.DrawText(sponsorData.GetBenefitExplain(), valueX, targetPath, ns[7] - valueX,
                     0);
             }
             targetPath += 14;
             g.SetColor(Graphics.GetColorOfRGB(TYPE_OFFER, 100, 200));
-            g.DrawString("活动评价", (float) paths, (float) targetPath);
+            g.DrawString("活动评价", paths, targetPath);
             g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-            g.DrawString(java.lang.JString.ValueOf(sponsorData.satisfaction_), (float) (ns[7] - 10), (float) targetPath, 4);
+            g.DrawString(java.lang.JString.ValueOf(sponsorData.satisfaction_), ns[7] - 10, targetPath, 4);
             x = valueX;
             apdat_.DrawSebGauge
             (
@@ -171,7 +171,7 @@ namespace form
                     }
                 }
                 g.SetColor(TYPE_OFFER, 100, 200);
-                g.DrawString(LT("在<0>前无法变更。", AppData.WEEKS[weekday].Trim()), 120f, (float) targetPath, 2);
+                g.DrawString(LT("在<0>前无法变更。", AppData.WEEKS[weekday].Trim()), 120f, targetPath, 2);
             }
             else if (type_ == TYPE_SPONSOR_CONTRACT)
             {
@@ -214,8 +214,8 @@ namespace form
             apdat_.DrawResident
             (
                 g,
-                (float) (ns[9] + 3),
-                (float) (ns[2] - 3),
+                ns[9] + 3,
+                ns[2] - 3,
                 2,
                 loopCounter_ % apdat_.resResident_.seb[2].GetMaxFrame(),
                 apdat_.characters_[sponsorData.character_]
@@ -242,7 +242,7 @@ namespace form
             (
                 g,
                 120f,
-                (float) (y + offsetY),
+                y + offsetY,
                 8,
                 0
             );
@@ -250,7 +250,7 @@ namespace form
             (
                 g,
                 70f,
-                (float) (y + offsetY),
+                y + offsetY,
                 7,
                 0
             );
@@ -258,7 +258,7 @@ namespace form
             (
                 g,
                 90f,
-                (float) (y + offsetY),
+                y + offsetY,
                 7,
                 1
             );
@@ -266,11 +266,11 @@ namespace form
             (
                 g,
                 150f,
-                (float) (y + offsetY),
+                y + offsetY,
                 7,
                 2
             );
-            apdat_.DrawResident(g, 170f, (float) (y + offsetY), 0, 0, 0);
+            apdat_.DrawResident(g, 170f, y + offsetY, 0, 0, 0);
             y = ns[8] - 17 - 12 - 8;
             int sponsorSpace = apdat_.GetSponsorSpace();
             int value = contractSponsors.Length;
@@ -281,7 +281,7 @@ namespace form
                 totalPay += contractSponsors[i].GetBasePay();
             }
             g.SetColor(Graphics.GetColorOfRGB(TYPE_OFFER, 100, 200));
-            g.DrawString(LT("", value), paths, (float) (y + (En() ? -26 : 0)));
+            g.DrawString(LT("", value), paths, y + (En() ? -26 : 0));
             g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
             int[] command =  DrawCommand
             (
@@ -296,7 +296,7 @@ namespace form
             GameView.AddTouch(g, 3, command[0], command[1], command[2], command[3], 0x20000);
             y += 17;
             g.SetColor(Graphics.GetColorOfRGB(TYPE_OFFER, 100, 200));
-            g.DrawString("剩余赞助商位置", paths, (float)(y + (En() ? -14 : 0)));
+            g.DrawString("剩余赞助商位置", paths, y + (En() ? -14 : 0));
             g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
             command = DrawCommand(g, LT("", freeSpace), ns[7] - 10, y, 4, select_ == 1, select_ == 1);
             GameView.AddTouch(g, 3, command[0], command[1], command[2], command[3], 0x20001);
@@ -314,8 +314,8 @@ namespace form
                 apdat_.resCom_.DrawSeb
                 (
                     g,
-                    (float) (ns[7] - 52 + (En() ? -52 : 0)),
-                    (float) (y + 2),
+                    ns[7] - 52 + (En() ? -52 : 0),
+                    y + 2,
                     16
                 );
             }
@@ -323,11 +323,11 @@ namespace form
             g.SetColor(Graphics.GetColorOfRGB(TYPE_OFFER, 100, 200));
             if (select_ == 0)
             {
-                g.DrawString("可以查看现在的赞助商", 120f, (float) y, 2);
+                g.DrawString("可以查看现在的赞助商", 120f, y, 2);
             }
             else
             {
-                g.DrawString("寻找新的赞助商", 120f, (float) y, 2);
+                g.DrawString("寻找新的赞助商", 120f, y, 2);
             }
         }
         private void TYPE_TEAMINFO_Draw(Graphics g)
@@ -341,7 +341,7 @@ namespace form
             if (page_ == 0)
             {
                 g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                g.DrawString(teamData.GetName(), 120f, (float) targetPath, 2);
+                g.DrawString(teamData.GetName(), 120f, targetPath, 2);
                 targetPath = ns[6] + 12 + 30;
                 int baseX = 120 - (list1_[1] - list1_[0]) / 2;
                 for (int i = 0; i < ary1_.Size(); i++)
@@ -362,7 +362,7 @@ namespace form
                     g.PushFont(10);
                 }
                 g.SetColor(Graphics.GetColorOfRGB(TYPE_OFFER, 100, 200));
-                g.DrawString("全员", (float) paths, (float) targetPath);
+                g.DrawString("全员", paths, targetPath);
                 int count = 0;
                 for (int j = 0; j < apdat_.groups_.Length; j++)
                 {
@@ -370,20 +370,20 @@ namespace form
                 }
                 
                 g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                g.DrawString(LT("", count), 115f, (float) targetPath, 4);
+                g.DrawString(LT("", count), 115f, targetPath, 4);
                 targetPath += 22;
                 g.SetColor(Graphics.GetColorOfRGB(TYPE_OFFER, 100, 200));
-                g.DrawString("奖金", (float) paths, (float) targetPath);
+                g.DrawString("奖金", paths, targetPath);
                 g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                g.DrawText(MyFormBase.YEN(apdat_.save_.lngs[2]), 55f, (float) targetPath, 60f, 4);
+                g.DrawText(MyFormBase.YEN(apdat_.save_.lngs[2]), 55f, targetPath, 60f, 4);
                 g.SetColor(Graphics.GetColorOfRGB(TYPE_OFFER, 100, 200));
-                g.DrawString("成绩", 125f, (float) targetPath);
+                g.DrawString("成绩", 125f, targetPath);
                 g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                 g.DrawString(LT("<0>战<1>胜", apdat_.save_.ints[50] + "\t" + apdat_.save_.ints[51]), ns[7] - 10,
-                    (float) targetPath, 4);
+                    targetPath, 4);
                 targetPath += 16;
                 g.SetColor(Graphics.GetColorOfRGB(TYPE_OFFER, 100, 200));
-                g.DrawString("车种", (float) paths, (float) targetPath);
+                g.DrawString("车种", paths, targetPath);
                 count = 0;
                 for (int k = 0; k < apdat_.carData_.Length; k++)
                 {
@@ -393,9 +393,9 @@ namespace form
                     }
                 }
                 g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                g.DrawString(LT("", count), 115f, (float) targetPath, 4);
+                g.DrawString(LT("", count), 115f, targetPath, 4);
                 g.SetColor(Graphics.GetColorOfRGB(TYPE_OFFER, 100, 200));
-                g.DrawString("部件", 125f, (float) targetPath);
+                g.DrawString("部件", 125f, targetPath);
                 count = 0;
                 for (int l = 0; l < apdat_.partsData_.Length; l++)
                 {
@@ -406,7 +406,7 @@ namespace form
                 }
                 
                 g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                g.DrawString(LT("", count), ns[7] - 10, (float) targetPath, 4);
+                g.DrawString(LT("", count), ns[7] - 10, targetPath, 4);
                 if (En())
                 {
                     g.PopFont();
@@ -418,7 +418,7 @@ namespace form
                 if (page_ == 1)
                 {
                     g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                    g.DrawString("获得车种一览", 120f, (float) targetPath, 2);
+                    g.DrawString("获得车种一览", 120f, targetPath, 2);
                     DrawScroll(g, ns, qlist1_.Length, 3, 0, 0x20000);
                     targetPath = ns[6] + 12;
                     for (int m = 0; m < 3; m++)
@@ -442,9 +442,9 @@ namespace form
                                     g.SetColor(AppData.COLOR_SELECT_BG);
                                     g.FillRect
                                     (
-                                        (float) evenlyDivisionArea[0],
-                                        (float) (rowY - 29),
-                                        (float)(evenlyDivisionArea[1] - evenlyDivisionArea[0]),
+                                        evenlyDivisionArea[0],
+                                        rowY - 29,
+                                        evenlyDivisionArea[1] - evenlyDivisionArea[0],
                                         40f);
                                 }
                                 int touchId = 0x1d0000 | BitUtil.Join((byte) rowIndex, (byte) n);
@@ -456,9 +456,9 @@ namespace form
                                         apdat_.DrawCar
                                         (
                                             g,
-                                            (float) (evenlyDivisionArea[0] +
-                                                     (evenlyDivisionArea[1] - evenlyDivisionArea[0]) / 2),
-                                            (float) rowY,
+                                            evenlyDivisionArea[0] +
+                                                     (evenlyDivisionArea[1] - evenlyDivisionArea[0]) / 2,
+                                            rowY,
                                             new game.paint.PaintCar(carData, 4, -1, -1, false, 0, 0, 0, 0),
                                             0,
                                             1);
@@ -468,9 +468,9 @@ namespace form
                                         apdat_.DrawCar
                                         (
                                             g,
-                                            (float) (evenlyDivisionArea[0] +
-                                                     (evenlyDivisionArea[1] - evenlyDivisionArea[0]) / 2),
-                                            (float) rowY,
+                                            evenlyDivisionArea[0] +
+                                                     (evenlyDivisionArea[1] - evenlyDivisionArea[0]) / 2,
+                                            rowY,
                                             new game.paint.PaintCar
                                                 (carData, 4, -1, -1, false, 0, 0, 0, 0).SetLoop(loopCounter_),
                                             0,
@@ -478,8 +478,8 @@ namespace form
                                         apdat_.resCom_.DrawSebAnchor
                                         (
                                             g,
-                                            (float) (evenlyDivisionArea[1] - 1),
-                                            (float) (rowY + 11 - 1),
+                                            evenlyDivisionArea[1] - 1,
+                                            rowY + 11 - 1,
                                             34,
                                             carData.GetRank(),
                                             68
@@ -491,9 +491,9 @@ namespace form
                                             apdat_.DrawCar
                                             (
                                                 g,
-                                                (float) (evenlyDivisionArea[0] +
-                                                         (evenlyDivisionArea[1] - evenlyDivisionArea[0]) / 2),
-                                                (float) rowY,
+                                                evenlyDivisionArea[0] +
+                                                         (evenlyDivisionArea[1] - evenlyDivisionArea[0]) / 2,
+                                                rowY,
                                                 new game.paint.PaintCar
                                                     (carData, 4, -1, -1, false, 0, 0, 0, 0).SetLoop(loopCounter_),
                                                 1,
@@ -537,15 +537,15 @@ namespace form
                                         g.SetColor(AppData.COLOR_RULED_LINE);
                                         g.DrawLine
                                         (
-                                            (float) (ns[9] + 2),
-                                            (float) lineY,
-                                            (float) (ns[7] - 2),
-                                            (float) lineY,
+                                            ns[9] + 2,
+                                            lineY,
+                                            ns[7] - 2,
+                                            lineY,
                                             1f);
                                     }
                                     g.PushFont(8);
                                     g.SetColor(100, 255, 255);
-                                    Util.DrawStringShadow(g, styleName, (float) (ns[9] + 6), (float) (lineY + 2), Graphics.GetColorOfRGB(0, 0, 0));
+                                    Util.DrawStringShadow(g, styleName, ns[9] + 6, lineY + 2, Graphics.GetColorOfRGB(0, 0, 0));
                                     g.PopFont();
                                 }
                             }
@@ -555,7 +555,7 @@ namespace form
                 else if (page_ == 2)
                 {
                     g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                    g.DrawString("モータースポーツ 资格证", 120f, (float) targetPath, 2);
+                    g.DrawString("モータースポーツ 资格证", 120f, targetPath, 2);
                     DrawScroll(g, ns, list2_.Length, 7, 0, 0x20000);
                     targetPath = ns[6] + 10;
                     g.PushFont(10);
@@ -574,9 +574,9 @@ namespace form
                             g.SetColor(AppData.COLOR_SELECT_BG);
                             g.FillRect
                             (
-                                (float) (paths + 20 - 1),
-                                (float) (targetPath - 1),
-                                (float) (ns[7] - 10 - (paths + 20) + 1),
+                                paths + 20 - 1,
+                                targetPath - 1,
+                                ns[7] - 10 - (paths + 20) + 1,
                                 14f);
                             color = AppData.COLOR_SELECT_TEXT;
                         }
@@ -592,17 +592,17 @@ namespace form
                         apdat_.resCom_.DrawSeb
                         (
                             g,
-                            (float) paths,
-                            (float) targetPath,
+                            paths,
+                            targetPath,
                             145,
                             licenseData.icon_
                         );
                         g.SetColor(Graphics.GetColorOfRGB(TYPE_OFFER, 100, 200));
-                        g.DrawString(licenseData.name_, (float) (paths + 20), (float) (targetPath + 1));
+                        g.DrawString(licenseData.name_, paths + 20, targetPath + 1);
                         if (licenseData.state_ == 1)
                         {
                             g.SetColor(128, 128, 128);
-                            g.DrawString("未取得", ns[7] - 10, (float) (targetPath + 1), 4);
+                            g.DrawString("未取得", ns[7] - 10, targetPath + 1, 4);
                         }
                         else if (
                             entryData.winningRecord_ != null)
@@ -623,7 +623,7 @@ namespace form
                                     "<0>/<1>/<2>",
                                     calendar[0] + "\t" + Format(calendar[1], 2, '0') + "\t" + Format(calendar[2], 2, '0')),
                                 ns[7] - 10,
-                                (float) (targetPath + 1),
+                                targetPath + 1,
                                 4);
                         }
                         if (select_ == index)
@@ -636,21 +636,21 @@ namespace form
                     if (list2_.Length == 0)
                     {
                         g.SetColor(30, 30, 30);
-                        g.DrawString("没有取得的资格证", 120f, (float) (ns[6] + ns[11] / 2), 34);
+                        g.DrawString("没有取得的资格证", 120f, ns[6] + ns[11] / 2, 34);
                     }
                     g.PopFont();
                 }
                 else if (page_ == 3)
                 {
                     g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                    g.DrawString("队伍的历史", 120f, (float) targetPath, 2);
+                    g.DrawString("队伍的历史", 120f, targetPath, 2);
                     g.PushClip(ns[3], targetPath - 20, ns[4], 36f);
                     apdat_.DrawOwner(g, ns[9] + 32, targetPath + 24, 27, 0, apdat_.owner_);
                     apdat_.resGame_.DrawSeb
                     (
                         g,
-                        (float) (ns[9] + 15),
-                        (float) (targetPath + 26),
+                        ns[9] + 15,
+                        targetPath + 26,
                         126,
                         0
                     );
@@ -706,7 +706,7 @@ namespace form
                                     break;
                                 case History.RecordType.MakeCar:
                                     text = LT("<0>的开发成功了。", apdat_.carData_[record.args_[0]].name_);
-                                    apdat_.DrawIcon(g, (float) (paths + 20 - 22), (float) (targetPath - 2),
+                                    apdat_.DrawIcon(g, paths + 20 - 22, targetPath - 2,
                                         apdat_.carData_[record.args_[0]], false);
                                     break;
                                 case History.RecordType.Build:
@@ -764,8 +764,8 @@ namespace form
                                         apdat_.resCom_.DrawSeb
                                         (
                                             g,
-                                            (float) iconX,
-                                            (float) iconY,
+                                            iconX,
+                                            iconY,
                                             40,
                                             record.args_[1]
                                         );
@@ -790,8 +790,8 @@ namespace form
                                     apdat_.resCom_.DrawSeb
                                     (
                                         g,
-                                        (float) iconX,
-                                        (float) (targetPath + 11),
+                                        iconX,
+                                        targetPath + 11,
                                         40,
                                         0
                                     );
@@ -802,7 +802,7 @@ namespace form
                                     break;
                                 case History.RecordType.Sponsor:
                                     text = LT("与<0>签订了契约。", apdat_.sponsorData_[record.args_[0]].name_);
-                                    apdat_.DrawIcon(g, (float) paths, (float) (targetPath - 2),
+                                    apdat_.DrawIcon(g, paths, targetPath - 2,
                                         apdat_.sponsorData_[record.args_[0]]);
                                     break;
                                 case History.RecordType.License:
@@ -812,7 +812,7 @@ namespace form
                                     break;
                                 case History.RecordType.Research:
                                     text = LT("<0>的研究成功了。", apdat_.itemData_[record.args_[0]].name_);
-                                    apdat_.DrawIcon(g, (float) paths, (float) targetPath - 2,
+                                    apdat_.DrawIcon(g, paths, (float) targetPath - 2,
                                         apdat_.itemData_[record.args_[0]], false);
                                     break;
                                 case History.RecordType.Start:

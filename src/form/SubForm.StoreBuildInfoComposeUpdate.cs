@@ -727,9 +727,9 @@ namespace form {
                         this.frame_ = 0;
                         int num17 = (this.car_ != null) ? this.car_.level_ : this.parts_.level_;
                         if (this.list1_[2] != num17) {
-                            this.text_ = LT("等级提升了 <co=0,0,255> <0> </co>!!", (long) (num17 - this.list1_[2]));
+                            this.text_ = LT("等级提升了 <co=0,0,255> <0> </co>!!", num17 - this.list1_[2]);
                         } else {
-                            this.text_ = LT("获得 <0> 经验值", (long) this.list1_[1]);
+                            this.text_ = LT("获得 <0> 经验值", this.list1_[1]);
                         }
                     }
                 }

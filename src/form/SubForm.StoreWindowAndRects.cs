@@ -724,12 +724,12 @@ namespace form
 			SwipeBox.SwipeItem swipeItem = swipe.items_[swipe.items_.Length - 1];
 			if (wnd[1] <= swipeItem.x_ + swipeItem.Width)
 			{
-				apdat_.resCom_.DrawSebAnchor(g, (float)(wnd[1] - 1 + loopCounter_ / 10 % 2), (float)(swipeItem.y_ + swipeItem.Height / 2), 17, 1, 33);
+				apdat_.resCom_.DrawSebAnchor(g, wnd[1] - 1 + loopCounter_ / 10 % 2, swipeItem.y_ + swipeItem.Height / 2, 17, 1, 33);
 			}
 			swipeItem = swipe.items_[0];
 			if (swipeItem.x_ <= wnd[3])
 			{
-				apdat_.resCom_.DrawSebAnchor(g, (float)(wnd[3] + 2 - loopCounter_ / 10 % 2), (float)(swipeItem.y_ + swipeItem.Height / 2), 17, 0, 36);
+				apdat_.resCom_.DrawSebAnchor(g, wnd[3] + 2 - loopCounter_ / 10 % 2, swipeItem.y_ + swipeItem.Height / 2, 17, 0, 36);
 			}
 		}
 
@@ -818,7 +818,7 @@ namespace form
 							{
 								text + "\t" + num
 							}), -15972869);
-							balloon.Draw(g, (float)x, (float)y);
+							balloon.Draw(g, x, y);
 						}
 						else if (checkRoad)
 						{
@@ -837,7 +837,7 @@ namespace form
 										apdat_.resCom_.DrawSebAnchor(g, bright.right + 2f, bright.top - 6f, 43, rank, 4);
 										g.PopMatrix();
 									});
-									balloon2.Draw(g, (float)x, (float)y);
+									balloon2.Draw(g, x, y);
 								}
 							}
 						}
@@ -849,7 +849,7 @@ namespace form
 		public static void DrawLine(Graphics g, int x1, int y1, int x2, int y2, int color)
 		{
 			g.SetColor(color);
-			g.DrawLine((float)x1, (float)y1, (float)x2, (float)y2, 1f);
+			g.DrawLine(x1, y1, x2, y2, 1f);
 		}
 
 		/// <summary>
@@ -862,13 +862,13 @@ namespace form
 			g.SetColor(color);
 			if (KairoPlugin.IsWeakDrawDevice())
 			{
-				g.DrawLine((float)x1, (float)y1, (float)x2, (float)y2, 1f);
+				g.DrawLine(x1, y1, x2, y2, 1f);
 			}
 			else
 			{
 				for (int i = x1; i < x2; i += 3)
 				{
-					g.DrawLine((float)i, (float)y1, (float)(i + 1), (float)y2, 1f);
+					g.DrawLine(i, y1, i + 1, y2, 1f);
 				}
 			}
 		}
@@ -876,7 +876,7 @@ namespace form
 		public static void DrawRect(Graphics g, int x, int y, int width, int height, int color)
 		{
 			g.SetColor(color);
-			g.DrawRect((float)x, (float)y, (float)width, (float)height);
+			g.DrawRect(x, y, width, height);
 		}
 
 		/// <summary>
@@ -886,25 +886,25 @@ namespace form
 		public static void DrawRect2(Graphics g, int x, int y, int width, int height, int color1, int color2)
 		{
 			g.SetColor(color1);
-			g.DrawRect((float)x, (float)y, (float)width, (float)height);
+			g.DrawRect(x, y, width, height);
 			g.SetColor(color2);
-			g.DrawRect((float)(x + 1), (float)(y + 1), (float)(width - 2), (float)(height - 2));
+			g.DrawRect(x + 1, y + 1, width - 2, height - 2);
 		}
 
 		public static void DrawRect3(Graphics g, int x, int y, int width, int height, int color1, int color2, int color3)
 		{
 			g.SetColor(color1);
-			g.DrawRect((float)x, (float)y, (float)width, (float)height);
+			g.DrawRect(x, y, width, height);
 			g.SetColor(color2);
-			g.DrawRect((float)(x + 1), (float)(y + 1), (float)(width - 2), (float)(height - 2));
+			g.DrawRect(x + 1, y + 1, width - 2, height - 2);
 			g.SetColor(color3);
-			g.DrawRect((float)(x + 2), (float)(y + 2), (float)(width - 4), (float)(height - 4));
+			g.DrawRect(x + 2, y + 2, width - 4, height - 4);
 		}
 
 		public static void FillRect(Graphics g, int x, int y, int width, int height, int color)
 		{
 			g.SetColor(color);
-			g.FillRect((float)x, (float)y, (float)width, (float)height);
+			g.FillRect(x, y, width, height);
 		}
 
 		/// <summary>
@@ -962,7 +962,7 @@ namespace form
 		public int[] FillCaption(Graphics g, int x, int y, int w, int h, int color)
 		{
 			g.SetColor(color);
-			g.FillRect((float)x, (float)y, (float)w, (float)h);
+			g.FillRect(x, y, w, h);
 			FillCaption_result[0] = x;
 			FillCaption_result[1] = y;
 			FillCaption_result[2] = w;
@@ -973,13 +973,13 @@ namespace form
 		public int[] FillCaption4(Graphics g, int x, int y, int w, int h, int color1, int color2, int color3, int color4)
 		{
 			g.SetColor(color1);
-			g.DrawRect((float)x, (float)y, (float)(w - 1), (float)(h - 1));
+			g.DrawRect(x, y, w - 1, h - 1);
 			g.SetColor(color2);
-			g.DrawRect((float)(x + 1), (float)(y + 1), (float)(w - 3), (float)(h - 3));
+			g.DrawRect(x + 1, y + 1, w - 3, h - 3);
 			g.SetColor(color3);
-			g.DrawRect((float)(x + 2), (float)(y + 2), (float)(w - 5), (float)(h - 5));
+			g.DrawRect(x + 2, y + 2, w - 5, h - 5);
 			g.SetColor(color4);
-			g.FillRect((float)(x + 3), (float)(y + 3), (float)(w - 6), (float)(h - 6));
+			g.FillRect(x + 3, y + 3, w - 6, h - 6);
 			FillCaption4_result[0] = x;
 			FillCaption4_result[1] = y;
 			FillCaption4_result[2] = w;
@@ -1085,7 +1085,7 @@ namespace form
 		{
 			int num = 11;
 			int nitroTankNum = car.GetNitroTankNum();
-			float[] anchorPositionF = Graphics.GetAnchorPositionF((float)x, (float)y, (float)(10 + (nitroTankNum - 1) * num), 16f, 0);
+			float[] anchorPositionF = Graphics.GetAnchorPositionF(x, y, 10 + (nitroTankNum - 1) * num, 16f, 0);
 			int num2 = (nitroTankNum - 1) * num + 10;
 			int num3 = 16;
 			int num4 = (int)anchorPositionF[0] - 5;
@@ -1100,9 +1100,9 @@ namespace form
 			// width are doubled (num6*2 - 40) to cover num6 on screen.
 			g.PushMatrix(Matrix.ScaleTemporary(0.5f, 0.5f, 0f, 0f));
 			g.BeginLocalCoordination(ref num9, ref num10);
-			apdat_.resCom_.DrawSebAnchor(g, (float)num9, (float)num10, 184, num8, 0);
-			apdat_.DrawSebRepeat(g, apdat_.resCom_, (float)(num9 + 20), (float)num10, 184, num8 + 1, (float)(num6 * 2 - 40));
-			apdat_.resCom_.DrawSebAnchor(g, (float)(num9 + num6 * 2), (float)num10, 184, num8 + 2, 4);
+			apdat_.resCom_.DrawSebAnchor(g, num9, num10, 184, num8, 0);
+			apdat_.DrawSebRepeat(g, apdat_.resCom_, num9 + 20, num10, 184, num8 + 1, num6 * 2 - 40);
+			apdat_.resCom_.DrawSebAnchor(g, num9 + num6 * 2, num10, 184, num8 + 2, 4);
 			g.EndLocalCoordination();
 			g.PopMatrix();
 			int num11 = flag ? 1 : 0;
@@ -1111,7 +1111,7 @@ namespace form
 			// nitro_.
 			if (nitroAnimCar_ == car)
 			{
-				int num12 = (int)Graph.Easing((long)nitroAnimValue_, (long)car.nitro_, 500L, JSystem.CurrentTimeMillis() - nitroAnimationTime_, 80);
+				int num12 = (int)Graph.Easing(nitroAnimValue_, car.nitro_, 500L, JSystem.CurrentTimeMillis() - nitroAnimationTime_, 80);
 				apdat_.DrawNitroTank(g, x, y + num11, car, 1, num12, 0, 11f);
 				if (num12 == car.nitro_)
 				{

@@ -371,7 +371,7 @@ namespace form
 				string text = string.Empty;
 				if (num4 > 0)
 				{
-					text += LT("募集する人材はスカウト可能な<0>人です", (long)num4);
+					text += LT("募集する人材はスカウト可能な<0>人です", num4);
 				}
 				if (num5 > 0)
 				{
@@ -379,7 +379,7 @@ namespace form
 					{
 						text += LT("与");
 					}
-					text += LT("そしてメカニック候補は<0>人です", (long)num5);
+					text += LT("そしてメカニック候補は<0>人です", num5);
 				}
 				if (this.arg1_ == 2 && num5 == 0)
 				{
@@ -641,7 +641,7 @@ namespace form
 					array[5] += 1L;
 					for (int k = 0; k < carData.tuneCount_.Length; k++)
 					{
-						array[7] += (long)carData.tuneCount_[k];
+						array[7] += carData.tuneCount_[k];
 					}
 				}
 			}
@@ -681,9 +681,9 @@ namespace form
 			{
 				for (int num2 = 0; num2 < array2.Length; num2++)
 				{
-					if (this.edPoints_[num] > (long)array2[num2])
+					if (this.edPoints_[num] > array2[num2])
 					{
-						this.edPoints_[num] = (long)array2[num2] + (this.edPoints_[num] - (long)array2[num2]) / 2L;
+						this.edPoints_[num] = array2[num2] + (this.edPoints_[num] - array2[num2]) / 2L;
 					}
 				}
 			}

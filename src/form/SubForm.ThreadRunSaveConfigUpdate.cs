@@ -44,10 +44,10 @@ namespace form
 				apdat_.SaveSystem();
 				human_ = (Human)ary1_.ElementAt(value1_);
 				GameDataRecord rd = new GameDataRecord(0, true);
-				rd.Add("v0", (long)main.AppData.defSaveI_[TYPE_COMPOSE_MATERIAL]);
-				rd.Add("owner_gender", (long)owner_.gender_);
-				rd.Add("owner_head", (long)owner_.head_);
-				rd.Add("owner_career", (long)owner_.career_);
+				rd.Add("v0", main.AppData.defSaveI_[TYPE_COMPOSE_MATERIAL]);
+				rd.Add("owner_gender", owner_.gender_);
+				rd.Add("owner_head", owner_.head_);
+				rd.Add("owner_career", owner_.career_);
 				rd.Add("owner_car", (long)(human_.color_*100 + TYPE_EVOLUTION_GROUP));
 				apdat_.sysSave_.ints[21] = human_.color_*100 + TYPE_EVOLUTION_GROUP;
 				service.ConnectGameData(rd);
@@ -156,7 +156,7 @@ namespace form
 					else                 {range = 400;}
 					int center = point + range/2;
 					int upper = point + range;
-					GameDataRecord[] rds = service.ConnectGameDataSearch(columns, where, null, "v0", (long)point, (long)center, (long)upper, "3,3", 2);
+					GameDataRecord[] rds = service.ConnectGameDataSearch(columns, where, null, "v0", point, center, upper, "3,3", 2);
 					foreach (GameDataRecord rd in rds)
 					{
 						try
@@ -510,10 +510,10 @@ namespace form
 				rd.Add("car_code", 0L);
 				rd.Add("owner_car", (long)(bestCar.grade_*1000 + bestCar.color_*100 + bestCar.base_));
 				rd.Add("money", main.AppData.ClampMax(apdat_.save_.lngs[0], 100000000L));
-				rd.Add("grain", (long)main.AppData.ClampMax(apdat_.GetGrain(), 100000));
+				rd.Add("grain", main.AppData.ClampMax(apdat_.GetGrain(), 100000));
 				rd.Add("playtime", (long)(int)(apdat_.save_.lngs[7]/60000L));
-				rd.Add("speck", (long)speck);
-				rd.Add("status", (long)status);
+				rd.Add("speck", speck);
+				rd.Add("status", status);
 				rd.Add("is_alive", 1L);
 				if (service.IsCheater())
 				{
@@ -521,7 +521,7 @@ namespace form
 				}
 				if (apdat_.save_.ints[TYPE_HEAD_SELECT]==0)
 				{
-					rd.Add("v0", (long)apdat_.GetLeaguePoint());
+					rd.Add("v0", apdat_.GetLeaguePoint());
 				}
 				java.io.ByteArrayOutputStream output = new java.io.ByteArrayOutputStream();
 				apdat_.owner_.SerializeUpload(output);

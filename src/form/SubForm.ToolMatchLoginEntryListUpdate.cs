@@ -34,7 +34,7 @@ namespace form
 					Group group = apdat_.groups_[n];
 					
 					apdat_.save_.ints[8] = (group.GetMainTalkChara());
-					apdat_.ExecEvent(392, LT(((DataPack) data_).GetName()), null);
+					apdat_.ExecEvent(392, LT(data_.GetName()), null);
 
 					int cost = apdat_.GetEvolutionCost(data_);
 					group.SetMechanicWork(7, 0, false);
@@ -81,12 +81,12 @@ namespace form
 			int page = page_;
 			if(canvas_.CheckKeyRepeat(KeyEvent.VK_LEFT))
 			{
-				page_ = (page_+((Vector) ary1_).Size()-1)%((Vector) ary1_)
+				page_ = (page_+ ary1_.Size()-1)% ary1_
 						.Size();
 			}
 			if(canvas_.CheckKeyRepeat(KeyEvent.VK_RIGHT))
 			{
-				page_ = (page_+1+((Vector) ary1_).Size())%((Vector) ary1_)
+				page_ = (page_+1+ ary1_.Size())% ary1_
 						.Size();
 			}
 			if(page!=page_) {
@@ -642,7 +642,7 @@ namespace form
 		{
 			//■TYPE_LOGIN_BONUS
 			if(ary1_!=null) {
-				for(int i = ((Vector) ary1_).Size()-
+				for(int i = ary1_.Size()-
 						1; i >= 0; i--) {
 					int[] array1 = (int[]) ary1_
 							.ElementAt(i);

@@ -22,23 +22,23 @@ namespace form
 			{
 				if (!inputMode)
 				{
-					g.FillRect((float)(right - width - 1), (float)(top - 1), (float)(width + 2), 14f);
+					g.FillRect(right - width - 1, top - 1, width + 2, 14f);
 				}
 				else
 				{
 					g.SetColor(AppData.COLOR_SELECT_BG);
-					g.FillRect((float)(right - 6 - this.inputFig_ * 6 - 1), (float)top, 6f, 12f);
+					g.FillRect(right - 6 - this.inputFig_ * 6 - 1, top, 6f, 12f);
 					if (this.apdat_.IsTopForm(this))
 					{
-						this.apdat_.resCom_.seb[11].DrawFrame(g, (float)(right - (width + 10) + 5), (float)(top + 4 - 1), this.apdat_.resCom_.img, 0, -1);
-						this.apdat_.resCom_.seb[11].DrawFrame(g, (float)(right + 1), (float)(top + 4 - 1), this.apdat_.resCom_.img, 1, -1);
-						this.apdat_.resCom_.seb[11].DrawFrame(g, (float)(right - 7 - this.inputFig_ * 6), (float)(top - 4 - 1), this.apdat_.resCom_.img, 2, -1);
-						this.apdat_.resCom_.seb[11].DrawFrame(g, (float)(right - 7 - this.inputFig_ * 6), (float)(top + 12 + 3 - 1), this.apdat_.resCom_.img, 3, -1);
+						this.apdat_.resCom_.seb[11].DrawFrame(g, right - (width + 10) + 5, top + 4 - 1, this.apdat_.resCom_.img, 0, -1);
+						this.apdat_.resCom_.seb[11].DrawFrame(g, right + 1, top + 4 - 1, this.apdat_.resCom_.img, 1, -1);
+						this.apdat_.resCom_.seb[11].DrawFrame(g, right - 7 - this.inputFig_ * 6, top - 4 - 1, this.apdat_.resCom_.img, 2, -1);
+						this.apdat_.resCom_.seb[11].DrawFrame(g, right - 7 - this.inputFig_ * 6, top + 12 + 3 - 1, this.apdat_.resCom_.img, 3, -1);
 					}
 				}
 			}
 			g.SetColor(color);
-			g.DrawString(java.lang.JString.ValueOf(value), (float)right, (float)top, 4);
+			g.DrawString(java.lang.JString.ValueOf(value), right, top, 4);
 		}
 
 		public bool IsMenu()
@@ -211,7 +211,7 @@ namespace form
 				if (actibe && frame == 0 && i == count)
 				{
 					g.SetColor(Graphics.GetColorOfRGB(255, SubForm.TYPE_MATCHRACE_RESULT, 0));
-					g.FillRect((float)(evenlyDivisionArea[0] - 1), (float)(y - 1), (float)cellWidth, 12f);
+					g.FillRect(evenlyDivisionArea[0] - 1, y - 1, cellWidth, 12f);
 				}
 				int[] sprite = seb.GetSprite(frame, 0);
 				Image image = this.apdat_.resGame_.img[sprite[1]];
@@ -228,16 +228,16 @@ namespace form
 						middleWidth++;
 					}
 				}
-				g.DrawImage(image, (float)evenlyDivisionArea[0], (float)y, sprite[2], sprite[3], leftWidth, sprite[5]);
-				g.DrawImage(image, (float)(evenlyDivisionArea[1] - rightWidth), (float)y, sprite[2] + sprite[4] - rightWidth, sprite[3], rightWidth, sprite[5]);
+				g.DrawImage(image, evenlyDivisionArea[0], y, sprite[2], sprite[3], leftWidth, sprite[5]);
+				g.DrawImage(image, evenlyDivisionArea[1] - rightWidth, y, sprite[2] + sprite[4] - rightWidth, sprite[3], rightWidth, sprite[5]);
 				for (int j = 0; j < middleWidth; j++)
 				{
-					g.DrawImage(image, (float)(evenlyDivisionArea[0] + leftWidth + j), (float)y, sprite[2] + leftWidth, sprite[3], 1, sprite[5]);
+					g.DrawImage(image, evenlyDivisionArea[0] + leftWidth + j, y, sprite[2] + leftWidth, sprite[3], 1, sprite[5]);
 				}
 				if (actibe && frame == 0 && i == count)
 				{
 					g.SetColor(Graphics.GetColorOfRGB(255, SubForm.TYPE_MATCHRACE_RESULT, 0));
-					g.DrawRect((float)(evenlyDivisionArea[0] - 1), (float)(y - 1), (float)(cellWidth - 1), 11f);
+					g.DrawRect(evenlyDivisionArea[0] - 1, y - 1, cellWidth - 1, 11f);
 				}
 			}
 		}
@@ -319,7 +319,7 @@ namespace form
 
 		public override void SetTouchValue(int type, int value)
 		{
-			type = (int)((long)type & 4294901760L);
+			type = (int)(type & 4294901760L);
 			switch (type)
 			{
 			case 131072:
@@ -385,8 +385,8 @@ namespace form
 			case 1900544:
 			{
 				sbyte[] values = BitUtil.Split((short)value);
-				this.selects_[0] = (int)values[0];
-				this.selects_[1] = (int)values[1];
+				this.selects_[0] = values[0];
+				this.selects_[1] = values[1];
 				return;
 			}
 			default:
@@ -397,7 +397,7 @@ namespace form
 
 		public override int GetTouchValue(int type, int index)
 		{
-			type = (int)((long)type & 4294901760L);
+			type = (int)(type & 4294901760L);
 			switch (type)
 			{
 			case 131072:
@@ -606,21 +606,21 @@ namespace form
 			g.SetColor(SubForm.TYPE_OFFER, 100, 200);
 			if (cateId == -1)
 			{
-				g.DrawString(MyFormBase.LT("全部"), (float)wnd[9], (float)y);
+				g.DrawString(MyFormBase.LT("全部"), wnd[9], y);
 			}
 			else
 			{
 				PartsTypeData partsTypeData = this.apdat_.partsTypeData_[this.list1_[this.page_]];
-				this.apdat_.resCom_.DrawSeb(g, (float)wnd[9], (float)(y - 2), 8, partsTypeData.icon_);
-				g.DrawString(partsTypeData.name_, (float)(wnd[9] + 20), (float)y);
+				this.apdat_.resCom_.DrawSeb(g, wnd[9], y - 2, 8, partsTypeData.icon_);
+				g.DrawString(partsTypeData.name_, wnd[9] + 20, y);
 			}
 			g.SetColor(SubForm.TYPE_OFFER, 100, 200);
-			g.DrawString("重量", (float)(wnd[7] - 10 + 3), (float)y, 4);
+			g.DrawString("重量", wnd[7] - 10 + 3, y, 4);
 			y = wnd[6] + 7;
 			if (equipCar != null && list.Size() == 0)
 			{
 				g.SetColor(SubForm.TYPE_OFFER, 100, 200);
-				g.DrawString(MyFormBase.LT("没有能装备的部件。"), 120f, (float)y, 2);
+				g.DrawString(MyFormBase.LT("没有能装备的部件。"), 120f, y, 2);
 				GameView.AddTouch(2, 22);
 			}
 			for (int i = this.scrollValue_; i < this.scrollValue_ + 5; i++)
@@ -637,11 +637,11 @@ namespace form
 					int left = wnd[9] + 5;
 					int right = wnd[7] - 5;
 					g.SetColor(Graphics.GetColorOfRGB(255, 200, 100));
-					g.FillRect((float)left, (float)(y - 3), (float)(right - left), 16f);
+					g.FillRect(left, y - 3, right - left, 16f);
 					g.SetColor(SubForm.TYPE_OFFER, 100, 200);
-					g.DrawString(MyFormBase.LT("<0>的部件", car.name_), (float)(wnd[9] + 30), (float)(y - 1));
+					g.DrawString(MyFormBase.LT("<0>的部件", car.name_), wnd[9] + 30, y - 1);
 					g.SetColor(SubForm.TYPE_FRIENDAUB_EDIT, SubForm.TYPE_FRIENDAUB_EDIT, SubForm.TYPE_FRIENDAUB_EDIT);
-					g.DrawLine((float)left, (float)(y + 13), (float)(right - 1), (float)(y + 13), 1f);
+					g.DrawLine(left, y + 13, right - 1, y + 13, 1f);
 				}
 				else
 				{
@@ -651,7 +651,7 @@ namespace form
 					if (this.select_ == i)
 					{
 						g.SetColor(AppData.COLOR_SELECT_BG);
-						g.FillRect((float)(rowLeft - 1), (float)(y - 1), (float)(rowRight - rowLeft + 2), 14f);
+						g.FillRect(rowLeft - 1, y - 1, rowRight - rowLeft + 2, 14f);
 					}
 					GameView.AddTouch(g, 11, rowLeft - 1, y - 1, rowRight - rowLeft + 2, 14, 131072 | i);
 					int color = (this.select_ == i) ? AppData.COLOR_SELECT_TEXT : Graphics.GetColorOfRGB(30, 30, 30);
@@ -662,26 +662,26 @@ namespace form
 					if (parts == null)
 					{
 						g.SetColor(color);
-						g.DrawString(MyFormBase.LT("[卸下部件]"), 120f, (float)y, 2);
+						g.DrawString(MyFormBase.LT("[卸下部件]"), 120f, y, 2);
 					}
 					else
 					{
 						if (this.car_ != null && this.car_.IsPartsBonus(parts))
 						{
-							this.apdat_.resCom_.DrawSeb(g, (float)(wnd[7] - 8), (float)y, SubForm.TYPE_COMPOSE_CAR_SELECT, 0);
+							this.apdat_.resCom_.DrawSeb(g, wnd[7] - 8, y, SubForm.TYPE_COMPOSE_CAR_SELECT, 0);
 						}
-						this.apdat_.DrawIcon(g, (float)iconX, (float)(y - 2), parts, true, true, 50);
+						this.apdat_.DrawIcon(g, iconX, y - 2, parts, true, true, 50);
 						g.SetColor(color);
 						if (pageId == 0)
 						{
 							g.DrawString(new DataPack(parts), textX, y, 0);
 							if (this.type_ == SubForm.TYPE_EQUIP_PARTS)
 							{
-								g.DrawString(this.apdat_.GetWeight(parts.GetWeight(), 2), (float)(wnd[7] - SubForm.TYPE_SPONSOR_PAY), (float)y, 4);
+								g.DrawString(this.apdat_.GetWeight(parts.GetWeight(), 2), wnd[7] - SubForm.TYPE_SPONSOR_PAY, y, 4);
 							}
 							else
 							{
-								g.DrawString(this.apdat_.GetWeight(parts.GetWeight(), 2), (float)(wnd[7] - 10), (float)y, 4);
+								g.DrawString(this.apdat_.GetWeight(parts.GetWeight(), 2), wnd[7] - 10, y, 4);
 							}
 						}
 						else if (pageId == 1)
@@ -691,23 +691,23 @@ namespace form
 								g.DrawString(new DataPack(parts), iconX + 20, y, 0);
 							}
 							textX = wnd[7] - SubForm.TYPE_GETITEM;
-							g.DrawString(this.apdat_.GetWeight(parts.GetWeight(), 2), (float)textX, (float)y, 4);
+							g.DrawString(this.apdat_.GetWeight(parts.GetWeight(), 2), textX, y, 4);
 						}
 						if (this.ary3_ != null && this.ary3_.Contains(parts))
 						{
-							this.apdat_.resCom_.DrawSeb(g, (float)(wnd[7] - 8), (float)y, SubForm.TYPE_COMPOSE_PARTS_SELECT);
+							this.apdat_.resCom_.DrawSeb(g, wnd[7] - 8, y, SubForm.TYPE_COMPOSE_PARTS_SELECT);
 						}
 					}
 					if (this.select_ == i)
 					{
-						this.apdat_.resCom_.seb[1].Draw(g, (float)(iconX - 10), (float)(y + 6), this.apdat_.resCom_.img, -1);
+						this.apdat_.resCom_.seb[1].Draw(g, iconX - 10, y + 6, this.apdat_.resCom_.img, -1);
 					}
 				}
 				y += 20;
 			}
 			y = wnd[8] - SubForm.TYPE_LEVELUP;
 			g.SetColor(AppData.COLOR_RULED_LINE);
-			g.DrawLine((float)(wnd[9] + 2), (float)y, (float)(wnd[7] - 3), (float)y, 1f);
+			g.DrawLine(wnd[9] + 2, y, wnd[7] - 3, y, 1f);
 			y += 6;
 			Parts result = null;
 			if (0 <= this.select_ && this.select_ < list.Size())
@@ -725,7 +725,7 @@ namespace form
 			{
 				g.PushFont(10);
 				g.SetColor(SubForm.TYPE_OFFER, 100, 200);
-				g.DrawString("契合度不错", (float)(x + 5), (float)y);
+				g.DrawString("契合度不错", x + 5, y);
 				int iconX = x + SubForm.TYPE_TRAINING;
 				foreach (int[] compatible in item.composeCompatible_)
 				{
@@ -737,18 +737,18 @@ namespace form
 						if (compatible[0] == -1)
 						{
 							text = "车";
-							this.apdat_.resCom_.DrawSeb(g, (float)iconX, (float)y - 2.5f, 8, 20);
+							this.apdat_.resCom_.DrawSeb(g, iconX, y - 2.5f, 8, 20);
 							iconX += (int)(19f * scale) + 2;
 						}
 						else
 						{
 							text = this.apdat_.partsTypeData_[compatible[0]].name_;
-							this.apdat_.resCom_.DrawSeb(g, (float)iconX, (float)y - 2.5f, 8, this.apdat_.partsTypeData_[compatible[0]].icon_);
+							this.apdat_.resCom_.DrawSeb(g, iconX, y - 2.5f, 8, this.apdat_.partsTypeData_[compatible[0]].icon_);
 							iconX += (int)(16f * scale) + 2;
 						}
 						g.PopMatrix();
 						g.SetColor(30, 30, 30);
-						g.DrawString(text, (float)iconX, (float)y);
+						g.DrawString(text, iconX, y);
 						iconX += g.StringWidth(text) + 5;
 					}
 				}
@@ -761,7 +761,7 @@ namespace form
 				int gaugeLeft = SubForm.TYPE_BUILD_LIST;
 				int gaugeWidth = x + width - 5 - gaugeLeft;
 				this.apdat_.DrawSebGauge(g, gaugeLeft, y - 2, gaugeWidth, SubForm.TYPE_RECEIVED_INSTALLBONUS, this.apdat_.GetFuel() + amount, this.apdat_.GetFuelMax(), 0, 3);
-				this.apdat_.DrawNumFuelMax(g, this.apdat_.GetFuel() + amount, this.apdat_.GetFuelMax(), 125f, (float)(y + 1), 4);
+				this.apdat_.DrawNumFuelMax(g, this.apdat_.GetFuel() + amount, this.apdat_.GetFuelMax(), 125f, y + 1, 4);
 				return;
 			}
 			if (item.category_ == 7)
@@ -770,7 +770,7 @@ namespace form
 				int gaugeLeft = SubForm.TYPE_BUILD_LIST;
 				int gaugeWidth = x + width - 5 - gaugeLeft;
 				this.apdat_.DrawSebGauge(g, gaugeLeft, y - 2, gaugeWidth, SubForm.TYPE_RECEIVED_INSTALLBONUS, this.apdat_.GetNitro() + amount, this.apdat_.GetNitroMax(), 0, 4);
-				this.apdat_.DrawNumFuelMax(g, this.apdat_.GetNitro() + amount, this.apdat_.GetNitroMax(), 125f, (float)(y + 1), 4);
+				this.apdat_.DrawNumFuelMax(g, this.apdat_.GetNitro() + amount, this.apdat_.GetNitroMax(), 125f, y + 1, 4);
 				return;
 			}
 			if (item.category_ == 15)
@@ -779,7 +779,7 @@ namespace form
 				int gaugeLeft = SubForm.TYPE_BUILD_LIST;
 				int gaugeWidth = x + width - 5 - gaugeLeft;
 				this.apdat_.DrawSebGauge(g, gaugeLeft, y - 2, gaugeWidth, SubForm.TYPE_RECEIVED_INSTALLBONUS, this.apdat_.GetGrain() + amount, this.apdat_.GetGrainMax(), 0, 5);
-				this.apdat_.DrawNumFuelMax(g, this.apdat_.GetGrain() + amount, this.apdat_.GetGrainMax(), 125f, (float)(y + 1), 4);
+				this.apdat_.DrawNumFuelMax(g, this.apdat_.GetGrain() + amount, this.apdat_.GetGrainMax(), 125f, y + 1, 4);
 			}
 		}
 
@@ -820,14 +820,14 @@ namespace form
 			int labelX = x + 1 + 15;
 			int labelY = y;
 			g.SetColor(30, SubForm.TYPE_RIVALRACE_RESULT, SubForm.TYPE_COMPOSE_EXECUTE);
-			g.FillRect((float)(labelX - 15 - 1), (float)labelY - 0.5f, 32f, 11f);
+			g.FillRect(labelX - 15 - 1, labelY - 0.5f, 32f, 11f);
 			g.SetColor(255, 255, 255);
-			g.DrawString(partsType.name_, (float)labelX, (float)labelY, 2);
+			g.DrawString(partsType.name_, labelX, labelY, 2);
 			this.DrawPartsSpeckInfo(g, left, y, right - left, parts, data, padding);
 			if (explain)
 			{
 				g.SetColor(SubForm.TYPE_OFFER, 100, 200);
-				g.DrawString2((parts != null) ? parts.GetExplain() : data.explain_, (float)(x + width / 2), (float)(y + 16), 2);
+				g.DrawString2((parts != null) ? parts.GetExplain() : data.explain_, x + width / 2, y + 16, 2);
 			}
 			g.PopFont();
 		}
@@ -874,9 +874,9 @@ namespace form
 				}
 			}
 			g.SetColor(AppData.COLOR_LINE);
-			g.FillRect((float)(positions[2][1] - SubForm.TYPE_TUNE_MACHINE_LIST), (float)y, 2f, 10f);
+			g.FillRect(positions[2][1] - SubForm.TYPE_TUNE_MACHINE_LIST, y, 2f, 10f);
 			g.SetColor(30, 30, 30);
-			g.DrawString(MyFormBase.Comma((parts != null) ? parts.GetFuelCost(-1) : data.GetFuelCost(1)), (float)positions[2][1], (float)y, 4);
+			g.DrawString(MyFormBase.Comma((parts != null) ? parts.GetFuelCost(-1) : data.GetFuelCost(1)), positions[2][1], y, 4);
 		}
 
 		public bool DrawPartsPerfomanceInfo(Graphics g, int x, int y, int width, int index, Parts parts, PartsData data = null, int padding = 10)
@@ -893,7 +893,7 @@ namespace form
 				return false;
 			}
 			g.SetColor(SubForm.TYPE_OFFER, 100, 200);
-			g.DrawString(PartsData.PERNAMES[performanceId], (float)x, (float)rowY);
+			g.DrawString(PartsData.PERNAMES[performanceId], x, rowY);
 			g.SetColor(30, 30, 30);
 			int performance;
 			if (parts != null)
@@ -910,11 +910,11 @@ namespace form
 			}
 			if (parts != null)
 			{
-				g.DrawString(parts.GetPerformanceText(performanceId), (float)(x + width), (float)rowY, 4);
+				g.DrawString(parts.GetPerformanceText(performanceId), x + width, rowY, 4);
 			}
 			else
 			{
-				g.DrawString(data.GetPerformanceText(performanceId), (float)(x + width), (float)rowY, 4);
+				g.DrawString(data.GetPerformanceText(performanceId), x + width, rowY, 4);
 			}
 			return true;
 		}

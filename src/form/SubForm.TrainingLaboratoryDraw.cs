@@ -38,55 +38,55 @@ namespace form
             if (mode_ == 0)
             {
                 int num6 = 37;
-                apdat_.resGame_.DrawSeb(g, (float)(num4 - num6), (float)(num2 - 10), 100);
+                apdat_.resGame_.DrawSeb(g, num4 - num6, num2 - 10, 100);
                 if (chara_.energy_ < chara_.GetEnergyMax())
                 {
                     long num7 = (chara_.GetEnergyHealTime() - (main.AppData.GetTimeMillis() - chara_.energyHealTime_)) / 1000L;
-                    apdat_.DrawNumImage(g, 128, MyFormBase.Format(num7 % 60L, 2, '0'), (float)(num4 - num6 + 25), (float)(num2 - 10 + 3), 0f, 4);
+                    apdat_.DrawNumImage(g, 128, MyFormBase.Format(num7 % 60L, 2, '0'), num4 - num6 + 25, num2 - 10 + 3, 0f, 4);
                     if (num7 / 60L > 0L)
                     {
-                        apdat_.resCom_.DrawSebAnchor(g, (float)(num4 - num6 + 14), (float)(num2 - 10 + 3), 128, 10, 4);
-                        apdat_.DrawNumImage(g, 128, num7 / 60L, (float)(num4 - num6 + 9), (float)(num2 - 10 + 3), 0, 4);
+                        apdat_.resCom_.DrawSebAnchor(g, num4 - num6 + 14, num2 - 10 + 3, 128, 10, 4);
+                        apdat_.DrawNumImage(g, 128, num7 / 60L, num4 - num6 + 9, num2 - 10 + 3, 0, 4);
                     }
                 }
                 else
                 {
-                    apdat_.resGame_.DrawSeb(g, (float)(num4 - num6 + 6), (float)(num2 - 10 + 3), 101);
+                    apdat_.resGame_.DrawSeb(g, num4 - num6 + 6, num2 - 10 + 3, 101);
                 }
                 int num8 = num4 + 90;
                 int num9 = num4 - 3;
                 int num10 = num8 - num4 + 5;
                 int num11 = num2 - 3;
                 int num12 = apdat_.resGame_.seb[129].GetBoundingRect()[3];
-                apdat_.resGame_.DrawSeb(g, (float)num9, (float)num11, 129, 0);
-                apdat_.DrawSebRepeat(g, apdat_.resGame_, (float)(num9 + 5), (float)num11, 129, 1, (float)(num10 - 10));
-                apdat_.resGame_.DrawSeb(g, (float)(num9 + num10 - 5), (float)num11, 129, 2);
-                g.DrawString(MyFormBase.LT("气力"), (float)num4, (float)num2);
+                apdat_.resGame_.DrawSeb(g, num9, num11, 129, 0);
+                apdat_.DrawSebRepeat(g, apdat_.resGame_, num9 + 5, num11, 129, 1, num10 - 10);
+                apdat_.resGame_.DrawSeb(g, num9 + num10 - 5, num11, 129, 2);
+                g.DrawString(MyFormBase.LT("气力"), num4, num2);
                 num3 = num4 + 50;
                 g.SetColor(30, 30, 30);
-                g.DrawString((long)chara_.energy_, (float)num3, (float)num2, 4);
+                g.DrawString(chara_.energy_, num3, num2, 4);
                 if (trainingData != null)
                 {
                     num3 += 4;
                     g.SetColor(255, 0, 0);
-                    g.DrawString("-" + trainingData.stamina_, (float)num3, (float)num2);
+                    g.DrawString("-" + trainingData.stamina_, num3, num2);
                 }
                 if (chara_.energy_ < chara_.GetEnergyMax())
                 {
-                    apdat_.resCom_.DrawSebAnchor(g, (float)num8, (float)(num2 + 6), 167, 1, 36);
+                    apdat_.resCom_.DrawSebAnchor(g, num8, num2 + 6, 167, 1, 36);
                     if (view_.CheckTouch(3, 1310720))
                     {
                         g.SetColor(255, 255, 255, 128);
-                        g.FillRect((float)num9, (float)num11, (float)num10, (float)num12);
+                        g.FillRect(num9, num11, num10, num12);
                     }
                     surface.GameView.AddTouch(g, 3, num9, num11, num10, num12, 1310720, kairo.unity.surface.TouchOption.Create().Keys(kairo.unity.ui.Key.SELECT));
                 }
                 g.SetColor(30, 30, 30);
-                g.DrawString(MyFormBase.LT("费用"), (float)num5, (float)num2, 4);
+                g.DrawString(MyFormBase.LT("费用"), num5, num2, 4);
             }
             else
             {
-                g.DrawString(chara_.name_, 120f, (float)num2, 2);
+                g.DrawString(chara_.name_, 120f, num2, 2);
             }
             num2 = d[6] + 10;
 
@@ -239,7 +239,7 @@ namespace form
             {
                 num24 = 1;
             }
-            apdat_.resGame_.DrawSeb(g, (float)(d[9] + 10), (float)num2, 11, num24);
+            apdat_.resGame_.DrawSeb(g, d[9] + 10, num2, 11, num24);
             if (trainingCheer_ != null)
             {
                 data.TrainingData trainingData4 = apdat_.trainingData_[list1_[select_]];
@@ -337,7 +337,7 @@ namespace form
             }
             if (mode_ != 0 && type_ == TYPE_TRAINING && apdat_.trainingData_[list1_[select_]].animation_ == 12)
             {
-                apdat_.resGame_.DrawSeb(g, (float)num22, (float)num23, 146, loopCounter_ / 4 % 6);
+                apdat_.resGame_.DrawSeb(g, num22, num23, 146, loopCounter_ / 4 % 6);
             }
             num3 = d[9] + 65;
             if (mode_ == 0 && type_ == TYPE_TRAINING)
@@ -360,7 +360,7 @@ namespace form
                     if (select_ == i)
                     {
                         g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(255, 153, 0));
-                        g.FillRect((float)(num3 - 1), (float)(num2 - 2), (float)(d[7] - 10 - num3 + 1), 16f);
+                        g.FillRect(num3 - 1, num2 - 2, d[7] - 10 - num3 + 1, 16f);
                     }
                     surface.GameView.AddTouch(g, 11, num3 - 1, num2 - 2, d[7] - 10 - num3 + 1, 16, i | 131072, (trainingData8 != null) ? kairo.unity.surface.TouchOption.Create(16) : null);
                     if (trainingData8 != null)
@@ -383,23 +383,23 @@ namespace form
                         {
                             g.SetColor(128, 128, 128);
                         }
-                        g.DrawText(trainingData8.name_, (float)num3, (float)(num2 + 1), 70f, 0);
+                        g.DrawText(trainingData8.name_, num3, num2 + 1, 70f, 0);
                         if (trainingData8.cost_ < 0)
                         {
                             if (!flag3)
                             {
                                 g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0, 0, 255));
                             }
-                            g.DrawString("+" + MyFormBase.YEN((long)(-(long)trainingData8.GetCost(chara_))), (float)(d[7] - 10), (float)(num2 + 1), 4);
+                            g.DrawString("+" + MyFormBase.YEN(-(long)trainingData8.GetCost(chara_)), d[7] - 10, num2 + 1, 4);
                         }
                         else
                         {
-                            g.DrawString(MyFormBase.YEN((long)trainingData8.GetCost(chara_)), (float)(d[7] - 10), (float)(num2 + 1), 4);
+                            g.DrawString(MyFormBase.YEN(trainingData8.GetCost(chara_)), d[7] - 10, num2 + 1, 4);
                         }
                     }
                     if (select_ == i)
                     {
-                        apdat_.resCom_.seb[0].Draw(g, (float)(d[7] - 5), (float)(num2 + 6), apdat_.resCom_.img, -1);
+                        apdat_.resCom_.seb[0].Draw(g, d[7] - 5, num2 + 6, apdat_.resCom_.img, -1);
                     }
                     num2 += 16;
                 }
@@ -435,7 +435,7 @@ namespace form
                     text = "升级中";
                 }
                 g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(60, 100, 200));
-                g.DrawString(text, (float)num32, (float)(num2 + 20), 2);
+                g.DrawString(text, num32, num2 + 20, 2);
                 if (frame_ < 40)
                 {
                     apdat_.DrawSebGauge(g, num32 - 40, num2 + 50, 80, 154, frame_, 30L, 0, 3);
@@ -448,29 +448,29 @@ namespace form
                 if (type_ == TYPE_TRAINING)
                 {
                     g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(60, 100, 200));
-                    g.DrawString(MyFormBase.LT("<0>中", apdat_.trainingData_[list1_[select_]].name_), (float)num33, (float)(num2 + 20), 2);
+                    g.DrawString(MyFormBase.LT("<0>中", apdat_.trainingData_[list1_[select_]].name_), num33, num2 + 20, 2);
                 }
                 else if (type_ == TYPE_LEVELUP)
                 {
                     if (frame_ < 40)
                     {
                         g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(60, 100, 200));
-                        g.DrawString("升级中", (float)num33, (float)(num2 + 20), 2);
+                        g.DrawString("升级中", num33, num2 + 20, 2);
                         g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(60, 100, 200));
-                        g.DrawString("完成", (float)num33, (float)(num2 + 50), 2);
+                        g.DrawString("完成", num33, num2 + 50, 2);
                     }
                     else if (frame_ >= 52)
                     {
                         int num34 = num2 + 20 + 6;
-                        int[] array = (int[])((java.util.Vector<object>)ary1_).ElementAt(page_);
+                        int[] array = (int[])ary1_.ElementAt(page_);
                         g.SetColor(30, 30, 30);
-                        g.DrawString(MyFormBase.LT("Lv." + (chara_.level_ + array[1]) + "升级!!", (long)(chara_.level_ + array[1])), (float)num33, (float)num34, 2);
+                        g.DrawString(MyFormBase.LT("Lv." + (chara_.level_ + array[1]) + "升级!!", chara_.level_ + array[1]), num33, num34, 2);
                         if (chara_.energy_ < chara_.GetEnergyMax())
                         {
-                            g.DrawString("气力回复了。", (float)num33, (float)(num34 + 18), 2);
+                            g.DrawString("气力回复了。", num33, num34 + 18, 2);
                         }
                     }
-                    apdat_.resCom_.DrawSeb(g, (float)num22, (float)(num23 - 30 - kairo.unity.graph.Graph.Easing(0, 20, 10, frame_, 50)), 56);
+                    apdat_.resCom_.DrawSeb(g, num22, num23 - 30 - kairo.unity.graph.Graph.Easing(0, 20, 10, frame_, 50), 56);
                 }
                 surface.GameView.AddTouch(4);
             }
@@ -483,27 +483,27 @@ namespace form
                     int num36 = frame_ - 46;
                     num35 += 12 - main.AppData.ClampMax(num36, 12);
                 }
-                g.SetClip(0f, (float)(num2 + 50), 240f, 12f);
+                g.SetClip(0f, num2 + 50, 240f, 12f);
                 int num37 = num3 + (d[7] - 10 - num3) / 2;
                 if (trainingData9.cost_ < 0)
                 {
                     g.SetColor(30, 30, 30);
-                    g.DrawString(MyFormBase.LT("报酬 <0>", MyFormBase.YEN((long)value3_)), (float)num37, (float)num35, 2);
+                    g.DrawString(MyFormBase.LT("报酬 <0>", MyFormBase.YEN(value3_)), num37, num35, 2);
                 }
                 else if (trainingBigBonus_)
                 {
                     g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0, 0, 255));
-                    g.DrawString("大成功!!", (float)num37, (float)num35, 2);
+                    g.DrawString("大成功!!", num37, num35, 2);
                 }
                 else if (value2_ <= 0 && trainingData9.cost_ >= 0)
                 {
                     g.SetColor(30, 30, 30);
-                    g.DrawString("失败…", (float)num37, (float)num35, 2);
+                    g.DrawString("失败…", num37, num35, 2);
                 }
                 else
                 {
                     g.SetColor(30, 30, 30);
-                    g.DrawString("完成", (float)num37, (float)num35, 2);
+                    g.DrawString("完成", num37, num35, 2);
                 }
                 g.ClearClip();
             }
@@ -531,7 +531,7 @@ namespace form
                     num41 = 2;
                     g.PushFont(10);
                 }
-                g.DrawString(data.Character.STATUSNAME[num39], (float)evenlyDivisionArea[0], (float)(num40 + num41));
+                g.DrawString(data.Character.STATUSNAME[num39], evenlyDivisionArea[0], num40 + num41);
                 if (MyFormBase.En())
                 {
                     g.PopFont();
@@ -539,7 +539,7 @@ namespace form
                 if (mode_ == 0 && type_ == TYPE_TRAINING)
                 {
                     g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
-                    apdat_.DrawNumImage(g, 60, (long)chara_.GetStatus(num39), (float)(evenlyDivisionArea[1] - 10 + num42), (float)(num40 + 2), 0, 4);
+                    apdat_.DrawNumImage(g, 60, chara_.GetStatus(num39), evenlyDivisionArea[1] - 10 + num42, num40 + 2, 0, 4);
                     if (array2 != null)
                     {
                         int num43 = array2[num39];
@@ -570,8 +570,8 @@ namespace form
                                 int num47 = (num45 == 1) ? 1 : 2;
                                 for (int l = 0; l < num45; l++)
                                 {
-                                    float num48 = (float)(evenlyDivisionArea[1] - 8 + num42);
-                                    float num49 = (float)num40 + 2.5f;
+                                    float num48 = evenlyDivisionArea[1] - 8 + num42;
+                                    float num49 = num40 + 2.5f;
                                     if (num47 == 2)
                                     {
                                         num48 += 6f * (l % 2);
@@ -606,14 +606,14 @@ namespace form
                             if (num50 < 0)
                             {
                                 g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(255, 0, 0));
-                                g.DrawString(java.lang.JString.ValueOf(num50), (float)(evenlyDivisionArea[1] - 10), (float)num40, 4);
+                                g.DrawString(java.lang.JString.ValueOf(num50), evenlyDivisionArea[1] - 10, num40, 4);
                             }
                             else
                             {
                                 if (num50 > 0)
                                 {
                                     g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0, 0, 255));
-                                    g.DrawString("+" + num50, (float)(evenlyDivisionArea[1] - 10), (float)num40, 4);
+                                    g.DrawString("+" + num50, evenlyDivisionArea[1] - 10, num40, 4);
                                 }
                             }
                         }
@@ -621,14 +621,14 @@ namespace form
                         {
                             if (39 < num53)
                             {
-                                apdat_.DrawNumImage(g, 60, (long)(chara_.GetStatus(num39) + num50), (float)(evenlyDivisionArea[1] - 10 + num42), (float)(num40 + 2), 0, 4);
+                                apdat_.DrawNumImage(g, 60, chara_.GetStatus(num39) + num50, evenlyDivisionArea[1] - 10 + num42, num40 + 2, 0, 4);
                             }
                         }
                         else
                         {
                             if (44 < num53)
                             {
-                                g.ClipRect(0f, (float)num40, 240f, 12f, true);
+                                g.ClipRect(0f, num40, 240f, 12f, true);
                                 g.SetColor(30, 30, 30);
                                 int num54 = 60;
                                 if (num50 > 0)
@@ -639,7 +639,7 @@ namespace form
                                 {
                                     num54 = 25;
                                 }
-                                apdat_.DrawNumImage(g, num54, (long)(chara_.GetStatus(num39) + num50), (float)(evenlyDivisionArea[1] - 10 + num42), (float)(num40 + 2 + kairo.unity.graph.Graph.Easing(12, 0, 12, num53 - 44, 0)), 0, 4);
+                                apdat_.DrawNumImage(g, num54, chara_.GetStatus(num39) + num50, evenlyDivisionArea[1] - 10 + num42, num40 + 2 + kairo.unity.graph.Graph.Easing(12, 0, 12, num53 - 44, 0), 0, 4);
                                 g.PopClip();
                             }
                         }
@@ -652,7 +652,7 @@ namespace form
                 int num55 = frame_ - 56;
                 if (num55 / 12 % 2 == 0)
                 {
-                    apdat_.resCom_.DrawSeb(g, (float)(d[1] - 12), (float)(d[2] - 8), 5, 2);
+                    apdat_.resCom_.DrawSeb(g, d[1] - 12, d[2] - 8, 5, 2);
                 }
             }
         }
@@ -753,10 +753,10 @@ namespace form
             DrawScroll(g, d, list1_.Length, 4, 0, 131072);
             num2 = base.GetBoxHeaderY(d[6]);
             g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(60, 100, 200));
-            g.DrawString("等级", (float)(d[7] - 58 + (MyFormBase.En() ? -10 : 0)), (float)num2, 4);
+            g.DrawString("等级", d[7] - 58 + (MyFormBase.En() ? -10 : 0), num2, 4);
             kairo.unity.ui.Font font = g.GetFont(null);
             int size = font.GetSize();
-            g.DrawString("研究数据", (float)(d[7] - 5 + (MyFormBase.En() ? 10 : 0)), (float)num2, 4);
+            g.DrawString("研究数据", d[7] - 5 + (MyFormBase.En() ? 10 : 0), num2, 4);
             num2 = d[6] + 10;
 
             for (int i = scrollValue_; i < scrollValue_ + 4; i++)
@@ -769,37 +769,37 @@ namespace form
                 if (select_ == i)
                 {
                     g.SetColor(main.AppData.COLOR_SELECT_BG);
-                    g.FillRect((float)(num + 20 - 1), (float)(num2 - 1), (float)(d[7] - 10 - (num + 20) + 1), 14f);
+                    g.FillRect(num + 20 - 1, num2 - 1, d[7] - 10 - (num + 20) + 1, 14f);
                 }
                 surface.GameView.AddTouch(g, 11, num + 20 - 1, num2 - 1, d[7] - 10 - (num + 20) + 1, 14, i | 131072, kairo.unity.surface.TouchOption.Create(16));
-                apdat_.resCom_.DrawSeb(g, (float)num, (float)(num2 - 2), 8, itemData.GetIcon());
+                apdat_.resCom_.DrawSeb(g, num, num2 - 2, 8, itemData.GetIcon());
                 int rank = itemData.GetRank();
                 if (rank != -1)
                 {
-                    apdat_.resCom_.DrawSeb(g, (float)(d[7] - 70 + (MyFormBase.En() ? -10 : 0)), (float)num2, 34, rank);
+                    apdat_.resCom_.DrawSeb(g, d[7] - 70 + (MyFormBase.En() ? -10 : 0), num2, 34, rank);
                 }
                 g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
-                g.DrawString(itemData.name_, (float)(num + 20), (float)num2);
+                g.DrawString(itemData.name_, num + 20, num2);
                 int seb = 139;
                 if (!apdat_.CheckPoint(itemData.devPoint_))
                 {
                     seb = 63;
                 }
-                apdat_.DrawNumImage(g, seb, (long)itemData.devPoint_, (float)(d[7] - 10), (float)num2, 0, 4);
+                apdat_.DrawNumImage(g, seb, itemData.devPoint_, d[7] - 10, num2, 0, 4);
                 if (itemData.new_)
                 {
-                    apdat_.resCom_.DrawSeb(g, (float)(num - 6), (float)(num2 - 2), 16);
+                    apdat_.resCom_.DrawSeb(g, num - 6, num2 - 2, 16);
                     list2_[itemData.id_]++;
                 }
                 if (select_ == i)
                 {
-                    apdat_.resCom_.seb[1].Draw(g, (float)(num - 10), (float)(num2 + 6), apdat_.resCom_.img, -1);
+                    apdat_.resCom_.seb[1].Draw(g, num - 10, num2 + 6, apdat_.resCom_.img, -1);
                 }
                 num2 += 18;
             }
             num2 = d[8] - 32 - 6;
             g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(153, 153, 153));
-            g.DrawLine((float)(d[9] + 2), (float)num2, (float)(d[7] - 3), (float)num2, 1f);
+            g.DrawLine(d[9] + 2, num2, d[7] - 3, num2, 1f);
             num2 += 6;
             data.ItemData itemData2 = null;
             if (select_ < list1_.Length)
@@ -816,13 +816,13 @@ namespace form
                 else
                 {
                     g.PushFont(10);
-                    kairo.unity.ui.TextLayout.Draw(g, itemData2.GetExplain(), (float)(d[9] + 5), (float)num2, (float)(d[7] - 5 - (d[9] + 5)), 26f, kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30), 6, 0);
+                    kairo.unity.ui.TextLayout.Draw(g, itemData2.GetExplain(), d[9] + 5, num2, d[7] - 5 - (d[9] + 5), 26f, kairo.unity.ui.Graphics.GetColorOfRGB(30, 30, 30), 6, 0);
                     g.PopFont();
                 }
             }
             num2 = base.GetBoxFooterY(d[8]);
             g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(60, 100, 200));
-            g.DrawString("点击后即可开始研究", 120f, (float)num2, 2);
+            g.DrawString("点击后即可开始研究", 120f, num2, 2);
         }
 	}
 }

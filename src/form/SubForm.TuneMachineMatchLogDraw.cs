@@ -24,7 +24,7 @@ namespace form
             this.view_.SetTouchRegistEnable(true);
             g.PushOrigin(0, 0, false);
             g.SetColor(0, 0, 0, 128);
-            g.FillRect(0.0f, 0.0f, (float)this.view_.GetGameWidth(), (float)this.view_.GetGameHeight());
+            g.FillRect(0.0f, 0.0f, this.view_.GetGameWidth(), this.view_.GetGameHeight());
             for (int i = 0; i < this.list1_.Length + 1; i++)
             {
                 int color = i;
@@ -46,12 +46,12 @@ namespace form
                 int x = this.view_.GetGameWidth() / 2 - 61 + col * 61;
                 int y = this.view_.GetGameHeight() / 2 - 52 + row * 52;
                 g.PushMatrix(Matrix.ScaleTemporary(0.6f, 0.6f, 0.0f, 0.0f));
-                this.apdat_.resCom_.DrawSebAnchor(g, (float)x, (float)y, 143, 0, 34);
+                this.apdat_.resCom_.DrawSebAnchor(g, x, y, 143, 0, 34);
                 g.PopMatrix();
                 int carX = x;
                 int carY = y + 8;
                 g.BeginLocalCoordination(ref carX, ref carY);
-                this.apdat_.DrawCar(g, (float)carX, (float)carY, new game.paint.PaintCar(this.car_.GetData(), 4, color, this.car_.grade_, this.car_.state_ == 5, this.car_.GetTire(), 0, 0, 0), 0, -1);
+                this.apdat_.DrawCar(g, carX, carY, new game.paint.PaintCar(this.car_.GetData(), 4, color, this.car_.grade_, this.car_.state_ == 5, this.car_.GetTire(), 0, 0, 0), 0, -1);
                 g.EndLocalCoordination();
                 if (pushed)
                 {
@@ -76,13 +76,13 @@ namespace form
             int[] win = this.DrawWindow(g, 203, 186, title, 8, 24, 21, 4);
             int y = GetBoxHeaderY(win[6]);
             g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-            g.DrawString(carData.GetName(0), 120.0f, (float)y, 2);
+            g.DrawString(carData.GetName(0), 120.0f, y, 2);
             int eventIndex = this.eventIds_[this.page_];
-            this.resEvents_[eventIndex].seb[0].DrawFrame(g, (float)(win[9] + 4), (float)(win[6] + 4), this.resEvents_[eventIndex].img, 0, -1);
+            this.resEvents_[eventIndex].seb[0].DrawFrame(g, win[9] + 4, win[6] + 4, this.resEvents_[eventIndex].img, 0, -1);
             int baseY = win[6] + 4 + 79;
             int anim = 0;
-            this.resEvents_[eventIndex].DrawSeb(g, 120.0f, (float)(baseY - 39), 1);
-            this.apdat_.DrawCar(g, 120.0f, (float)(baseY - 39 + 24), new game.paint.PaintCar(carData, 4, teamColor, -1, false, 0, 0, 0, 0).SetLoop(anim), 0, -1);
+            this.resEvents_[eventIndex].DrawSeb(g, 120.0f, baseY - 39, 1);
+            this.apdat_.DrawCar(g, 120.0f, baseY - 39 + 24, new game.paint.PaintCar(carData, 4, teamColor, -1, false, 0, 0, 0, 0).SetLoop(anim), 0, -1);
             int frame;
             int motion;
             if (this.frame_ < 64)
@@ -109,7 +109,7 @@ namespace form
                 anim = (this.frame_ - 24) / 2;
                 if (anim < this.apdat_.resGame_.seb[32].GetMaxFrame())
                 {
-                    this.apdat_.resGame_.DrawSeb(g, 120.0f, (float)(baseY - 22), 32, anim);
+                    this.apdat_.resGame_.DrawSeb(g, 120.0f, baseY - 22, 32, anim);
                 }
             }
             y = baseY + 7;
@@ -122,7 +122,7 @@ namespace form
                     int rowY = y + i / columns * 17;
                     string specName = CarData.SPECKNAMES2[results[i][0]];
                     g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-                    g.DrawString(specName, (float)area[0], (float)rowY);
+                    g.DrawString(specName, area[0], rowY);
                     if (this.frame_ >= 24)
                     {
                         anim = this.frame_ - 24;
@@ -132,7 +132,7 @@ namespace form
                             if (anim > 39)
                             {
                                 g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                                g.DrawString(JString.ValueOf(results[i][2]), (float)area[1], (float)rowY, 4);
+                                g.DrawString(JString.ValueOf(results[i][2]), area[1], rowY, 4);
                             }
                         }
                         else
@@ -140,19 +140,19 @@ namespace form
                             if ((anim < 10 || (20 < anim && anim < 40)) && diff < 0)
                             {
                                 g.SetColor(Graphics.GetColorOfRGB(255, 0, 0));
-                                g.DrawString(JString.ValueOf(diff), (float)area[1], (float)rowY, 4);
+                                g.DrawString(JString.ValueOf(diff), area[1], rowY, 4);
                             }
                             else
                             {
                                 if ((anim < 10 || (20 < anim && anim < 40)) && diff > 0)
                                 {
                                     g.SetColor(Graphics.GetColorOfRGB(0, 0, 255));
-                                    g.DrawString("+" + diff, (float)area[1], (float)rowY, 4);
+                                    g.DrawString("+" + diff, area[1], rowY, 4);
                                 }
                             }
                             if (40 < anim)
                             {
-                                g.ClipRect(0.0f, (float)rowY, 240f, 12f, true);
+                                g.ClipRect(0.0f, rowY, 240f, 12f, true);
                                 g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                                 if (diff < 0)
                                 {
@@ -165,7 +165,7 @@ namespace form
                                         g.SetColor(Graphics.GetColorOfRGB(0, 0, 255));
                                     }
                                 }
-                                g.DrawString(JString.ValueOf(results[i][2]), (float)area[1], (float)(rowY + Graph.Easing(12, 0, 12, anim - 40, 0)), 4);
+                                g.DrawString(JString.ValueOf(results[i][2]), area[1], rowY + Graph.Easing(12, 0, 12, anim - 40, 0), 4);
                                 g.PopClip();
                             }
                         }
@@ -177,13 +177,13 @@ namespace form
                     g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                     if (carData.tuneBonus_ > 0)
                     {
-                        g.DrawString(MyFormBase.LT("<0>大幅提升了!!", MyFormBase.LT(CarData.SPECKNAMES2[CarData.TUNESTATUS[this.arg3_]])), 120.0f, (float)y, 2);
+                        g.DrawString(MyFormBase.LT("<0>大幅提升了!!", MyFormBase.LT(CarData.SPECKNAMES2[CarData.TUNESTATUS[this.arg3_]])), 120.0f, y, 2);
                     }
                     else
                     {
-                        g.DrawString(MyFormBase.LT("<0>提升了!!", MyFormBase.LT(CarData.SPECKNAMES2[CarData.TUNESTATUS[this.arg3_]])), 120.0f, (float)y, 2);
+                        g.DrawString(MyFormBase.LT("<0>提升了!!", MyFormBase.LT(CarData.SPECKNAMES2[CarData.TUNESTATUS[this.arg3_]])), 120.0f, y, 2);
                     }
-                    this.apdat_.resCom_.seb[4].Draw(g, (float)(win[7] - 5), (float)(win[2] - 5), this.apdat_.resCom_.img, -1);
+                    this.apdat_.resCom_.seb[4].Draw(g, win[7] - 5, win[2] - 5, this.apdat_.resCom_.img, -1);
                 }
             }
             GameView.AddTouch(4);
@@ -195,12 +195,12 @@ namespace form
             int y = GetBoxHeaderY(win[6]);
             y = GetBoxHeaderY(win[6]);
             CarData carData = this.apdat_.carData_[this.list1_[this.page_]];
-            this.apdat_.resCom_.DrawSeb(g, (float)win[9], (float)(y - 2), 8, 20);
+            this.apdat_.resCom_.DrawSeb(g, win[9], y - 2, 8, 20);
             g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-            this.apdat_.resCom_.DrawSeb(g, (float)(win[9] + 20), (float)y, 34, carData.GetRank());
-            g.DrawString(carData.GetName(0), (float)(win[9] + 38), (float)y);
-            this.apdat_.resCom_.DrawSeb(g, (float)(win[7] - 80), (float)(y - 1), 45);
-            g.DrawString("研究数据", (float)(win[7] - 10), (float)y, 4);
+            this.apdat_.resCom_.DrawSeb(g, win[9] + 20, y, 34, carData.GetRank());
+            g.DrawString(carData.GetName(0), win[9] + 38, y);
+            this.apdat_.resCom_.DrawSeb(g, win[7] - 80, y - 1, 45);
+            g.DrawString("研究数据", win[7] - 10, y, 4);
             y = win[6] + 13;
             int col1 = win[9] + 10;
             int col2 = win[9] + 60;
@@ -218,17 +218,17 @@ namespace form
                 if (this.select_ == i)
                 {
                     g.SetColor(AppData.COLOR_SELECT_BG);
-                    g.FillRect((float)(win[9] + 10), (float)(rowY - 3), 51f, 16f);
+                    g.FillRect(win[9] + 10, rowY - 3, 51f, 16f);
                 }
                 GameView.AddTouch(g, 3, win[9] + 10, rowY - 3, win[7] - 20, 16, 131072 | i);
                 g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-                g.DrawString(CarData.SPECKNAMES2[status], (float)(col1 + (col2 - col1) / 2 + 1), (float)rowY, 2);
+                g.DrawString(CarData.SPECKNAMES2[status], col1 + (col2 - col1) / 2 + 1, rowY, 2);
                 this.DrawTuneGauge(g, col2 + 4, col3 - 2, rowY, carData.tuneCount_[i], carData.GetTuneMax(), i == this.select_);
                 int tuneResearch = carData.GetTuneResearch(i);
                 g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                 if (tuneResearch == -1)
                 {
-                    this.apdat_.resCom_.DrawSeb(g, (float)(col4 - 5 - 23), (float)(rowY + 2), 58);
+                    this.apdat_.resCom_.DrawSeb(g, col4 - 5 - 23, rowY + 2, 58);
                 }
                 else
                 {
@@ -237,20 +237,20 @@ namespace form
                     {
                         numImage = 63;
                     }
-                    this.apdat_.DrawNumImage(g, numImage, (long)tuneResearch, (float)(col4 - 5), (float)rowY, 0, 4);
+                    this.apdat_.DrawNumImage(g, numImage, tuneResearch, col4 - 5, rowY, 0, 4);
                 }
             }
             g.SetColor(Graphics.GetColorOfRGB(200, 200, 200));
             for (int j = 0; j < 5; j++)
             {
                 int lineY = y + 16 * j - 3;
-                g.DrawLine((float)(win[9] + 10), (float)lineY, (float)(win[7] - 10), (float)lineY, 1f);
+                g.DrawLine(win[9] + 10, lineY, win[7] - 10, lineY, 1f);
             }
-            g.DrawLine((float)col1, (float)(y - 3), (float)col1, (float)(y + 64 - 3), 1f);
-            g.DrawLine((float)col2, (float)(y - 3), (float)col2, (float)(y + 64 - 3), 1f);
-            g.DrawLine((float)col3, (float)(y - 3), (float)col3, (float)(y + 64 - 3), 1f);
-            g.DrawLine((float)col4, (float)(y - 3), (float)col4, (float)(y + 64 - 3), 1f);
-            this.apdat_.resCom_.seb[1].Draw(g, (float)(col1 - 6), (float)(y + 16 * this.select_ + 6), this.apdat_.resCom_.img, -1);
+            g.DrawLine(col1, y - 3, col1, y + 64 - 3, 1f);
+            g.DrawLine(col2, y - 3, col2, y + 64 - 3, 1f);
+            g.DrawLine(col3, y - 3, col3, y + 64 - 3, 1f);
+            g.DrawLine(col4, y - 3, col4, y + 64 - 3, 1f);
+            this.apdat_.resCom_.seb[1].Draw(g, col1 - 6, y + 16 * this.select_ + 6, this.apdat_.resCom_.img, -1);
             y = win[8] - 22 - 17;
             for (int k = 0; k < 4; k++)
             {
@@ -258,44 +258,44 @@ namespace form
                 int rowY = y + k / 2 * 17;
                 int status = CarData.TUNESTATUS[k];
                 g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-                g.DrawString(CarData.SPECKNAMES2[status], (float)area[0], (float)rowY);
+                g.DrawString(CarData.SPECKNAMES2[status], area[0], rowY);
                 int offset = 0;
                 if (MyFormBase.En())
                 {
                     offset = 8;
                 }
                 g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                g.DrawString(JString.ValueOf(carData.GetSpeck(status, null, true, true)), (float)(area[1] - 12 + offset), (float)rowY, 4);
+                g.DrawString(JString.ValueOf(carData.GetSpeck(status, null, true, true)), area[1] - 12 + offset, rowY, 4);
                 if (k == this.select_)
                 {
-                    this.apdat_.resCom_.DrawSeb(g, (float)(area[1] - 12 + 2 + offset), (float)(rowY + 1), 24, 11);
+                    this.apdat_.resCom_.DrawSeb(g, area[1] - 12 + 2 + offset, rowY + 1, 24, 11);
                 }
             }
-            this.apdat_.DrawCar(g, (float)(win[9] + 28), (float)(win[8] - 18), new game.paint.PaintCar(carData, 4, this.apdat_.teamData_[0].color_, -1, false, 0, 0, 0, 0), 0, -1);
+            this.apdat_.DrawCar(g, win[9] + 28, win[8] - 18, new game.paint.PaintCar(carData, 4, this.apdat_.teamData_[0].color_, -1, false, 0, 0, 0, 0), 0, -1);
             y = GetBoxFooterY(win[8]);
             if (this.apdat_.GetTuneCarGroup(carData.id_) != -1)
             {
                 g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
-                g.DrawString("其他团队还在进行改良", 120.0f, (float)y, 2);
+                g.DrawString("其他团队还在进行改良", 120.0f, y, 2);
             }
             else
             {
                 if (carData.tuneCount_[this.select_] < carData.GetTuneMax())
                 {
                     g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                    g.DrawString("点击开始进行改良", 120.0f, (float)y, 2);
+                    g.DrawString("点击开始进行改良", 120.0f, y, 2);
                 }
                 else
                 {
                     if (carData.GetTuneMax() == 0)
                     {
                         g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                        g.DrawString("此车种无法进行改良", 120.0f, (float)y, 2);
+                        g.DrawString("此车种无法进行改良", 120.0f, y, 2);
                     }
                     else
                     {
                         g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-                        g.DrawString(MyFormBase.LT("<0>已经改良至最大程度", MyFormBase.LT(CarData.SPECKNAMES2[CarData.TUNESTATUS[this.select_]])), 120.0f, (float)y, 2);
+                        g.DrawString(MyFormBase.LT("<0>已经改良至最大程度", MyFormBase.LT(CarData.SPECKNAMES2[CarData.TUNESTATUS[this.select_]])), 120.0f, y, 2);
                     }
                 }
             }
@@ -310,9 +310,9 @@ namespace form
             this.DrawScroll(g, win, cars.Length, 6, 0, 131072);
             y = GetBoxHeaderY(win[6]);
             g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-            g.DrawString("车种一览", (float)(win[9] + 5), (float)y);
-            g.DrawString("等级", (float)(win[7] - 58), (float)y, 4);
-            g.DrawString("改良率", win[7] - 10, (float)(y + ((!MyFormBase.En()) ? 0 : 1)), 4);
+            g.DrawString("车种一览", win[9] + 5, y);
+            g.DrawString("等级", win[7] - 58, y, 4);
+            g.DrawString("改良率", win[7] - 10, y + ((!MyFormBase.En()) ? 0 : 1), 4);
             y = win[6] + 9;
             for (int i = this.scrollValue_; i < this.scrollValue_ + 6; i++)
             {
@@ -323,25 +323,25 @@ namespace form
                 if (this.select_ == i)
                 {
                     g.SetColor(Graphics.GetColorOfRGB(255, 153, 0));
-                    g.FillRect((float)(x - 1), (float)(y - 2), (float)(win[7] - 10 - x + 1), 16f);
+                    g.FillRect(x - 1, y - 2, win[7] - 10 - x + 1, 16f);
                 }
                 GameView.AddTouch(g, 11, x - 1, y - 2, win[7] - 10 - x + 1, 16, 131072 | i);
                 CarData carData = this.apdat_.carData_[cars[i]];
-                this.apdat_.resCom_.DrawSeb(g, (float)x, (float)(y - 2), 8, 20);
+                this.apdat_.resCom_.DrawSeb(g, x, y - 2, 8, 20);
                 g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                 if (this.apdat_.GetTuneCarGroup(carData.id_) != -1)
                 {
                     g.SetColor(Graphics.GetColorOfRGB(128, 128, 128));
                 }
-                g.DrawString(carData.GetName(0), (float)(x + 25), (float)y);
-                this.apdat_.resCom_.DrawSeb(g, (float)(win[7] - 70), (float)y, 34, carData.GetRank());
+                g.DrawString(carData.GetName(0), x + 25, y);
+                this.apdat_.resCom_.DrawSeb(g, win[7] - 70, y, 34, carData.GetRank());
                 if (this.apdat_.GetTuneCarGroup(carData.id_) == -1)
                 {
-                    g.DrawString(carData.GetTuneRatio() + "%", (float)(win[7] - 10), (float)y, 4);
+                    g.DrawString(carData.GetTuneRatio() + "%", win[7] - 10, y, 4);
                 }
                 else
                 {
-                    g.DrawString("改良中", (float)(win[7] - 10), (float)y, 4);
+                    g.DrawString("改良中", win[7] - 10, y, 4);
                 }
                 carData.read_ = true;
                 if (carData.tuneNew_)
@@ -350,13 +350,13 @@ namespace form
                 }
                 if (this.select_ == i)
                 {
-                    this.apdat_.resCom_.seb[1].Draw(g, (float)(x - 10), (float)(y + 6), this.apdat_.resCom_.img, -1);
+                    this.apdat_.resCom_.seb[1].Draw(g, x - 10, y + 6, this.apdat_.resCom_.img, -1);
                 }
                 y += 19;
             }
             y = GetBoxFooterY(win[8]);
             g.SetColor(60, 100, 200);
-            g.DrawString("要改良哪个车种？", 120.0f, (float)y, 2);
+            g.DrawString("要改良哪个车种？", 120.0f, y, 2);
         }
 
         private void TYPE_MATCHRACE_LOG_Draw(Graphics g)
@@ -385,7 +385,7 @@ namespace form
                     }
                 }
                 g.SetColor(141, 142, 77);
-                g.FillRect((float)tabX, (float)tabY, (float)tabW, (float)tabH);
+                g.FillRect(tabX, tabY, tabW, tabH);
                 if (i == this.page_)
                 {
                     AppData.FillGradientRect(g, tabX + 1, tabY + 1, tabW - 2, tabH - 2, 251, 213, 104, 248, 246, 223, 0);
@@ -393,11 +393,11 @@ namespace form
                 else
                 {
                     g.SetColor(33, 38, 37);
-                    g.FillRect((float)(tabX + 1), (float)(tabY + 1), (float)(tabW - 2), (float)(tabH - 2));
+                    g.FillRect(tabX + 1, tabY + 1, tabW - 2, tabH - 2);
                     g.SetColor(73, 69, 61);
-                    g.FillRect((float)(tabX + 2), (float)(tabY + 2), (float)(tabW - 3), (float)(tabH - 3));
+                    g.FillRect(tabX + 2, tabY + 2, tabW - 3, tabH - 3);
                     g.SetColor(48, 54, 54);
-                    g.FillRect((float)(tabX + 3), (float)(tabY + 3), (float)(tabW - 5), (float)(tabH - 4));
+                    g.FillRect(tabX + 3, tabY + 3, tabW - 5, tabH - 4);
                 }
                 if (i == this.page_)
                 {
@@ -407,7 +407,7 @@ namespace form
                 {
                     g.SetColor(150, 150, 150);
                 }
-                g.DrawString(label, (float)(tabX + tabW / 2), (float)(tabY + tabH / 2 + 1), 34);
+                g.DrawString(label, tabX + tabW / 2, tabY + tabH / 2 + 1, 34);
                 if (this.thState_ == THSTATE_NONE && !this.view_.CheckTouch(11) && !this.view_.CheckTouch(13))
                 {
                     GameView.AddTouch(g, 44, tabX, tabY, tabW, tabH, 1835008 | i, TouchOption.Create(4));
@@ -416,8 +416,8 @@ namespace form
             int arrowX = win[9] + this.page_ * tabStep;
             if (this.apdat_.IsTopForm(this) && this.thState_ == THSTATE_NONE)
             {
-                this.apdat_.resCom_.seb[17].DrawFrame(g, (float)(arrowX + 4 - this.draw_ % 20 / 5 + 3), (float)(y + 7), this.apdat_.resCom_.img, 0, -1);
-                this.apdat_.resCom_.seb[17].DrawFrame(g, (float)(arrowX + tabWidth - 4 + this.draw_ % 20 / 5 - 3), (float)(y + 7), this.apdat_.resCom_.img, 1, -1);
+                this.apdat_.resCom_.seb[17].DrawFrame(g, arrowX + 4 - this.draw_ % 20 / 5 + 3, y + 7, this.apdat_.resCom_.img, 0, -1);
+                this.apdat_.resCom_.seb[17].DrawFrame(g, arrowX + tabWidth - 4 + this.draw_ % 20 / 5 - 3, y + 7, this.apdat_.resCom_.img, 1, -1);
             }
             int cursorX = 2147483647;
             int cursorY = 2147483647;
@@ -444,17 +444,17 @@ namespace form
                     int boxW = win[7] - 10 + 4 - boxX;
                     int boxH = y + rowHeight + 4 - boxY;
                     g.SetColor(Graphics.GetColorOfRGB(128, 128, 128));
-                    g.DrawRect2((float)boxX, (float)boxY, (float)boxW, (float)boxH);
+                    g.DrawRect2(boxX, boxY, boxW, boxH);
                     g.SetColor(Graphics.GetColorOfRGB(64, 64, 64));
-                    g.DrawRect2((float)(boxX + 1), (float)(boxY + 1), (float)(boxW - 1), (float)(boxH - 1));
+                    g.DrawRect2(boxX + 1, boxY + 1, boxW - 1, boxH - 1);
                     g.SetColor(Graphics.GetColorOfRGB(250, 250, 240));
-                    g.FillRect((float)(boxX + 1), (float)(boxY + 1), (float)(boxW - 2), (float)(boxH - 2));
+                    g.FillRect(boxX + 1, boxY + 1, boxW - 2, boxH - 2);
                     g.SetColor(Graphics.GetColorOfRGB(255, 200, 100));
                     if (battleLog.type_ == 0)
                     {
                         g.SetColor(Graphics.GetColorOfRGB(180, 240, 180));
                     }
-                    g.FillRect((float)(boxX + 1), (float)(boxY + 1), 20f, (float)(boxH - 2));
+                    g.FillRect(boxX + 1, boxY + 1, 20f, boxH - 2);
                     int ownerX = left + 6;
                     int ownerY = y + rowHeight + 2;
                     int textX = left + 22;
@@ -463,7 +463,7 @@ namespace form
                     {
                         g.SetColor(AppData.COLOR_SELECT_BG);
                         int selX = textX;
-                        g.FillRect((float)(selX - 1), (float)(y - 1), (float)(win[7] - 10 - selX + 2), 14f);
+                        g.FillRect(selX - 1, y - 1, win[7] - 10 - selX + 2, 14f);
                         cursorX = win[7] - 10 + 6;
                         cursorY = y + 5;
                     }
@@ -483,11 +483,11 @@ namespace form
                             {
                                 g.SetColor(textColor);
                             }
-                            g.DrawString(date, (float)(boxX + boxW - 45), (float)(topY + 1), 4);
+                            g.DrawString(date, boxX + boxW - 45, topY + 1, 4);
                             g.PopFont();
                         }
                         g.SetColor(30, 30, 30);
-                        g.DrawString(battleLog.team_.name_, (float)textX, (float)bottomY);
+                        g.DrawString(battleLog.team_.name_, textX, bottomY);
                     }
                     else
                     {
@@ -501,11 +501,11 @@ namespace form
                             {
                                 g.SetColor(textColor);
                             }
-                            g.DrawString(date2, (float)textX, (float)(topY + 1));
+                            g.DrawString(date2, textX, topY + 1);
                             g.PopFont();
                         }
                         g.SetColor(30, 30, 30);
-                        g.DrawString(MyFormBase.Comma(battleLog.vsFriendid_), (float)textX, (float)bottomY);
+                        g.DrawString(MyFormBase.Comma(battleLog.vsFriendid_), textX, bottomY);
                     }
                     if (result == -1)
                     {
@@ -514,7 +514,7 @@ namespace form
                         g.PushFont(10);
                         long revengeRemainTime = battleLog.GetRevangeRemainTime();
                         g.SetColor(textColor);
-                        g.DrawString(MyFormBase.LT("剩余 <0>", AppData.GetTimeText(revengeRemainTime)), (float)(boxX + boxW - 5), (float)(topY + 1), 4);
+                        g.DrawString(MyFormBase.LT("剩余 <0>", AppData.GetTimeText(revengeRemainTime)), boxX + boxW - 5, topY + 1, 4);
                         g.PopFont();
                         GameView.AddTouch(g, 3, button[0], button[1], button[2], button[3], 1376256 | j, TouchOption.Create(4).Keys(Key.SELECT).Margin(16, 6, 8, 8));
                     }
@@ -524,23 +524,23 @@ namespace form
                         if (battleLog.result_ == 0)
                         {
                             g.SetColor(255, 64, 64);
-                            Util.DrawStringShadow(g, MyFormBase.LT("败北"), (float)(boxX + boxW - 5), (float)topY, Graphics.GetColorOfRGB(0, 0, 0), 4);
+                            Util.DrawStringShadow(g, MyFormBase.LT("败北"), boxX + boxW - 5, topY, Graphics.GetColorOfRGB(0, 0, 0), 4);
                         }
                         else
                         {
                             g.SetColor(64, 255, 255);
-                            Util.DrawStringShadow(g, MyFormBase.LT("胜利"), (float)(boxX + boxW - 5), (float)topY, Graphics.GetColorOfRGB(0, 0, 0), 4);
+                            Util.DrawStringShadow(g, MyFormBase.LT("胜利"), boxX + boxW - 5, topY, Graphics.GetColorOfRGB(0, 0, 0), 4);
                         }
                         g.PopFont();
-                        this.apdat_.resCom_.DrawSeb(g, (float)(boxX + boxW - 52), (float)(bottomY - 1), 135);
+                        this.apdat_.resCom_.DrawSeb(g, boxX + boxW - 52, bottomY - 1, 135);
                         int score = (!battleLog.isRevenge_) ? battleLog.myScore_ : battleLog.revengeScore_;
                         if (score >= 0)
                         {
-                            this.apdat_.DrawNumImage(g, 24, ";", (long)score, string.Empty, (float)(boxX + boxW - 5), (float)(bottomY + 1), 0f, 4);
+                            this.apdat_.DrawNumImage(g, 24, ";", score, string.Empty, boxX + boxW - 5, bottomY + 1, 0f, 4);
                         }
                         else
                         {
-                            this.apdat_.DrawNumImage(g, 25, ";", (long)Math.Abs(score), string.Empty, (float)(boxX + boxW - 5), (float)(bottomY + 1), 0f, 4);
+                            this.apdat_.DrawNumImage(g, 25, ";", Math.Abs(score), string.Empty, boxX + boxW - 5, bottomY + 1, 0f, 4);
                         }
                     }
                     this.apdat_.DrawOwner(g, ownerX, ownerY, 27, this.apdat_.GetBodyFrame(27, this.loopCounter_), battleLog.team_.owner_);
@@ -553,7 +553,7 @@ namespace form
                 }
                 if (this.apdat_.IsTopForm(this) && cursorX != 2147483647)
                 {
-                    this.apdat_.resCom_.seb[0].Draw(g, (float)cursorX, (float)cursorY, this.apdat_.resCom_.img, -1);
+                    this.apdat_.resCom_.seb[0].Draw(g, cursorX, cursorY, this.apdat_.resCom_.img, -1);
                 }
                 y = GetBoxFooterY(win[8]);
                 if (this.ary1_.Size() > 0)
@@ -564,12 +564,12 @@ namespace form
                         int[] calendar3 = this.apdat_.GetCalendar(selected.timestamp_, false);
                         string date3 = MyFormBase.LT("<0>/<1>/<2> <3>:<4> ", calendar3[0] + "\t" + MyFormBase.Format(calendar3[1], 2, '0') + "\t" + MyFormBase.Format(calendar3[2], 2, '0') + "\t" + MyFormBase.Format(calendar3[4], 2) + "\t" + MyFormBase.Format(calendar3[5], 2, '0'));
                         g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-                        g.DrawString(date3, (float)win[9], (float)y);
+                        g.DrawString(date3, win[9], y);
                     }
                     else
                     {
                         g.SetColor(60, 100, 200);
-                        g.DrawString(selected.team_.name_, (float)win[9], (float)y);
+                        g.DrawString(selected.team_.name_, win[9], y);
                     }
                     string direction;
                     if (selected.type_ == 0)
@@ -580,7 +580,7 @@ namespace form
                     {
                         direction = MyFormBase.LT("从对方");
                     }
-                    g.DrawString(direction, (float)win[7], (float)y, 4);
+                    g.DrawString(direction, win[7], y, 4);
                 }
             }
             else
@@ -593,25 +593,25 @@ namespace form
                     int index = this.scrollValue_ + k;
                     global::form.SubForm.MatchRankingRecord matchRankingRecord = ((index >= this.matchRanking_[0].Length) ? null : this.matchRanking_[0][index]);
                     g.SetColor(Graphics.GetColorOfRGB(206, 187, 153));
-                    g.DrawLine((float)(left - 1), (float)(y + 13), (float)(win[7] - 10), (float)(y + 13), 1f);
+                    g.DrawLine(left - 1, y + 13, win[7] - 10, y + 13, 1f);
                     if (matchRankingRecord != null)
                     {
                         if (matchRankingRecord.friendId_ == KairoService.GetInstance().GetFriendIdInt())
                         {
                             int padding = ((k != 0) ? 9 : 7);
                             g.SetColor(100, 255, 200);
-                            g.FillRect((float)(win[9] + 9), (float)(y - padding), (float)(win[10] - 20), (float)(12 + padding));
+                            g.FillRect(win[9] + 9, y - padding, win[10] - 20, 12 + padding);
                         }
                         g.SetColor(60, 100, 200);
                         if (k == 0 || this.matchRanking_[0][index - 1].rank_ != matchRankingRecord.rank_)
                         {
-                            g.DrawString(MyFormBase.LT("<0>位", (long)matchRankingRecord.rank_), (float)left, (float)y);
+                            g.DrawString(MyFormBase.LT("<0>位", matchRankingRecord.rank_), left, y);
                         }
                         this.apdat_.DrawOwner(g, left + 35, y + 12, 0, 0, matchRankingRecord.owner_);
                         g.SetColor(30, 30, 30);
-                        g.DrawString(matchRankingRecord.teamName_, (float)(left + 45), (float)y);
-                        this.apdat_.resCom_.DrawSeb(g, (float)(win[7] - 10 - 42 - 3), (float)(y - 1), 135);
-                        this.apdat_.DrawNumImage(g, 136, (long)matchRankingRecord.score_, (float)(win[7] - 10 - 2), (float)(y + 1), 0, 4);
+                        g.DrawString(matchRankingRecord.teamName_, left + 45, y);
+                        this.apdat_.resCom_.DrawSeb(g, win[7] - 10 - 42 - 3, y - 1, 135);
+                        this.apdat_.DrawNumImage(g, 136, matchRankingRecord.score_, win[7] - 10 - 2, y + 1, 0, 4);
                     }
                     y += rankRowHeight;
                 }
@@ -624,7 +624,7 @@ namespace form
                 if (myRank != -1)
                 {
                     g.SetColor(0, 0, 0);
-                    g.DrawString2(MyFormBase.LT("<0>位", (long)myRank), 120.0f, (float)y, 2);
+                    g.DrawString2(MyFormBase.LT("<0>位", myRank), 120.0f, y, 2);
                 }
                 if (this.thState_ == THSTATE_RUN)
                 {

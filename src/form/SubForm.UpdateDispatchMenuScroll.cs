@@ -891,11 +891,11 @@ namespace form
                 num4 = gameHeight - num - g.GetOriginY();
             }
             g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
-            g.DrawRect((float)num3, (float)num4, (float)(num2 * frame_ / 3), (float)(num * frame_ / 3));
+            g.DrawRect(num3, num4, num2 * frame_ / 3, num * frame_ / 3);
             g.SetColor(Graphics.GetColorOfRGB(174, 175, 177));
-            g.DrawRect((float)num3, (float)num4, (float)((num2 - 1) * frame_ / 3), (float)((num - 1) * frame_ / 3));
+            g.DrawRect(num3, num4, (num2 - 1) * frame_ / 3, (num - 1) * frame_ / 3);
             g.SetColor(Graphics.GetColorOfRGB(TYPE_COMPOSE_CAR_SELECT, TYPE_BUILD_INFO, TYPE_UPGRADE_FINISH));
-            g.DrawRect((float)num3, (float)num4, (float)((num2 - 1) * frame_ / 3), 0f);
+            g.DrawRect(num3, num4, (num2 - 1) * frame_ / 3, 0f);
             for (int i = 0; i < menus_.Length; i++)
             {
                 int[] array2 = menus_[i];
@@ -905,7 +905,7 @@ namespace form
                 {
                     ch++;
                 }
-                apdat_.DrawSeb(g, (float)(num3 + 1), (float)(num4 + 1 + ui * i), apdat_.resCom_.seb[12], apdat_.resCom_.img, ch, num5, num5);
+                apdat_.DrawSeb(g, num3 + 1, num4 + 1 + ui * i, apdat_.resCom_.seb[12], apdat_.resCom_.img, ch, num5, num5);
                 int num6 = num3 + 10;
                 if (type == 0)
                 {
@@ -959,7 +959,7 @@ namespace form
                         ch2 = 4;
                     }
                     int[] sprite = apdat_.resCom_.seb[8].GetSprite(ch2, 0);
-                    apdat_.DrawSebScale(g, (float)(num6 - 16 - 1), (float)(num7 - 1), apdat_.resCom_.seb[8], ch2, sprite[4] * MENU_ICON_SIZE / sprite[5], MENU_ICON_SIZE);
+                    apdat_.DrawSebScale(g, num6 - 16 - 1, num7 - 1, apdat_.resCom_.seb[8], ch2, sprite[4] * MENU_ICON_SIZE / sprite[5], MENU_ICON_SIZE);
                     x = num3 + num2 / 2 + 11;
                     surface.GameView.AddTouch(g, 8, num3, num4 + ui * i, num2, ui + 2, 131072 | i);
                 }
@@ -996,20 +996,20 @@ namespace form
                 int size = font.GetSize();
                 if (type_ == TYPE_MAIN_MENU)
                 {
-                    g.DrawString(MENU_STR[array2[0]], (float)x, (float)num8, 2);
+                    g.DrawString(MENU_STR[array2[0]], x, num8, 2);
                 }
                 else
                 {
-                    g.DrawString(MENU_STR[array2[0]], (float)(x + ((!MyFormBase.En()) ? 0 : -2)), (float)num8);
+                    g.DrawString(MENU_STR[array2[0]], x + ((!MyFormBase.En()) ? 0 : -2), num8);
                 }
                 bool flag = CheckNewMenu(array2[0]);
                 if (flag)
                 {
-                    apdat_.resCom_.DrawSeb(g, (float)(num6 - 20), (float)(num7 - 3), 16);
+                    apdat_.resCom_.DrawSeb(g, num6 - 20, num7 - 3, 16);
                 }
                 if (CheckConnectMenuGuide(array2[0]) && cursor && apdat_.IsTopForm(this))
                 {
-                    apdat_.resCom_.DrawSeb(g, (float)(num3 + num2 - 5 - loopCounter_ / 10 % 2), (float)(num7 + 7), TYPE_MEC_TRAINING_PLAN, 3);
+                    apdat_.resCom_.DrawSeb(g, num3 + num2 - 5 - loopCounter_ / 10 % 2, num7 + 7, TYPE_MEC_TRAINING_PLAN, 3);
                 }
                 if (i == select_ && cursor && apdat_.IsTopForm(this))
                 {
@@ -1020,11 +1020,11 @@ namespace form
                     }
                     if (num3 < TYPE_PARTS_INFO)
                     {
-                        apdat_.resCom_.seb[0].Draw(g, (float)(num3 + 1 + num2 + 1 + num10), (float)(num4 + 5 + ui * i + 8), apdat_.resCom_.img, -1);
+                        apdat_.resCom_.seb[0].Draw(g, num3 + 1 + num2 + 1 + num10, num4 + 5 + ui * i + 8, apdat_.resCom_.img, -1);
                     }
                     else
                     {
-                        apdat_.resCom_.seb[1].Draw(g, (float)(num3 - 2), (float)(num4 + 5 + ui * i + 8), apdat_.resCom_.img, -1);
+                        apdat_.resCom_.seb[1].Draw(g, num3 - 2, num4 + 5 + ui * i + 8, apdat_.resCom_.img, -1);
                     }
                 }
             }
