@@ -644,7 +644,7 @@ namespace form
 							int[] pos = (int[])roads.ElementAt(i);
 							MapChip road = apdat_.mapFactory_.mapchips_[pos[1]][pos[0]][0];
 							if (IsBuildPossible(apdat_.chipModels_[buildNo_].id_, road.GetXi(), road.GetYi()))
-								apdat_.mapFactory_.Build(buildNo_, pos[0], pos[1], (ChipModel.Stock)null, false);
+								apdat_.mapFactory_.Build(buildNo_, pos[0], pos[1], null, false);
 						}
 
 						apdat_.mapFactory_.update_ = true;

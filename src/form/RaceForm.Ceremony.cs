@@ -177,7 +177,7 @@ namespace form
 			//足りない分はガレージのマシンから取得
 			for(int k = 0 ; k < apdat_.garage_.Count && vec.Size() < 2 ; k++)
 			{
-				game.Car car = apdat_.garage_[k] as game.Car;
+				game.Car car = apdat_.garage_[k];
 				if(vec.IndexOf(car) == -1)
 				{
 					vec.AddElement(car);

@@ -973,11 +973,11 @@ namespace form
 					
 					if (human.dataRank_ != -1)
 					{
-						human.gridDashRatio_ = Graph.Easing(100f, 0f, (float)carCount, (float)human.dataRank_, 0f);
+						human.gridDashRatio_ = Graph.Easing(100f, 0f, carCount, human.dataRank_, 0f);
 					}
 				}
 				
-				float padding = (100f - Graph.Easing(100f, 0f, (float)carCount, 1f, 0f)) / 2f;
+				float padding = (100f - Graph.Easing(100f, 0f, carCount, 1f, 0f)) / 2f;
 				
 				for (int i = 1; i < front.Length; i++)
 				{
