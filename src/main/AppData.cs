@@ -113,16 +113,6 @@ namespace main
                         drawSeb_tmp[3] += drawSeb_tmp[1] - top;
                         drawSeb_tmp[1] = top;
                     }
-
-                    if (drawWidth > drawSeb_tmp[2])
-                    {
-                        drawSeb_tmp[2] = drawWidth;
-                    }
-
-                    if (drawHeight > drawSeb_tmp[3])
-                    {
-                        drawSeb_tmp[3] = drawHeight;
-                    }
                 }
 
                 index++;
