@@ -467,7 +467,7 @@ namespace form
 			g.SetColor(30, 30, 30);
 			if (text != null)
 			{
-				g.DrawString(training_ == null ? "--------" : training_.name_, wnd[7] - 10, y, 4);
+				g.DrawString(text, wnd[7] - 10, y, 4);
 			}
 			y += line_;
 
