@@ -121,6 +121,7 @@ namespace tests
 		public void EachLabelOfTheShopPanelOpensItsShop()
 		{
 			Play.ToFactory();
+			Assert.True(AppData.GetInstance().itemData_[200].shopSale_);	// found at the start, with no sale terms: on sale
 			OpenShop("汽车商店", "樱花GT");
 			Play.Do("key SOFT2");
 			Play.Do("wait 5");

@@ -570,6 +570,7 @@ public class ItemData : BaseData {
 			// 『見てないナウ』を発生させる
 			new_ = true;
 			// 倉庫購入は抽選しているので別途処理しなければならない
+			state_ = state;
 			UpdateShopSale();
 		}
 
@@ -880,7 +881,7 @@ public class ItemData : BaseData {
 					continue;
 				}
 
-				if (item.GetPartsData() == GetPartsData() &&
+				if (item != this && item.GetPartsData() == GetPartsData() &&
 						item.GetParts().grade_ >= GetParts().grade_) {
 					return;
 				}
@@ -892,7 +893,7 @@ public class ItemData : BaseData {
 					continue;
 				}
 
-				if (item.GetCarData() == GetCarData() &&
+				if (item != this && item.GetCarData() == GetCarData() &&
 						item.GetCar().grade_ >= GetCar().grade_) {
 					return;
 				}
