@@ -144,6 +144,10 @@ namespace tests
 
 			// an analysis turns the car's gathered data into research points
 			car.analyze_ = 50000;
+			int max = car.GetData().GetAnalyzeResearchDataMax();
+			car.analyze_ = 3 * max * 1000;	// past the rank's maximum each point counts a fifth
+			Assert.Equal(max + 2 * max / 5, car.GetResearchFromAnalyze());
+			car.analyze_ = 50000;
 			int research = car.GetResearchFromAnalyze(group);
 			Assert.True(research > 0);
 			points = apdat.GetPoint();

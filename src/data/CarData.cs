@@ -878,7 +878,6 @@ namespace data{
 			int analyzeDataMax = GetAnalyzeResearchDataMax();
 			int research = analyzeData / 1000;
 			
-			research	=	AppData.ClampMax(research, analyzeDataMax);
 			int threshold	=	analyzeDataMax;
 			if(research > threshold)	research	=	threshold + (research - threshold)/5;
 			threshold	=	analyzeDataMax + analyzeDataMax/2;
