@@ -88,8 +88,6 @@ namespace form
 			textLay_.Draw( g, pos[9] + 3, y + 5 );
 			textLay_.Frame();
 			
-			g.PopClip();
-			
 			// new
 			if( ent.new_ )
 			{
