@@ -759,7 +759,7 @@ namespace form
                                     {
                                         text = LT("挑战<0>，获得了第<1>名。", entry.name_ + "\t" + (record.args_[1] + 1));
                                     }
-                                    if (record.args_[1] != -1 && record.args_[1] < 3)
+                                    if (record.args_[1] >= 0 && record.args_[1] < 3)
                                     {
                                         apdat_.resCom_.DrawSeb
                                         (
