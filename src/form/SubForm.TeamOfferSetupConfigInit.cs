@@ -907,7 +907,8 @@ namespace form
 				{
 					"画面",
 					"BGM",
-					"音效"
+					"音效",
+					"速度单位"
 				};
 				CONFIG_VALUE_NAMES = new string[][]
 				{
