@@ -845,15 +845,15 @@ namespace form
 							int num13 = array[main.Util.Random(num8)];
 							qlist1_[num13][7] = 1;
 						}
-						if(value1_ == 0)
+						if(value1_ == 1)
 						{
 							text_ = LT("召开演奏会，\n提升了<co=60,100,200><0>人</co>的干劲!!", num8+"\t"+ dataPack.opt_[0]);
 						}
-						else if(value1_ == 1)
+						else if(value1_ == 2)
 						{
 							text_ = LT("召开了中规模的演奏会，\n提升了<co=60,100,200><0>人</co>的干劲!!", num8+"\t"+ dataPack.opt_[0]);
 						}
-						else if(value1_ == 2)
+						else if(value1_ == 3)
 						{
 							text_ = LT("召开了大规模的演奏会，\n提升了<co=60,100,200><0>人</co>的干劲!!", num8+"\t"+ dataPack.opt_[0]);
 						}
