@@ -93,11 +93,11 @@ namespace form
 				data_ = (DataPack) ary1_.ElementAt(page_);
 				ResetEvolutionWindow();
 			}
-			if(canvas_.CheckKeyRepeat(KeyEvent.VK_PAGE_UP))
+			if(dataList_.Count > 0 && canvas_.CheckKeyRepeat(KeyEvent.VK_PAGE_UP))
 			{
 				select_ = (select_-1+dataList_.Count)%dataList_.Count;
 			}
-			if(canvas_.CheckKeyRepeat(KeyEvent.VK_PAGE_DOWN))
+			if(dataList_.Count > 0 && canvas_.CheckKeyRepeat(KeyEvent.VK_PAGE_DOWN))
 			{
 				select_ = (select_+1+dataList_.Count)%dataList_.Count;
 			}
