@@ -697,6 +697,7 @@ namespace form {
 							dialog_.dialogId_ = DLGID_RACE_LEVELUP;
 							return Push(dialog_);
 						}
+						return true;
 					} else {
 						dialog_ = new SubForm(111);
 						dialog_.entry_ = newData;
